@@ -1,0 +1,19 @@
+using TorlaNex.MightAndMayhem.Client.Models.Attributes;
+using TorlaNex.MightAndMayhem.Client.Models.PartySystem;
+using TorlaNex.MightAndMayhem.Client.Models.ZoneSystem;
+using ProtoBuf;
+using System.ComponentModel;
+using System.Linq;
+using TorlaNex.MightAndMayhem.Client.Models.ItemSystem;
+namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
+{
+    public enum BattleTypes
+    {
+        /// <summary>
+        /// None is 0, so it is the default value. Draft is 6 and Campaign is 11. Members without a
+        /// Description attribute carry no display text.
+        /// </summary>
+        None, [Description("Pit yourself against your opponent in 1v1 match")]Arena, Duel, WorldEvent, Sandbox, Custom, [Description("Construct your team from predefined party roles")]Draft, HordeEncounter,Tutorial,
+		BossEncounter, SoloEncounter,Campaign
+    }
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
+{
+    /// <summary>
+    /// None is 0, the default, so an unset role carries no Description text.
+    /// </summary>
+    public enum TeamRoles
+    {
+        None,
+        [Description("Frontline Defense")]Tank,
+        [Description("Defensive Support")]Healer,
+        [Description("Offensive Support")]Damage
+    }
+}

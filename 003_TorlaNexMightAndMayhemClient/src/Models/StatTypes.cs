@@ -1,0 +1,11 @@
+namespace TorlaNex.MightAndMayhem.Client.Models
+{
+	/// <summary>
+	/// Offense is 0 and Defense is 1.
+	/// </summary>
+	public enum StatTypes
+	{
+		Offense,
+		Defense
+	}
+}

@@ -1,0 +1,12 @@
+namespace TorlaNex.MightAndMayhem.Client.Models
+{
+	/// <summary>
+	/// None is 1, not 0, so a default value of 0 matches no restriction.
+	/// </summary>
+	public enum TargetingRestrictions
+	{
+		None = 1,
+		Active,
+		Dead
+	}
+}

@@ -1,0 +1,12 @@
+namespace TorlaNex.MightAndMayhem.Client.Models
+{
+	/// <summary>
+	/// Starts at 1. A default of 0 names no wave state.
+	/// </summary>
+	public enum WorldEventWaveStates
+	{
+		ReadyToBegin = 1,
+		OnCooldown,
+		Inactive
+	}
+}

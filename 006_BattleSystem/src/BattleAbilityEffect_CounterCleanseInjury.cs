@@ -1,0 +1,116 @@
+using System;
+using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Logic;
+using TorlaNex.MightAndMayhem.Client.Models;
+using UnityEngine;
+
+/// <summary>
+/// When an enemy's direct hit damages the owner, turns the attacker's burn into a bleed.
+/// </summary>
+public class BattleAbilityEffect_CounterCleanseInjury : BattleAbilityEffect
+{
+    private CharacterManager damageSource;
+
+    public BattleAbilityEffect_CounterCleanseInjury ()
+    {
+
+    }
+
+    public override void Init( BattleAbility ability, AbilityEffect abilityEffect )
+    {
+        base.Init (ability, abilityEffect);
+
+        damageSource = null;
+
+        BattleEvents.OnDamageApplied += OnDamageApplied;
+        BattleEvents.OnAbilityAnimationComplete += OnAbilityAnimationComplete;
+    }
+
+    public override void Remove()
+    {
+        base.Remove ();
+        damageSource = null;
+
+        BattleEvents.OnDamageApplied -= OnDamageApplied;
+        BattleEvents.OnAbilityAnimationComplete -= OnAbilityAnimationComplete;
+    }
+
+    public override void ExecuteLogic ( CharacterManager target )
+    {
+        base.ExecuteLogic (target);
+        happened = true;
+    }
+
+    /// <summary>
+    /// Only direct hits count: damage needs an effect with a source character and must not come
+    /// from a Dot ability.
+    /// </summary>
+    private void OnDamageApplied( BattleAbilityEffect effect, CharacterManager target, string damageType, float amount )
+    {
+        // Don't counter if the damage wasn't dealt by a character OR if the
+        // effect came from a dot.
+        if( effect == null )
+        {
+            return;
+        }
+
+        if( effect.SourceCharacter == null )
+        {
+            return;
+        }
+
+        if( effect.SourceAbility != null && effect.SourceAbility.Type == AbilityTypes.Dot )
+        {
+            return;
+        }
+
+        if ( SourceCharacter == null )
+        {
+            return;
+        }
+
+        if ( SourceCharacter != target )
+        {
+            return;
+        }
+
+        // If you hit friendlies with an AOE, that shouldn't count.
+        if ( SourceCharacter.TeamId == effect.TeamId )
+        {
+            return;
+        }
+
+        // Only the most recent attacker is stored; an earlier one is overwritten before the
+        // animation ends.
+        damageSource = effect.SourceCharacter;
+
+        Activate(null, true, false);
+    }
+
+    private void OnAbilityAnimationComplete( BattleAbility ability )
+    {
+        // The conversion waits for animation complete, so it never runs unless Activate reached
+        // ExecuteLogic.
+        if( !happened )
+        {
+            return;
+        }
+        happened = false;
+
+        if ( damageSource == null )
+        {
+            return;
+        }
+
+        // Attackers without burn are skipped, so no bleed is added.
+        if( !damageSource.HasStatusEffect( EffectTypes.Burn ) )
+        {
+            return;
+        }
+
+        // This will fire after the AbilityEnd event in which Bleed checks if targets have any burn remaining
+        damageSource.ApplyEffect( this, EffectTypes.Bleed, 5091, 2, Potency, true, true, true, string.Empty, string.Empty );
+        // Burn is removed after bleed is applied.
+        damageSource.RemoveAllEffectsByType( EffectTypes.Burn );
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Data;
+
+/// <summary>
+/// A preset ApplyEffect that has no overrides.
+/// </summary>
+public class BattleAbilityEffect_Disorient : BattleAbilityEffect_ApplyEffect
+{
+    public BattleAbilityEffect_Disorient()
+    {
+    }
+}

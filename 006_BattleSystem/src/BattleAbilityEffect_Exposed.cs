@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Applies the Exposed effect through the base apply-effect behaviour.
+/// </summary>
+public class BattleAbilityEffect_Exposed : BattleAbilityEffect_ApplyEffect
+{
+    public BattleAbilityEffect_Exposed()
+    {
+    }
+}

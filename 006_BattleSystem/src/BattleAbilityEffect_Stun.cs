@@ -1,0 +1,11 @@
+using TorlaNex.MightAndMayhem.Client.Managers;
+using TorlaNex.MightAndMayhem.Client.Models;
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to its base class; behaviour comes entirely from the shared apply-effect logic.
+/// </summary>
+public class BattleAbilityEffect_Stun : BattleAbilityEffect_ApplyEffect
+{
+    public BattleAbilityEffect_Stun() : base() { }
+}

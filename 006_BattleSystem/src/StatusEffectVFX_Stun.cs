@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base bone-attachment behaviour unchanged.
+/// </summary>
+public class StatusEffectVFX_Stun : StatusEffectVFX
+{
+
+}
