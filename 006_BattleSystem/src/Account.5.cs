@@ -2,7 +2,6 @@ using TorlaNex.Authentication.Client.Models;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.Network.Models.Response;
 using TorlaNex.Social.Models;
 using System;
 using System.Collections.Generic;

@@ -77,12 +77,6 @@ public partial class Account
         MANUAL = 2
     }
 
-    public enum MapModes
-    {
-        WORLD,
-        ZONE
-    }
-
     /// <summary>
     /// Mirrors the server-pushed event token count into Tokens; the handler only assigns, so any
     /// listener on Tokens sees each pushed value as is.

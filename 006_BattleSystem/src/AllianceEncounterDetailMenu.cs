@@ -1,12 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TorlaNex.MightAndMayhem.Client.Utils;
-using TorlaNex.Social.Client.Models;
 using System.Collections;
 using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.MightAndMayhem.Client.Models.BattleSystem.Packets;
 using System;
 
 public class AllianceEncounterDetailMenu : UI_Menu

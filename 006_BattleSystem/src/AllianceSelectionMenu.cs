@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Utils;
 using UnityEngine;
 
 public class AllianceSelectionMenu : iManager

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using TorlaNex.AppUtilities.TickTasks;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Operations;
 
 /// <summary>
 /// Modal that shows progress toward a reward crate as medals, requests the reward once 3 wins are

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Quests;
 
 /// <summary>
 /// Modal that reveals a quest reward chest in three taps of state: intro animation, open on tap,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TorlaNex.MightAndMayhem.Client.Quests;
 
 /// <summary>
 /// Popup showing medals for the current daily quest tier; closes itself two seconds after the intro

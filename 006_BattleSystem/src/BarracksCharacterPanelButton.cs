@@ -1,7 +1,5 @@
 using System.Collections;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Models.ApplicationSystem;
-using TorlaNex.MightAndMayhem.Client.Models.AssetModels;
 using UnityEngine;
 
 /// <summary>

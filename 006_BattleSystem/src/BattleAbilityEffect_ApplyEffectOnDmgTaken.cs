@@ -1,13 +1,10 @@
 using System.Timers;
 
 using UnityEngine;
-using HutongGames.PlayMaker;
 using Newtonsoft.Json;
 
 
 using TorlaNex.Network;
-using TorlaNex.Social.Client;
-using TorlaNex.Messaging.Client;
 using TorlaNex.Authentication.Client;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;

@@ -1,14 +1,11 @@
 using System.Timers;
 
 using UnityEngine;
-using HutongGames.PlayMaker;
 using Newtonsoft.Json;
 using Facebook;
 
 
 using TorlaNex.Network;
-using TorlaNex.Social.Client;
-using TorlaNex.Messaging.Client;
 using TorlaNex.Authentication.Client;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;

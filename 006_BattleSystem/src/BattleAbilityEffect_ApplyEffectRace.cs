@@ -3,13 +3,10 @@ using System.Linq;
 using System.Timers;
 
 using UnityEngine;
-using HutongGames.PlayMaker;
 using Newtonsoft.Json;
 
 
 using TorlaNex.Network;
-using TorlaNex.Social.Client;
-using TorlaNex.Messaging.Client;
 using TorlaNex.Authentication.Client;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;

@@ -1,6 +1,5 @@
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Data.Cache;
 
 /// <summary>
 /// Applies its status to the source at round end only if the source did not act during that round.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Logic;
 using UnityEngine;
 
 /// <summary>

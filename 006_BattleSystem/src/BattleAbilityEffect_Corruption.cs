@@ -1,5 +1,4 @@
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Logic;
 using TorlaNex.MightAndMayhem.Client.Models;
 using UnityEngine;
 

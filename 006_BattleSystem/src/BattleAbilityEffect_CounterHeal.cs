@@ -1,6 +1,5 @@
 using System;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Logic;
 using TorlaNex.MightAndMayhem.Client.Models;
 using UnityEngine;
 

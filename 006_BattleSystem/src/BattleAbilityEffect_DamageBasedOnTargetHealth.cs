@@ -1,5 +1,4 @@
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Logic;
 
 /// <summary>
 /// Damage scales with the target's missing health.

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.MightAndMayhem.Client.Utilities;
 
 /// <summary>
 /// Steals one random dispellable buff from an enemy it damaged and grants a copy to its own

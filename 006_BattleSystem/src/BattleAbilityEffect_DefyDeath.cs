@@ -4,7 +4,6 @@ using UnityEngine;
 
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.MightAndMayhem.Client.Utilities;
 
 /// <summary>
 /// Lets its character survive one lethal hit at 1 health, then blocks further damage and clears

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Utilities;
 
 /// <summary>
 /// When its character dies, poisons each hit target once per turn, scaling with the dead

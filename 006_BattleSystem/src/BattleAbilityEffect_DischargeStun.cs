@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Utilities;
 
 /// <summary>
 /// When its character dies, marks targets and stuns them all at turn end rather than at once.

@@ -7,7 +7,6 @@ This Ability Effect adds an Enraged Status Effect when a character is damaged.
 using TorlaNex.MightAndMayhem.Client.Data;
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Data.Cache;
 
 /// <summary>
 /// Applies its status to the source on the first qualifying hit during each ability animation.

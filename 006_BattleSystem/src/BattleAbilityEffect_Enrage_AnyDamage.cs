@@ -1,5 +1,4 @@
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Utilities;
 
 /// <summary>
 /// Each hit on its character, local or remote, applies an Enrage worth a quarter of base Power:

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TorlaNex.MightAndMayhem.Client.Models;
 
 /// <summary>
 /// This effect provides a 100% chance for a character to survive lethal Damage.

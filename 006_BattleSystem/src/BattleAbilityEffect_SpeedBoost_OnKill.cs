@@ -6,9 +6,6 @@ using UnityEngine;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
-using BattleSystem = TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using BattleCharacterModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleCharacterModel;
-using BattleEvents = Client.Models.BattleSystem.BattleEvents;
 
 /// <summary>
 /// Reacts to a kill made by this same ability and caster while the caster is alive. OnVisualImpact

@@ -6,10 +6,7 @@ using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
 
-using AbilityModel = TorlaNex.MightAndMayhem.Client.Models.AbilityModel;
-using BattleSystem = TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using BattleCharacterModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleCharacterModel;
-using BattleEvents = Client.Models.BattleSystem.BattleEvents;
+using BattleTeamModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleTeamModel;
 
 /// <summary>
 /// When the source character itself is defeated, and the player has not forfeited, its team's
@@ -75,7 +72,7 @@ public class BattleAbilityEffect_Splinter : BattleAbilityEffect
 		happened = true;
 
 		// Grab the team model
-		BattleSystem.BattleTeamModel teamModel = BattleSystem.CurrentBattle.BattleData.GetAccountModel(SourceCharacter.TeamId).Team;
+		BattleTeamModel teamModel = BattleSystem.CurrentBattle.BattleData.GetAccountModel(SourceCharacter.TeamId).Team;
 
 		// Debug
 		Debug.Log("Splinter Triggered! Adjusting Max Team Size from [" + teamModel.MaximumActiveCharacters + "] to [" + (teamModel.MaximumActiveCharacters + (int)BaseValue) + "]");

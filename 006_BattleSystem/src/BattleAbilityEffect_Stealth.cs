@@ -1,4 +1,3 @@
-using TorlaNex.MightAndMayhem.Client.Managers;
 using TorlaNex.MightAndMayhem.Client.Models;
 using UnityEngine;
 

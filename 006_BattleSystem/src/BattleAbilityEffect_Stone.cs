@@ -6,11 +6,6 @@ using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 
-using AbilityModel = TorlaNex.MightAndMayhem.Client.Models.AbilityModel;
-using BattleSystem = TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using BattleCharacterModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleCharacterModel;
-using BattleEvents = Client.Models.BattleSystem.BattleEvents;
-
 /// <summary>
 /// Damage to the source character activates this effect when it comes from a non-passive effect of
 /// the other team. ExecuteLogic only sets happened. The Block itself is placed once the next

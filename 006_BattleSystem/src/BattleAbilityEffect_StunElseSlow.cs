@@ -9,8 +9,6 @@ using TorlaNex.MightAndMayhem.Client.Models;
 
 using Random = UnityEngine.Random;
 
-using BattleEvents = Client.Models.BattleSystem.BattleEvents;
-
 /// <summary>
 /// A successful execution queues a stun on the target. A failed execution queues a slow, but only
 /// on a target that is still alive. Both queues are applied and cleared only when this effect's own

@@ -7,11 +7,7 @@ using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
 
-using AbilityModel = TorlaNex.MightAndMayhem.Client.Models.AbilityModel;
-using BattleSystem = TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using BattleCharacterModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleCharacterModel;
 using BattleStatusEffectModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleStatusEffectModel;
-using BattleEvents = Client.Models.BattleSystem.BattleEvents;
 
 /// <summary>
 /// This effect works while the source character is alive and does not itself carry Subversion. It

@@ -5,11 +5,6 @@ using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
 
-using AbilityModel = TorlaNex.MightAndMayhem.Client.Models.AbilityModel;
-using BattleSystem = TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using BattleCharacterModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleCharacterModel;
-using BattleEvents = Client.Models.BattleSystem.BattleEvents;
-
 /// <summary>
 /// On execution, allows one more use of SourceAbility this round. Every condition must hold: the
 /// ability has been used at most once, the battle is still running, AP covers twice the APCost, and

@@ -7,11 +7,6 @@ using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
 
-using AbilityModel = TorlaNex.MightAndMayhem.Client.Models.AbilityModel;
-using BattleSystem = TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using BattleCharacterModel = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleCharacterModel;
-using BattleEvents = Client.Models.BattleSystem.BattleEvents;
-
 /// <summary>
 /// Damage dealt to an enemy by a non-passive effect whose source is this character activates the
 /// transformation on that target. ExecuteLogic queues the target. The next visual impact places

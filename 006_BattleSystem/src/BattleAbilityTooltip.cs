@@ -1,8 +1,6 @@
 using System;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Data.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Models.AssetModels;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
 

@@ -2,14 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TorlaNex.MightAndMayhem.Client.Models.AllianceSystem;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using TorlaNex.MightAndMayhem.Client.Models.BattleProgressSystem;
-using TorlaNex.MightAndMayhem.Client.Models.WorldDialogueSystem;
-using UnityEngine.Events;
 
 //==================================================================================================
 ///	<summary>

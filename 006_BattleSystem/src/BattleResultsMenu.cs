@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TorlaNex.MightAndMayhem.Client.Models.Characters;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
@@ -214,7 +213,7 @@ public class BattleResultsMenu : iManager
 
         // Battle data is looked up by the GUID in the results. If the lookup fails, no sequence
         // starts, and the Continue button never appears.
-        cachedData = TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleSystem.GetBattleData(cachedResults.BattleGuid);
+        cachedData = BattleSystem.GetBattleData(cachedResults.BattleGuid);
         if (cachedData == null)
         {
             return;
@@ -603,7 +602,7 @@ public class BattleResultsMenu : iManager
         {
             if (cachedResults.RewardChest != null)
             {
-                if (cachedResults.RewardChest.ChestType != TorlaNex.MightAndMayhem.Client.Models.ChestTypes.None)
+                if (cachedResults.RewardChest.ChestType != TorlaNex.MightAndMayhem.Client.Data.ChestTypes.None)
                 {
                     sequenceReady = false;
 

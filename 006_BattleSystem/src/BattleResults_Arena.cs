@@ -2,6 +2,7 @@ using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Models;
 using UnityEngine;
 using System.Collections;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
 
 public class BattleResults_Arena : iManager
 {

@@ -1,12 +1,10 @@
-using TorlaNex.MightAndMayhem.Data.Models.Characters;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
 using System.Collections;
-using TorlaNex.MightAndMayhem.Models.EnumTypes;
 using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Models.Networking.ResponseData;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
 
 /// <summary>
 /// Results screen for an elite-tournament battle: an intro with stars, then a tally panel with

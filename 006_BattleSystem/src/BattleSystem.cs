@@ -1,4 +1,3 @@
-using TorlaNex.MightAndMayhem.Client.Interface;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using System;
 using System.Collections.Generic;

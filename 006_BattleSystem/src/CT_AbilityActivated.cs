@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TorlaNex.MightAndMayhem.Ability;
 
 /// <summary>
 /// Starts its cinematic when the Source character activates the ability with AbilityId.

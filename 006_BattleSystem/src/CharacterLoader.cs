@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Models.Objects;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Serializer.Models;
 
 public class CharacterLoader : MonoBehaviour {
     static CharacterLoader instance;

@@ -5,10 +5,7 @@ using System.Linq;
 
 using UnityEngine;
 
-using TorlaNex.MnMSharedModels.Database;
-
 using TorlaNex.AppUtilities;
-using TorlaNex.MightAndMayhem.Client.LogicManagers;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
 

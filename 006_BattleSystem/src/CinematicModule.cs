@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TorlaNex.MightAndMayhem.Ability;
 
 /// <summary>
 /// Base for cinematic steps; a trigger activates every sibling module that shares its ActionId.

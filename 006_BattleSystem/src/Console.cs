@@ -8,9 +8,10 @@ using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client;
 using Facebook.MiniJSON;
-using TorlaNex.AppUtilities.ExtensionMethods;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using System.Threading;
 using TorlaNex.Authentication.Client.Models;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
 
 /// <summary>
 /// Developer console that maps lowercase command names to handlers. It is created lazily through

@@ -5,11 +5,9 @@ using System.IO;
 using System.IO.Compression;
 using UnityEngine;
 using ProtoBuf;
-using Mightandmayhem;
 using TorlaNex.AppUtilities;
 using TorlaNex.Authentication.Client.Models;
 using TorlaNex.Authentication.Client;
-using TorlaNex.MightAndMayhem.Client.ContentConfiguration;
 using TorlaNex.Network.Models;
 using TorlaNex.MightAndMayhem.Client;
 

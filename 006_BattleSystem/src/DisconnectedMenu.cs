@@ -1,12 +1,7 @@
 using UnityEngine;
 
 using TorlaNex.AppUtilities;
-using TorlaNex.AppUtilities.Network.Models;
-using TorlaNex.MightAndMayhem.Common.Documents.Templates;
-using TorlaNex.MightAndMayhem.Common.Economy;
 
-using BM = MightAndMayhem.Client.BattleModels;
-using CM = MightAndMayhem.Client.CoreModels;
 using PV = UnityEngine.PlayerPrefs;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TorlaNex.MightAndMayhem.Client.Models.Characters;
 
 public class DragonController : MonoBehaviour {
 

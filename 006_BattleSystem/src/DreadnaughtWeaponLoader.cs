@@ -1,6 +1,5 @@
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.MightAndMayhem.Client.Models.Characters;
 
 public class DreadnaughtWeaponLoader : CharacterEffectLoader
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Common;
-using TorlaNex.Utilities.Extensions;
 
 /// <summary>
 /// Runs in edit mode too, so padding updates while editing the layout.

@@ -1,5 +1,4 @@
 using System;
-using TorlaNex.MightAndMayhem.Models.EnumTypes;
 using TorlaNex.MightAndMayhem.Client.Data;
 
 #region __LIST_EXTENSIONS__

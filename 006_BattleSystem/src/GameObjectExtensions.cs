@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml.Schema;
-using MightAndMayhem;
 using System.Xml.Serialization;
 
 public static class GameObjectExtensions {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 using TorlaNex.AppUtilities;
-using CM = MightAndMayhem.Client.CoreModels;
 
 /// <summary>
 /// Help overlay whose hint panels mirror the parts of BarracksMenu that are on screen when it

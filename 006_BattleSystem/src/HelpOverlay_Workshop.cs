@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TorlaNex.AppUtilities;
-using CM = MightAndMayhem.Client.CoreModels;
 
 /// <summary>
 /// Same pattern as the barracks overlay, applied to WorkshopMenu's selection and crate panels.

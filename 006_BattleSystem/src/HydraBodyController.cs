@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.MightAndMayhem.Client.Models.Characters;
 
 public class HydraBodyController : MonoBehaviour {
 

@@ -3,8 +3,6 @@ using UnityEngine;
 using TorlaNex.AppUtilities;
 using TorlaNex.Authentication.Client.Models;
 
-using BM = MightAndMayhem.Client.BattleModels;
-using CM = MightAndMayhem.Client.CoreModels;
 using PV = UnityEngine.PlayerPrefs;
 
 /// <summary>

@@ -5,7 +5,6 @@ using ICSharpCode.SharpZipLib.Zip;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 
 using Facebook;
@@ -15,8 +14,6 @@ using TorlaNex.AppUtilities;
 using TorlaNex.Authentication.Client.Models;
 using TorlaNex.Social.Models;
 
-using BM = MightAndMayhem.Client.BattleModels;
-using CM = MightAndMayhem.Client.CoreModels;
 using PV = UnityEngine.PlayerPrefs;
 
 /// <summary>

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Models.Shop;
-using TorlaNex.MightAndMayhem.Client.Models.Inventory;
 
 public class ModalBundleOffer : iManager {
 	

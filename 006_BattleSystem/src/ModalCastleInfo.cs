@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Models.Inventory;
-using TorlaNex.MightAndMayhem.Client.Models.Shop;
 
 public class ModalCastleInfo : iManager {
 	

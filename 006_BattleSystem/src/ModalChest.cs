@@ -4,6 +4,7 @@ using System.Text;
 using System.Collections;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
 
 /// <summary>
 /// Full-screen sequence that drops a chest, waits for a tap, opens it and then shows each non-zero

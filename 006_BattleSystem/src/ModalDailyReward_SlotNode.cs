@@ -3,7 +3,6 @@ using System.Collections;
 
 using UnityEngine.UI;
 
-using MightAndMayhem;
 using TorlaNex.MightAndMayhem.Client.Data;
 
 /// <summary>

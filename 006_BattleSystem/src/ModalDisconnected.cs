@@ -1,10 +1,7 @@
 using System;
-using TorlaNex.MightAndMayhem.Client.Models.Crafting;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Models.AccountSystem;
-using TorlaNex.MightAndMayhem.Client.Models.Social;
 using TorlaNex.Social.Models;
 
 /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine;
 
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Models.AccountSystem;
 
 /// <summary>
 /// Tournament summary showing the rank for the current victory count and its crate rewards;

@@ -2,12 +2,9 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using TorlaNex.MightAndMayhem.Client.Models.Crafting;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Models.AccountSystem;
-using TorlaNex.MightAndMayhem.Client.Models.Social;
 using TorlaNex.Social.Models;
 
 

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 
-using AppUtilities;
-
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
 using UnityEngine;
-using UnityEngine.Advertisements;
 
 /// <summary>
 /// Offers the cheapest gem pack that covers a shortfall. If no pack covers it, the purchase button

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using UnityEngine.UI;
 
-using MightAndMayhem;
 using TorlaNex.MightAndMayhem.Client.Data;
 
 /// <summary>

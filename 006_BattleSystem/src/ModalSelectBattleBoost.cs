@@ -5,9 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Models.SocialSystem;
-using TorlaNex.MightAndMayhem.Client.Requests.SocialSystem;
-using TorlaNex.MightAndMayhem.Client.Responses.SocialSystem;
 
 
 public class ModalSelectBattleBoost : UI_Menu

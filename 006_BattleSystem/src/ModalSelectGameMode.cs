@@ -4,14 +4,9 @@ using System.Collections.Generic;
 
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.Metrics;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
-using TorlaNex.MightAndMayhem.Client.Models.World;
-using TorlaNex.MightAndMayhem.Client.Networking;
-using TorlaNex.MightAndMayhem.Client.Networking.Models;
-
-using TorlaNex.Authentication.Client.Models;using TorlaNex.MightAndMayhem.Client.Networking.Messages;
+using TorlaNex.Authentication.Client.Models;
 
 /// <summary>
 /// Plays a short dialogue, then lets the player choose campaign or arena; both buttons stay inert

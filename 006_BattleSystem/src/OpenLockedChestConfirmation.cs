@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Data = TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Networking.Requests;
 
 public class OpenLockedChestConfirmation : iManager
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-using TorlaNex.MightAndMayhem.Client.Networking;
 using TorlaNex.MightAndMayhem.Client.Data;
-using MightAndMayhem;
 
 public class OverrideRenderQueue : MonoBehaviour {
 	public float delay = 0f;

@@ -3,8 +3,6 @@ using System.Collections;
 
 using UnityEngine.UI;
 
-using MightAndMayhem;
-
 /// <summary>
 /// Pops text in, drifts it up 50 units, then pops it out over the given duration. A call made while
 /// it is still running is ignored.

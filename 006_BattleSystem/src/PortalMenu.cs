@@ -1,4 +1,3 @@
-using TorlaNex.MightAndMayhem.Data.Models.Enums;
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Data = TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Networking.Requests;
 
 public class PurchaseBundleConfirmation : iManager
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 
 using Data = TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Networking.Requests;
 
 public class PurchaseGemsModal : iManager
 {

@@ -4,11 +4,9 @@ using UnityEngine;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.Networking;
 using TorlaNex.Network.Models;
 using TorlaNex.Social.Models;
 using TorlaNex.Authentication.Client.Models;
-using TorlaNex.StorageModels;
 
 /// <summary>
 /// Lists heroes the player can still hire, cheapest starting level first, and rebuilds itself after

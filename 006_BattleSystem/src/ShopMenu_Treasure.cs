@@ -5,11 +5,9 @@ using System.Collections;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.Networking;
 using TorlaNex.Network.Models;
 using TorlaNex.Social.Models;
 using TorlaNex.Authentication.Client.Models;
-using TorlaNex.StorageModels;
 
 /// <summary>
 /// Sells shop products plus two gold packs whose size depends on the player's gold storage.

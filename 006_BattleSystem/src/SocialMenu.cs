@@ -6,11 +6,9 @@ using System.Collections;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.Networking;
 using TorlaNex.Network.Models;
 using TorlaNex.Social.Models;
 using TorlaNex.Authentication.Client.Models;
-using TorlaNex.StorageModels;
 
 /// <summary>
 /// Friends list with tabs for friends, pending requests and ignored players, plus friend code and

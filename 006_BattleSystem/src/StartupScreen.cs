@@ -5,11 +5,9 @@ using UnityEngine;
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.Networking;
 using TorlaNex.Network.Models;
 using TorlaNex.Social.Models;
 using TorlaNex.Authentication.Client.Models;
-using TorlaNex.StorageModels;
 
 /// <summary>
 /// Loading screen with a progress bar and tip, which can also switch to age entry or an age

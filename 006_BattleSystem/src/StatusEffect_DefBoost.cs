@@ -1,6 +1,5 @@
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.CommonCode;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Models;
 

@@ -1,7 +1,6 @@
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
-using TorlaNex.MightAndMayhem.Client.CommonCode;
 
 /// <summary>
 /// This effect adds no behaviour beyond the base StatusEffect.

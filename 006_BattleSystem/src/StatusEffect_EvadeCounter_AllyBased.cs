@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.CommonCode;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 public class StatusEffect_EvadeCounter_AllyBased : StatusEffect

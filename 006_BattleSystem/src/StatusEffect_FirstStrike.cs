@@ -1,6 +1,5 @@
 using System;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.CommonCode;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Models;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.CommonCode;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;

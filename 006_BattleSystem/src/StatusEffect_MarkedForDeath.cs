@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
 

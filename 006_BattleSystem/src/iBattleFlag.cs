@@ -4,9 +4,6 @@ using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 
-using CastleContentType = TorlaNex.MightAndMayhem.Client.Models.CastleContentType;
-using GearPart			= TorlaNex.MightAndMayhem.Client.Data.GearPart;
-using GearType			= TorlaNex.MightAndMayhem.Client.Data.GearType;
 using BattleFlag		= TorlaNex.MightAndMayhem.Client.Data.BattleFlag;
 
 public class iBattleFlag : iButton 

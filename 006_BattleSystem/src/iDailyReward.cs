@@ -1,7 +1,6 @@
 using UnityEngine;
 using TorlaNex.MightAndMayhem;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Models;
 using TorlaNex.AppUtilities;
 
 

@@ -1,15 +1,9 @@
 using System.Collections;
 using UnityEngine;
 using TorlaNex.Social.Models;
-using TorlaNex.MightAndMayhem.Common.Attributes;
-using TorlaNex.MightAndMayhem.Common.Utils;
-using TorlaNex.MightAndMayhem.Common.Utils.BinaryHelpers;
 using TorlaNex.MightAndMayhem.Client.Data;
-using TorlaNex.MightAndMayhem.Client.State;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.MightAndMayhem.Serialization;
-using MnMSerializer;
 
 public class iLabel : MonoBehaviour 
 {

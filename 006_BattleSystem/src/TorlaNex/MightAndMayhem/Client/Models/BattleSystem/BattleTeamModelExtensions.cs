@@ -3,11 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using TorlaNex.MightAndMayhem.Client.BattleSystems;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.MightAndMayhem.Authentication.Models;
-using TorlaNex.MightAndMayhem.Authentication.Models.Team;
-using TorlaNex.MightAndMayhem.Client.Models.Team;
 
 namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem {
     /// <summary>
