@@ -1,0 +1,151 @@
+// Stand-in for the Unity engine: Object, the base of every engine object (names, ids, destroy, instantiate, find).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	[Flags]
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+	public class Object
+	{
+		static int s_nextId;
+		int m_id = System.Threading.Interlocked.Increment(ref s_nextId);
+		string m_name = "";
+		internal bool m_destroyed;
+		internal bool m_dying;
+
+		public string name { get { return GetName(); } set { SetName(value); } }
+		internal virtual string GetName() { return m_name; }
+		internal virtual void SetName(string value) { m_name = value; }
+
+		public HideFlags hideFlags { get; set; }
+
+		public int GetInstanceID() { return m_id; }
+
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+		public override int GetHashCode() { return m_id; }
+		public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
+
+		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
+
+		public static implicit operator bool(Object exists) { return !IsNull(exists); }
+		public static bool operator ==(Object x, Object y)
+		{
+			bool xn = IsNull(x), yn = IsNull(y);
+			return xn || yn ? xn && yn : ReferenceEquals(x, y);
+		}
+		public static bool operator !=(Object x, Object y) { return !(x == y); }
+
+		#region Destroy
+
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t)
+		{
+			if (IsNull(obj)) return;
+			Engine.ScheduleDestroy(obj, t);
+		}
+
+		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if (IsNull(obj)) return;
+			obj.DestroyNow();
+		}
+
+		/// <summary>What destroying this object means; GameObject and Component go further.</summary>
+		internal virtual void DestroyNow() { m_destroyed = true; }
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if ((object)go != null) go.transform.root.gameObject.m_dontDestroyOnLoad = true;
+		}
+
+		#endregion
+
+		#region Instantiate
+
+		public static Object Instantiate(Object original)
+		{
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject go = original as GameObject ?? (original as Component)?.gameObject;
+			if ((object)go == null)
+			{
+				Object copy = (Object)original.MemberwiseClone();
+				copy.ResetIdentity();
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+			GameObject clone = go.CloneHierarchy(map);
+			clone.name = go.name + "(Clone)";
+			clone.ActivateTree();
+			return original is GameObject ? clone : map[original];
+		}
+
+		void ResetIdentity() { m_id = System.Threading.Interlocked.Increment(ref s_nextId); m_destroyed = false; }
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			return Instantiate(original, position, rotation, null);
+		}
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+		{
+			Object copy = Instantiate(original);
+			Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
+			if ((object)t != null)
+			{
+				if ((object)parent != null) t.SetParent(parent, false);
+				t.position = position;
+				t.rotation = rotation;
+			}
+			return copy;
+		}
+
+		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+		{
+			Object copy = Instantiate(original);
+			Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
+			if ((object)t != null && (object)parent != null) t.SetParent(parent, instantiateInWorldSpace);
+			return copy;
+		}
+
+		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+
+		#endregion
+
+		#region Find
+
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var found = new List<Object>();
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				if (type.IsInstanceOfType(go)) found.Add(go);
+				foreach (Component c in go.m_components)
+					if (type.IsInstanceOfType(c) && !c.m_destroyed) found.Add(c);
+			}
+			Array result = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
+			return (Object[])result;
+		}
+
+		public static Object FindObjectOfType(Type type)
+		{
+			Object[] all = FindObjectsOfType(type);
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+		#endregion
+	}
+}
