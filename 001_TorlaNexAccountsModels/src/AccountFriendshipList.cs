@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ProtoBuf;
+using TorlaNex.Social.Models;
 
 namespace TorlaNex.Accounts.Models
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ProtoBuf;
+using TorlaNex.Social.Models;
 
 namespace TorlaNex.Accounts.Models
 {

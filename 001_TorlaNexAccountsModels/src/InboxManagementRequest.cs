@@ -2,6 +2,7 @@ namespace TorlaNex.Accounts.Models
 {
     using System;
     using ProtoBuf;
+    using TorlaNex.Social.Models;
 
     [ProtoContract]
     public class InboxManagementRequest

@@ -3,6 +3,7 @@ namespace TorlaNex.Accounts.Models
     using System;
     using System.Collections.Generic;
     using ProtoBuf;
+    using TorlaNex.Social.Models;
 
     [ProtoContract]
     public class InboxManagementResponse

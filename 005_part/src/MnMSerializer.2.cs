@@ -7,6 +7,7 @@ using TorlaNex.Authentication.Client.Models;
 using TorlaNex.Social.Models;
 using TorlaNex.Network.Models;
 using ProtoBuf.Meta;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 using System;
 using System.Collections.Generic;
@@ -272,6 +273,10 @@ public sealed partial class MnMSerializer : ProtoBuf.Meta.TypeModel
             { typeof (NetworkAddress), 246 },
             { typeof (AccountServerResponseCode), 247 },
             { typeof (MessageTypes), 248 },
+            { typeof (UseBattleAbilityModel), 249 },
+            { typeof (SandboxBattleRequestModel), 250 },
+            { typeof (RemoteDamageInfoModel), 251 },
+            { typeof (RemoteHordeCharacterDefeatedModel), 252 },
         };
     }
 }

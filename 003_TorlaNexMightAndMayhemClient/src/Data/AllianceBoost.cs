@@ -1,6 +1,5 @@
 using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Utility.IO;
 using TorlaNex.Network.Models;
 using ProtoBuf;
 

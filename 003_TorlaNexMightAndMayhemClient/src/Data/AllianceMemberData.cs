@@ -1,5 +1,4 @@
 using ProtoBuf;
-using TorlaNex.MightAndMayhem.Client.Utility.IO;
 
 namespace TorlaNex.MightAndMayhem.Client.Data
 {

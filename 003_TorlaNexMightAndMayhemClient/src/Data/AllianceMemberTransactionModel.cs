@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using TorlaNex.MightAndMayhem.Client.Utility.IO;
 using TorlaNex.MightAndMayhem.Client.Models;
 
 namespace TorlaNex.MightAndMayhem.Client.Data

@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using TorlaNex.MightAndMayhem.Client.Utility.IO;
 
 namespace TorlaNex.MightAndMayhem.Client.Data
 {

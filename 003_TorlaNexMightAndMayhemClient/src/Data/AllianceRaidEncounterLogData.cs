@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
-using TorlaNex.MightAndMayhem.Client.Utility.IO;
 
 namespace TorlaNex.MightAndMayhem.Client.Data
 {

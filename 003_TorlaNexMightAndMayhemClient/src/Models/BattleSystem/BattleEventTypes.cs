@@ -1,4 +1,3 @@
-using TorlaNex.MightAndMayhem.Client.Models.PartySystem;
 using ProtoBuf;
 using System.ComponentModel;
 namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem

@@ -1,10 +1,6 @@
-using TorlaNex.MightAndMayhem.Client.Models.Attributes;
-using TorlaNex.MightAndMayhem.Client.Models.PartySystem;
-using TorlaNex.MightAndMayhem.Client.Models.ZoneSystem;
 using ProtoBuf;
 using System.ComponentModel;
 using System.Linq;
-using TorlaNex.MightAndMayhem.Client.Models.ItemSystem;
 namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
 {
     public enum BattleTypes
