@@ -441,7 +441,7 @@ public class BattleResults_Arena : iManager
 
     public override void ButtonPressed(iButton button)
     {        
-        if (button._CLASS == UI_CLASS.BUTTON)
+        if (button._CLASS == iManager.iCLASS.iButton)
         {
             switch (button._TYPE)
             {

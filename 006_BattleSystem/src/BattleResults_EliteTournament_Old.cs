@@ -433,7 +433,7 @@ public class BattleResults_EliteTournament_Old : iManager
 	{
 		switch(button._CLASS)
 		{
-			case Class.BUTTON: 
+			case iCLASS.iButton: 
 			switch(button._TYPE)
 			{
 				case "continue":

@@ -87,7 +87,7 @@ public class ShopMenu_Characters : iManager {
 
 	public override void ButtonPressed(iButton button)
 	{
-		if (button._CLASS == iButtonType.Button) {
+		if (button._CLASS == iManager.iCLASS.iButton) {
 			switch (button._TYPE) {
 				case "characterNode": ModalHireCharacter.Show(button._ID, OnCharacterPurchased); break;
 				case "backButton": ShopMenu.Show(); break;

@@ -371,7 +371,7 @@ public class TutorialUI : iManager {
             return;
         }
 
-        if (s.CalledOnComplete != SendMessageType.NONE) {
+        if (s.CalledOnComplete != TutorialCompleteFunction.NONE) {
             // The enum value's name is used as the method name; DontRequireReceiver means a
             // missing handler is silently ignored.
             TutorialManager.Instance.gameObject.SendMessage(s.CalledOnComplete.ToString(), SendMessageOptions.DontRequireReceiver);

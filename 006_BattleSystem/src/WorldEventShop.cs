@@ -279,7 +279,7 @@ public class WorldEventShop : iManager
 
         // Only selectable buttons are handled; their _TYPE strings must match the ones set in
         // RebuildShop or on the crate and navigation prefabs.
-        if (button._CLASS == eUI_CLASS.SELECTABLE)
+        if (button._CLASS == iManager.iCLASS.iSelectableButton)
         {
             switch (button._TYPE)
             {
