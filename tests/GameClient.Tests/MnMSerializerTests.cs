@@ -79,6 +79,9 @@ public class MnMSerializerTests
             }
         }
         Assert.Equal(3, RoundTrip(new UseBattleAbilityModel { SourceID = 1, AbilityID = 2, TargetID = 3 }).TargetID);
+        Assert.Equal(42, RoundTrip(42));
+        Assert.Equal("text", RoundTrip("text"));
+        Assert.Equal("hi", RoundTrip(new List<ChatMessage> { new ChatMessage { Message = "hi" } })[0].Message);
         Assert.Throws<InvalidOperationException>(() => new MnMSerializer().Serialize(new MemoryStream(), new MnMSerializerTests()));
     }
 

@@ -35,5 +35,13 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
 
         [ProtoMember(9)]
         public BattleAccountModel Player2 { get; set; }
+
+        /// <summary>
+        /// AP is capped at 10 unless a limit is set.
+        /// </summary>
+        public SandboxBattleRequestModel()
+        {
+            APLimit = 10;
+        }
     }
 }
