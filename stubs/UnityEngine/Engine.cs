@@ -19,8 +19,6 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, string), MethodInfo> s_messages = new Dictionary<(Type, string), MethodInfo>();
 		static float s_lastFrame = -1f, s_fixedAccumulator;
 		static bool s_quitRequested, s_quitSent;
-		internal static string s_pendingScene;
-		internal static bool s_pendingSceneAdditive;
 
 		class Invocation { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
 
@@ -54,7 +52,7 @@ namespace UnityEngine
 			RunScripts("LateUpdate");
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			RunDestroys();
-			if (s_pendingScene != null) LoadPendingScene();
+			SceneManagement.SceneManager.LoadPending();
 			Input.EndFrame();
 			s_behaviours.RemoveAll(mb => mb.m_destroyed);
 			if (s_quitRequested && !s_quitSent)
@@ -105,17 +103,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void LoadPendingScene()
-		{
-			string name = s_pendingScene;
-			s_pendingScene = null;
-			if (!s_pendingSceneAdditive)
-				foreach (GameObject go in s_objects.ToArray())
-					if ((object)go.transform.parent == null && !go.m_dontDestroyOnLoad && !go.m_destroyed) go.DestroyNow();
-			new GameObject(name);
-			Time.timeSinceLevelLoad = 0f;
-		}
-
 		#endregion
 
 		#region Scripts
@@ -135,22 +122,22 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a script method; an exception it throws is logged, as the engine does.</summary>
-		internal static object Call(MonoBehaviour mb, MethodInfo m, object value)
+		internal static object Call(Object target, MethodInfo m, object value)
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = null;
 			if (ps.Length == 1)
 				args = new[] { value == null && ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : value };
-			try { return m.Invoke(mb, args); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException, mb); }
-			catch (ArgumentException e) { Debug.LogException(e, mb); }
+			try { return m.Invoke(target, args); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException, target); }
+			catch (ArgumentException e) { Debug.LogException(e, target); }
 			return null;
 		}
 
-		internal static object CallMessage(MonoBehaviour mb, string name)
+		internal static object CallMessage(Object target, string name)
 		{
-			MethodInfo m = FindMessage(mb.GetType(), name);
-			return m == null ? null : Call(mb, m, null);
+			MethodInfo m = FindMessage(target.GetType(), name);
+			return m == null ? null : Call(target, m, null);
 		}
 
 		static bool IsLive(MonoBehaviour mb)
