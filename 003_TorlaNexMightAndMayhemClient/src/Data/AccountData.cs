@@ -249,6 +249,66 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		[ProtoMember(94)]
 		public List<VerifiedPurchaseOrder> VerifiedPurchaseOrders { get; set; }
 
+		[ProtoMember(95)]
+		public bool CastleUpgrading { get; set; }
+
+		[ProtoMember(96)]
+		public DateTime CastleCompletionTime { get; set; }
+
+		[ProtoMember(97)]
+		public Models.WorldEventWaveStates WorldEventWaveState { get; set; }
+
+		[ProtoMember(98)]
+		public DateTime WorldEventWaveStart { get; set; }
+
+		/// <summary>
+		/// Knockout multiplier of the current wave; 1 or less means no bonus.
+		/// </summary>
+		[ProtoMember(99)]
+		public int WorldEventWaveBonus { get; set; }
+
+		[ProtoMember(100)]
+		public TimeSpan WorldEventWaveDuration { get; set; }
+
+		/// <summary>
+		/// Pause after a wave ends before the next one can start.
+		/// </summary>
+		[ProtoMember(101)]
+		public TimeSpan WorldEventWaveDowntime { get; set; }
+
+		/// <summary>
+		/// The server's clock when the account was sent (the same value as CurrentServerTime).
+		/// </summary>
+		[ProtoIgnore]
+		public DateTime AccountTimestamp {
+			get { return CurrentServerTime; }
+			set { CurrentServerTime = value; }
+		}
+
+		/// <summary>
+		/// Owned characters keyed by character id, kept under tag 11.
+		/// </summary>
+		[ProtoIgnore]
+		public Dictionary<int, CharacterData> _characterData {
+			get { return _characters_Deprecated; }
+			set { _characters_Deprecated = value; }
+		}
+
+		[ProtoIgnore]
+		public Dictionary<int, CharacterData> Characters {
+			get { return _characters_Deprecated; }
+			set { _characters_Deprecated = value; }
+		}
+
+		/// <summary>
+		/// Owned items keyed by item id, kept under tag 23.
+		/// </summary>
+		[ProtoIgnore]
+		public Dictionary<int, ItemData> Items {
+			get { return _items_Deprecated; }
+			set { _items_Deprecated = value; }
+		}
+
 		/// <summary>
 		/// Not serialized, so these values stay with this instance and are not sent with the
 		/// account.
@@ -348,6 +408,40 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 			this.PremiumItemCrates = 0;
 			this.LimitNextCharacterCrateToCastlePool = false;
 			this.VerifiedPurchaseOrders = new List<VerifiedPurchaseOrder>();
+		}
+
+		/// <summary>
+		/// Gems that finish the castle upgrade now: the price of the seconds left, 0 when no
+		/// upgrade is running.
+		/// </summary>
+		[ProtoIgnore]
+		public int FinishCastleUpgradeCost {
+			get {
+				if (!this.CastleUpgrading) return 0;
+				return DataUtils.ConvertTimeToGems(Math.Max(0, (int)(this.CastleCompletionTime - ServerTime.Now).TotalSeconds));
+			}
+		}
+
+		[ProtoIgnore]
+		public TimeSpan WorldEventWaveTimeRemaining {
+			get {
+				return TimeSpan.FromTicks(Math.Max(0, (this.WorldEventWaveStart + this.WorldEventWaveDuration - ServerTime.Now).Ticks));
+			}
+		}
+
+		[ProtoIgnore]
+		public TimeSpan WorldEventWaveDowntimeRemaining {
+			get {
+				return TimeSpan.FromTicks(Math.Max(0, (this.WorldEventWaveStart + this.WorldEventWaveDuration + this.WorldEventWaveDowntime - ServerTime.Now).Ticks));
+			}
+		}
+
+		/// <summary>
+		/// Gems that skip the rest of the downtime between waves.
+		/// </summary>
+		[ProtoIgnore]
+		public int ContinueWorldEventWaveCost {
+			get { return DataUtils.ConvertTimeToGems((int)this.WorldEventWaveDowntimeRemaining.TotalSeconds); }
 		}
 
 		[ProtoIgnore]

@@ -47,6 +47,30 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         public bool IsAvailableInCrates { get; set; }
         [ProtoMember(21)]
         public int Rarity { get; set; }
+        [ProtoMember(22)]
+        public int PurchaseCost { get; set; }
+        [ProtoMember(23)]
+        public CurrencyTypes PurchaseCurrencyType { get; set; }
+        /// <summary>
+        /// Gems that unlock the character before the castle reaches its StartingLevel.
+        /// </summary>
+        [ProtoMember(24)]
+        public int EarlyPurchaseCost { get; set; }
+        /// <summary>
+        /// Sale price of a special offer, paid in PurchaseCurrencyType.
+        /// </summary>
+        [ProtoMember(25)]
+        public int SpecialPurchaseCost { get; set; }
+
+        /// <summary>
+        /// The asset bundle of the character's models: the same id as AssetId.
+        /// </summary>
+        [ProtoIgnore]
+        public int AssetBundleID
+        {
+            get { return AssetId; }
+            set { AssetId = value; }
+        }
 
         /// <summary>
         /// These lookups return null or 0 for an evolution with no entry instead of throwing.

@@ -146,6 +146,27 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         
         [ProtoMember(25)]
         public int EvolutionBonus { get; set; }
+
+        /// <summary>
+        /// The game's screens name the id CharacterID; it is the same value as CharacterId.
+        /// </summary>
+        [ProtoIgnore]
+        public int CharacterID
+        {
+            get { return CharacterId; }
+            set { CharacterId = value; }
+        }
+
+        /// <summary>
+        /// Item ids in slot order (-1 for an empty slot), as the game's screens read and write
+        /// them; kept in the list under tag 16.
+        /// </summary>
+        [ProtoIgnore]
+        public List<int> EquippedItems
+        {
+            get { return _equippedItems_Deprecated; }
+            set { _equippedItems_Deprecated = value; }
+        }
 		
         /// <summary>
         /// An equipped item with ItemId 230 cancels the defeat entirely. Otherwise CompletionTime

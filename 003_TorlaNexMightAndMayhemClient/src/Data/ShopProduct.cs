@@ -54,5 +54,21 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         public string LocalizedPrice_Sale { get; set; }
         [ProtoMember(23)]
         public int Duration { get; set; }
+
+        /// <summary>
+        /// The shop's screens name the sale IsOnSpecial and its price SpecialPrice.
+        /// </summary>
+        [ProtoIgnore]
+        public bool IsOnSpecial
+        {
+            get { return IsOnSale; }
+            set { IsOnSale = value; }
+        }
+        [ProtoIgnore]
+        public float SpecialPrice
+        {
+            get { return Price_Sale; }
+            set { Price_Sale = value; }
+        }
     }
 }
