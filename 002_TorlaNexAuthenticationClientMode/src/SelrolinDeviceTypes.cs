@@ -8,6 +8,7 @@ namespace TorlaNex.Authentication.Client.Models
         Apple = 1,
         Android = 3,
         Windows = 4,
-        WebPlayer = 7
+        WebPlayer = 7,
+        UnityTablet = 8
     }
 }

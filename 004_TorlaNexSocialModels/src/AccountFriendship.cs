@@ -49,6 +49,26 @@ namespace TorlaNex.Social.Models
         Ignored = 2,
         Pending = 3,
         PendingSource = 4,
-        SocialFriend = 5
+        SocialFriend = 5,
+        AutoFriend = 6,
+        Requested = 7,
+        Ignoring = 8,
+        IgnoreMute = 9,
+        PendingIncoming = 10,
+        PendingOutgoing = 11,
+        IgnoreUnmuted = 12,
+        FriendRequest = 13,
+        FriendRequestSent = 14,
+        RequestReceived = 15,
+        RequestSent = 16,
+        ModFriend = 17,
+        Online = 18,
+        Offline = 19,
+        Supporter = 20,
+        Accepted = 21,
+        Favorite = 22,
+        Rejected = 23,
+        Blocked = 24,
+        Friends = Friend
     }
 }

@@ -13,6 +13,8 @@ namespace TorlaNex.Social.Models
         GM_MESSAGE = 6,
         CHAT_MESSAGE = 7,
         PRIVATE_MESSAGE = 8,
-        SYSTEM_MESSAGE = 9
+        SYSTEM_MESSAGE = 9,
+        PrivateMessage = PRIVATE_MESSAGE,
+        Private = PRIVATE_MESSAGE
     }
 }

@@ -67,14 +67,19 @@ public partial class Account
         DragonEvent_2_FirstWaveStart = 11002,
         DragonEvent_3_BattleStartRandom = 11003,
         DragonEvent_4_PlayerDefeatRandom = 11004,
-        DragonEvent_5_PlayerVictoryRandom = 11005
+        DragonEvent_5_PlayerVictoryRandom = 11005,
+        WatchtowerTutorials_Mission1 = 12001,
+        WatchtowerTutorials_Mission2 = 12002,
+        WatchtowerTutorials_Mission3 = 12003,
+        WatchtowerTutorials_Mission4 = 12004
     }
 
     public enum FriendRequestTypes
     {
         NONE = 0,
         CONTEXTUAL = 1,
-        MANUAL = 2
+        MANUAL = 2,
+        None = NONE
     }
 
     /// <summary>

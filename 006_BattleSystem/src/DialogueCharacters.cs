@@ -6,5 +6,8 @@ using UnityEngine;
 public enum DialogueCharacters
 {
     QuestBot, Lord_Bot, Big_Chief, Urmuk, Faceless_Knight, Banditron, King_Dragon, Lorcan, Realmcrush, 
-    SOLO, Infernus, Corrodus, DragonoTron, DragonoTronX, Fat_Rat
+    SOLO, Infernus, Corrodus, DragonoTron, DragonoTronX, Fat_Rat,
+    Sorcerer,
+    Bandit_Girl,
+    Knight_Errant
 }

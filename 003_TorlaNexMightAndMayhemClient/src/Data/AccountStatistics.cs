@@ -114,6 +114,38 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         /// <summary>
         /// The account's current max trophies
         /// </summary>
-        MaxTrophies = 21
+        MaxTrophies = 21,
+        /// <summary>
+        /// The total number of upgrade parts this account has found.
+        /// </summary>
+        UpgradePartsFound = 22,
+        /// <summary>
+        /// Another name for TotalPvpWins.
+        /// </summary>
+        PvpVictories = TotalPvpWins,
+        /// <summary>
+        /// Another name for TotalPvpBattles.
+        /// </summary>
+        PvpBattles = TotalPvpBattles,
+        /// <summary>
+        /// Another name for TotalPvpKnockouts.
+        /// </summary>
+        PvpKnockouts = TotalPvpKnockouts,
+        /// <summary>
+        /// Another name for TotalPvpTroopsLost.
+        /// </summary>
+        PvpTroopsLost = TotalPvpTroopsLost,
+        /// <summary>
+        /// Another name for TotalPveKnockouts.
+        /// </summary>
+        OtherKnockouts = TotalPveKnockouts,
+        /// <summary>
+        /// Another name for TotalPveTroopsLost.
+        /// </summary>
+        PveTroopsLost = TotalPveTroopsLost,
+        /// <summary>
+        /// Another name for MaxTrophies.
+        /// </summary>
+        HigestTrophyCount = MaxTrophies
     }
 }

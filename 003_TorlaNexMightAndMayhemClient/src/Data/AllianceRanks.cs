@@ -7,6 +7,8 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 	{
 		Member,
 		Captain,
-		Leader
+		Leader,
+		Officer,
+		MEMBER = Member
 	}
 }

@@ -15,6 +15,26 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         CRATE,
         PREMIUM_CRATE,
         GIFT_CHEST,
-        EVENT_CHEST
+        EVENT_CHEST,
+        RareChest,
+        StandardGear,
+        PremiumGear,
+        Silver,
+        Jackpot,
+        None = EMPTY,
+        INVALID = EMPTY,
+        Medium = NORMAL,
+        MediumChest = NORMAL,
+        Locked = LOCKED,
+        LockedChest = LOCKED,
+        Boss = BOSS,
+        BossChest = BOSS,
+        Large = LARGE,
+        LargeChest = LARGE,
+        Small = SMALL,
+        SmallChest = SMALL,
+        Crate = CRATE,
+        Gift = GIFT_CHEST,
+        Premium = PREMIUM_CRATE
 	}
 }

@@ -54,6 +54,21 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		/// AllianceSelect group 7 starts at 1793.
 		/// </summary>
 		AllianceSelect_FirstTime = 1793,
-		AllianceSelect_AllianceCreated = 1794
+		AllianceSelect_AllianceCreated = 1794,
+		/// <summary>
+		/// Group 8 starts at 2049.
+		/// </summary>
+		FIRST_BOSS_SPAWN = 2049,
+		FIRST_HORDE = 2050,
+		AllianceRaidBoss_1 = 2051,
+		AllianceRaidHorde_1 = 2052,
+		Campaign = 2053,
+		WorldEvents = 2054,
+		Tournament = 2055,
+		AllianceRaids = 2056,
+		Arena = 2057,
+		Tutorial_SpeedUp_3_SkullIcon = 2058,
+		CHOOSE_BATTLE_ROLE = 2059,
+		Z1_Watchtower_3v3 = 2060
 	}
 }

@@ -9,6 +9,7 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		HORIZONTAL,
 		FREE,
 		LOCKED,
-		DISABLED
+		DISABLED,
+		AFO
 	}
 }

@@ -11,6 +11,12 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		Failed,
 		Verified,
 		Closed,
-		Invalid
+		Invalid,
+		Submitted,
+		VerifiedAndConsumed,
+		Fulfilled,
+		DeliveryDelayed,
+		Validated,
+		FULFILLED = Fulfilled
 	}
 }

@@ -49,6 +49,30 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		/// <summary>
 		/// Last value, 33. New sale kinds go after it.
 		/// </summary>
-		FIGHTER_CRATE
+		FIGHTER_CRATE,
+		AllianceBoostPurchase,
+		AllianceCreation,
+		RaidCooldown,
+		ShopBattleFlag_Gems,
+		ShopBattleFlag_RanchStock,
+		ShopBattleFlag,
+		ConstructionSpeedUp_TrainingTimer,
+		HeroPack,
+		BundlePurchase,
+		GemPack,
+		SALE_BATTLE_BOOST,
+		PLAYER_EVENT,
+		LEVEL_UP_CHARACTER,
+		LEVEL_UP_CHARACTER_FINISH,
+		GemCost_BattleBoostItem,
+		GemCost_BattleBoostItems,
+		GemCost_MultipleBattleBoostItem,
+		GemCost_MultipleBattleBoostItems,
+		KarmaCost_BattleFlagItem,
+		GemCost_BattleFlagItem,
+		GemCost_BattleFlagItems,
+		GemCost_GoldStorageRefill,
+		ShopItemHeart_EventStorePremium,
+		ShopItemHeart_EventStoreStandard
 	}
 }

@@ -12,6 +12,10 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		QA,
 		DeprecatedProduction,
 		Production,
-		Steam
+		Steam,
+		Release,
+		Live,
+		LiveServer = Live,
+		LocalDev = Local
 	}
 }

@@ -27,6 +27,24 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		EventItem3,
 		EventItem4,
 		EventItem5,
-		EventItem6
+		EventItem6,
+		Chest100,
+		ChestRarity_Key,
+		ChestRarity_Quartz,
+		ChestRarity_Topaz,
+		ChestRarity_Garnet,
+		ChestRarity_Amethyst,
+		ChestRarity_Diamond,
+		MightyPoints,
+		GoldSimoleon,
+		Trophy,
+		BossSimoleon,
+		SapphireSimoleon,
+		DiamondSimoleon,
+		SilverSimoleon,
+		Coins,
+		Item,
+		Crate,
+		Resource
 	}
 }

@@ -6,6 +6,27 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 	public enum AbilityTypes
 	{
 		Active = 1,
-		Passive
+		Passive,
+		Invalid,
+		FighterAbility,
+		Reactive,
+		Dot,
+		CounterAttack,
+		Skill,
+		Self,
+		Headquarters,
+		Item,
+		BLESSING,
+		Attton,
+		DefaultAttack,
+		Boost,
+		PluginHeroAbility,
+		Super,
+		Generated,
+		CHANNEL,
+		CurPlayerAction,
+		Melee,
+		ACTIVE = Active,
+		ActiveAbility = Active
 	}
 }

@@ -10,6 +10,10 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 		RAF_Castle5,
 		RAF_Castle7,
 		RAF_Castle9,
-		ArenaSeasonReward
+		ArenaSeasonReward,
+		HasBarney,
+		LinkedGoogle,
+		LinkedFacebook,
+		LinkedAmazon
 	}
 }

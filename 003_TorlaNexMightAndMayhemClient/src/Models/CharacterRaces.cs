@@ -14,6 +14,16 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 		Magical,
 		Undefined2,
 		Undefined3,
-		Undefined4
+		Undefined4,
+		Machine,
+		Infernal,
+		Construct,
+		Dwarf,
+		Toad,
+		Elf,
+		Lifeborn,
+		MONSTER,
+		Insect,
+		Plant
 	}
 }

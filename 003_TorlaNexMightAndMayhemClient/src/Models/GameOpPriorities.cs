@@ -9,6 +9,9 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 		Background,
 		Normal,
 		High,
-		Immediate
+		Immediate,
+		Diagnostic,
+		medium = Normal,
+		low = Background
 	}
 }

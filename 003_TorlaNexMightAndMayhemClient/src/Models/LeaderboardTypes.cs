@@ -11,6 +11,11 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 		Alliance_Now,
 		Alliance_Recent,
 		Alliance_AllTime,
-		Account_Friends
+		Account_Friends,
+		Local_Player,
+		Global_Player,
+		Local_Alliance,
+		Global_Alliance,
+		Trophies
 	}
 }

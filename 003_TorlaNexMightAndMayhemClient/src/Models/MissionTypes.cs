@@ -9,6 +9,10 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 		CAMPAIGN = 1,
 		CAMPAIGN_BOSS,
 		QUESTBOT,
-		CAMPAIGN_MINIBOSS
+		CAMPAIGN_MINIBOSS,
+		AFO,
+		HeroChallenge,
+		Mayhem,
+		Normal
 	}
 }

@@ -6,6 +6,12 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 	public enum StatTypes
 	{
 		Offense,
-		Defense
+		Defense,
+		Health,
+		Physique,
+		Primal,
+		ATK = Offense,
+		DEF = Defense,
+		Attack = Offense
 	}
 }

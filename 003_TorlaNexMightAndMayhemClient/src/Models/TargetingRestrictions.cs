@@ -7,6 +7,16 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 	{
 		None = 1,
 		Active,
-		Dead
+		Dead,
+		CanClickAll,
+		Alive,
+		DeadOrAlive,
+		SELF,
+		OnlyDefeatedCharacters,
+		AllyDead,
+		Both,
+		Enemy,
+		Ally,
+		Select
 	}
 }

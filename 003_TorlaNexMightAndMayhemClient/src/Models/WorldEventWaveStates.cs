@@ -7,6 +7,14 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 	{
 		ReadyToBegin = 1,
 		OnCooldown,
-		Inactive
+		Inactive,
+		Available,
+		None,
+		InWave,
+		FinishedWave,
+		AtStart,
+		Finished,
+		Cooldown = OnCooldown,
+		Ready = ReadyToBegin
 	}
 }

@@ -5,6 +5,13 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
 	    /// <summary>
 	    /// Values are positional: PENDING is 0 and COMPLETED is 5.
 	    /// </summary>
-	    PENDING,ACCEPTED,REJECTED_TARGETDECLINED,REJECTED_TARGETINBATTLE,REJECTED_TARGETOFFLINE,COMPLETED
+	    PENDING,ACCEPTED,REJECTED_TARGETDECLINED,REJECTED_TARGETINBATTLE,REJECTED_TARGETOFFLINE,COMPLETED,
+	    Invitation,
+	    Requested,
+	    Waiting,
+	    Pending = PENDING,
+	    Rejected = REJECTED_TARGETDECLINED,
+	    TargetInBattle = REJECTED_TARGETINBATTLE,
+	    TargetOffline = REJECTED_TARGETOFFLINE
 	}
 }

@@ -10,6 +10,19 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         None,
         [Description("Frontline Defense")]Tank,
         [Description("Defensive Support")]Healer,
-        [Description("Offensive Support")]Damage
+        [Description("Offensive Support")]Damage,
+        UNKNOWN,
+        Support,
+        DAMAGE = Damage,
+        HEALER = Healer,
+        TANK = Tank,
+        UNSELECTED = None,
+        Offense = Damage,
+        Defense = Tank,
+        Healing = Healer,
+        Attack = Damage,
+        Defend = Tank,
+        Heal = Healer,
+        DamageDealer = Damage
     }
 }
