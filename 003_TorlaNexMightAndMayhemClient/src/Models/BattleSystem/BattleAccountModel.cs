@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 
 namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
@@ -41,6 +42,9 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         [ProtoMember(10)]
         public AITypes AIType { get; set; }
 
+        [ProtoMember(11)]
+        public bool BattleBoostConsumed { get; set; }
+
         /// <summary>
         /// Deep copy: the team and its characters are copied, not shared.
         /// </summary>
@@ -53,6 +57,8 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
                 clone.Team.Owner = Team.Owner;
                 clone.Team.MaximumActiveCharacters = Team.MaximumActiveCharacters;
                 clone.Team.HordeCounter = Team.HordeCounter;
+                clone.Team.Role = Team.Role;
+                clone.Team.Transforms = Team.Transforms == null ? null : new List<BattleCharacterModel>(Team.Transforms);
                 if (Team.Characters == null)
                     clone.Team.Characters = null;
                 else

@@ -65,6 +65,18 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         [ProtoMember(16)]
         public int DamageDealtThisBattle { get; set; }
 
+        /// <summary>
+        /// Power added by effects on top of Power.
+        /// </summary>
+        [ProtoMember(17)]
+        public int PowerMod { get; set; }
+
+        /// <summary>
+        /// Factor on the base stats from the character's evolution bonus (0.25 for 25%).
+        /// </summary>
+        [ProtoMember(18)]
+        public float BaseStatMultiplier { get; set; }
+
         public BattleCharacterModel()
         {
             EquippedItems = new List<int>();
@@ -84,6 +96,31 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         public float CurrentHealthRatio
         {
             get { return Health > 0 ? (float)CurrentHealth / Health : 0f; }
+        }
+
+        [ProtoIgnore]
+        public int CurrentPower
+        {
+            get { return (int)Power + PowerMod; }
+        }
+
+        /// <summary>
+        /// How much the character can still take: its current health.
+        /// </summary>
+        [ProtoIgnore]
+        public float VitalityScore
+        {
+            get { return CurrentHealth; }
+        }
+
+        /// <summary>
+        /// How much harm the character can do, as CharacterManager rates it: offense * 10 minus
+        /// defense.
+        /// </summary>
+        [ProtoIgnore]
+        public float DangerScore
+        {
+            get { return Offense * 10f - Defense; }
         }
 
         [ProtoIgnore]

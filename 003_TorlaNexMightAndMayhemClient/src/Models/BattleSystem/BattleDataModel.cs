@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using ProtoBuf;
 
 namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
@@ -26,5 +27,46 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
 
         [ProtoMember(5)]
         public BattleAccountModel Player2 { get; set; }
+
+        [ProtoMember(6)]
+        public int MissionID { get; set; }
+
+        /// <summary>
+        /// Account id of the side whose turn it is.
+        /// </summary>
+        [ProtoMember(7)]
+        public int ActiveTeamId { get; set; }
+
+        [ProtoMember(8)]
+        public int CurrentRoundNumber { get; set; }
+
+        /// <summary>
+        /// Both sides keyed by account id; a new dictionary on each read.
+        /// </summary>
+        [ProtoIgnore]
+        public Dictionary<int, BattleAccountModel> Players
+        {
+            get
+            {
+                Dictionary<int, BattleAccountModel> players = new Dictionary<int, BattleAccountModel>();
+                if (Player1 != null)
+                    players[Player1.ID] = Player1;
+                if (Player2 != null)
+                    players[Player2.ID] = Player2;
+                return players;
+            }
+        }
+
+        /// <summary>
+        /// The side of the given account; null when neither is.
+        /// </summary>
+        public BattleAccountModel GetAccountModel(int accountId)
+        {
+            if (Player1 != null && Player1.ID == accountId)
+                return Player1;
+            if (Player2 != null && Player2.ID == accountId)
+                return Player2;
+            return null;
+        }
     }
 }

@@ -55,5 +55,20 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
             PlayerLosses = new List<int>();
             Players = new List<BattleResultsAccountModel>();
         }
+
+        /// <summary>
+        /// The results of the given account; null when it has none.
+        /// </summary>
+        public BattleResultsAccountModel GetAccountModel(int accountId)
+        {
+            if (Players == null)
+                return null;
+            foreach (BattleResultsAccountModel account in Players)
+            {
+                if (account != null && account.Id == accountId)
+                    return account;
+            }
+            return null;
+        }
     }
 }
