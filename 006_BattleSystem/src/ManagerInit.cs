@@ -33,6 +33,10 @@ public class ManagerInit : MonoBehaviour
     public GameObject SplashScreen;
     public ServerTypes ConnectionType = ServerTypes.Release;
     public static ServerTypes SelectedServerOption = ServerTypes.Release;
+    /// <summary>
+    /// Keeps a runtime container (such as the uGUI "UI" root) under this persistent object.
+    /// </summary>
+    public static void AddChild(Transform child) { if (ins != null) child.SetParent(ins.transform, true); }
     [HideInInspector] public bool HasDisconnected = false;
 
     /// <summary>
