@@ -3,11 +3,10 @@ using System;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	public sealed class HideInInspector : Attribute { }
+	public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
 	public class TooltipAttribute : Attribute
 	{
 		public readonly string tooltip;

@@ -67,7 +67,17 @@ namespace UnityEngine
 
 		#region Instantiate
 
-		public static Object Instantiate(Object original)
+		public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
+		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, t => { t.position = position; t.rotation = rotation; }); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+		{
+			return Clone(original, parent, false, t => { t.position = position; t.rotation = rotation; });
+		}
+
+		/// <summary>A copy of an asset; or of a GameObject's hierarchy with its components and their fields, placed before its scripts wake.</summary>
+		static Object Clone(Object original, Transform parent, bool worldPositionStays, Action<Transform> place)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject go = original as GameObject ?? (original as Component)?.gameObject;
@@ -81,38 +91,17 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject clone = go.CloneHierarchy(map);
 			clone.name = go.name + "(Clone)";
+			if ((object)parent != null)
+			{
+				if (worldPositionStays) clone.transform.SetParent(parent, true);
+				else clone.transform.Attach(parent);
+			}
+			place?.Invoke(clone.transform);
 			clone.ActivateTree();
 			return original is GameObject ? clone : map[original];
 		}
 
 		void ResetIdentity() { m_id = System.Threading.Interlocked.Increment(ref s_nextId); m_destroyed = false; }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Instantiate(original, position, rotation, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			Object copy = Instantiate(original);
-			Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-			if ((object)t != null)
-			{
-				if ((object)parent != null) t.SetParent(parent, false);
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return copy;
-		}
-
-		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			Object copy = Instantiate(original);
-			Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-			if ((object)t != null && (object)parent != null) t.SetParent(parent, instantiateInWorldSpace);
-			return copy;
-		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
