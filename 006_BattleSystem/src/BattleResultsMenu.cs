@@ -602,7 +602,7 @@ public class BattleResultsMenu : iManager
         {
             if (cachedResults.RewardChest != null)
             {
-                if (cachedResults.RewardChest.ChestType != TorlaNex.MightAndMayhem.Client.Data.ChestTypes.None)
+                if (cachedResults.RewardChest.ChestType != TorlaNex.MightAndMayhem.Client.Models.ChestTypes.None)
                 {
                     sequenceReady = false;
 

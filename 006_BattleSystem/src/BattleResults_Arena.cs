@@ -2,7 +2,7 @@ using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Models;
 using UnityEngine;
 using System.Collections;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 public class BattleResults_Arena : iManager
 {

@@ -6,7 +6,7 @@ using TorlaNex.MightAndMayhem.Client;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Data;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 /// <summary>
 /// Results screen for story missions. Runs a chain of coroutines: intro (stars and dialogue), then

@@ -11,7 +11,7 @@ using Facebook.MiniJSON;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using System.Threading;
 using TorlaNex.Authentication.Client.Models;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 /// <summary>
 /// Developer console that maps lowercase command names to handlers. It is created lazily through

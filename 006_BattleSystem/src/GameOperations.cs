@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using System.Linq;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 /// <summary>
 /// All operations that are handled client side and the responses returned form the game server.

@@ -9,7 +9,7 @@ using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.Authentication.Client.Models;
 using UnityEngine;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 /// <summary>
 /// Boots the client and sets the static ins. Order: hook error reporting, wait for expansion data

@@ -4,7 +4,7 @@ using System.Text;
 using System.Collections;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 /// <summary>
 /// Full-screen sequence that drops a chest, waits for a tap, opens it and then shows each non-zero

@@ -6,7 +6,7 @@ using UnityEngine;
 
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 /// <summary>
 /// Modal that drops one crate per TreasureChest into view, opens each on tap and shows the item

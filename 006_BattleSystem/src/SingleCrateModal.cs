@@ -65,7 +65,7 @@ public class SingleCrateModal : iManager
 		// Any chest type other than Premium falls back to the plain "Crate" prefab.
 		switch (cachedChest.ChestType)
 		{
-			case TorlaNex.MightAndMayhem.Client.Data.ChestTypes.Premium:
+			case TorlaNex.MightAndMayhem.Client.Models.ChestTypes.Premium:
 				crateString = "PremiumCrate";
 				break;
 		}
