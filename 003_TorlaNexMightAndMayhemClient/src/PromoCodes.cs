@@ -4,7 +4,7 @@ using System.Text;
 
 namespace TorlaNex.MightAndMayhem.Client
 {
-    public static class PromoCodes
+    public static class FriendCodes
     {
         private static readonly string _zeroChars = "STUXYZ";
         private static readonly string _codeChars = "GHJKMNPQR";
@@ -45,9 +45,9 @@ namespace TorlaNex.MightAndMayhem.Client
         /// <summary>
         /// Case, spaces and dashes are ignored. Any character that is not G-R or A-F reads as 0, so
         /// the rotating zero letters need no lookup. Empty input, or more than 16 digits, makes
-        /// long.Parse throw.
+        /// long.Parse throw; a value beyond an int (an account id) throws OverflowException.
         /// </summary>
-        public static long Decode(string code)
+        public static int Decode(string code)
         {
             code = code.ToUpper().Replace(" ", "").Replace("-", "");
 
@@ -56,7 +56,7 @@ namespace TorlaNex.MightAndMayhem.Client
             foreach (char c in code)
                 builder.Append(_codeChars.Contains(c.ToString()) ? (_codeChars.IndexOf(c) + 1).ToString() : "ABCDEF".Contains(c.ToString()) ? c.ToString() : "0");
 
-            return long.Parse(builder.ToString(), System.Globalization.NumberStyles.HexNumber);
+            return Convert.ToInt32(long.Parse(builder.ToString(), System.Globalization.NumberStyles.HexNumber));
         }
     }
 }

@@ -14,8 +14,8 @@ public class AccountInfoBar : MonoBehaviour
 
     private LocalizedText Name;
     private LocalizedText Castle;
-    private AnimatedText Trophies;
-    private AnimatedText Tokens;
+    private iLabel Trophies;
+    private iLabel Tokens;
 
     private Image TokenIcon;
     private Image TrophyIcon;
@@ -40,11 +40,11 @@ public class AccountInfoBar : MonoBehaviour
                     break;
 
                 case "Trophies":
-                    Trophies = t.GetComponent<AnimatedText>();
+                    Trophies = t.GetComponent<iLabel>();
                     break;
 
                 case "Tokens":
-                    Tokens = t.GetComponent<AnimatedText>();
+                    Tokens = t.GetComponent<iLabel>();
                     break;
 
                 case "Icon_Token":

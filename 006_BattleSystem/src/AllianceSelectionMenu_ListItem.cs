@@ -62,7 +62,7 @@ public class AllianceSelectionMenu_ListItem : MonoBehaviour
         
         if (Account.account.PendingAllianceId > 0)
         {
-            ModalContextMenu.Show(Icon.transform.position, null, 
+            iContextMenu.Show(Icon.transform.position, null, 
                 new []
                 {
                     new iContextMenuData(Localization.GetString(157), OnCancelPressed, iContextMenuData.Types.Negative)
@@ -70,7 +70,7 @@ public class AllianceSelectionMenu_ListItem : MonoBehaviour
         }
         else if (data.MemberCount < AllianceData.MaxMembers)
         {
-            ModalContextMenu.Show(Icon.transform.position, null, 
+            iContextMenu.Show(Icon.transform.position, null, 
                 new []
                 {
                     new iContextMenuData(Localization.GetString(79), OnJoinPressed, iContextMenuData.Types.Positive)

@@ -4,13 +4,13 @@ using System.Collections;
 using System.Collections.Generic;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
-using ChestTypes = TorlaNex.MightAndMayhem.Client.Data.ChestTypes;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
 /// <summary>
 /// Results screen for an elite-tournament battle: an intro with stars, then a tally panel with
 /// loot, the player's team and, on victory, a rank-up.
 /// </summary>
-public class BattleResults_EliteTournament_Old : iManager 
+public class BattleResults_EliteTournament : iManager 
 {		
 	/// <summary>
 	/// Set by Show before the UI is displayed; Init reads it, so Show must run first or Init
@@ -322,8 +322,7 @@ public class BattleResults_EliteTournament_Old : iManager
 		if (cachedData.GetPlayerAccount().Team.Characters.Count > 0)
 		{
 			BattleCharacterModel c = cachedData.GetPlayerAccount().Team.Characters[0];
-			Character2.Set(new Character(GameMetadata.Characters[c.CharacterID], c.Evolution,
-				TorlaNex.MightAndMayhem.Client.Data.GameCharacter.GetBaseBoostForLevel(c.Level)),
+			Character2.Set(new CharacterData(c.CharacterID, c.Level, c.Evolution),
 				cachedResults.PlayerLosses.Contains(c.CharacterID)); 
 			yield return new WaitForSeconds(0.25f);
 		}		
@@ -331,16 +330,14 @@ public class BattleResults_EliteTournament_Old : iManager
 		if (cachedData.GetPlayerAccount().Team.Characters.Count > 1)
 		{
 			BattleCharacterModel c = cachedData.GetPlayerAccount().Team.Characters[1];
-			Character1.Set(new Character(GameMetadata.Characters[c.CharacterID], c.Evolution, 
-				TorlaNex.MightAndMayhem.Client.Data.GameCharacter.GetBaseBoostForLevel(c.Level)),
+			Character1.Set(new CharacterData(c.CharacterID, c.Level, c.Evolution),
 				cachedResults.PlayerLosses.Contains(c.CharacterID));
 		}
 		
 		if (cachedData.GetPlayerAccount().Team.Characters.Count > 2)
 		{
 			BattleCharacterModel c = cachedData.GetPlayerAccount().Team.Characters[2];
-			Character3.Set(new Character(GameMetadata.Characters[c.CharacterID], c.Evolution, 
-				TorlaNex.MightAndMayhem.Client.Data.GameCharacter.GetBaseBoostForLevel(c.Level)),
+			Character3.Set(new CharacterData(c.CharacterID, c.Level, c.Evolution),
 				cachedResults.PlayerLosses.Contains(c.CharacterID));
 		}
 		

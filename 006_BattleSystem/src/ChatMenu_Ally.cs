@@ -72,7 +72,7 @@ public class ChatMenu_Ally : MonoBehaviour
         // menu opens.
         if (menuOptions.Count > 0)
         {
-            ModalContextMenu.Show((Vector2)ContextMenu.position, null, menuOptions.ToArray(), OnContextMenuDismissed);
+            iContextMenu.Show((Vector2)ContextMenu.position, null, menuOptions.ToArray(), OnContextMenuDismissed);
         }
     }
 

@@ -100,7 +100,7 @@ public class ChatMenu_ChatMessage : MonoBehaviour
         // Report is always listed last.
         options.Add(new iContextMenuData(Localization.GetString(2244), ReportAbusePressed, iContextMenuData.Types.Negative));
 
-        ModalContextMenu.Show(Message.cachedTransform.position, null, options.ToArray(), OnContextMenuDismissed);
+        iContextMenu.Show(Message.cachedTransform.position, null, options.ToArray(), OnContextMenuDismissed);
     }
 
     private void OnContextMenuDismissed()

@@ -150,7 +150,7 @@ public class ChatMenu_Friend : MonoBehaviour
         }
 
         // Types not matched above get an empty menu.
-        ModalContextMenu.Show(ContextMenu.position, null, options.ToArray(), OnContextMenuDismissed);
+        iContextMenu.Show(ContextMenu.position, null, options.ToArray(), OnContextMenuDismissed);
     }
 
     private void OnContextMenuDismissed()

@@ -44,7 +44,7 @@ public class HomeSceneManager : MonoBehaviour
 
     public static HomeSceneManager ActiveInstance;
     public static Camera ActiveSceneCamera;
-    public static HSO_GiftChest ActiveGiftChest;
+    public static iGiftChest ActiveGiftChest;
 
     private static Dictionary<string, int> OBJECT_ORDER_LUT;
 
@@ -386,7 +386,7 @@ public class HomeSceneManager : MonoBehaviour
         t.localEulerAngles = Vector3.zero;
         t.localScale = Vector3.one;
 
-        ActiveGiftChest = obj.GetComponent<HSO_GiftChest>();
+        ActiveGiftChest = obj.GetComponent<iGiftChest>();
         ActiveGiftChest.chestId = chestId;
     }
 

@@ -166,7 +166,7 @@ public class MSO_EncounterNode : MapSceneObject
                 }
 
                 // Subtitle string 21 is used for Annihilate battles and 22 for every other type.
-                MapObjectContextMenu.Show(MapSceneManager.ActiveSceneCamera, cachedTransform, Localization.GetString(3348), BattleReady, Localization.GetString(encounter.NameId), (encounter.BattleType == TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleTypes.Annihilate ? Localization.GetString(21) : Localization.GetString(22)));
+                MapObjectContextMenu.Show(HomeSceneManager.ActiveSceneCamera, cachedTransform, Localization.GetString(3348), BattleReady, Localization.GetString(encounter.NameId), (encounter.BattleType == TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleTypes.Annihilate ? Localization.GetString(21) : Localization.GetString(22)));
             }
             else
             {
@@ -176,7 +176,7 @@ public class MSO_EncounterNode : MapSceneObject
                     return;
                 }
 
-                MapObjectContextMenu.Show(MapSceneManager.ActiveSceneCamera, cachedTransform, Localization.GetString(79), BattleReady, Localization.GetString(encounter.NameId), (encounter.BattleType == TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleTypes.Annihilate ? Localization.GetString(21) : Localization.GetString(22)));
+                MapObjectContextMenu.Show(HomeSceneManager.ActiveSceneCamera, cachedTransform, Localization.GetString(79), BattleReady, Localization.GetString(encounter.NameId), (encounter.BattleType == TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleTypes.Annihilate ? Localization.GetString(21) : Localization.GetString(22)));
             }
         }
     }

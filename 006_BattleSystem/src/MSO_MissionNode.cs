@@ -83,14 +83,14 @@ public class MSO_MissionNode : MapSceneObject
 
         if (!mission.IsUnlocked())
         {
-            MapObjectContextMenu.Show(MapSceneManager.ActiveSceneCamera, cachedTransform, null, Localization.GetString(mission.NameId), Localization.GetString(193));
+            MapObjectContextMenu.Show(HomeSceneManager.ActiveSceneCamera, cachedTransform, null, Localization.GetString(mission.NameId), Localization.GetString(193));
             return;
         }
 
         LeanTween.punchScale(this.gameObject, 0.05f, 1);
 
         Account.CurrentMission = Id;
-        MapObjectContextMenu.Show(MapSceneManager.ActiveSceneCamera, cachedTransform, Localization.GetString(19), Battle, Localization.GetString(mission.NameId));
+        MapObjectContextMenu.Show(HomeSceneManager.ActiveSceneCamera, cachedTransform, Localization.GetString(19), Battle, Localization.GetString(mission.NameId));
     }
 
     protected override void OnDoubleTap()

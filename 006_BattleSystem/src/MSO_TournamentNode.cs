@@ -20,7 +20,7 @@ public class MSO_TournamentNode : MapSceneObject
         {
             options.Add(Localization.GetString(292), EnterTournament);
         }
-        MapObjectContextMenu.Show(MapSceneManager.ActiveSceneCamera, cachedTransform, options, Localization.GetString(285));
+        MapObjectContextMenu.Show(HomeSceneManager.ActiveSceneCamera, cachedTransform, options, Localization.GetString(285));
     }
 
     protected override void OnDoubleTap()

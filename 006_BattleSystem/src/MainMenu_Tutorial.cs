@@ -11,8 +11,8 @@ public class MainMenu_Tutorial : UI_Menu
 {
     #region Public Fields
     public GameObject Content;
-    public AnimatedText Gold;
-    public AnimatedText Gems;
+    public iLabel Gold;
+    public iLabel Gems;
     public LocalizedText CastleLevel;
     public LocalizedText DisplayName;
 

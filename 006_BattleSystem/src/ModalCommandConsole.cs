@@ -12,7 +12,7 @@ using TorlaNex.MightAndMayhem.Client.Data;
 /// <summary>
 /// Modal command console.
 /// </summary>
-public class ModalCommandConsole : UI_Menu 
+public class iConsole : UI_Menu 
 {
     #region PUBLIC VARIABLE DECLARATIONS
 
@@ -22,7 +22,7 @@ public class ModalCommandConsole : UI_Menu
     public ScrollRect ScrollView;
     public InputField CommandLineText;
 
-    public static ModalCommandConsole ActiveInstance;
+    public static iConsole ActiveInstance;
 
     #endregion INSPECTOR VARS
 

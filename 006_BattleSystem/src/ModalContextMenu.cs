@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 #endregion USING STATEMENTS
 
-public class ModalContextMenu : UI_Menu 
+public class iContextMenu : UI_Menu 
 {
     #region PUBLIC VARIABLE DECLARATIONS
 
@@ -50,7 +50,7 @@ public class ModalContextMenu : UI_Menu
     public static iContextMenuData[] ButtonData;
 
     public static Vector2 TargetPosition;
-    public static ModalContextMenu ActiveInstance;
+    public static iContextMenu ActiveInstance;
 
     public static void Show(Vector2 pos, object returnObject, iContextMenuData[] contextItems)
     {
@@ -67,7 +67,7 @@ public class ModalContextMenu : UI_Menu
         // Any menu that is already open is closed before the new one is displayed.
         Hide();
 
-        UI_Menu.Display("ModalContextMenu", false);
+        UI_Menu.Display("iContextMenu", false);
     }
 
     public static void Hide()
@@ -76,6 +76,14 @@ public class ModalContextMenu : UI_Menu
             return;
 
         ActiveInstance.Close();
+    }
+
+    /// <summary>
+    /// Closes any open context menu (the lists and tabs call this before they rebuild or move).
+    /// </summary>
+    public static void Clear()
+    {
+        Hide();
     }
 
     #endregion PUBLIC STATIC METHODS

@@ -50,7 +50,7 @@ public class ModalQuickTab : UI_Menu
 		if(showing)
 			return;
 		
-		ModalContextMenu.Hide();
+		iContextMenu.Hide();
 		showing							= true;
 		// With no container, nothing animates and the state changes at once.
 		if(container != null)
@@ -68,7 +68,7 @@ public class ModalQuickTab : UI_Menu
 			return;
 		if(!showing)
 			return;
-		ModalContextMenu.Hide();
+		iContextMenu.Hide();
 		showing							= false;
 		if(container != null)
 		{

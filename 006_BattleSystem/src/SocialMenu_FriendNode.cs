@@ -149,7 +149,7 @@ public class SocialMenu_FriendNode : MonoBehaviour
 		}
 		
 		// The menu is anchored at the icon's world position.
-		ModalContextMenu.Show(Icon.rectTransform.position, null, options.ToArray(), OnContextMenuDismissed);
+		iContextMenu.Show(Icon.rectTransform.position, null, options.ToArray(), OnContextMenuDismissed);
 	}
 
 	#endregion

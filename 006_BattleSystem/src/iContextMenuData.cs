@@ -18,6 +18,10 @@ public class iContextMenuData
     public Types _Type;
     public string _Title;
     public Action<object> _Action;
+    public string Title { get { return _Title; } }
+    public Action<object> Action { get { return _Action; } }
+    public Types Type { get { return _Type; } }
+
     public iContextMenuData(string title, Action<object> action, Types type)
     {
         _Title = title;
