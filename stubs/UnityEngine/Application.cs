@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 	public enum SystemLanguage
 	{
 		Chinese = 6, Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23,
@@ -43,16 +42,13 @@ namespace UnityEngine
 		{
 			get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
 		}
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool genuine { get { return true; } }
 		public static string unityVersion { get { return "stand-in"; } }
 		public static bool webSecurityEnabled { get { return false; } }
 		public static string webSecurityHostUrl { get { return ""; } }
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static SystemLanguage systemLanguage
 		{

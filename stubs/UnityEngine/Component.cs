@@ -23,7 +23,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { m_gameObject.GetComponents(results); }
 		public Component GetComponentInChildren(Type t) { return m_gameObject.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }

@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		[ThreadStatic] static bool t_inCallback;
 
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message) { Write(LogType.Log, message, null); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message, null); }
 		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
@@ -28,14 +26,6 @@ namespace UnityEngine
 		{
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 		}
-
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 
 		static void Write(LogType type, object message, string stackTrace)
 		{

@@ -42,7 +42,6 @@ namespace UnityEngine
 			for (int i = 0; s_fixedAccumulator >= Time.fixedDeltaTime && i < 10; i++)
 			{
 				s_fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				RunScripts("FixedUpdate");
 				ResumeCoroutines(typeof(WaitForFixedUpdate));
 			}

@@ -7,7 +7,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
 	public sealed class GameObject : Object
 	{
@@ -39,7 +38,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_transform; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		#region Active
@@ -116,7 +114,6 @@ namespace UnityEngine
 
 		public Component[] GetComponents(Type type) { return Collect<Component>(type, false, false, true); }
 		public T[] GetComponents<T>() { return Collect<T>(typeof(T), false, false, true); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		public Component GetComponentInChildren(Type type) { return First<Component>(Collect<Component>(type, true, false, false)); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return First<Component>(Collect<Component>(type, true, false, includeInactive)); }
@@ -202,8 +199,6 @@ namespace UnityEngine
 				if (go.tag == tag && go.activeInHierarchy) found.Add(go);
 			return found.ToArray();
 		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
 
 		#endregion
 

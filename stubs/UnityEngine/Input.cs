@@ -6,9 +6,8 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, BackQuote = 96,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
+		None = 0, Return = 13, BackQuote = 96, UpArrow = 273, DownArrow = 274,
+		F1 = 282, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
 		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
 	}
 
@@ -29,7 +28,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_heldLastFrame = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_frameHeld = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 		static Touch[] s_touches = new Touch[0];
 		static Vector3 s_mousePosition;
 
@@ -40,7 +38,6 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
 		public static void SetMousePosition(Vector3 position) { s_mousePosition = position; }
 		public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
-		public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
 		#endregion
 
@@ -50,10 +47,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return s_frameHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_frameHeld.Contains(key) && !s_heldLastFrame.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !s_frameHeld.Contains(key) && s_heldLastFrame.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(Parse(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
-		static KeyCode Parse(string name) { return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None; }
 
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
@@ -61,13 +54,9 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return s_mousePosition; } }
 
 		public static bool anyKey { get { return s_frameHeld.Count > 0; } }
-		public static bool anyKeyDown { get { return !s_heldLastFrame.IsSupersetOf(s_frameHeld); } }
-		public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
 		public static int touchCount { get { return s_touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 		public static Touch GetTouch(int index) { return s_touches[index]; }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static Vector3 acceleration { get { return new Vector3(0f, 0f, 0f); } }
 	}
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		internal bool m_awoken, m_enableCalled, m_started;
 
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		#region Coroutines

@@ -6,17 +6,10 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-	public struct Scene
-	{
-		public string name { get; internal set; }
-		public bool isLoaded { get { return SceneManager.s_roots.ContainsKey(name ?? ""); } }
-	}
-
 	public static class SceneManager
 	{
-		internal static readonly Dictionary<string, GameObject> s_roots = new Dictionary<string, GameObject>();
+		static readonly Dictionary<string, GameObject> s_roots = new Dictionary<string, GameObject>();
 		static readonly List<KeyValuePair<string, LoadSceneMode>> s_pending = new List<KeyValuePair<string, LoadSceneMode>>();
-		static string s_active = "";
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { s_pending.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode)); }
@@ -29,8 +22,6 @@ namespace UnityEngine.SceneManagement
 			return true;
 		}
 
-		public static Scene GetActiveScene() { return new Scene { name = s_active }; }
-
 		internal static void LoadPending()
 		{
 			foreach (KeyValuePair<string, LoadSceneMode> load in s_pending.ToArray())
@@ -41,8 +32,6 @@ namespace UnityEngine.SceneManagement
 					foreach (GameObject go in Engine.SceneObjects().ToArray())
 						if (!go.m_destroyed && (object)go.transform.parent == null && !go.m_dontDestroyOnLoad) go.DestroyNow();
 					s_roots.Clear();
-					s_active = load.Key;
-					Time.timeSinceLevelLoad = 0f;
 				}
 				s_roots[load.Key] = new GameObject(load.Key);
 			}

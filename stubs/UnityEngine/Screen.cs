@@ -6,7 +6,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 	public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
 
@@ -20,16 +19,12 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static bool fullScreen { get; set; }
-		public static float dpi { get; set; } = 96f;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 	}
 

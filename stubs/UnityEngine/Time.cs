@@ -10,13 +10,10 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float timeSinceLevelLoad { get; internal set; }
-		public static float fixedTime { get; internal set; }
+		public static float unscaledTime { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
+		internal const float maximumDeltaTime = 1f / 3f;
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
 		public static float timeScale { get { return s_timeScale; } set { s_timeScale = value < 0f ? 0f : value; } }
@@ -27,9 +24,8 @@ namespace UnityEngine
 			frameCount++;
 			unscaledDeltaTime = elapsed;
 			deltaTime = unscaledDeltaTime * s_timeScale;
-			unscaledTime += unscaledDeltaTime;
 			time += deltaTime;
-			timeSinceLevelLoad += deltaTime;
+			unscaledTime += unscaledDeltaTime;
 		}
 	}
 }

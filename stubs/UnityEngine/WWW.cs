@@ -41,7 +41,6 @@ namespace UnityEngine
 		public float progress { get { return m_progress; } }
 		public string error { get { return m_done ? m_error : null; } }
 		public byte[] bytes { get { return m_done && m_bytes != null ? m_bytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public string text
 		{
 			get
