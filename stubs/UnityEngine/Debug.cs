@@ -24,15 +24,15 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { LogException(exception, null); }
 		public static void LogException(Exception exception, Object context)
 		{
-			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", exception.ToString());
 		}
 
-		static void Write(LogType type, object message, string stackTrace)
+		static void Write(LogType type, object message, string stackTrace, string shown = null)
 		{
 			string text = message == null ? "Null" : message.ToString();
 			if (stackTrace == null)
 				stackTrace = type == LogType.Error ? new System.Diagnostics.StackTrace(2, true).ToString() : "";
-			Console.Out.WriteLine(type == LogType.Log ? text : type + ": " + text);
+			Console.Out.WriteLine(type == LogType.Log ? text : type + ": " + (shown ?? text));
 			if (t_inCallback) return;
 			t_inCallback = true;
 			try { Application.CallLogCallbacks(text, stackTrace, type); }
