@@ -1,0 +1,121 @@
+// Stand-in for the FingerGestures plug-in: the gesture recognizers, the gestures they hand to the game's OnTap/OnSwipe/
+// OnDrag/OnPinch handlers, ScreenRaycaster, and the Toolbox script TBPinchToScale. There is no touch screen here, so a
+// recognizer raises nothing until the Player sends it a gesture (Raise), and then only while it is enabled.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FingerGestures : MonoBehaviour
+{
+	public enum SwipeDirection { None, Right, Left, Up, Down }
+
+	public class Finger
+	{
+		public int Index;
+	}
+}
+
+public enum GestureRecognitionState { Ready, Started, InProgress, Failed, Ended }
+
+public enum ContinuousGesturePhase { None, Started, Updated, Ended }
+
+public class Gesture
+{
+	public List<FingerGestures.Finger> Fingers = new List<FingerGestures.Finger>();
+	public GestureRecognitionState State;
+	public Vector2 StartPosition;
+	/// <summary>The object under the gesture (found by the ScreenRaycaster) and the raycast that found it.</summary>
+	public GameObject Selection;
+	public RaycastHit Hit;
+}
+
+public class DiscreteGesture : Gesture
+{
+}
+
+public class ContinuousGesture : Gesture
+{
+	public ContinuousGesturePhase Phase;
+}
+
+public class TapGesture : DiscreteGesture
+{
+}
+
+public class SwipeGesture : DiscreteGesture
+{
+	public FingerGestures.SwipeDirection Direction;
+}
+
+public class DragGesture : ContinuousGesture
+{
+	public Vector2 DeltaMove;
+}
+
+public class PinchGesture : ContinuousGesture
+{
+	public float Delta;
+}
+
+/// <summary>Base of the FingerGestures scripts.</summary>
+public class FGComponent : MonoBehaviour
+{
+}
+
+/// <summary>Finds the object under a gesture with these cameras.</summary>
+public class ScreenRaycaster : FGComponent
+{
+	public Camera[] Cameras;
+}
+
+public abstract class GestureRecognizer : FGComponent
+{
+}
+
+/// <summary>Hands a recognized gesture to the game as the message of its kind, on this object and on the selection.</summary>
+public abstract class GestureRecognizer<T> : GestureRecognizer where T : Gesture
+{
+	/// <summary>The message sent with each gesture (each recognizer has its default; a scene may name another).</summary>
+	public string EventMessageName;
+
+	protected GestureRecognizer(string eventMessageName) { EventMessageName = eventMessageName; }
+
+	/// <summary>The Player's input: a gesture of this kind happened. Ignored while the recognizer is disabled.</summary>
+	public void Raise(T gesture)
+	{
+		if (!enabled || !gameObject.activeInHierarchy || string.IsNullOrEmpty(EventMessageName)) return;
+		gameObject.SendMessage(EventMessageName, gesture, SendMessageOptions.DontRequireReceiver);
+		if (gesture.Selection != null && gesture.Selection != gameObject)
+			gesture.Selection.SendMessage(EventMessageName, gesture, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
+public class TapRecognizer : GestureRecognizer<TapGesture> { public TapRecognizer() : base("OnTap") { } }
+
+public class SwipeRecognizer : GestureRecognizer<SwipeGesture> { public SwipeRecognizer() : base("OnSwipe") { } }
+
+public class DragRecognizer : GestureRecognizer<DragGesture> { public DragRecognizer() : base("OnDrag") { } }
+
+public class PinchRecognizer : GestureRecognizer<PinchGesture> { public PinchRecognizer() : base("OnPinch") { } }
+
+/// <summary>FingerGestures Toolbox: pinching scales this object; ScaleAmount follows IdealScaleAmount.</summary>
+public class TBPinchToScale : MonoBehaviour
+{
+	public float ScaleAmount = 1f;
+	public float IdealScaleAmount = 1f;
+	public float Sensitivity = 0.01f;
+
+	float mApplied = float.NaN;
+
+	void OnPinch(PinchGesture gesture)
+	{
+		IdealScaleAmount = Mathf.Max(0.01f, IdealScaleAmount + gesture.Delta * Sensitivity);
+	}
+
+	void Update()
+	{
+		ScaleAmount = Mathf.Lerp(ScaleAmount, IdealScaleAmount, Mathf.Clamp01(Time.deltaTime * 10f));
+		if (ScaleAmount == mApplied) return;
+		mApplied = ScaleAmount;
+		transform.localScale = Vector3.one * ScaleAmount;
+	}
+}
