@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps the home scene camera on an orbit around its parent's origin: Yaw turns it around the
+/// vertical axis, Pitch tilts it down, and Distance is how far out it sits. The camera always looks
+/// at the origin. Values set here take effect on the next frame.
+/// </summary>
+public class HomeSceneCamera_Orbit : MonoBehaviour
+{
+    #region Properties
+    public float Distance = 500;
+    public float Yaw;
+    public float Pitch;
+    #endregion
+    #region Private Properties
+    private Transform cachedTransform;
+    #endregion
+    #region MonoBehaviour
+
+    private void Awake()
+    {
+        cachedTransform = this.transform;
+    }
+
+    private void LateUpdate()
+    {
+        Quaternion rotation = Quaternion.Euler(Pitch, Yaw, 0);
+
+        cachedTransform.localRotation = rotation;
+        cachedTransform.localPosition = rotation * new Vector3(0, 0, -Distance);
+    }
+
+    #endregion
+}
