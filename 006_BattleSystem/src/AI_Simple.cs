@@ -1,4 +1,5 @@
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
 using System;
 using System.Linq;

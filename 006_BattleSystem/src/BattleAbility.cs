@@ -1,5 +1,6 @@
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -769,4 +770,86 @@ public class BattleAbility : MonoBehaviour
         }
         return false;
     }
+
+    #region Model-based version
+    // Names of the same state in code written against the model-based version of this class.
+    public CharacterManager SourceCharacter { get { return Source; } set { Source = value; } }
+    public Ability AbilityData { get { return AbilityRef; } }
+    public bool IsBattleBoost { get { return isBattleBoost; } }
+    public int BaseAPCost { get { return _apCost; } }
+
+    /// Uses of the ability this round that other effects count.
+    public int MaximumActivationsThisRound;
+    public int ActivationsThisRound { get { return MaximumActivationsThisRound; } }
+
+    public AbilityTypes Type
+    {
+        get { return AbilityRef == null ? default(AbilityTypes) : AbilityRef.AbilityType; }
+    }
+
+    /// <summary>
+    /// The caster's account.
+    /// </summary>
+    public int TeamId
+    {
+        get { return Source == null || Source.CachedAccount == null ? 0 : Source.CachedAccount.ID; }
+    }
+
+    public BattleAccountModel CachedAccount
+    {
+        get { return Source == null ? null : Source.CachedAccount; }
+    }
+
+    /// <summary>
+    /// The caster's model; a battle boost has no casting character.
+    /// </summary>
+    public BattleCharacterModel CachedCharacter
+    {
+        get { return Source == null || isBattleBoost ? null : Source.CachedCharacter; }
+    }
+
+    /// <summary>
+    /// The caster's current offense.
+    /// </summary>
+    public float Potency
+    {
+        get { return Source == null ? 0f : Source.Offense; }
+    }
+
+    /// <summary>
+    /// The item the ability comes from as a Guid (its ItemId in the first field), or Guid.Empty.
+    /// </summary>
+    public System.Guid ItemGuid
+    {
+        get { return ItemId < 0 ? System.Guid.Empty : new System.Guid(ItemId, 0, 0, new byte[8]); }
+    }
+
+    /// <summary>
+    /// The first effect reaches one character, which is not necessarily the caster.
+    /// </summary>
+    public bool IsSingleTarget
+    {
+        get { return AbilityRef != null && AbilityRef.EffectList.Count > 0 && AbilityRef.EffectList[0].NumTargets() == 1 && AbilityRef.EffectList[0].TargetingMethod != TargetingMethods.Self; }
+    }
+
+    /// <summary>
+    /// The effect's targets as they would be with primaryTarget selected; the selection itself is
+    /// left as it was.
+    /// </summary>
+    public List<CharacterManager> GetTargets(BattleAbilityEffect effect, CharacterManager primaryTarget, bool updateTargets)
+    {
+        if (bm == null)
+        {
+            bm = BattleManager.Instance;
+        }
+        CharacterManager selected = bm.Targeted;
+        if (primaryTarget != null)
+        {
+            bm.Targeted = primaryTarget;
+        }
+        List<CharacterManager> targets = GetTargets(effect.AbilityEffectRef, false);
+        bm.Targeted = selected;
+        return targets;
+    }
+    #endregion
 }

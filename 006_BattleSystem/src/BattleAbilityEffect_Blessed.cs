@@ -40,7 +40,7 @@ public class BattleAbilityEffect_Blessed : BattleAbilityEffect
 				
 				BattleManager.Instance.swappedDeaths[Source.CachedAccount.ID].Add(Source.CachedCharacter.CharacterID);
 				
-				CharacterLoader.SwapCharacter(1067, 1, 1 /*Cinematics 1*/, Source, (GameObject)Resources.Load("Cinematic/Prefabs/Vozra_Spawn"), this.AbilityRef, true);
+				CharacterLoader.SwapCharacter(1067, 1, 1 /*Cinematics 1*/, Source, (GameObject)Resources.Load("Cinematic/Prefabs/Vozra_Spawn"), this.AbilityRef, true, false);
 			}
 		}
 	}

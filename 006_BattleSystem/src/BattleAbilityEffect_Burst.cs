@@ -1,4 +1,5 @@
 using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.MightAndMayhem.Client.Models;
 
 /// <summary>

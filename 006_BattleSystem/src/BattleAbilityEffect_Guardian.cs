@@ -1,6 +1,7 @@
 using UnityEngine;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 /// <summary>
 /// Lets the source absorb a share of the damage aimed at a teammate.
 /// </summary>

@@ -63,4 +63,18 @@ public static class BattleCharacterModelExtensions
     {
         return model.GetEvolutionData().Name;
     }
+
+    /// <summary>
+    /// BattleSystem.BuildBattleCharacter with offense and defense scaled by baseStatMultiplier,
+    /// and full health.
+    /// </summary>
+    public static BattleCharacterModel BuildBattleCharacter(this ClientCharacter data, int level, int evolution, int skin, float baseStatMultiplier, System.Collections.Generic.List<int> items = null)
+    {
+        BattleCharacterModel model = BattleSystem.BuildBattleCharacter(data, level, evolution, skin, items);
+        model.BaseStatMultiplier = baseStatMultiplier;
+        model.Offense *= baseStatMultiplier;
+        model.Defense *= baseStatMultiplier;
+        model.Health = UnityEngine.Mathf.CeilToInt(model.Defense);
+        return model;
+    }
 }

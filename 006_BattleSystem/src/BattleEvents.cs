@@ -871,9 +871,9 @@ public static class BattleEvents
 
             boostAccount.BattleBoostConsumed = true;
             if (ability.TeamId == Account.AccountID) {
-                // Guid.Empty stands in for the source character, since a boost has no casting
-                // character; a missing target also becomes Guid.Empty.
-                GameOperations.RequestActivateBattleBoost(Guid.Empty, target == null ? Guid.Empty : target.BattleCharacterGuid, boostAccount.BattleBoostID);
+                // -1 stands in for the source character, since a boost has no casting character;
+                // a missing target also becomes -1.
+                GameOperations.RequestActivateBattleBoost(-1, target == null ? -1 : target.CachedCharacter.BattleCharacterID, boostAccount.BattleBoostID);
             }
             return;
         }
@@ -888,7 +888,7 @@ public static class BattleEvents
 
                 // Only the local account's own abilities are reported; remote players' abilities
                 // arrive from the server instead.
-                GameOperations.RequestActivateAbility(ability.SourceCharacter.BattleCharacterGuid, target == null ? Guid.Empty : target.BattleCharacterGuid, ability.AbilityData.ID);
+                GameOperations.RequestActivateAbility(ability.SourceCharacter.CachedCharacter.BattleCharacterID, target == null ? -1 : target.CachedCharacter.BattleCharacterID, ability.AbilityData.ID);
             }
         }
     }

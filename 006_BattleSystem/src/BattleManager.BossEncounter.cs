@@ -14,8 +14,8 @@ public class BattleManager_BossEncounter : BattleManager {
     /// <summary>
     /// Called when battle has been activated for the first time.
     /// </summary>
-    protected override void OnBattleStartIn() {
-        base.OnBattleStartIn();
+    protected override void OnBattleActivated() {
+        base.OnBattleActivated();
 
         // Roles are processed once at battle start, and again whenever a remote ally's data
         // changes.

@@ -13,9 +13,9 @@ public class BattleManager_HordeEncounter : BattleManager
     /// <summary>
     /// Called when battle has been activated for the first time.
     /// </summary>
-    protected override void OnBattleStartIn()
+    protected override void OnBattleActivated()
     {
-        base.OnBattleStartIn();
+        base.OnBattleActivated();
         // Requests the remote players' statuses after the base start so their answers arrive once
         // the battle is running.
         GameOperations.RequestRemoteAccountStatuses();

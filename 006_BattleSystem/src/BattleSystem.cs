@@ -13,6 +13,11 @@ public class BattleSystem
     /// </summary>
     public static System.Action<System.Guid> _BattleCompletionCallback;
 
+    /// <summary>
+    /// The battle being played: set by StartBattle, cleared when the battle is unloaded.
+    /// </summary>
+    public static BattleState CurrentBattle;
+
     private BattleSimulator _battleSimulatorInstance;
 
     /// <summary>
@@ -73,6 +78,8 @@ public class BattleSystem
 
         // set the callback function when the battle is complete
         BattleSystem._BattleCompletionCallback = callbackFunction;
+
+        CurrentBattle = new BattleState { BattleData = battleData };
 
         // start a battle manager.
         BattleManager.Instance.Init(battleData.BattleGuid);

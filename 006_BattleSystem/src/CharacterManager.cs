@@ -64,6 +64,7 @@ public class CharacterManager : MonoBehaviour {
         set
         {
             _defense = value;
+            SyncModelHealth();
 
             // OnHealthModified still fires after a defeat, so listeners see the clamped zero
             // value.
@@ -161,6 +162,7 @@ public class CharacterManager : MonoBehaviour {
         bm = BattleManager.Instance;
         _offense = CachedCharacter.Offense;
         _defense = CachedCharacter.Defense;
+        SyncModelHealth();
         bm.OnCharacterDefeated += OnCharacterDefeated;
         bm.OnClientCharacterDefeated += OnClientCharacterDefeated;
         bm.OnAbilityComplete += OnAbilityComplete;
@@ -597,6 +599,7 @@ public class CharacterManager : MonoBehaviour {
     public void RemoveEffect( StatusEffect effect ) {
         if( ActiveEffects.Contains( effect ) ) {
             ActiveEffects.Remove( effect );
+            CachedCharacter.StatusEffects.Remove( effect.Data );
             StatusEffectRemoved( this, effect );
             GameObject.Destroy( effect );
         }
@@ -917,6 +920,10 @@ public class CharacterManager : MonoBehaviour {
         return false;
     }
 
+    public bool HasStatusEffect( EffectTypes type, int minimumStacks ) {
+        return ActiveEffects.Any( se => se.Type == type && se.Stacks >= minimumStacks );
+    }
+
     public int NumStatusEffect( EffectTypes type ) {
         int i = 0;
         foreach( StatusEffect se in ActiveEffects ) {
@@ -1171,5 +1178,209 @@ public class CharacterManager : MonoBehaviour {
 
         return false;
     }
+
+    #region Model-based version
+    // Names of the same state in code written against the model-based version of this class.
+    public int TeamId { get { return CachedAccount == null ? 0 : CachedAccount.ID; } }
+    public Guid BattleCharacterGuid { get { return CachedCharacter == null ? Guid.Empty : CachedCharacter.BattleCharacterGuid; } }
+    public BlobShadow CharacterBlobShadow { get { return blobShadow; } }
+    public int floatingObjects;
+
+    public GameObject GetWorldObject() {
+        return WorldObject;
+    }
+
+    /// <summary>
+    /// The character's slot in its team.
+    /// </summary>
+    public int PositionalIndex {
+        get { return CachedTeam.Characters.IndexOf( CachedCharacter ); }
+    }
+
+    /// <summary>
+    /// The model's health follows Defense: HealthMod is the change from the model's Health.
+    /// </summary>
+    void SyncModelHealth() {
+        if( CachedCharacter != null ) {
+            CachedCharacter.HealthMod = Mathf.CeilToInt( _defense ) - CachedCharacter.Health;
+        }
+    }
+
+    public bool HasAbilityWithEffect( EffectTypes type ) {
+        return AllAbilities.Any( a => a != null && a.AbilityRef != null && BattleAbility.AbilityHasEffectType( a, type ) );
+    }
+
+    /// <summary>
+    /// Removes every effect of the type, or only those from the given source.
+    /// </summary>
+    public void RemoveAllEffectsByType( EffectTypes type, CharacterManager source = null ) {
+        foreach( StatusEffect se in ActiveEffects.Where( e => e.Type == type && ( source == null || e.Source == source ) ).ToList() ) {
+            RemoveEffect( se );
+        }
+    }
+
+    public void RemoveAllEffectsExceptType( EffectTypes type ) {
+        foreach( StatusEffect se in ActiveEffects.Where( e => e.Type != type ).ToList() ) {
+            RemoveEffect( se );
+        }
+    }
+
+    public void RemoveEffect( StatusEffect effect, BattleAbilityEffect source ) {
+        RemoveEffect( effect );
+    }
+
+    /// <summary>
+    /// Damage from an effect. It is shown at once, whatever the trigger.
+    /// </summary>
+    public void ApplyDamage( BattleAbilityEffect effect, float amount, QueuedTextTriggers trigger, bool skipAllocation = false, string icon = "" ) {
+        int count = healthChanges.Count;
+        ApplyDamage( effect == null ? null : effect.SourceCharacter, effect == null ? null : effect.SourceAbility, amount, skipAllocation );
+        ShowLatestHealthChange( count, icon );
+    }
+
+    /// <summary>
+    /// A heal from an effect, or from no effect (null). It is shown at once, whatever the trigger.
+    /// </summary>
+    public void ApplyHeal( BattleAbilityEffect effect, float amount, QueuedTextTriggers trigger = QueuedTextTriggers.Immediate, bool skipAllocation = false, string icon = "" ) {
+        if( isDead ) {
+            return;
+        }
+        int count = healthChanges.Count;
+        ApplyHeal( effect == null ? null : effect.SourceCharacter, effect == null ? null : effect.SourceAbility, amount );
+        ShowLatestHealthChange( count, icon );
+    }
+
+    void ShowLatestHealthChange( int countBefore, string icon ) {
+        if( healthChanges.Count > countBefore ) {
+            ShowHealthChange( healthChanges[healthChanges.Count - 1].uid, icon );
+        }
+    }
+
+    /// <summary>
+    /// Brings a dead character back with the given health unless a listener refuses; returns
+    /// whether it came back.
+    /// </summary>
+    public bool ApplyRevive( BattleAbilityEffect effect, float health, float fxScale, bool keepEffects ) {
+        if( !isDead ) {
+            return false;
+        }
+        bool cancel = false;
+        BattleEvents.CharacterReviveRequested( this, ref cancel );
+        if( cancel ) {
+            return false;
+        }
+        Revive( effect == null ? null : effect.SourceCharacter, effect == null ? null : effect.SourceAbility, health );
+        isVisuallyDead = false;
+        BattleEvents.CharacterRevived( this );
+        return true;
+    }
+
+    /// <summary>
+    /// Counts a dead character as alive again, leaving its health as it is.
+    /// </summary>
+    public void Reanimate() {
+        isDead = false;
+        isVisuallyDead = false;
+        bm.CharacterReanimated( this );
+    }
+
+    /// <summary>
+    /// Applies a status effect described by its model values: stacks are its rounds (the
+    /// StatusEffect_ class of the type, or a timed effect when there is none). Listeners of
+    /// BattleEvents.OnStatusEffectAdded may cancel it.
+    /// </summary>
+    public void ApplyEffect( BattleAbilityEffect effect, EffectTypes type, int nameId, int stacks, float potency = 0f, bool isNegative = false, bool isDispellable = false, bool isVisible = false, string iconOverride = "", string fxOverride = "" ) {
+        if( ( isDead && type != EffectTypes.Revive ) || ( isNegative && HasStatusEffect( EffectTypes.Mesmerize ) ) ) {
+            return;
+        }
+
+        CharacterManager source = effect == null ? null : effect.SourceCharacter;
+        BattleStatusEffectModel model = new BattleStatusEffectModel {
+            Id = Guid.NewGuid(),
+            Type = type,
+            Source = source == null ? Guid.Empty : source.BattleCharacterGuid,
+            Target = BattleCharacterGuid,
+            SourceAbility = effect == null || effect.SourceAbility == null || effect.SourceAbility.AbilityRef == null ? 0 : effect.SourceAbility.AbilityRef.ID,
+            SourceAccount = effect == null ? 0 : effect.TeamId,
+            Stacks = stacks,
+            Potency = potency,
+            NameId = nameId,
+            IsNegative = isNegative,
+            IsDispellable = isDispellable,
+            IsVisible = isVisible,
+            IconOverride = iconOverride ?? string.Empty,
+            FXOverride = fxOverride ?? string.Empty
+        };
+
+        ApplyEffect( model, effect );
+    }
+
+    /// <summary>
+    /// Applies a status effect from its model (see the overload above).
+    /// </summary>
+    public void ApplyEffect( BattleStatusEffectModel model ) {
+        ApplyEffect( model, null );
+    }
+
+    void ApplyEffect( BattleStatusEffectModel model, BattleAbilityEffect effect ) {
+        if( bm == null ) {
+            bm = BattleManager.Instance;
+        }
+        CharacterManager source = effect != null ? effect.SourceCharacter : BattleManager.GetCharacterManager( model.Source );
+        model.Target = BattleCharacterGuid;
+
+        bool cancel = false;
+        BattleEvents.StatusEffectAdded( model, ref cancel );
+        if( cancel ) {
+            return;
+        }
+
+        string className = "StatusEffect_" + model.Type;
+        if( Type.GetType( className ) == null ) {
+            className = "StatusEffect_Timed";
+        }
+        var se = (StatusEffect)gameObject.AddComponent( className );
+        se.Source = source;
+        se.Target = this;
+        se.Type = model.Type;
+        se.Duration = model.Stacks;
+        se.Potency = model.Potency;
+        se.Multiplier = effect == null ? 0f : effect.Multiplier;
+        se.Negative = model.IsNegative;
+        se.AbilityRef = effect != null ? effect.SourceAbility : BattleManager.GetBattleAbility( source, model.SourceAbility );
+        se.Data = model;
+
+        se.Init();
+
+        if( se.PreApply( this ) ) {
+            ActiveEffects.Add( se );
+            CachedCharacter.StatusEffects.Add( model );
+            bm.StatusEffectAdded( this, se );
+
+            if( ActiveEffects.Contains( se ) ) {
+                se.Activate();
+                model.HasActivated = true;
+            }
+
+            StatusEffectApplied( this, se );
+            BattleEvents.StatusEffectApplied( se );
+        } else {
+            Destroy( se );
+        }
+    }
+
+    /// <summary>
+    /// Takes the character out of the battle: its abilities and world object go.
+    /// </summary>
+    public void Unload() {
+        OnCleanup();
+        Clean();
+        if( WorldObject != null ) {
+            Destroy( WorldObject );
+            WorldObject = null;
+        }
+        BattleEvents.CharacterUnloaded( this );
+    }
+    #endregion
 
 }

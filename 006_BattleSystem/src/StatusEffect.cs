@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 /// <summary>
 /// Base of every battle status effect. Subclasses override the hooks they need; every base hook
@@ -23,6 +24,67 @@ public class StatusEffect : MonoBehaviour
 	public BattleAbility AbilityRef;
 
 	protected BattleManager bm;
+
+	// Names of the same state in effects written against the model-based version of this class.
+	public CharacterManager TargetCharacter { get { return Target; } set { Target = value; } }
+	public CharacterManager SourceCharacter { get { return Source; } set { Source = value; } }
+	public GameObject fx;
+	public bool happened;
+
+	/// <summary>
+	/// The effect as a battle model. An effect applied by name gets one made from its fields on
+	/// first use; Stacks starts at Duration.
+	/// </summary>
+	public BattleStatusEffectModel Data
+	{
+		get
+		{
+			if (data == null)
+			{
+				data = new BattleStatusEffectModel();
+				data.Id = Guid.NewGuid();
+				data.Type = Type;
+				data.Source = Source == null ? Guid.Empty : Source.BattleCharacterGuid;
+				data.Target = Target == null ? Guid.Empty : Target.BattleCharacterGuid;
+				data.SourceAbility = AbilityRef == null || AbilityRef.AbilityRef == null ? 0 : AbilityRef.AbilityRef.ID;
+				data.SourceAccount = Source == null ? 0 : Source.TeamId;
+				data.Stacks = Duration;
+				data.Potency = Potency;
+				data.IsNegative = Negative;
+				data.IsVisible = true;
+				data.FXOverride = string.Empty;
+				data.IconOverride = string.Empty;
+			}
+			return data;
+		}
+		set { data = value; }
+	}
+	private BattleStatusEffectModel data;
+
+	/// <summary>
+	/// Remaining stacks or rounds, kept in Data; the icon shows it.
+	/// </summary>
+	public int Stacks
+	{
+		get { return Data.Stacks; }
+		set
+		{
+			Data.Stacks = value;
+			DisplayNumber = value;
+		}
+	}
+
+	/// <summary>
+	/// Takes the effect off its character, which destroys it; effects that listen to battle
+	/// events unhook them here. Also runs when the effect is destroyed.
+	/// </summary>
+	public virtual void Remove()
+	{
+		if (Target != null && Target.ActiveEffects.Contains(this))
+		{
+			Target.RemoveEffect(this);
+		}
+	}
 	
 	// Use this for initialization
 	public virtual void Init () 
@@ -58,6 +120,11 @@ public class StatusEffect : MonoBehaviour
 
     public virtual string GetIconId()
     {
+        return IconId();
+    }
+
+    protected virtual string IconId()
+    {
         // Default icon for effects that do not pick their own.
         return "iS1_0";
     }
@@ -92,6 +159,7 @@ public class StatusEffect : MonoBehaviour
 	public void OnDestroy()
 	{
 		OnObjectDestroy();
+		Remove();
 	}
 
 	public virtual void OnObjectDestroy()

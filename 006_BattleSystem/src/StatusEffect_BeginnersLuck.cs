@@ -1,4 +1,5 @@
 using UnityEngine;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 /// <summary>
 /// Cuts damage to a quarter for the local player's character that holds it.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 public class StatusEffect_Disorient : StatusEffect_Timed
 {

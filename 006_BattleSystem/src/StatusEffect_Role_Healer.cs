@@ -69,7 +69,7 @@ public class StatusEffect_Role_Healer : StatusEffect
 		{
 			return;
 		}
-		if (!this.Account.HasActiveAllianceBoost(2))
+		if (!Account.HasActiveAllianceBoost(2))
 		{
 			return;
 		}
