@@ -102,7 +102,7 @@ public class TBPinchToScale : MonoBehaviour
 {
 	public float ScaleAmount = 1f;
 	public float IdealScaleAmount = 1f;
-	public float Sensitivity = 0.01f;
+	const float Sensitivity = 0.01f;
 
 	float mApplied = float.NaN;
 
