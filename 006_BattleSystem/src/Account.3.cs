@@ -144,6 +144,92 @@ public partial class Account
         return newSortedCharList;
     }
 
+    /// <summary>
+    /// Raised with the character's guid once DestroyCharacter has removed it.
+    /// </summary>
+    public static event Action<Guid> CharacterDestroyed;
+
+    /// <summary>
+    /// The owned character with this guid, or null.
+    /// </summary>
+    public static CharacterData GetCharacterByGuid(Guid characterGuid)
+    {
+        return Characters.Values.FirstOrDefault(c => c.CharacterGuid == characterGuid);
+    }
+
+    public static bool HasCharacter(Guid characterGuid)
+    {
+        return GetCharacterByGuid(characterGuid) != null;
+    }
+
+    /// <summary>
+    /// The owned characters of one character id (at most one: characters are kept by id).
+    /// </summary>
+    public static List<CharacterData> GetCharactersById(int characterId)
+    {
+        return Characters.Values.Where(c => c.CharacterID == characterId).ToList();
+    }
+
+    /// <summary>
+    /// The highest level among the owned characters (0 with none).
+    /// </summary>
+    public static int MaxLevel()
+    {
+        return Characters.Count == 0 ? 0 : Characters.Values.Max(c => c.Level);
+    }
+
+    /// <summary>
+    /// Ids of the characters a crate can give at this castle level (poolId) and rarity.
+    /// </summary>
+    public static List<int> GetCharacterPool(int rarity, int poolId)
+    {
+        return GameMetadata.Characters.Values
+            .Where(c => c.IsAvailableInCrates && c.Rarity == rarity && c.StartingLevel == poolId)
+            .Select(c => c.CharacterID).ToList();
+    }
+
+    public static bool DestroyCharacter(Guid characterGuid)
+    {
+        CharacterData cData = GetCharacterByGuid(characterGuid);
+        if (cData == null)
+        {
+            DisplayUtils.LogError("Account.DestroyCharacter : Invalid Character Guid [" + characterGuid + "] - Barracks contains no character with this guid.");
+            return false;
+        }
+
+        Characters.Remove(cData.CharacterID);
+        GameOperations.RequestDestroyCharacter(cData.CharacterID);
+
+        if (BarracksModified != null)
+            BarracksModified();
+        if (CharacterDestroyed != null)
+            CharacterDestroyed(characterGuid);
+        return true;
+    }
+
+    /// <summary>
+    /// Applies boost the server has already granted (battle experience): no orbs are spent and
+    /// no request is sent. Each full level requirement raises the level by one, up to the cap.
+    /// </summary>
+    public static void BoostCharacter_Local(Guid characterGuid, int amount)
+    {
+        CharacterData cData = GetCharacterByGuid(characterGuid);
+        if (cData == null || amount <= 0)
+            return;
+
+        cData.Boost += amount;
+        while (cData.Level < CharacterLevelCap && cData.Boost >= CharacterData.GetBoostRequirementForLevel(cData.Level))
+        {
+            cData.Boost -= CharacterData.GetBoostRequirementForLevel(cData.Level);
+            cData.Level++;
+            if (CharacterLevelModified != null)
+                CharacterLevelModified(cData.CharacterID);
+        }
+
+        if (CharacterModified != null)
+            CharacterModified(cData.CharacterID);
+    }
+
     private void OnCharacterAddedToBarracks(int characterId)
     {
         if (BarracksModified != null)
@@ -588,6 +674,34 @@ public partial class Account
     }
 
     // Gets the item's data
+    public static bool HasItem(int itemId)
+    {
+        return OwnsItem(itemId);
+    }
+
+    /// <summary>
+    /// The owned item with this guid, or null.
+    /// </summary>
+    public static ItemData GetItem(Guid itemGuid)
+    {
+        return Items.Values.FirstOrDefault(i => i.ItemGuid == itemGuid);
+    }
+
+    /// <summary>
+    /// Sells each item named by guid (through SellItem, by its item id). True when all sold.
+    /// </summary>
+    public static bool MassSellItem(List<Guid> itemGuids)
+    {
+        bool allSold = true;
+        foreach (Guid guid in itemGuids)
+        {
+            ItemData item = GetItem(guid);
+            if (item == null || !SellItem(item.ItemId))
+                allSold = false;
+        }
+        return allSold;
+    }
+
     public static ItemData GetItemData(int itemId)
     {
         if (Items.ContainsKey(itemId))

@@ -524,6 +524,13 @@ public partial class Account
 		}
 		set{ account.DisplayName = value; }
 	}
+	/// <summary>
+	/// Language of the display name's letters (shown with that language's font).
+	/// </summary>
+	public static int DisplayNameLanguageId
+	{
+		get { return account.DisplayNameLanguageId; }
+	}
 	public static string DisplayNameWithtag
 	{
 		// This is the full authentication name, including any '#' suffix that DisplayName removes.
@@ -536,6 +543,14 @@ public partial class Account
 	public static int AccountID
 	{
 		get { return account.AccountID; }
+	}
+
+	/// <summary>
+	/// Moderator/admin action: opens the chest editor for the account; it sends the chest.
+	/// </summary>
+	public static void SendAdminChest(int accountId)
+	{
+		ModalAdminChest.Show(accountId);
 	}
 
 	public static bool ChangeDisplayname(string newName)

@@ -758,6 +758,38 @@ public partial class Account
     #endregion
 
     #region Tutorials
+
+    /// <summary>
+    /// The step of the opening tutorial the account has reached; a new value is sent to the server.
+    /// </summary>
+    public static int TutorialProgress
+    {
+        get { return account.TutorialProgress; }
+        set
+        {
+            account.TutorialProgress = value;
+            GameOperations.RegisterTutorialProgress(value);
+        }
+    }
+
+    public static bool ContextualTutorialHasCompleted(ContextualTutorials tutorial)
+    {
+        return account.ContextualTutorials != null && account.ContextualTutorials.Contains(tutorial);
+    }
+
+    /// <summary>
+    /// Marks the tutorial completed, locally and with the server; a tutorial is recorded once.
+    /// </summary>
+    public static void ContextualTutorialCompleted(ContextualTutorials tutorial)
+    {
+        if (ContextualTutorialHasCompleted(tutorial))
+            return;
+
+        if (account.ContextualTutorials == null)
+            account.ContextualTutorials = new List<ContextualTutorials>();
+        account.ContextualTutorials.Add(tutorial);
+        GameOperations.RegisterContextualTutorialCompleted(tutorial);
+    }
 	
 	public static int CurrentWorldEventId { get { return GameMetadata.CurrentWorldEventId; } }
 	public static WorldEvent CurrentWorldEvent 

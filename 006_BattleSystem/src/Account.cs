@@ -348,6 +348,18 @@ public partial class Account
         Debug.Log("Resetting Alliance Data");
         Alliance = null;
     }
+
+    /// <summary>
+    /// True while the alliance has the boost and its duration (minutes) has not run out.
+    /// </summary>
+    public static bool HasActiveAllianceBoost(int boostId)
+    {
+        if (Alliance == null || Alliance.Boosts == null || !Alliance.Boosts.ContainsKey(boostId))
+            return false;
+        if (!GameMetadata.AllianceBoosts.ContainsKey(boostId))
+            return false;
+        return Alliance.Boosts[boostId].StartTime.AddMinutes(GameMetadata.AllianceBoosts[boostId].Duration) > ServerTime.Now;
+    }
     #endregion
 
     #region AnalyticsController

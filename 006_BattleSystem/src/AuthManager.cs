@@ -40,6 +40,10 @@ public class AuthManager : MonoBehaviour
     public static String SocialAccountID { get { return AuthConfig.SocialAccountID; } }
 
     public static SocialNetworkProviders SocialNetworkProvider { get { return AuthConfig.SocialTokenProvider; } }
+    /// <summary>
+    /// True when the account's role (sent with its session) is a moderator's or an admin's.
+    /// </summary>
+    public static bool IsModOrAdmin { get { if (AuthConfig == null || AuthConfig.Role == null) return false; return string.Equals(AuthConfig.Role, "Moderator", StringComparison.OrdinalIgnoreCase) || string.Equals(AuthConfig.Role, "Admin", StringComparison.OrdinalIgnoreCase); } }
 
     public void Awake ()
     {

@@ -51,6 +51,20 @@ public static class CharacterDataExtensions {
 		return GameMetadata.Characters[data.CharacterID].GetOffense(data.Level, data.Evolution);
 	}
 
+	/// <summary>
+	/// The health a screen shows for the character: its defense stat.
+	/// </summary>
+	public static float GetHealth(this CharacterData data){
+		return data.GetDefense();
+	}
+
+	/// <summary>
+	/// The power a screen shows for the character: its offense stat.
+	/// </summary>
+	public static float GetPower(this CharacterData data){
+		return data.GetOffense();
+	}
+
 	public static float GetDefense(this CharacterData data){
 		if (!GameMetadata.Characters.ContainsKey (data.CharacterID)) {
 			return 0f;

@@ -5,7 +5,44 @@ using TorlaNex.MightAndMayhem.Client.Models;
 public class CharacterShaderSwap : MonoBehaviour
 {
 	public EffectTypes type;
+	/// <summary>
+	/// The look Set put on the character; Remove takes off only that look.
+	/// </summary>
+	public ShaderSwapTypes swapType;
 	List<MaterialSwapData> matSwaps = new List<MaterialSwapData>();
+
+	/// <summary>
+	/// Puts the look on the character unless it already wears one (the first look stays, as with
+	/// InitShroud). Provoke and Shroud change the materials; the other looks only mark the
+	/// character.
+	/// </summary>
+	public static void Set(CharacterManager cm, ShaderSwapTypes swapType)
+	{
+		if (cm == null || cm.WorldObject == null) return;
+		if (cm.WorldObject.GetComponent<CharacterShaderSwap>() != null) return;
+
+		if (swapType == ShaderSwapTypes.Provoke)
+			InitProvoked(cm);
+		else if (swapType == ShaderSwapTypes.Shroud)
+			InitShroud(cm);
+		else
+			cm.WorldObject.AddComponent<CharacterShaderSwap>();
+
+		cm.WorldObject.GetComponent<CharacterShaderSwap>().swapType = swapType;
+	}
+
+	/// <summary>
+	/// Takes the look off again (destroying the component restores the materials) when it is the
+	/// one Set put on.
+	/// </summary>
+	public static void Remove(CharacterManager cm, ShaderSwapTypes swapType)
+	{
+		if (cm == null || cm.WorldObject == null) return;
+
+		CharacterShaderSwap swap = cm.WorldObject.GetComponent<CharacterShaderSwap>();
+		if (swap != null && swap.swapType == swapType)
+			Destroy(swap);
+	}
 
 	/// <summary>
 	/// The effect ends by destroying this component, which writes the saved values back onto each

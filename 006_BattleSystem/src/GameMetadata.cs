@@ -67,9 +67,38 @@ public static class GameMetadata
     public static Dictionary<int, AllianceRaid> AllianceRaids { get { return gameStruct._AllianceRaids; } set { gameStruct._AllianceRaids = value; } }
     public static Dictionary<int, AllianceRaidEncounter> AllianceRaidEncounters { get { return gameStruct._AllianceRaidEncounters; } set { gameStruct._AllianceRaidEncounters = value; } }
     public static Dictionary<int, AllianceFlagIcon> AllianceFlagIcons { get { return gameStruct._AllianceFlagIcons; } set { gameStruct._AllianceFlagIcons = value; } }
+    public static Dictionary<int, Sale> Sales { get { return gameStruct._Sales; } set { gameStruct._Sales = value; } }
+    public static Dictionary<int, Language> Languages { get { return gameStruct._Languages; } set { gameStruct._Languages = value; } }
     #endregion
 
     #region Accessors
+    /// <summary>
+    /// The sale running now for this sale type and item id (0 for a sale on the whole type), or
+    /// null.
+    /// </summary>
+    public static Sale GetSaleForSaleType(SaleTypes type, int typeId = 0)
+    {
+        if (gameStruct == null || Sales == null)
+            return null;
+
+        DateTime now = ServerTime.Now;
+        return Sales.Values.FirstOrDefault(s => s.Type == type && s.TypeId == typeId && s.StartDate <= now && now < s.EndDate);
+    }
+
+    /// <summary>
+    /// The cost with the running sale applied: multiplied by its CostMultiplier (0 means not set)
+    /// plus its CostAdjustment, never below 0. Without a sale the cost is returned unchanged.
+    /// </summary>
+    public static int GetCostAdjustmentForSaleType(SaleTypes type, int cost, int typeId = 0)
+    {
+        Sale sale = GetSaleForSaleType(type, typeId);
+        if (sale == null)
+            return cost;
+
+        float multiplier = sale.CostMultiplier > 0 ? sale.CostMultiplier : 1f;
+        return Math.Max(0, Mathf.RoundToInt(cost * multiplier) + sale.CostAdjustment);
+    }
+
     public static int CurrentWorldEventId
     {
         get

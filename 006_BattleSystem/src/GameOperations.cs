@@ -147,6 +147,8 @@ public static class GameOperations
             { GameServerOps.AccountDataLoadFailed, null },
 			{ GameServerOps.AccountCurrencyCountsModified, CurrencyCountsModifiedServerOp },
 			{ GameServerOps.GameDataLoadFailed, null },
+			{ GameServerOps.PurchaseReviveAndContinueSuccess, PurchaseReviveAndContinueSuccessServerOp },
+			{ GameServerOps.PurchaseReviveAndContinueFailed, PurchaseReviveAndContinueFailedServerOp },
 		};
 	}
 
@@ -4840,6 +4842,184 @@ public static class GameOperations
 		};
 
 		GameOperationsManager.EnqueueClient(op);
+    }
+
+    #endregion
+
+    #region Tutorials, rewards, referrals, admin
+
+    public static void RegisterTutorialProgress(int progress)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.SetTutorialProgress,
+            priority = GameOpPriorities.low,
+            data = SerializeOp<int>(progress)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    public static void RegisterContextualTutorialCompleted(ContextualTutorials tutorial)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.SetContextualTutorialCompleted,
+            priority = GameOpPriorities.low,
+            data = SerializeOp<int>((int)tutorial)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    /// <summary>
+    /// Redeems one pending account reward by its id.
+    /// </summary>
+    public static void RedeemAccountReward(long rewardId)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.RedeemAccountReward,
+            priority = GameOpPriorities.medium,
+            data = SerializeOp<long>(rewardId)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    /// <summary>
+    /// Submits the friend code of the account that referred this player; the server answers
+    /// with ReferAFriendRequestResponse.
+    /// </summary>
+    public static void SubmitReferAFriendAccount(string friendCode)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.ReferAFriendSubmitted,
+            priority = GameOpPriorities.medium,
+            data = SerializeOp<string>(friendCode)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    /// <summary>
+    /// Confirms the referring account's friend code once the player has accepted it.
+    /// </summary>
+    public static void ConfirmReferAFriendAccount(string friendCode)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.ReferAFriendSubmissionConfirmed,
+            priority = GameOpPriorities.medium,
+            data = SerializeOp<string>(friendCode)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    /// <summary>
+    /// Moderator/admin: sends the chest described by the model to its target account.
+    /// </summary>
+    public static void RequestSendAdminChest(AdminChestData adminChest)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.SendAdminChest,
+            priority = GameOpPriorities.medium,
+            data = SerializeOp<AdminChestData>(adminChest)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    #endregion
+
+    #region Alliance raid encounter and horde battles
+
+    /// <summary>
+    /// Request beginning of the given alliance raid encounter
+    /// </summary>
+    public static void RequestBeginAllianceRaidEncounter(int encounterId)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.AllianceRaidEncounterStarted,
+            data = OpSerializer<int>.Serialize(encounterId),
+            priority = GameOpPriorities.low
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    /// <summary>
+    /// Asks for the statuses of the other accounts in the battle; they arrive as
+    /// UpdateAllRemoteAccountStatuses.
+    /// </summary>
+    public static void RequestRemoteAccountStatuses()
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.RequestRemoteAccountStatuses,
+            priority = GameOpPriorities.medium
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    public static void HordeCharacterDefeated()
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.HordeCharacterDefeated,
+            priority = GameOpPriorities.medium
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    /// <summary>
+    /// Reports damage (negative for a heal) to a character whose health the server keeps.
+    /// </summary>
+    public static void PersistedCharacterHelthModified(PersistedCharacterHealthModification modification)
+    {
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.PersistedCharacterHealthModified,
+            priority = GameOpPriorities.medium,
+            data = SerializeOp<PersistedCharacterHealthModification>(modification)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    public static event System.Action OnPurchaseReviveAndContinueSuccess;
+    public static event System.Action OnPurchaseReviveAndContinueFailed;
+
+    /// <summary>
+    /// Buys reviving the defeated team to continue the battle. Without enough gems onFailed runs
+    /// and the gem purchase is offered; otherwise the server's answer raises the success or
+    /// failure event.
+    /// </summary>
+    public static void PurchaseReviveAndContinue(int cost, System.Action onFailed)
+    {
+        if (Account.Gems < cost)
+        {
+            if (onFailed != null)
+                onFailed();
+            PurchaseGemsModal.Show(cost);
+            return;
+        }
+
+        ClientOperationItem op = new ClientOperationItem {
+            op = GameClientOps.PurchaseReviveAndContinue,
+            priority = GameOpPriorities.medium,
+            data = SerializeOp<int>(cost)
+        };
+
+        GameOperationsManager.EnqueueClient(op);
+    }
+
+    public static void PurchaseReviveAndContinueSuccessServerOp(ServerOperationItemModel sop)
+    {
+        if (OnPurchaseReviveAndContinueSuccess != null)
+            OnPurchaseReviveAndContinueSuccess();
+    }
+
+    public static void PurchaseReviveAndContinueFailedServerOp(ServerOperationItemModel sop)
+    {
+        if (OnPurchaseReviveAndContinueFailed != null)
+            OnPurchaseReviveAndContinueFailed();
     }
 
     #endregion

@@ -88,5 +88,11 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 
         [ProtoMember(26)]
         public Dictionary<int, AllianceFlagIcon> _AllianceFlagIcons { get; set; }
+
+        [ProtoMember(27)]
+        public Dictionary<int, Sale> _Sales { get; set; }
+
+        [ProtoMember(28)]
+        public Dictionary<int, Language> _Languages { get; set; }
     }
 }

@@ -28,11 +28,11 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         public int BattleBoostID { get; set; }
 
         /// <summary>
-        ///     Gets/sets all the characters for our given team.  This
+        ///     Gets/sets all the characters (character ids) for our given team.  This
         ///     should only be 1 for 1v1 battles and 2 for 2v2 battles
         /// </summary>
         [ProtoMember(3)]
-        public List<Guid> Team { get; set; }
+        public List<int> Team { get; set; }
 
         /// <summary>
         ///     Gets/sets the difficulty they're facing for the battle
@@ -75,7 +75,7 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
             // Team rather than null. Items read from the wire are appended to this list, so any
             // default entries added here would be sent along with the received ones. The setter
             // can still assign null.
-            Team = new List<Guid>();
+            Team = new List<int>();
         }
     }
 }
