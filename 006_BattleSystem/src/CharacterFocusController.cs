@@ -39,7 +39,7 @@ public class CharacterFocusController : MonoBehaviour
 
         if (focusTarget == null)
         {
-            cachedTransform.localRotation = Quaternion.RotateTowards(cachedTransform.localRotation, defaultRotation, step);
+            cachedTransform.localRotation = Turn(cachedTransform.localRotation, defaultRotation, step);
             turning = Quaternion.Angle(cachedTransform.localRotation, defaultRotation) > 0.01f;
             return;
         }
@@ -50,7 +50,24 @@ public class CharacterFocusController : MonoBehaviour
             return;
         }
 
-        cachedTransform.rotation = Quaternion.RotateTowards(cachedTransform.rotation, Quaternion.LookRotation(direction), step);
+        cachedTransform.rotation = Turn(cachedTransform.rotation, Quaternion.LookRotation(direction), step);
+    }
+
+    #endregion
+    #region Private Methods
+
+    /// <summary>
+    /// Turns from toward to by at most step degrees.
+    /// </summary>
+    private static Quaternion Turn(Quaternion from, Quaternion to, float step)
+    {
+        float angle = Quaternion.Angle(from, to);
+        if (angle <= step)
+        {
+            return to;
+        }
+
+        return Quaternion.Slerp(from, to, step / angle);
     }
 
     #endregion
