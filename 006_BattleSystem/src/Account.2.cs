@@ -740,7 +740,7 @@ public partial class Account
 			BarracksModified.Invoke();
 		}
 		BarracksMenu.DefaultCharacterTarget = c.CharacterID;
-		ApmetrixCustom.virtualItem("Purchased", 1, c.GetName(1), "Barracks", cost, 0, 0);
+		ApmetrixCustom.virtualItem("Purchased", 1, Localization.GetString(c.GetName(1)), "Barracks", cost, 0, 0);
 		GameOperations.RequestPurchaseCharacter(c.CharacterID);
 		return true;
 	}
@@ -776,7 +776,7 @@ public partial class Account
 			BarracksModified.Invoke();
 		}
 		BarracksMenu.DefaultCharacterTarget = c.CharacterID;
-		ApmetrixCustom.virtualItem("Purchased_Special", 1, c.GetName(1), "Barracks", cost, 0, 0);
+		ApmetrixCustom.virtualItem("Purchased_Special", 1, Localization.GetString(c.GetName(1)), "Barracks", cost, 0, 0);
 		GameOperations.RequestSpecialPurchaseCharacter(c.CharacterID);
 		return true;
 	}
@@ -808,7 +808,7 @@ public partial class Account
 			BarracksModified.Invoke();
 		}
 		BarracksMenu.DefaultCharacterTarget = c.CharacterID;
-		ApmetrixCustom.virtualItem("Purchased_Early", 1, c.GetName(1), "Barracks", cost, 0, 0);
+		ApmetrixCustom.virtualItem("Purchased_Early", 1, Localization.GetString(c.GetName(1)), "Barracks", cost, 0, 0);
 		GameOperations.RequestEarlyPurchaseCharacter(c.CharacterID);
 		return true;
 	}
@@ -1006,7 +1006,7 @@ public partial class Account
 		// The request uses cData's id. If AddCharacter replaced the character, cData is the old
 		// entry, which is no longer in the barracks.
 		GameOperations.RequestUpgradeCharacter(cData.CharacterID);
-		ApmetrixCustom.logEvent(3, new string[] { "Evolved", GameMetadata.Characters[e.CharacterID].GetName(e.EvolutionNumber), "Barracks" });
+		ApmetrixCustom.logEvent(3, new string[] { "Evolved", Localization.GetString(GameMetadata.Characters[e.CharacterID].GetName(e.EvolutionNumber)), "Barracks" });
 		switch(itemCount)
 		{
 		case 0:

@@ -34,14 +34,14 @@ public static class CharacterDataExtensions {
 		if (!GameMetadata.Characters.ContainsKey(data.CharacterID)) {
 			return string.Empty;
 		}
-		return GameMetadata.Characters[data.CharacterID].GetName(data.Evolution);
+		return Localization.GetString(GameMetadata.Characters[data.CharacterID].GetName(data.Evolution));
     }
 
 	public static string GetFlavor (this CharacterData data) {
 		if (!GameMetadata.Characters.ContainsKey (data.CharacterID)) {
 			return string.Empty;
 		}
-		return GameMetadata.Characters[data.CharacterID].GetFlavor(data.Evolution);
+		return Localization.GetString(GameMetadata.Characters[data.CharacterID].GetFlavor(data.Evolution));
 	}
 
 	public static float GetOffense(this CharacterData data){

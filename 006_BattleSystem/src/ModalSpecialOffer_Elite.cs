@@ -71,7 +71,7 @@ public class ModalSpecialOffer_Elite : iManager
         Character ch = GameMetadata.Characters[ActiveCharacterId];
 
         // Apmetrix
-        ApmetrixCustom.offer(ApmetrixStatic.PRESENTED, "Reduced_Cost_Elite", ch.GetName(1));
+        ApmetrixCustom.offer(ApmetrixStatic.PRESENTED, "Reduced_Cost_Elite", Localization.GetString(ch.GetName(1)));
 
         // Don't allow this to appear again in the future
         Account.AddOrUpdateProfileItem("offer" + ActiveCharacterId.ToString(), "1");
@@ -134,7 +134,7 @@ public class ModalSpecialOffer_Elite : iManager
                     SoundManager.ExecuteSoundEvent("OnPurchase");
                     
                     // Apmetrix
-                    ApmetrixCustom.offer(ApmetrixStatic.ACCEPTED, "Reduced_Cost_Elite", GameMetadata.Characters[ActiveCharacterId].GetName(1));
+                    ApmetrixCustom.offer(ApmetrixStatic.ACCEPTED, "Reduced_Cost_Elite", Localization.GetString(GameMetadata.Characters[ActiveCharacterId].GetName(1)));
 
                     // The callback runs before the close animation, while the window is still on
                     // screen.
@@ -149,7 +149,7 @@ public class ModalSpecialOffer_Elite : iManager
             case "closeButton":
                 SoundManager.ExecuteSoundEvent("ModalMenuClick");
                 // Apmetrix
-                ApmetrixCustom.offer(ApmetrixStatic.DECLINED, "Reduced_Cost_Elite", GameMetadata.Characters[ActiveCharacterId].GetName(1));
+                ApmetrixCustom.offer(ApmetrixStatic.DECLINED, "Reduced_Cost_Elite", Localization.GetString(GameMetadata.Characters[ActiveCharacterId].GetName(1)));
                 StartCoroutine(CloseSequence());
                 break;
         }

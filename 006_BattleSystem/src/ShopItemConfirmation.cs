@@ -552,7 +552,7 @@ public class ShopItemConfirmation:iManager
 		{
 			SoundManager.ExecuteSoundEvent( "OnPurchase");
 
-			ApmetrixCustom.virtualItem( "Purchased", 1, GameMetadata.Characters[cachedItemId].GetName(1), "Event Shop", GameMetadata.Characters[cachedItemId].PurchaseCost, 0, 0);
+			ApmetrixCustom.virtualItem( "Purchased", 1, Localization.GetString(GameMetadata.Characters[cachedItemId].GetName(1)), "Event Shop", GameMetadata.Characters[cachedItemId].PurchaseCost, 0, 0);
 
 			if( purchaseCompletionCallback != null)
 			{

@@ -89,14 +89,14 @@ namespace TorlaNex.MightAndMayhem.Client.Data
             return Evolutions[evolution].Abilities;
         }
         
-        public int GetName(int evolution)
+        public int GetName(int evolution = 1)
         {
             if (!Evolutions.ContainsKey(evolution))
                 return 0;
             return Evolutions[evolution].NameId;
         }
         
-        public int GetFlavor(int evolution)
+        public int GetFlavor(int evolution = 1)
         {
             if (!Evolutions.ContainsKey(evolution))
                 return 0;
@@ -144,6 +144,31 @@ namespace TorlaNex.MightAndMayhem.Client.Data
             return false;
         }
         
+        /// <summary>
+        /// Whether the character can evolve past this evolution at all, whatever its level.
+        /// </summary>
+        public bool CanEvolve(int evolution)
+        {
+            return !AtMaxEvolution(evolution);
+        }
+
+        /// <summary>
+        /// Offense (power) at a level: the base power of that level; an evolution does not change
+        /// the base stats.
+        /// </summary>
+        public float GetOffense(int level, int evolution = 1)
+        {
+            return CalculateBasePower(level);
+        }
+
+        /// <summary>
+        /// Defense (health) at a level: the base health of that level.
+        /// </summary>
+        public float GetDefense(int level, int evolution = 1)
+        {
+            return CalculateBaseHealth(level);
+        }
+
         public bool AtMaxEvolution(int evolution)
         {
             if (IsElite)
