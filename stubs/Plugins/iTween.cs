@@ -34,29 +34,17 @@ public class iTween : MonoBehaviour
 		bool local = Flag(args, "islocal");
 		Vector3 to = Vec(args["position"]);
 		object look = args["looktarget"];
-		Launch(target, args, () =>
+		Tween(target, args, () => local ? t.localPosition : t.position, p =>
 		{
-			Vector3 from = local ? t.localPosition : t.position;
-			Func<float, float> ease = Ease(args);
-			return f =>
-			{
-				Vector3 p = from + (to - from) * ease(f);
-				if (local) t.localPosition = p; else t.position = p;
-				if (look != null) Face(t, Vec(look));
-			};
-		});
+			if (local) t.localPosition = p; else t.position = p;
+			if (look != null) Face(t, Vec(look));
+		}, start => to);
 	}
 
 	public static void MoveBy(GameObject target, Vector3 amount, float time)
 	{
 		Transform t = target.transform;
-		Hashtable args = Hash("time", time);
-		Launch(target, args, () =>
-		{
-			Vector3 from = t.localPosition;
-			Func<float, float> ease = Ease(args);
-			return f => t.localPosition = from + amount * ease(f);
-		});
+		Tween(target, Hash("time", time), () => t.localPosition, p => t.localPosition = p, start => start + amount);
 	}
 
 	public static void ScaleTo(GameObject target, Vector3 scale, float time) { ScaleTo(target, Hash("scale", scale, "time", time)); }
@@ -65,12 +53,7 @@ public class iTween : MonoBehaviour
 	{
 		Transform t = target.transform;
 		Vector3 to = args["scale"] is Transform s ? s.localScale : (Vector3)args["scale"];
-		Launch(target, args, () =>
-		{
-			Vector3 from = t.localScale;
-			Func<float, float> ease = Ease(args);
-			return f => t.localScale = from + (to - from) * ease(f);
-		});
+		Tween(target, args, () => t.localScale, v => t.localScale = v, start => to);
 	}
 
 	/// <summary>Jumps to the given scale and tweens back to the current one.</summary>
@@ -79,11 +62,17 @@ public class iTween : MonoBehaviour
 		Transform t = target.transform;
 		Vector3 to = t.localScale;
 		t.localScale = scale;
-		Hashtable args = Hash("time", time);
+		Tween(target, Hash("time", time), () => t.localScale, v => t.localScale = v, start => to);
+	}
+
+	/// <summary>Eases a vector from its value at the start to the target computed from it.</summary>
+	static void Tween(GameObject target, Hashtable args, Func<Vector3> get, Action<Vector3> set, Func<Vector3, Vector3> toFrom)
+	{
 		Launch(target, args, () =>
 		{
+			Vector3 from = get(), to = toFrom(from);
 			Func<float, float> ease = Ease(args);
-			return f => t.localScale = scale + (to - scale) * ease(f);
+			return f => set(from + (to - from) * ease(f));
 		});
 	}
 
