@@ -403,7 +403,7 @@ public class ModalCrateBundle : iManager
 		var item			= GameMetadata.Items[ cachedCrateData[targetCrate].Item ];
 		
 		// Only qualities ranked above Rare add the extra screen shake.
-		if( item.Quality > ItemQualities.Rare )
+		if( (ItemQualities)item.Quality > ItemQualities.Rare )
 		{
 			iTween.ShakePosition( Content, new Vector3(0.05f,0.05f,0f) , 1.3f );
 		}
@@ -414,7 +414,7 @@ public class ModalCrateBundle : iManager
 		CrateObjectContainer.localEulerAngles = Vector3.zero;
 		iTween.ScaleTo( CrateObject.gameObject, iTween.Hash("time",0.3f,"isLocal",true,"scale",CrateObject.localScale*1.2f, "easetype",iTween.EaseType.easeOutQuad ) );
 		
-		switch( item.Quality )
+		switch( (ItemQualities)item.Quality )
 		{
 			case ItemQualities.Common :
 				CrateObject.animation.Play("open_01");

@@ -3,11 +3,15 @@ using ProtoBuf;
 namespace TorlaNex.MightAndMayhem.Client.Data
 {
     /// <summary>
-    /// Listed in the serializer's table; no code reads or writes a member of it yet, so the
-    /// contract has none.
+    /// One string of a language under its numeric id.
     /// </summary>
     [ProtoContract]
     public class TranslatedStringModel
     {
+        [ProtoMember(1)]
+        public int Id { get; set; }
+
+        [ProtoMember(2)]
+        public string Text { get; set; }
     }
 }
