@@ -163,6 +163,33 @@ public partial class Account
     }
 
     /// <summary>
+    /// TrainFighter for the owned character with this guid; false when there is none.
+    /// </summary>
+    public static bool TrainFighter(Guid characterGuid)
+    {
+        CharacterData cData = GetCharacterByGuid(characterGuid);
+        return cData != null && TrainFighter(cData.CharacterID);
+    }
+
+    /// <summary>
+    /// ReviveCharacter for the owned character with this guid; false when there is none.
+    /// </summary>
+    public static bool ReviveCharacter(Guid characterGuid)
+    {
+        CharacterData cData = GetCharacterByGuid(characterGuid);
+        return cData != null && ReviveCharacter(cData.CharacterID);
+    }
+
+    /// <summary>
+    /// FinishTraining for the owned character with this guid; source names the screen asking.
+    /// </summary>
+    public static bool FinishTraining(Guid characterGuid, string source)
+    {
+        CharacterData cData = GetCharacterByGuid(characterGuid);
+        return cData != null && FinishTraining(cData.CharacterID);
+    }
+
+    /// <summary>
     /// The owned characters of one character id (at most one: characters are kept by id).
     /// </summary>
     public static List<CharacterData> GetCharactersById(int characterId)
@@ -677,6 +704,12 @@ public partial class Account
     public static bool HasItem(int itemId)
     {
         return OwnsItem(itemId);
+    }
+
+    public static bool HasItem(Guid itemGuid)
+    {
+        ItemData item = GetItem(itemGuid);
+        return item != null && OwnsItem(item.ItemId);
     }
 
     /// <summary>

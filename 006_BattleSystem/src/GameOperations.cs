@@ -2630,6 +2630,21 @@ public static class GameOperations
 		
 		
 	/// <summary>
+	/// RequestEnqueueForMatch for owned characters named by guid (each mapped to its character id).
+	/// </summary>
+	public static void RequestEnqueueForMatch(List<Guid> characterGuids, int BattleBoostID = -1)
+	{
+		List<int> characterIds = new List<int>();
+		foreach (Guid guid in characterGuids)
+		{
+			CharacterData cData = Account.GetCharacterByGuid(guid);
+			if (cData != null)
+				characterIds.Add(cData.CharacterID);
+		}
+		RequestEnqueueForMatch(characterIds, BattleBoostID);
+	}
+
+	/// <summary>
 	/// Requests that a battle is started.
 	/// Both initiator and opponent must send this request before a battle can begin.
 	/// Battle results are unknown until battle data is returned 

@@ -14,7 +14,7 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		/// constructor check for null.
 		/// </summary>
 		public CharacterData () {}
-		public CharacterData (int characterId, int level, int evolution)
+		public CharacterData (int characterId, int level, int evolution = 1)
 		{
 		    // A new fighter owns and wears skin package 1 and gets a fresh guid.
 		    Boost = 0;
