@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using UnityEngine;
+using TorlaNex.Social.Models;
+using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
+
+/// <summary>
+/// One row of the social menu's friend lists. A tap opens a context menu of the actions that suit
+/// the friendship: duel or remove a friend, answer or cancel a request, stop ignoring.
+/// </summary>
+public class iFriend : iButton
+{
+	public UILabel Name;
+	public UILabel Trophies;
+	public UISprite Status;
+	public UISprite BattleFlag;
+	public UISprite Icon;
+
+	/// <summary>
+	/// Only the id is kept; every action looks the friend up again in Account.FriendList.
+	/// </summary>
+	private int friendId;
+
+	public void Set(Friendship friend)
+	{
+		if (friend == null) return;
+
+		friendId = friend.AccountID;
+
+		Name.text = friend.DisplayName.Split('#')[0];
+		Status.enabled = friend.IsOnline;
+
+		if (friend.Stats != null)
+		{
+			Trophies.text = friend.Stats.Trophies.ToString();
+			DisplayUtils.SetBattleFlagIcon(friend.Stats.BattleFlagID, BattleFlag);
+		}
+		else
+		{
+			Trophies.text = " --- ";
+		}
+	}
+
+	/// <summary>
+	/// Acts on the release only; the press itself does nothing.
+	/// </summary>
+	public override void OnPress(bool isPressed)
+	{
+		if (isPressed) return;
+
+		Friendship friend = GetFriend();
+		if (friend == null) return;
+
+		var options = new List<iContextMenuData>();
+
+		switch (friend.FriendshipType)
+		{
+			case FriendshipTypes.Friend:
+				// A duel needs the friend online and no battle in progress.
+				if (friend.IsOnline && BattleManager.Instance == null)
+				{
+					options.Add(new iContextMenuData("Request Duel", RequestDuelPressed, iContextMenuData.Types.Positive));
+				}
+				options.Add(new iContextMenuData("Remove Friend", RemoveFriendPressed, iContextMenuData.Types.Negative));
+				break;
+			case FriendshipTypes.FriendRequest:
+				options.Add(new iContextMenuData("Accept", AcceptPressed, iContextMenuData.Types.Positive));
+				options.Add(new iContextMenuData("Reject", RejectPressed, iContextMenuData.Types.Negative));
+				break;
+			case FriendshipTypes.FriendRequestSent:
+				options.Add(new iContextMenuData("Cancel Request", CancelPressed, iContextMenuData.Types.Negative));
+				break;
+			case FriendshipTypes.Ignored:
+				options.Add(new iContextMenuData("Stop Ignoring", StopIgnoringPressed, iContextMenuData.Types.Positive));
+				break;
+		}
+
+		if (options.Count == 0) return;
+
+		iContextMenu.Show(Icon.cachedTransform.position, null, options.ToArray(), OnContextMenuDismissed);
+	}
+
+	private Friendship GetFriend()
+	{
+		return Account.FriendList.ContainsKey(friendId) ? Account.FriendList[friendId] : null;
+	}
+
+	private void OnContextMenuDismissed()
+	{
+	}
+
+	private void RequestDuelPressed(object target)
+	{
+		Friendship friend = GetFriend();
+		if (friend == null) return;
+
+		GameOperations.RequestDuel(new DuelRequestModel {
+			DuelStatus = DuelStates.Requested,
+			SourceID = Account.AccountID,
+			SourceName = Account.DisplayName,
+			SourceLanguageId = Account.DisplayNameLanguageId,
+			TargetID = friend.AccountID,
+			TargetName = friend.DisplayName,
+			TargetLanguageId = friend.DisplayNameLanguageId });
+	}
+
+	private void RemoveFriendPressed(object target)
+	{
+		if (GetFriend() != null) Account.RemoveFriend(friendId);
+	}
+
+	private void AcceptPressed(object target)
+	{
+		if (GetFriend() != null) Account.AcceptFriendRequest(friendId);
+	}
+
+	private void RejectPressed(object target)
+	{
+		if (GetFriend() != null) Account.RejectFriendRequest(friendId);
+	}
+
+	private void CancelPressed(object target)
+	{
+		if (GetFriend() != null) Account.CancelFriendRequest(friendId);
+	}
+
+	private void StopIgnoringPressed(object target)
+	{
+		if (GetFriend() != null) Account.StopIgnoringAccount(friendId);
+	}
+}
