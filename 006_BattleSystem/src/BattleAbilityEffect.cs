@@ -150,7 +150,8 @@ public class BattleAbilityEffect : MonoBehaviour
 	/// <summary>
 	/// Runs the effect on each of its targets (found again, around primaryTarget, when
 	/// resetTargets is set): ExecuteLogic where the roll succeeds, ExecutionFailed elsewhere or
-	/// when cancelExecution is set. Returns whether it executed on any target.
+	/// when cancelExecution is set (listeners of BattleEvents.OnAbilityEffectActivated may set it).
+	/// Returns whether it executed on any target.
 	/// </summary>
 	public virtual bool Activate(CharacterManager primaryTarget = null, bool resetTargets = true, bool cancelExecution = false)
 	{
@@ -158,6 +159,8 @@ public class BattleAbilityEffect : MonoBehaviour
 		{
 			cachedTargets = AbilityRef.GetTargets(this, primaryTarget, true);
 		}
+
+		BattleEvents.AbilityEffectActivated(this, primaryTarget, ref cancelExecution);
 
 		bool executed = false;
 		foreach (CharacterManager target in cachedTargets.ToList())
@@ -179,7 +182,6 @@ public class BattleAbilityEffect : MonoBehaviour
 
 	public virtual void ExecuteLogic(CharacterManager target)
 	{
-		happened = true;
 		BattleEvents.AbilityEffectLogicExecuted(this, target);
 	}
 

@@ -24,7 +24,7 @@ public class BattleAbilityEffect_Sacrifice : BattleAbilityEffect
 		// Skipped when either side forfeited, so a forfeit does not trigger healing.
 		if(Source == src && !bm.PlayerForfeited && !bm.OpponentForfeited)
 		{
-			BattleText.StaticSprite("sacrifice", 0f);
+			BattleText.StaticSprite("sacrifice");
 			
 			// Targets are fetched here because this runs from an event, not from ability logic.
 			cachedTargets = AbilityRef.GetTargets(AbilityEffectRef, false);

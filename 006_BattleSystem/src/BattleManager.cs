@@ -153,7 +153,14 @@ public class BattleManager : MonoBehaviour
 
     #region Private Variables
     private int _ap;
-    private bool roundEnding;
+
+    /// <summary>
+    /// Where the current round is: its start is announced, then the account plays, then its end
+    /// is announced, then it is over. Each step happens once per round.
+    /// </summary>
+    private enum RoundPhases { Starting, Playing, Ending, Ended }
+    private RoundPhases roundPhase = RoundPhases.Ended;
+    private int roundsStarted;
     #endregion
 
     #region Properties
@@ -276,7 +283,6 @@ public class BattleManager : MonoBehaviour
         CachedBattleData = data;
         Rng = new System.Random(data.BattleGuid.GetHashCode());
         isSandboxBattle = data.BattleType == BattleTypes.Sandbox;
-        roundEnding = false;
 
         BattleEvents.OnAllAssetsLoaded += AllAssetsLoaded;
         BattleEvents.OnRemotePlayerDataUpdated += RemotePlayerDataUpdated;
@@ -623,10 +629,30 @@ public class BattleManager : MonoBehaviour
     #endregion
 
     #region Rounds & Turns
-    /// HUD banners pace the rounds; without a HUD the battle goes on at once.
-    bool HasHUD
+    /// <summary>
+    /// The HUD paces the rounds (RoundStartOut after its banner, RoundEndOut after its clean-up);
+    /// without a HUD, or when it has not called back after the given seconds, the step is taken
+    /// here.
+    /// </summary>
+    void PaceRoundStep(RoundPhases phase, float seconds, Action step)
     {
-        get { return BattleHUDInited && APBattleHUD.instance != null; }
+        if (BattleHUDInited && APBattleHUD.instance != null)
+        {
+            StartCoroutine(RoundStepFallback(roundsStarted, phase, seconds, step));
+        }
+        else
+        {
+            step();
+        }
+    }
+
+    IEnumerator RoundStepFallback(int round, RoundPhases phase, float seconds, Action step)
+    {
+        yield return new WaitForSeconds(seconds);
+        if (round == roundsStarted && roundPhase == phase)
+        {
+            step();
+        }
     }
 
     /// <summary>
@@ -641,7 +667,8 @@ public class BattleManager : MonoBehaviour
             return;
         }
 
-        roundEnding = false;
+        roundPhase = RoundPhases.Starting;
+        roundsStarted++;
         CurrentTeamID = teamId;
         ActiveTeam = GetAccount(teamId);
         if (teamId == CachedBattleData.Player1.ID)
@@ -660,6 +687,7 @@ public class BattleManager : MonoBehaviour
                 foreach (BattleAbility ability in cm.AllAbilities)
                 {
                     ability.CastThisRound = false;
+                    ability.MaximumActivationsThisRound = 0;
                 }
             }
         }
@@ -675,10 +703,7 @@ public class BattleManager : MonoBehaviour
         }
         BattleEvents.RoundStartIn(teamId);
 
-        if (!HasHUD)
-        {
-            RoundStartOut();
-        }
+        PaceRoundStep(RoundPhases.Starting, 3f, RoundStartOut);
     }
 
     /// <summary>
@@ -687,10 +712,11 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     public void RoundStartOut()
     {
-        if (!InProgress)
+        if (!InProgress || roundPhase != RoundPhases.Starting)
         {
             return;
         }
+        roundPhase = RoundPhases.Playing;
 
         if (OnRoundStartOut != null)
         {
@@ -706,7 +732,7 @@ public class BattleManager : MonoBehaviour
     public static void BeginTurn()
     {
         BattleManager bm = Instance;
-        if (!bm.InProgress || bm.roundEnding)
+        if (!bm.InProgress || bm.roundPhase != RoundPhases.Playing)
         {
             return;
         }
@@ -728,7 +754,7 @@ public class BattleManager : MonoBehaviour
         {
             yield return null;
         }
-        if (ai != null && InProgress && !roundEnding && ai.TeamId == CurrentTeamID)
+        if (ai != null && InProgress && roundPhase == RoundPhases.Playing && ai.TeamId == CurrentTeamID)
         {
             ai.BuildOptions();
             ai.ProcessOptions();
@@ -743,7 +769,7 @@ public class BattleManager : MonoBehaviour
     public static void EndTurn()
     {
         BattleManager bm = Instance;
-        if (!bm.InProgress || bm.roundEnding)
+        if (!bm.InProgress || bm.roundPhase != RoundPhases.Playing)
         {
             return;
         }
@@ -777,7 +803,7 @@ public class BattleManager : MonoBehaviour
     public static void RequestEndRound()
     {
         BattleManager bm = Instance;
-        if (!bm.InProgress || bm.roundEnding)
+        if (!bm.InProgress || bm.roundPhase != RoundPhases.Playing)
         {
             return;
         }
@@ -803,12 +829,12 @@ public class BattleManager : MonoBehaviour
         }
 
         BattleManager bm = _instance;
-        if (!bm.InProgress || bm.roundEnding)
+        if (!bm.InProgress || bm.roundPhase != RoundPhases.Playing)
         {
             return;
         }
 
-        bm.roundEnding = true;
+        bm.roundPhase = RoundPhases.Ending;
         int teamId = bm.CurrentTeamID;
         if (bm.OnRoundEndIn != null)
         {
@@ -816,10 +842,7 @@ public class BattleManager : MonoBehaviour
         }
         BattleEvents.RoundEndIn(teamId);
 
-        if (!bm.HasHUD)
-        {
-            bm.RoundEndOut(teamId);
-        }
+        bm.PaceRoundStep(RoundPhases.Ending, 1f, () => bm.RoundEndOut(teamId));
     }
 
     /// <summary>
@@ -828,10 +851,11 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     public void RoundEndOut(int teamId)
     {
-        if (!InProgress)
+        if (!InProgress || roundPhase != RoundPhases.Ending)
         {
             return;
         }
+        roundPhase = RoundPhases.Ended;
 
         if (OnRoundEndOut != null)
         {
@@ -849,16 +873,13 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The server's start of a round: it opens the next account's round when this client is
-    /// between rounds, and is ignored otherwise.
+    /// The server's start of a round: when this client still waits for the end of the last one,
+    /// that round ends and the next account's round starts; otherwise it has started already.
     /// </summary>
     public static void BeginRound(int roundCount)
     {
         BattleManager bm = Instance;
-        if (bm.roundEnding && bm.InProgress)
-        {
-            bm.RoundEndOut(bm.CurrentTeamID);
-        }
+        bm.RoundEndOut(bm.CurrentTeamID);
     }
 
     /// <summary>
@@ -947,7 +968,6 @@ public class BattleManager : MonoBehaviour
         }
 
         InProgress = false;
-        StopAllCoroutines();
         if (BattleSystem.CurrentBattle != null)
         {
             BattleSystem.CurrentBattle.BattleEnded = true;
@@ -1238,6 +1258,7 @@ public class BattleManager : MonoBehaviour
         {
             OnAbilityPreLogic(source, ability);
         }
+        AbilityStarting(null, ability);
     }
 
     public void TargetedAbilityPreLogic(CharacterManager target, CharacterManager source, BattleAbility ability)
@@ -1246,11 +1267,26 @@ public class BattleManager : MonoBehaviour
         {
             OnTargetedAbilityPreLogic(target, source, ability);
         }
+        AbilityStarting(target, ability);
+    }
+
+    /// <summary>
+    /// Before the ability's effects run, its use is announced (BattleEvents.AbilityActivated also
+    /// reports the local player's uses to the server). A listener may stop the effects that do not
+    /// always run.
+    /// </summary>
+    void AbilityStarting(CharacterManager target, BattleAbility ability)
+    {
+        bool ignoreEffects = false;
+        BattleEvents.AbilityActivated(ability, target, ref ignoreEffects);
+        if (ignoreEffects)
+        {
+            ability.continueExecuting = false;
+        }
     }
 
     public void AbilityActivated(CharacterManager source, BattleAbility ability)
     {
-        SendAbilityUsed(source, null, ability);
         if (OnAbilityActivated != null)
         {
             OnAbilityActivated(source, ability);
@@ -1259,24 +1295,10 @@ public class BattleManager : MonoBehaviour
 
     public void TargetedAbilityActivated(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
-        SendAbilityUsed(source, target, ability);
         if (OnTargetedAbilityActivated != null)
         {
             OnTargetedAbilityActivated(target, source, ability);
         }
-    }
-
-    /// <summary>
-    /// Against a remote player, the local player's ability uses are sent to the server, which
-    /// passes them on to the other client (RemoteTargetedAbilityActivated).
-    /// </summary>
-    void SendAbilityUsed(CharacterManager source, CharacterManager target, BattleAbility ability)
-    {
-        if (!HasRemoteOpponent || source == null || source.CachedAccount.ID != Account.AccountID || ability.AbilityRef == null)
-        {
-            return;
-        }
-        GameOperations.RequestActivateAbility(source.CachedCharacter.BattleCharacterID, target == null ? -1 : target.CachedCharacter.BattleCharacterID, ability.AbilityRef.ID);
     }
 
     /// <summary>
@@ -1344,6 +1366,7 @@ public class BattleManager : MonoBehaviour
         {
             OnAbilityComplete(source, ability);
         }
+        BattleEvents.AbilityComplete(ability, Targeted, true);
     }
 
     public void CinematicAbilityActivate(CharacterManager source, BattleAbility ability)
@@ -1406,6 +1429,10 @@ public class BattleManager : MonoBehaviour
     #endregion
 
     #region Health & Effects
+    /// The effect (and its icon) whose damage or heal is being applied, for BattleEvents' listeners.
+    public BattleAbilityEffect EffectApplying;
+    public string EffectApplyingIcon = string.Empty;
+
     public void TargetedDamageAllocation(CharacterManager target, CharacterManager source, BattleAbility ability, ref float amount)
     {
         if (OnTargetedDamageAllocation != null)
@@ -1416,6 +1443,7 @@ public class BattleManager : MonoBehaviour
         {
             OnDamageAllocation(target, ability, ref amount);
         }
+        BattleEvents.DamageAllocation(EffectApplying, target, EffectApplyingIcon, ref amount);
     }
 
     public void TargetedDamageApplied(CharacterManager target, CharacterManager source, BattleAbility ability, float amount)
@@ -1428,6 +1456,7 @@ public class BattleManager : MonoBehaviour
         {
             OnDamageApplied(target, ability, amount);
         }
+        BattleEvents.DamageApplied(EffectApplying, target, EffectApplyingIcon, amount);
     }
 
     public void TargetedHealAllocation(CharacterManager target, CharacterManager source, BattleAbility ability, ref float amount)
@@ -1440,14 +1469,12 @@ public class BattleManager : MonoBehaviour
         {
             OnHealAllocation(target, ability, ref amount);
         }
+        BattleEvents.HealAllocation(EffectApplying, target, EffectApplyingIcon, ref amount);
     }
 
-    /// <summary>
-    /// Nothing in the battle listens for applied heals; the health change itself is queued by the
-    /// character.
-    /// </summary>
     public void TargetedHealApplied(CharacterManager target, CharacterManager source, BattleAbility ability, float amount)
     {
+        BattleEvents.HealApplied(EffectApplying, target, EffectApplyingIcon, amount);
     }
 
     public void StatusEffectAdded(CharacterManager target, StatusEffect se)

@@ -186,7 +186,7 @@ public class BattleText : MonoBehaviour
         Instance.StartCoroutine(instance._staticSprite(spriteWord, delay, Vector3.zero, scaleIn, punchScale));
     }
 
-    public static void StaticSprite(string spriteWord, float delay)
+    public static void StaticSprite(string spriteWord, float delay = 0f)
     {
         Instance.StartCoroutine(instance._staticSprite(spriteWord, delay, Vector3.zero, false, true));
     }

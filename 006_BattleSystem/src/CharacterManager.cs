@@ -601,6 +601,7 @@ public class CharacterManager : MonoBehaviour {
             ActiveEffects.Remove( effect );
             CachedCharacter.StatusEffects.Remove( effect.Data );
             StatusEffectRemoved( this, effect );
+            BattleEvents.StatusEffectRemoved( effect );
             GameObject.Destroy( effect );
         }
     }
@@ -1234,7 +1235,9 @@ public class CharacterManager : MonoBehaviour {
     /// </summary>
     public void ApplyDamage( BattleAbilityEffect effect, float amount, QueuedTextTriggers trigger, bool skipAllocation = false, string icon = "" ) {
         int count = healthChanges.Count;
+        SetEffectApplying( effect, icon );
         ApplyDamage( effect == null ? null : effect.SourceCharacter, effect == null ? null : effect.SourceAbility, amount, skipAllocation );
+        SetEffectApplying( null, string.Empty );
         ShowLatestHealthChange( count, icon );
     }
 
@@ -1246,8 +1249,18 @@ public class CharacterManager : MonoBehaviour {
             return;
         }
         int count = healthChanges.Count;
+        SetEffectApplying( effect, icon );
         ApplyHeal( effect == null ? null : effect.SourceCharacter, effect == null ? null : effect.SourceAbility, amount );
+        SetEffectApplying( null, string.Empty );
         ShowLatestHealthChange( count, icon );
+    }
+
+    void SetEffectApplying( BattleAbilityEffect effect, string icon ) {
+        if( bm == null ) {
+            bm = BattleManager.Instance;
+        }
+        bm.EffectApplying = effect;
+        bm.EffectApplyingIcon = icon ?? string.Empty;
     }
 
     void ShowLatestHealthChange( int countBefore, string icon ) {
