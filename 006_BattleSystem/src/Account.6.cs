@@ -569,6 +569,19 @@ public partial class Account
         get { return account.BattleBoosts; }
     }
 
+    /// <summary>
+    /// PurchaseBattleBoost, then onSuccess or onFailed by its result; source names the screen.
+    /// </summary>
+    public static bool PurchaseBattleBoost(int id, int amount, string source, Action onSuccess, Action onFailed)
+    {
+        bool purchased = PurchaseBattleBoost(id, amount);
+        if (purchased && onSuccess != null)
+            onSuccess();
+        else if (!purchased && onFailed != null)
+            onFailed();
+        return purchased;
+    }
+
     public static bool PurchaseBattleBoost(int id, int amount)
     {
         if(!GameMetadata.BattleBoosts.ContainsKey(id))

@@ -1522,6 +1522,33 @@ public static class GameOperations
 	}
 
 	/// <summary>
+	/// RequestStartAllianceRaidEncounterBattle for owned characters named by guid (mapped to their
+	/// character ids), in the given team role.
+	/// </summary>
+	public static void RequestStartAllianceRaidEncounterBattle(List<Guid> characterGuids, int BattleBoostID, TeamRoles role)
+	{
+		StartBattleRequestModel model = new StartBattleRequestModel {
+			BattleType = BattleTypes.Raid,
+			BattleBoostID = BattleBoostID,
+			Role = role
+		};
+		foreach (Guid guid in characterGuids)
+		{
+			CharacterData cData = Account.GetCharacterByGuid(guid);
+			if (cData != null)
+				model.Team.Add(cData.CharacterID);
+		}
+
+		ClientOperationItem op = new ClientOperationItem {
+			op = GameClientOps.AllianceRaidEncounterBattle,
+			priority = GameOpPriorities.medium,
+			data = OpSerializer<StartBattleRequestModel>.Serialize(model)
+		};
+
+		GameOperationsManager.EnqueueClient(op);
+	}
+
+	/// <summary>
 	/// Handler for server response from validation request.
 	/// </summary>
 	/// <param name="sop">Sop.</param>
@@ -4075,6 +4102,24 @@ public static class GameOperations
 			priority = GameOpPriorities.medium
 		};
 		
+		GameOperationsManager.EnqueueClient(op);
+	}
+
+	/// <summary>
+	/// RequestDailyReward naming the reward option the player picked (same once-a-day rule).
+	/// </summary>
+	public static void RequestDailyReward(int rewardId)
+	{
+		if (Account.account.LastDailyReward.Date >= ServerTime.Now.Date) {
+			return;
+		}
+
+		ClientOperationItem op = new ClientOperationItem {
+			op = GameClientOps.DailyRewardRequested,
+			priority = GameOpPriorities.medium,
+			data = SerializeOp<int>(rewardId)
+		};
+
 		GameOperationsManager.EnqueueClient(op);
 	}
 

@@ -147,13 +147,13 @@ public class LoginMenu : UI_Menu
 		// user can retry.
 		if (email.Length == 0)
 		{
-			ModalAlert.ShowAlert(Localization.GetString(3691), Localization.GetString(3692), null);
+			ModalAlert.ShowAlert(Localization.GetString(3691), Localization.GetString(3692));
 			return;
 		}
 
 		if (pass.Length == 0)
 		{
-			ModalAlert.ShowAlert(Localization.GetString(3691), Localization.GetString(3693), null);
+			ModalAlert.ShowAlert(Localization.GetString(3691), Localization.GetString(3693));
 			return;
 		}
 
@@ -188,80 +188,80 @@ public class LoginMenu : UI_Menu
 		switch (errorCode)
 		{
 			case AccountServerResponseCode.AccountLocked:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3695), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3695));
 				break;
 
 			case AccountServerResponseCode.AccountNotFound:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3696), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3696));
 				break;
 
 			case AccountServerResponseCode.BattleServerError:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3697), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3697));
 				break;
 
 			case AccountServerResponseCode.DatabaseConnectionSevered:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3698), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3698));
 				break;
 
 			case AccountServerResponseCode.DeviceNotRegistered:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3699), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3699));
 				break;
 
 			case AccountServerResponseCode.GameServerOffline:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3700), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3700));
 				break;
 
 			case AccountServerResponseCode.IncompatibleVersion:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3701), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3701));
 				break;
 
 			case AccountServerResponseCode.InvalidCredentials:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3702), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3702));
 				break;
 
 			case AccountServerResponseCode.InvalidEmailAddress:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3703), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3703));
 				break;
 
 			case AccountServerResponseCode.InvalidPassword:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3704), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3704));
 				break;
 
 			case AccountServerResponseCode.InvalidPlatform:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3705), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3705));
 				break;
 
 			case AccountServerResponseCode.MaintenanceMode:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3706), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3706));
 				break;
 
 			case AccountServerResponseCode.MissingParameter:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3707), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3707));
 				break;
 
 			case AccountServerResponseCode.PasswordTooShort:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3708), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3708));
 				break;
 
 			case AccountServerResponseCode.Success:
 				break;
 
 			case AccountServerResponseCode.UnableToLogin:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3709), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3709));
 				break;
 
 			case AccountServerResponseCode.UnknownError:
-				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3715), null);
+				ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3715));
 				SystemLogger.LogError(error, "AUTH");
 				break;
 
 			case AccountServerResponseCode.UnkownSocialNetworkError:
-				ModalAlert.ShowAlert(Localization.GetString(3711), Localization.GetString(3712), null);
+				ModalAlert.ShowAlert(Localization.GetString(3711), Localization.GetString(3712));
 				SystemLogger.LogError(error, "AUTH");
 				break;
 
 			case AccountServerResponseCode.ServerOffline:
-				ModalAlert.ShowAlert(Localization.GetString(3713), Localization.GetString(3714), null);
+				ModalAlert.ShowAlert(Localization.GetString(3713), Localization.GetString(3714));
 				break;
 
 			// With an active Facebook session, this continues to the loading screen just as
@@ -275,7 +275,7 @@ public class LoginMenu : UI_Menu
 				}
 				else
 				{
-					ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3710), null);
+					ModalAlert.ShowAlert(Localization.GetString(3694), Localization.GetString(3710));
 				}
                 #endregion
 				break;
@@ -295,7 +295,7 @@ public class LoginMenu : UI_Menu
 	{
 		isReady = true;
 
-		ModalAlert.ShowAlert(Localization.GetString(3691), Localization.GetString(3716, errorCode), null);
+		ModalAlert.ShowAlert(Localization.GetString(3691), Localization.GetString(3716, errorCode));
 	}
 
 	//Authentication message handlers
@@ -342,7 +342,7 @@ public class LoginMenu : UI_Menu
 		if (result.Error != null && result.Error != string.Empty)
 		{
 			Debug.Log($"OnFBLogin [Error is not null] Error: {result.Error}, Text: {(result.RawResult == null ? "Text is NULL" : result.RawResult)}");
-			ModalAlert.ShowAlert(Localization.GetString(3718), result.Error, null);
+			ModalAlert.ShowAlert(Localization.GetString(3718), result.Error);
 			return;
 		}
 

@@ -239,7 +239,7 @@ public class CharacterDialogue {
 	/// having no phrases.
 	/// </summary>
 	public string[] Phrases = new string[0];
-	public CharacterDialogue (DialogueCharacters character, string[] phrases, Alignment alignment) {
+	public CharacterDialogue (DialogueCharacters character, string[] phrases, Alignment alignment = Alignment.LEFT) {
 		Character = character;
 		Phrases = phrases;
 		Alignment = alignment;

@@ -143,7 +143,7 @@ public class ModalEnterReferAFriendCode : UI_Menu
         }
         else
         {
-            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3989), null);
+            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3989));
             // An invalid code shows the alert, then restores the entry buttons and clears the
             // input.
             ReturnToMain();
@@ -154,7 +154,7 @@ public class ModalEnterReferAFriendCode : UI_Menu
     {
         if(text.Length <= 0)
         {
-            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3988), null);
+            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3988));
             return;
         }
 
@@ -175,7 +175,7 @@ public class ModalEnterReferAFriendCode : UI_Menu
 
         if(code <= 0)
         {
-            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3989), null);
+            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3989));
             return;
         }
 
@@ -195,7 +195,7 @@ public class ModalEnterReferAFriendCode : UI_Menu
     {
         if(text.Length <= 0)
         {
-            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3988), null);
+            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3988));
             return;
         }
 
@@ -213,7 +213,7 @@ public class ModalEnterReferAFriendCode : UI_Menu
 
         if(code <= 0)
         {
-            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3989), null);
+            ModalAlert.ShowAlert(Localization.GetString(3987), Localization.GetString(3989));
             return;
         }
 

@@ -33,7 +33,7 @@ public class ModalRegisterAccount : iManager
     private static ModalRegisterAccount ActiveInstance;
     private bool isReady;
 
-    public static void Show(Action completionHandler, Action failureHandler)
+    public static void Show(Action completionHandler, Action failureHandler = null)
     {
         // A second Show while one is open is ignored, and its handlers are dropped rather than
         // replacing the first pair.
