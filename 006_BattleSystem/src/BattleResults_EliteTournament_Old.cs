@@ -131,7 +131,7 @@ public class BattleResults_EliteTournament : iManager
 		
 		// Must come after cachedResults is set and before either sequence starts, since
 		// ShowCharacters reads cachedData.
-		cachedData = cachedResults.BattleGuid.GetBattleData();
+		cachedData = BattleSystem.GetBattleData(cachedResults.BattleGuid);
 			
 		if (cachedResults.Victory)
 			StartCoroutine(VictorySequence());

@@ -129,7 +129,7 @@ public static class CharacterDataExtensions {
 		// Adds BuyValue for each required material the account owns none of. Materials unknown to
 		// metadata add nothing. For materials A, B and C where A is owned and B and C cost 50 and
 		// 30, the cost is 80.
-		for (var i = 0; i < nextEvolution.EvolutionMats.Length; i++) {
+		for (var i = 0; i < nextEvolution.EvolutionMats.Count; i++) {
 			var has = false;
 			int evoItemId = nextEvolution.EvolutionMats[i];
 			if (Account.Items.ContainsKey(evoItemId) && Account.Items[evoItemId].NumberOwned>0) {
@@ -166,7 +166,7 @@ public static class CharacterDataExtensions {
 		}
 
 		var value = 0;
-		for (var i = 0; i < nextEvolution.EvolutionMats.Length; i++) {
+		for (var i = 0; i < nextEvolution.EvolutionMats.Count; i++) {
 			var has = false;
 			int evoItemId = nextEvolution.EvolutionMats[i];
 			if (Account.Items.ContainsKey(evoItemId) && Account.Items[evoItemId].NumberOwned>0) {

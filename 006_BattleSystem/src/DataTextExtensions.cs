@@ -2,7 +2,8 @@ using TorlaNex.MightAndMayhem.Client.Data;
 
 /// <summary>
 /// The display texts the screens read from the game data: each is the current language's string
-/// for the id the data carries (NameId, DescriptionId, TitleId...).
+/// for the id the data carries (NameId, DescriptionId, TitleId...). Also the shop bundle lookup
+/// the shop calls on ShopBundle.
 /// </summary>
 public static class DataTextExtensions
 {
@@ -32,6 +33,20 @@ public static class DataTextExtensions
 	extension(ShopBundle bundle)
 	{
 		public string Name { get { return Localization.GetString(bundle.NameId); } }
+		public string Description { get { return Localization.GetString(bundle.DescriptionId); } }
+	}
+
+	extension(ShopBundle)
+	{
+		/// <summary>
+		/// The bundle of this type in the game data, or null.
+		/// </summary>
+		public static ShopBundle GetBundleInfo(ShopBundleTypes type)
+		{
+			if (GameMetadata.ShopBundles == null || !GameMetadata.ShopBundles.ContainsKey((int)type))
+				return null;
+			return GameMetadata.ShopBundles[(int)type];
+		}
 	}
 
 	extension(Zone zone)

@@ -69,6 +69,7 @@ public static class GameMetadata
     public static Dictionary<int, AllianceFlagIcon> AllianceFlagIcons { get { return gameStruct._AllianceFlagIcons; } set { gameStruct._AllianceFlagIcons = value; } }
     public static Dictionary<int, Sale> Sales { get { return gameStruct._Sales; } set { gameStruct._Sales = value; } }
     public static Dictionary<int, Language> Languages { get { return gameStruct._Languages; } set { gameStruct._Languages = value; } }
+    public static Dictionary<int, ShopBundle> ShopBundles { get { return gameStruct._ShopBundles; } set { gameStruct._ShopBundles = value; } }
     #endregion
 
     #region Accessors

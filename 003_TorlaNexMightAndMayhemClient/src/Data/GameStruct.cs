@@ -94,5 +94,11 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 
         [ProtoMember(28)]
         public Dictionary<int, Language> _Languages { get; set; }
+
+        /// <summary>
+        /// Shop bundles keyed by BundleType.
+        /// </summary>
+        [ProtoMember(29)]
+        public Dictionary<int, ShopBundle> _ShopBundles { get; set; }
     }
 }

@@ -60,5 +60,27 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         [ProtoMember(13)]
         public int EliteCharacterCrates { get; set; }
 
+        /// <summary>
+        /// The bundle's character: the first of Characters (0 for none); setting it makes it the
+        /// only one.
+        /// </summary>
+        [ProtoIgnore]
+        public int Character
+        {
+            get { return Characters != null && Characters.Count > 0 ? Characters[0] : 0; }
+            set { Characters = new List<int> { value }; }
+        }
+
+        /// <summary>
+        /// The bundle's battle flag: the first of BattleFlags (0 for none); setting it makes it
+        /// the only one.
+        /// </summary>
+        [ProtoIgnore]
+        public int BattleFlag
+        {
+            get { return BattleFlags != null && BattleFlags.Count > 0 ? BattleFlags[0] : 0; }
+            set { BattleFlags = new List<int> { value }; }
+        }
+
     }
 }
