@@ -309,6 +309,12 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         }
 
         /// <summary>
+        /// Title shown above AnnouncementMessage; edited with it.
+        /// </summary>
+        [ProtoMember(35)]
+        public string AnnouncementTitle { get; set; }
+
+        /// <summary>
         /// Summed from the members on every read and never serialized. A null or empty Members
         /// gives 0.
         /// </summary>

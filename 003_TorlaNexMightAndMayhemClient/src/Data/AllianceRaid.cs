@@ -68,5 +68,21 @@ namespace TorlaNex.MightAndMayhem.Client.Data {
         public int GetGoldCost(int difficulty) {
             return !Difficulties.ContainsKey(difficulty) ? 0 : Difficulties[difficulty].Cost;
         }
+
+        /// <summary>
+        /// The raid's level at difficulty 1, where a raid begins.
+        /// </summary>
+        [ProtoIgnore]
+        public int RecommendedLevel {
+            get { return GetRaidLevel(1); }
+        }
+
+        /// <summary>
+        /// Vault gold that begins the raid (at difficulty 1).
+        /// </summary>
+        [ProtoIgnore]
+        public int Cost {
+            get { return GetGoldCost(1); }
+        }
     }
 }

@@ -2,10 +2,10 @@ using TorlaNex.MightAndMayhem.Client.Data;
 
 /// <summary>
 /// The display texts the screens read from the game data: each is the current language's string
-/// for the id the data carries (NameId, DescriptionId, TitleId...). Also the shop bundle lookup
-/// the shop calls on ShopBundle.
+/// for the id the data carries (NameId, DescriptionId, TitleId...). Also the lookups the screens
+/// call on the data (a shop bundle by type, the active raid's level).
 /// </summary>
-public static class DataTextExtensions
+public static class GameDataExtensions
 {
 	extension(Ability ability)
 	{
@@ -81,6 +81,16 @@ public static class DataTextExtensions
 	extension(AllianceRaid raid)
 	{
 		public string Description { get { return Localization.GetString(raid.DescriptionId); } }
+	}
+
+	/// <summary>
+	/// The active raid's level at its difficulty.
+	/// </summary>
+	public static int GetRaidLevel(this AllianceRaidData raidData)
+	{
+		if (!GameMetadata.AllianceRaids.ContainsKey(raidData.Id))
+			return 0;
+		return GameMetadata.AllianceRaids[raidData.Id].GetRaidLevel(raidData.Difficulty);
 	}
 
 	extension(AllianceRaidEncounter encounter)
