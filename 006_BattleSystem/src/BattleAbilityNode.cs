@@ -12,8 +12,7 @@ public class BattleAbilityNode : MonoBehaviour
     public RawImage Icon;
     public LocalizedText APCost;
 
-    [HideInInspector]
-    public BattleAbility Ability;
+    private BattleAbility Ability;
 
     #region Public APIs
     public void Init(BattleAbility ability)

@@ -17,10 +17,9 @@ public class BattleResults_Sandbox : iManager {
 	/// <summary>
 	/// Static so Show can store results before DisplayUI builds the screen; Init reads them.
 	/// </summary>
-	public static BattleResultsModel cachedResults;
+	private static BattleResultsModel cachedResults;
 	
-	[HideInInspector]
-	public BattleManager		bm;
+	private BattleManager		bm;
 	
 	public static void Show(BattleResultsModel results) {
 		

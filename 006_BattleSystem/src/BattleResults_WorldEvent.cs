@@ -18,7 +18,7 @@ public class BattleResults_WorldEvent : UI_Menu
     public GameObject RewardTemplate;
     public GameObject ContinueButton;
 
-    public static BattleResults_WorldEvent ActiveInstance;
+    private static BattleResults_WorldEvent ActiveInstance;
     #endregion
 
     #region Private Members

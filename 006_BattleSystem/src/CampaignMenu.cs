@@ -12,7 +12,7 @@ using UnityEngine;
 public class CampaignMenu : iManager
 {
     #region Variables
-    public static CampaignMenu ActiveInstance;
+    private static CampaignMenu ActiveInstance;
 
     public UILabel MissionName;
     public UILabel MissionDescription;

@@ -25,7 +25,7 @@ public class ChatMenu : UI_Menu
 
     public InputField ChatInput;
 
-    public static ChatMenu ActiveInstance;
+    private static ChatMenu ActiveInstance;
     #endregion
 
     #region Private Members

@@ -13,7 +13,7 @@ using UnityEngine;
 public class DraftBattleMenu : iManager
 {
     #region Variables
-    public static DraftBattleMenu ActiveInstance;
+    private static DraftBattleMenu ActiveInstance;
 
     /// <summary>
     /// Set while a modal of this menu (queue, resign) is open; the modal clears it.

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class EmoteMenu : UI_Menu
 {
-	public static EmoteMenu ActiveInstance;
+	private static EmoteMenu ActiveInstance;
 
 	public static void Show()
 	{
@@ -16,16 +16,6 @@ public class EmoteMenu : UI_Menu
 		}
 
 		UI_Menu.Display("EmoteMenu", false);
-	}
-
-	public static void Hide()
-	{
-		if (ActiveInstance == null)
-		{
-			return;
-		}
-
-		ActiveInstance.Close();
 	}
 
 	protected override void Awake()

@@ -25,16 +25,6 @@ public class HelpOverlay_BattleHUD : UI_Menu
 		UI_Menu.Display("HelpOverlay_BattleHUD", false); //Instantiate a Unity Prefab
 	}
 
-	public static void Hide()
-	{
-		if (ActiveInstance == null)
-		{
-			return;
-		}
-
-		ActiveInstance.Close();
-	}
-
 	//Unity Runtime
 	protected override void Awake()
 	{

@@ -11,7 +11,7 @@ using TorlaNex.MightAndMayhem.Client.Data;
 public class ItemDraftMenu : iManager
 {
 	#region Variables
-	public static ItemDraftMenu ActiveInstance;
+	private static ItemDraftMenu ActiveInstance;
 
 	public iCharacterNode CharacterSlot1;
 	public iCharacterNode CharacterSlot2;

@@ -10,7 +10,7 @@ using TorlaNex.MightAndMayhem.Client.Models;
 public class LeaderboardsMenu : iManager
 {
     #region Variables
-    public static LeaderboardsMenu ActiveInstance;
+    private static LeaderboardsMenu ActiveInstance;
 
     public nui_AutoSizedGridOrdered Grid;
     public GameObject PlayerTemplate;

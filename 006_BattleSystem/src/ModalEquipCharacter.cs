@@ -18,7 +18,7 @@ public class ModalEquipCharacter : iManager
 	public GameObject ItemTemplate;
 	public GameObject EmptyLabel;
 
-	public static ModalEquipCharacter ActiveInstance;
+	private static ModalEquipCharacter ActiveInstance;
 	/// <summary>
 	/// Static because Show runs before the instance exists.
 	/// </summary>

@@ -19,7 +19,7 @@ public class ModalLootPopup : UI_Menu
 
 	public GameObject TapToContinue;
 
-	public static ModalLootPopup ActiveInstance;
+	private static ModalLootPopup ActiveInstance;
 
 	//
 	// Configuration

@@ -23,7 +23,7 @@ public class ModalOpenShopBundle : iManager
 
 	bool isReady = false;
 
-	public static ModalOpenShopBundle ActiveInstance;
+	private static ModalOpenShopBundle ActiveInstance;
 	/// <summary>
 	/// Static because Show runs before the instance exists.
 	/// </summary>

@@ -15,7 +15,7 @@ public class iChest : iManager
 	public UISlicedSprite _Modal;
 	public GameObject _TapToOpen;
 
-	public static iChest ActiveInstance;
+	private static iChest ActiveInstance;
 	/// <summary>
 	/// Static because Show sets them before Init runs on the new instance.
 	/// </summary>
