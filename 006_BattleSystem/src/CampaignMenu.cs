@@ -80,9 +80,7 @@ public class CampaignMenu : iManager
             EnemySlots[i].Set(i < mission.Team.Count ? mission.Team[i] : null);
         }
 
-        // The briefing opens on the highest difficulty the player may take: one above the
-        // highest already won.
-        SetDifficulty(Mathf.Min(mission.CurrentDifficulty() + 1, (int)MissionExtensions.MissionDifficulties.Champion));
+        SetDifficulty((int)MissionExtensions.MissionDifficulties.Normal);
 
         // The team starts as the first three deployable fighters in barracks order.
         int slot = 0;
@@ -107,7 +105,7 @@ public class CampaignMenu : iManager
 
     #region Private Methods
     /// <summary>
-    /// Difficulties above the highest won plus one are refused.
+    /// A difficulty opens once the one below it has been won; others are refused.
     /// </summary>
     private void SetDifficulty(int difficulty)
     {

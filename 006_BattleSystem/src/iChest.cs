@@ -100,7 +100,21 @@ public class iChest : iManager
 		yield return new WaitForSeconds(0.1f);
 
 		string model = GetChestModel(chest.ChestType);
-		SoundManager.ExecuteSoundEvent(model == "Large" || model == "Boss" || model == "Locked" ? "ChestDrop_Large" : model == "Small" || model == "Gift" ? "ChestDrop_Small" : "ChestDrop_Medium");
+		switch (model)
+		{
+			case "Large":
+			case "Boss":
+			case "Locked":
+				SoundManager.ExecuteSoundEvent("ChestDrop_Large");
+				break;
+			case "Small":
+			case "Gift":
+				SoundManager.ExecuteSoundEvent("ChestDrop_Small");
+				break;
+			default:
+				SoundManager.ExecuteSoundEvent("ChestDrop_Medium");
+				break;
+		}
 
 		chestObj = Instantiate(Resources.Load("UI/Prefabs/TreasureChest_" + model, typeof(GameObject))) as GameObject;
 
