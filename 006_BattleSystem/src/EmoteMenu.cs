@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Emote picker of the battle HUDs. Each emote button of the prefab passes its emote id; the emote
-/// of the account's active package is sent to the opponent and shown over the player's side.
+/// Emote picker of the battle HUDs: the tapped emote of the account's active package is sent to
+/// the opponent and shown over the player's side.
 /// </summary>
 public class EmoteMenu : UI_Menu
 {
@@ -30,9 +30,13 @@ public class EmoteMenu : UI_Menu
 		if (ActiveInstance == this) ActiveInstance = null;
 	}
 
-	public void OnEmoteTapped(int emoteId)
+	/// <summary>
+	/// Each emote button carries its emote id on its GameObject.
+	/// </summary>
+	public void OnEmoteTapped(GameObject node)
 	{
 		int packageId = Account.ActiveEmotePackage;
+		int emoteId = node.GetId();
 
 		GameOperations.DisplayEmote(packageId, emoteId);
 
