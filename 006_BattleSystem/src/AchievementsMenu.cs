@@ -122,6 +122,15 @@ public class AchievementsMenu : iManager
         base.OnClose ();
     }
 
+    /// <summary>
+    /// Asks the open menu, if any, to rebuild its lists (an entry whose data ran out calls this).
+    /// </summary>
+    public static void RegisterRebuild()
+    {
+        if (ActiveInstance != null)
+            ActiveInstance.RebuildAchievements();
+    }
+
     public void RebuildAchievements()
     {
         // Null check skips entries whose objects are already gone.

@@ -926,6 +926,14 @@ public class AllianceMenu : iManager
     /// skip refreshing the details for the default. The default is the last boost in enumeration
     /// order.
     /// </summary>
+    /// <summary>
+    /// Rebuilds the boost list (a boost that ran out shows as inactive again).
+    /// </summary>
+    public void RebuildActiveBoosts()
+    {
+        RebuildAllianceBoosts();
+    }
+
     private void RebuildAllianceBoosts()
     {
         SelectedAllianceBoost = 0;

@@ -30,6 +30,11 @@ public class BattleResults_ResultsCharacter : MonoBehaviour
     [HideInInspector]
     public bool IsReady = false; // Notify Controller
 
+    /// <summary>
+    /// The tally's name for IsReady: the node has finished its animation.
+    /// </summary>
+    public bool IsComplete { get { return IsReady; } }
+
     private TorlaNex.MightAndMayhem.Client.Data.CharacterData cachedData;
     private bool IsDead;
     private bool IsSandbox;

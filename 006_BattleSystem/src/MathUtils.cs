@@ -6,6 +6,14 @@ public static class MathUtils
   public static UnityEngine.Random Random = new UnityEngine.Random();
 
   /// <summary>
+  /// A colour from 0-255 channel values (opaque).
+  /// </summary>
+  public static Color rgbToColor(int r, int g, int b)
+  {
+    return new Color(r / 255f, g / 255f, b / 255f);
+  }
+
+  /// <summary>
   /// The seed is bumped before each draw. The max is excluded, so GetRandomInt(0, 3) gives 0, 1 or
   /// 2.
   /// </summary>

@@ -13,6 +13,14 @@ public class SoundManager
         FX,
         MUSIC
     }
+
+    /// <summary>
+    /// Names of the chest sound events, for ExecuteSoundEvent.
+    /// </summary>
+    public const string ChestDrop_Small = "ChestDrop_Small";
+    public const string ChestDrop_Medium = "ChestDrop_Medium";
+    public const string ChestDrop_Large = "ChestDrop_Large";
+    public const string ChestOpened = "ChestOpened";
     
     /// <summary>
     /// Created lazily on first access, so the first use of any static member also sets up the

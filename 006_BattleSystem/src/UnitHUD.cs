@@ -11,6 +11,11 @@ public class UnitHUD : MonoBehaviour
     public Camera mUICam;
     public Vector3 mPos;
 
+    public void SetTarget(Transform newTarget)
+    {
+        target = newTarget;
+    }
+
     public void Start()
     {
         // With no target the HUD hides itself and detaches from its parent; OnDisable then
