@@ -15,6 +15,11 @@ public class GameValidator
 {
     public static bool Complete = false;
 
+    /// <summary>
+    /// PlayerPrefs key of a setting that, when present, replaces the default server-info URL.
+    /// </summary>
+    public const string ServerInfoUrlKey = "ServerInfoUrl";
+
 
     /// <summary>
     /// Coroutine; Complete stays false on failure, so anything waiting on it keeps waiting.
@@ -37,7 +42,7 @@ public class GameValidator
 
         // Posting a WWWForm makes this a POST; yielding the WWW suspends the coroutine until the
         // response or error arrives.
-        WWW web = new WWW("http://gamedata.example/default.aspx", form);
+        WWW web = new WWW(PlayerPrefs.GetString(ServerInfoUrlKey, "http://gamedata.example/default.aspx"), form);
         yield return web;
 
         if (Validate(web)) {
