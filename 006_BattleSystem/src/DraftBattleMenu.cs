@@ -81,6 +81,13 @@ public class DraftBattleMenu : iManager
         // The multiplayer menu's "new tournament" banner is shown until the tournament is visited.
         Account.AddOrUpdateProfileItem("ETB_New", "1");
 
+        // The team starts as the first three drafted fighters.
+        int slot = 0;
+        foreach (int id in Account.EquippedDraftCharacters.Keys.Take(3))
+        {
+            selectedCharacters[slot++] = id;
+        }
+
         Refresh();
     }
 
@@ -110,15 +117,6 @@ public class DraftBattleMenu : iManager
         for (int i = 0; i < selectedCharacters.Length; i++)
         {
             if (!Account.HasDraftCharacter(selectedCharacters[i])) selectedCharacters[i] = 0;
-        }
-
-        if (fighting && selectedCharacters.All(id => id == 0))
-        {
-            int slot = 0;
-            foreach (int id in Account.EquippedDraftCharacters.Keys.Take(3))
-            {
-                selectedCharacters[slot++] = id;
-            }
         }
 
         if (!Account.DraftedBattleBoosts.Contains(selectedBoost)) selectedBoost = -1;
@@ -165,6 +163,8 @@ public class DraftBattleMenu : iManager
 
     private void StartBattle()
     {
+        if (!Account.DraftCompleted) return;
+
         List<int> team = selectedCharacters.Where(id => id != 0).ToList();
         if (team.Count == 0)
         {
@@ -186,6 +186,8 @@ public class DraftBattleMenu : iManager
         switch (button._TYPE)
         {
             case "enterTournament":
+                // A tournament under way is never entered (and paid for) again.
+                if (Account.DraftStarted) return;
                 SoundManager.ExecuteSoundEvent("MenuClick");
                 // The server's reply opens the character draft.
                 if (Account.EnterEliteTournament())
@@ -225,6 +227,7 @@ public class DraftBattleMenu : iManager
                 StartBattle();
                 break;
             case "resign":
+                if (!Account.DraftStarted) return;
                 buttonsDisabled = true;
                 ModalQuitDraft.Show();
                 break;
