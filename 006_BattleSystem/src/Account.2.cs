@@ -212,6 +212,10 @@ public partial class Account
 		}
 	}
 	
+	private void Init_Analytics()
+	{
+	}
+
 	private void Reset_Analytics()
 	{
 	}

@@ -80,7 +80,7 @@ public class AccountInfoBar : MonoBehaviour
         Account.DisplayNameChanged += UpdateName;
         Account.BattleFlagActivated += UpdateFlag;
         Account.CastleLevelModified += UpdateCastle;
-        Account.OnTrophiesModified += UpdateTrophies;
+        Account.TrophiesModified += UpdateTrophies;
         Account.TokensModified += UpdateTokens;
     }
 
@@ -88,7 +88,7 @@ public class AccountInfoBar : MonoBehaviour
     {
         Account.DisplayNameChanged -= UpdateName;
         Account.BattleFlagActivated -= UpdateFlag;
-        Account.OnTrophiesModified -= UpdateTrophies;
+        Account.TrophiesModified -= UpdateTrophies;
         Account.CastleLevelModified -= UpdateCastle;
         Account.TokensModified -= UpdateTokens;
     }

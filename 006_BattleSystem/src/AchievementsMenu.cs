@@ -144,7 +144,7 @@ public class AchievementsMenu : iManager
 
         List<Transform> items = new List<Transform>();
 
-        foreach( KeyValuePair<string, Achievement> node in GameMetadata.Achievements )
+        foreach( KeyValuePair<int, Achievement> node in GameMetadata.Achievements )
         {
             Achievement achievement = node.Value;
 

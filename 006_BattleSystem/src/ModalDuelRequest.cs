@@ -28,7 +28,7 @@ public class ModalDuelRequest : iManager
 		{
 			AlertManager.RegisterConditionalEvent(
 				condition	: DisplayUtils.CanDisplayModal,
-				action 	: ShowDelayed
+				callbackFunction 	: ShowDelayed
 			);
 			return;
 		}
