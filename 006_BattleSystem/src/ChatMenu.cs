@@ -102,11 +102,6 @@ public class ChatMenu : UI_Menu
     {
         activeTab = tab;
 
-        ChatTab.Notification.SetActive(tab == Tabs.Chat);
-        InboxTab.Notification.SetActive(tab == Tabs.Inbox);
-        FriendsTab.Notification.SetActive(tab == Tabs.Friends);
-        AllianceTab.Notification.SetActive(tab == Tabs.Alliance);
-
         // Only public chat can be written to from here.
         ChatInput.gameObject.SetActive(tab == Tabs.Chat);
 
@@ -152,6 +147,12 @@ public class ChatMenu : UI_Menu
         InboxTab.Counter.SetText(Account.ChatInbox.Count.ToString());
         FriendsTab.Counter.SetText(Account.FriendList.Count.ToString());
         AllianceTab.Counter.SetText(Account.Alliance != null ? Account.Alliance.Members.Count.ToString() : "0");
+
+        // Unread private messages and friend requests waiting for an answer are flagged.
+        ChatTab.Notification.SetActive(false);
+        InboxTab.Notification.SetActive(Account.ChatInbox.Values.Any(m => !m.HasViewed));
+        FriendsTab.Notification.SetActive(Account.FriendList.Values.Any(f => f.FriendshipType == FriendshipTypes.FriendRequest));
+        AllianceTab.Notification.SetActive(false);
     }
 
     private GameObject AddRow(GameObject template)
