@@ -31,12 +31,11 @@ public class EmoteMenu : UI_Menu
 	}
 
 	/// <summary>
-	/// Each emote button carries its emote id on its GameObject.
+	/// Each emote button of the prefab passes its emote id.
 	/// </summary>
-	public void OnEmoteTapped(GameObject node)
+	public void OnEmoteTapped(int emoteId)
 	{
 		int packageId = Account.ActiveEmotePackage;
-		int emoteId = node.GetId();
 
 		GameOperations.DisplayEmote(packageId, emoteId);
 
