@@ -8,43 +8,16 @@ using System.Text;
 namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
+	/// <summary>An event a clip sends to its object's scripts; the game only passes it on.</summary>
 	public class AnimationEvent
 	{
-		public float time;
-		public string functionName;
-		public string stringParameter;
-		public float floatParameter;
-		public int intParameter;
-		public Object objectReferenceParameter;
-		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
-		public AnimationState animationState { get; internal set; }
 	}
 
 	public class AnimationClip : Object
 	{
-		List<AnimationEvent> m_events = new List<AnimationEvent>();
-
 		public float length;
-		public float frameRate = 60f;
 		public WrapMode wrapMode = WrapMode.Default;
-		public bool legacy = true;
-
-		public AnimationEvent[] events
-		{
-			get { return m_events.ToArray(); }
-			set { m_events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); }
-		}
-
-		public void AddEvent(AnimationEvent evt)
-		{
-			var list = new List<AnimationEvent>(m_events) { evt };
-			list.Sort((a, b) => a.time.CompareTo(b.time));
-			m_events = list;
-		}
 	}
 
 	/// <summary>One clip's play state in an <see cref="Animation"/>; its time runs with the scaled frame clock while enabled.</summary>
@@ -68,9 +41,6 @@ namespace UnityEngine
 		public AnimationClip clip { get; private set; }
 		public string name { get; set; }
 		public WrapMode wrapMode;
-		public float weight = 1f;
-		public int layer;
-		public AnimationBlendMode blendMode;
 		public float length { get { return clip != null ? clip.length : 0f; } }
 
 		void Advance()
@@ -121,10 +91,7 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> m_stateList = new List<AnimationState>();
-		[NonSerialized] List<AnimationState> m_queueList;
 		AnimationClip m_clip;
-
-		List<AnimationState> m_queue { get { return m_queueList ?? (m_queueList = new List<AnimationState>()); } }
 
 		/// <summary>The states; a copy made by Instantiate starts with fresh, stopped states of the same clips.</summary>
 		List<AnimationState> m_states
@@ -132,20 +99,18 @@ namespace UnityEngine
 			get
 			{
 				if (m_stateList.Exists(s => s.owner != this))
-					m_stateList = m_stateList.ConvertAll(s => new AnimationState(this, s.clip, s.name) { wrapMode = s.wrapMode, layer = s.layer, speed = s.speed, weight = s.weight, blendMode = s.blendMode });
+					m_stateList = m_stateList.ConvertAll(s => new AnimationState(this, s.clip, s.name) { wrapMode = s.wrapMode, speed = s.speed });
 				return m_stateList;
 			}
 		}
 
 		public WrapMode wrapMode = WrapMode.Default;
-		public bool playAutomatically = true;
-		public bool animatePhysics;
 
 		/// <summary>The default clip; setting it also adds it as a state of its own name.</summary>
 		public AnimationClip clip
 		{
 			get { return m_clip; }
-			set { m_clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); }
+			set { m_clip = value; if (value != null && this[value.name] == null) m_states.Add(new AnimationState(this, value, value.name)); }
 		}
 
 		public AnimationState this[string name]
@@ -155,137 +120,29 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states).GetEnumerator(); }
 
-		public int GetClipCount() { return m_states.Count; }
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			RemoveClip(newName);
-			m_states.Add(new AnimationState(this, clip, newName));
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-
-		public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { m_states.RemoveAll(s => s.clip == clip); }
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s != null ? s.clip : null;
-		}
-
-		public bool isPlaying
-		{
-			get
-			{
-				Dequeue();
-				foreach (AnimationState s in m_states)
-					if (s.Running(wrapMode)) return true;
-				return false;
-			}
-		}
-
-		public bool IsPlaying(string name)
-		{
-			Dequeue();
-			AnimationState s = this[name];
-			return s != null && s.Running(wrapMode);
-		}
-
-		public bool Play() { return Play(PlayMode.StopSameLayer); }
-		public bool Play(PlayMode mode) { return m_clip != null && Play(m_clip.name, mode); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-
-		/// <summary>Starts the named state and stops the others (in its layer, or all); an already running state does not rewind.</summary>
-		public bool Play(string animation, PlayMode mode)
+		/// <summary>Starts the named state and stops the others; an already running state does not rewind.</summary>
+		public bool Play(string animation)
 		{
 			AnimationState state = this[animation];
 			if (state == null) return false;
 			foreach (AnimationState s in m_states)
-				if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) Halt(s);
+				if (s != state) { s.enabled = false; s.time = 0f; }
 			if (!state.Running(wrapMode)) state.time = 0f;
-			state.weight = 1f;
 			state.enabled = true;
 			return true;
 		}
-
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-
-		public void Blend(string animation) { Blend(animation, 1f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState state = this[animation];
-			if (state == null) return;
-			if (!state.Running(wrapMode)) state.time = 0f;
-			state.weight = targetWeight;
-			state.enabled = true;
-		}
-
-		/// <summary>Plays after the running states end (CompleteOthers), or at once (PlayNow).</summary>
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers); }
-		public AnimationState PlayQueued(string animation, QueueMode queue)
-		{
-			AnimationState state = this[animation];
-			if (state == null) return null;
-			if (queue == QueueMode.PlayNow || !isPlaying) Play(animation);
-			else m_queue.Add(state);
-			return state;
-		}
-
-		void Dequeue()
-		{
-			while (m_queue.Count > 0)
-			{
-				foreach (AnimationState s in m_states)
-					if (s.Running(wrapMode)) return;
-				AnimationState next = m_queue[0];
-				m_queue.RemoveAt(0);
-				Play(next.name);
-			}
-		}
-
-		static void Halt(AnimationState s) { s.enabled = false; s.time = 0f; }
-
-		public void Stop() { m_queue.Clear(); foreach (AnimationState s in m_states) Halt(s); }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) Halt(s); }
-		public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 
 		/// <summary>Poses the object at the current state; nothing is posed here.</summary>
 		public void Sample() { }
 	}
 
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-
-	public class RuntimeAnimatorController : Object
-	{
-		public AnimationClip[] animationClips = new AnimationClip[0];
-	}
-
 	public struct AnimatorStateInfo
 	{
-		internal int m_fullPath, m_shortName, m_tag;
-		internal float m_normalizedTime, m_length, m_speed;
-		internal bool m_loop;
+		internal int m_fullPath;
+		internal float m_normalizedTime;
 
 		public int nameHash { get { return m_fullPath; } }
-		public int fullPathHash { get { return m_fullPath; } }
-		public int shortNameHash { get { return m_shortName; } }
-		public int tagHash { get { return m_tag; } }
 		public float normalizedTime { get { return m_normalizedTime; } }
-		public float length { get { return m_length; } }
-		public float speed { get { return m_speed; } }
-		public bool loop { get { return m_loop; } }
-
-		public bool IsName(string name)
-		{
-			int h = Animator.StringToHash(name);
-			return h == m_fullPath || h == m_shortName;
-		}
-		public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_tag; }
 	}
 
 	/// <summary>
@@ -296,7 +153,7 @@ namespace UnityEngine
 	{
 		const float EmptyStateLength = 1f;
 
-		class LayerState { public int fullPath, shortName; public float enteredAt, timeOffset; }
+		class LayerState { public int fullPath; public float enteredAt, timeOffset; }
 
 		// Parameters and states are this instance's run-time state; Instantiate copies only serialized fields.
 		[NonSerialized] Dictionary<int, object> m_paramTable;
@@ -305,11 +162,6 @@ namespace UnityEngine
 
 		Dictionary<int, object> m_params { get { return m_paramTable ?? (m_paramTable = new Dictionary<int, object>()); } }
 		Dictionary<int, LayerState> m_layers { get { return m_layerTable ?? (m_layerTable = new Dictionary<int, LayerState>()); } }
-
-		public RuntimeAnimatorController runtimeAnimatorController;
-		public Avatar avatar;
-		public bool applyRootMotion;
-		public AnimatorCullingMode cullingMode;
 
 		public float speed
 		{
@@ -320,9 +172,6 @@ namespace UnityEngine
 				m_speed = value;
 			}
 		}
-
-		public int layerCount { get { return 1; } }
-		public bool isInitialized { get { return runtimeAnimatorController != null; } }
 
 		float Elapsed(LayerState l) { return l.timeOffset + (Time.time - l.enteredAt) * m_speed; }
 
@@ -351,53 +200,22 @@ namespace UnityEngine
 		T GetParam<T>(int id) { object v; return m_params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
 
 		public void SetBool(string name, bool value) { m_params[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { m_params[id] = value; }
 		public bool GetBool(string name) { return GetParam<bool>(StringToHash(name)); }
-		public bool GetBool(int id) { return GetParam<bool>(id); }
 		public void SetFloat(string name, float value) { m_params[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { m_params[id] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-		public float GetFloat(string name) { return GetParam<float>(StringToHash(name)); }
-		public float GetFloat(int id) { return GetParam<float>(id); }
-		public void SetInteger(string name, int value) { m_params[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { m_params[id] = value; }
-		public int GetInteger(string name) { return GetParam<int>(StringToHash(name)); }
-		public int GetInteger(int id) { return GetParam<int>(id); }
 
 		/// <summary>A trigger stays set until a transition would use it; with no transitions, until reset.</summary>
 		public void SetTrigger(string name) { m_params[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { m_params[id] = true; }
-		public void ResetTrigger(string name) { m_params.Remove(StringToHash(name)); }
-		public void ResetTrigger(int id) { m_params.Remove(id); }
 
-		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-		public void Play(string stateName, int layer, float normalizedTime)
+		/// <summary>Enters the state (a name without a layer is in "Base Layer"); entering the current state again does not restart it.</summary>
+		public void Play(string stateName)
 		{
-			string full = stateName.Contains(".") ? stateName : "Base Layer." + stateName;
-			string shortName = stateName.Substring(stateName.LastIndexOf('.') + 1);
-			Enter(StringToHash(full), StringToHash(shortName), layer, normalizedTime);
+			int fullPath = StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName);
+			LayerState l;
+			if (m_layers.TryGetValue(0, out l) && l.fullPath == fullPath) return;
+			m_layers[0] = new LayerState { fullPath = fullPath, enteredAt = Time.time };
 		}
-		public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-		public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
-		public void Play(int stateNameHash, int layer, float normalizedTime) { Enter(stateNameHash, stateNameHash, layer, normalizedTime); }
 
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-		public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
-
-		void Enter(int fullPath, int shortName, int layer, float normalizedTime)
-		{
-			if (layer < 0) layer = 0;
-			LayerState l;
-			if (!m_layers.TryGetValue(layer, out l)) m_layers[layer] = l = new LayerState();
-			bool same = l.fullPath == fullPath;
-			l.fullPath = fullPath;
-			l.shortName = shortName;
-			if (float.IsNegativeInfinity(normalizedTime) && same) return;
-			l.enteredAt = Time.time;
-			l.timeOffset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * EmptyStateLength;
-		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -405,9 +223,6 @@ namespace UnityEngine
 			LayerState l;
 			if (!m_layers.TryGetValue(layerIndex, out l)) return info;
 			info.m_fullPath = l.fullPath;
-			info.m_shortName = l.shortName;
-			info.m_length = EmptyStateLength;
-			info.m_speed = 1f;
 			info.m_normalizedTime = Elapsed(l) / EmptyStateLength;
 			return info;
 		}
@@ -415,15 +230,6 @@ namespace UnityEngine
 		/// <summary>No transitions run, so there is never a next state.</summary>
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 		public bool IsInTransition(int layerIndex) { return false; }
-
-		public void Rebind() { m_layers.Clear(); }
-		public void Update(float deltaTime) { }
-	}
-
-	public class Avatar : Object
-	{
-		public bool isValid { get { return false; } }
-		public bool isHuman { get { return false; } }
 	}
 
 	public struct Keyframe
@@ -432,12 +238,6 @@ namespace UnityEngine
 		public float value;
 		public float inTangent;
 		public float outTangent;
-
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-		}
 	}
 
 	/// <summary>A curve through keys, evaluated by cubic Hermite interpolation with the keys' tangents.</summary>
@@ -445,28 +245,15 @@ namespace UnityEngine
 	{
 		List<Keyframe> m_keys;
 
-		public AnimationCurve(params Keyframe[] keys) { m_keys = new List<Keyframe>(keys ?? new Keyframe[0]); Sort(); }
-		public AnimationCurve() : this(new Keyframe[0]) { }
+		public AnimationCurve() { m_keys = new List<Keyframe>(); }
 
 		public WrapMode preWrapMode = WrapMode.ClampForever;
 		public WrapMode postWrapMode = WrapMode.ClampForever;
 
 		public Keyframe[] keys { get { return m_keys.ToArray(); } set { m_keys = new List<Keyframe>(value ?? new Keyframe[0]); Sort(); } }
 		public int length { get { return m_keys.Count; } }
-		public Keyframe this[int index] { get { return m_keys[index]; } }
 
 		void Sort() { m_keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-
-		public int AddKey(Keyframe key)
-		{
-			if (m_keys.Exists(k => k.time == key.time)) return -1;
-			m_keys.Add(key);
-			Sort();
-			return m_keys.IndexOf(key);
-		}
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public void RemoveKey(int index) { m_keys.RemoveAt(index); }
-		public int MoveKey(int index, Keyframe key) { m_keys.RemoveAt(index); return AddKey(key); }
 
 		public float Evaluate(float time)
 		{
@@ -495,17 +282,6 @@ namespace UnityEngine
 			if (mode == WrapMode.Loop) return start + Mathf.Repeat(time - start, span);
 			if (mode == WrapMode.PingPong) return start + Mathf.PingPong(time - start, span);
 			return time;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float s = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 	}
 }

@@ -8,15 +8,12 @@ namespace UnityEngine
 	{
 		public int samples;
 		public int frequency = 44100;
-		public int channels = 2;
 
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 	}
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public class AudioSource : Behaviour
@@ -26,10 +23,6 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool mute;
-		public float panStereo;
-		public float spatialBlend;
-		public int priority = 128;
 
 		// Play state belongs to this instance; Instantiate copies only serialized fields.
 		[NonSerialized] bool m_playing;
@@ -79,8 +72,6 @@ namespace UnityEngine
 			time = from;
 		}
 
-		public void Play(ulong delay) { Play(); }
-
 		public void Stop() { m_playing = false; m_paused = false; m_pausedAt = 0f; }
 
 		public void Pause()
@@ -89,11 +80,5 @@ namespace UnityEngine
 			m_pausedAt = time;
 			m_paused = true;
 		}
-
-		public void UnPause() { if (m_paused) Play(); }
-
-		/// <summary>A one-shot sound overlaps the source's own clip and leaves its state alone.</summary>
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

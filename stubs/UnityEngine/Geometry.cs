@@ -9,35 +9,17 @@ namespace UnityEngine
 		float m_XMin, m_YMin, m_Width, m_Height;
 
 		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-
-		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 
 		public float x { get { return m_XMin; } set { m_XMin = value; } }
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-		public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } set { m_XMin = value.x; m_YMin = value.y; } }
-		public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
-		public Vector2 center
-		{
-			get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
-			set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-		}
-		public Vector2 min { get { return new Vector2(xMin, yMin); } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 		public float xMin { get { return m_XMin; } set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; } }
 		public float yMin { get { return m_YMin; } set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
 		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
 		public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
 
-		public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
-		public bool Contains(Vector3 point) { return Contains((Vector2)point); }
-		public bool Overlaps(Rect other) { return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax; }
 
-		public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-		public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
 		public bool Equals(Rect o) { return m_XMin.Equals(o.m_XMin) && m_YMin.Equals(o.m_YMin) && m_Width.Equals(o.m_Width) && m_Height.Equals(o.m_Height); }
 		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
 		public override int GetHashCode() { return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1); }
@@ -60,18 +42,6 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
 		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
 		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
-		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
-		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-		public bool Intersects(Bounds b)
-		{
-			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-		}
 
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
 		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
@@ -100,12 +70,6 @@ namespace UnityEngine
 		float m_Distance;
 
 		public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
-		public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
-
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
-		public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0f; }
 
 		/// <summary>Distance along the ray to the plane; false when parallel or behind the origin.</summary>
 		public bool Raycast(Ray ray, out float enter)
@@ -123,28 +87,11 @@ namespace UnityEngine
 		// The engine's built-in layers; a project's own layers would come from its settings, which are not here.
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
 		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName)) return -1;
 			return Array.IndexOf(names, layerName);
-		}
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l != -1) mask |= 1 << l;
-			}
-			return mask;
 		}
 	}
 }

@@ -11,15 +11,10 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public float startDelay;
 		public float startLifetime = 5f;
-		public float startSpeed = 5f;
 		public float startSize = 1f;
-		public float startRotation;
-		public Color startColor = Color.white;
 		public float emissionRate = 10f;
 		public bool enableEmission = true;
 		public float playbackSpeed = 1f;
-		public float gravityModifier;
-		public int maxParticles = 1000;
 
 		// Play state belongs to this instance; Instantiate copies only serialized fields.
 		[NonSerialized] bool m_started;
@@ -56,13 +51,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPaused { get { Wake(); return m_paused; } }
-		public bool isStopped { get { return !isPlaying && !m_paused && !IsAlive(false); } }
-		public bool isEmitting { get { return isPlaying && enableEmission; } }
-
-		/// <summary>No particle is simulated, so the count stays zero.</summary>
-		public int particleCount { get { return 0; } }
-
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
@@ -82,36 +70,7 @@ namespace UnityEngine
 			if (withChildren) foreach (ParticleSystem child in Children()) child.Stop(false);
 		}
 
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren)
-		{
-			if (isPlaying) { m_pausedTime = time; m_paused = true; }
-			if (withChildren) foreach (ParticleSystem child in Children()) child.Pause(false);
-		}
-
-		/// <summary>Removes all particles: nothing of an earlier run stays alive.</summary>
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren)
-		{
-			m_stopClock = float.NegativeInfinity;
-			if (withChildren) foreach (ParticleSystem child in Children()) child.Clear(false);
-		}
-
-		/// <summary>Moves the system on by t seconds and pauses it there.</summary>
-		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
-		public void Simulate(float t, bool withChildren, bool restart)
-		{
-			Wake();
-			float from = restart ? 0f : time;
-			m_playing = true;
-			m_paused = true;
-			m_pausedTime = from + t;
-			if (withChildren) foreach (ParticleSystem child in Children()) child.Simulate(t, false, restart);
-		}
-
 		/// <summary>Alive while emitting, and for a particle lifetime after it stops.</summary>
-		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren)
 		{
 			bool alive = isPlaying || m_paused || Time.time < m_stopClock + startLifetime;
@@ -137,7 +96,6 @@ namespace UnityEngine
 			internal EmissionModule(ParticleSystem system) { m_system = system; }
 
 			public bool enabled { get { return m_system.enableEmission; } set { m_system.enableEmission = value; } }
-			public float rateOverTime { get { return m_system.emissionRate; } set { m_system.emissionRate = value; } }
 		}
 	}
 }

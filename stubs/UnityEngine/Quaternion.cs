@@ -13,12 +13,6 @@ namespace UnityEngine
 
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public float this[int index]
-		{
-			get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-			set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-		}
-
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
 		/// <summary>Rotation about z, then x, then y (degrees), as the engine applies Euler angles.</summary>
@@ -46,6 +40,7 @@ namespace UnityEngine
 				}
 				else
 				{
+					ax = Math.Sign(sx) * Mathf.PI / 2f;
 					ay = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
 					az = 0f;
 				}
@@ -67,14 +62,6 @@ namespace UnityEngine
 			float half = angle * Mathf.Deg2Rad * 0.5f;
 			float s = (float)Math.Sin(half);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-		}
-
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-			axis = s < 1E-06f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
 		}
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
@@ -169,12 +156,6 @@ namespace UnityEngine
 			float sin = (float)Math.Sin(theta);
 			float wa = (float)Math.Sin((1f - t) * theta) / sin, wb = (float)Math.Sin(t * theta) / sin;
 			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-		}
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f) return to;
-			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 
 		public Color color = Color.white;
 		public Material material;
-		public bool raycastTarget = true;
 
 		public RectTransform rectTransform
 		{
@@ -26,24 +25,15 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
 		/// <summary>The tint the canvas renderer applies on top of <see cref="color"/> (cross-fades change it).</summary>
-		public Color crossFadeColor
+		internal Color crossFadeColor
 		{
 			get
 			{
-				float now = m_fadeUnscaled ? Time.unscaledTime : Time.time;
+				float now = m_fadeUnscaled ? Time.realtimeSinceStartup : Time.time;
 				float t = m_fadeDuration <= 0f ? 1f : (now - m_fadeStart) / m_fadeDuration;
 				return Color.Lerp(m_fadeFrom, m_fadeTo, t);
 			}
-		}
-
-		public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-		{
-			Color from = crossFadeColor;
-			Color to = new Color(targetColor.r, targetColor.g, targetColor.b, useAlpha ? targetColor.a : from.a);
-			StartFade(from, to, duration, ignoreTimeScale);
 		}
 
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -58,37 +48,21 @@ namespace UnityEngine.UI
 			m_fadeTo = to;
 			m_fadeDuration = duration;
 			m_fadeUnscaled = unscaled;
-			m_fadeStart = unscaled ? Time.unscaledTime : Time.time;
+			m_fadeStart = unscaled ? Time.realtimeSinceStartup : Time.time;
 		}
 
 		/// <summary>Sizes the rectangle to the graphic's own content.</summary>
 		public virtual void SetNativeSize() { }
-
-		public virtual void SetAllDirty() { }
-		public virtual void SetVerticesDirty() { }
-		public virtual void SetLayoutDirty() { }
 	}
 
 	public class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-		public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
-
 		public Sprite sprite;
 		public Sprite overrideSprite;
-		public Type type = Type.Simple;
-		public FillMethod fillMethod = FillMethod.Radial360;
-		public int fillOrigin;
-		public bool fillClockwise = true;
-		public bool preserveAspect;
-
-		float m_fillAmount = 1f;
-		public float fillAmount { get { return m_fillAmount; } set { m_fillAmount = Mathf.Clamp01(value); } }
 
 		public override void SetNativeSize()
 		{
@@ -108,9 +82,6 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
-	public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
-
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
@@ -118,10 +89,6 @@ namespace UnityEngine.UI
 		public int fontSize = 14;
 		public TextAnchor alignment = TextAnchor.UpperLeft;
 		public float lineSpacing = 1f;
-		public bool supportRichText = true;
-		public bool resizeTextForBestFit;
-		public HorizontalWrapMode horizontalOverflow = HorizontalWrapMode.Wrap;
-		public VerticalWrapMode verticalOverflow = VerticalWrapMode.Truncate;
 
 		// No font is loaded, so text is measured with a fixed advance of half the font size per character.
 		const float AdvancePerEm = 0.5f;
@@ -149,11 +116,6 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic;
 
 		public bool IsInteractable() { return interactable && isActiveAndEnabled; }
-		public virtual void Select() { }
-	}
-
-	public class Button : Selectable
-	{
 	}
 
 	public class Slider : Selectable
@@ -163,8 +125,6 @@ namespace UnityEngine.UI
 		public float minValue;
 		public float maxValue = 1f;
 		public bool wholeNumbers;
-		public RectTransform fillRect;
-		public RectTransform handleRect;
 
 		public float value
 		{
@@ -175,12 +135,6 @@ namespace UnityEngine.UI
 				m_value = wholeNumbers ? Mathf.Round(v) : v;
 			}
 		}
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
-			set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-		}
 	}
 
 	public class InputField : Selectable
@@ -188,7 +142,6 @@ namespace UnityEngine.UI
 		string m_text = "";
 
 		public Text textComponent;
-		public Graphic placeholder;
 		public int characterLimit;
 
 		/// <summary>The text; a character limit above zero cuts it.</summary>
@@ -208,27 +161,17 @@ namespace UnityEngine.UI
 		public bool isFocused { get; private set; }
 
 		public void ActivateInputField() { if (IsInteractable()) isFocused = true; }
-		public void DeactivateInputField() { isFocused = false; }
-		public override void Select() { ActivateInputField(); }
 	}
 
 	public class ScrollRect : UIBehaviour
 	{
-		public RectTransform content;
-		public RectTransform viewport;
-		public bool horizontal = true;
-		public bool vertical = true;
 		public Vector2 normalizedPosition;
 
-		public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
 		public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
-
-		public void StopMovement() { }
 	}
 
 	public class LayoutGroup : UIBehaviour
 	{
 		public RectOffset padding = new RectOffset();
-		public TextAnchor childAlignment = TextAnchor.UpperLeft;
 	}
 }
