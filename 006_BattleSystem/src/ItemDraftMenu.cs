@@ -22,7 +22,7 @@ public class ItemDraftMenu : iManager
 	public UISprite DoneButtonBG;
 
 	private List<int> draftCharacters = new List<int>();
-	private iItem selectedItem;
+	private iButton selectedItem;
 	private int equipCharacterId;
 	#endregion
 
@@ -111,13 +111,19 @@ public class ItemDraftMenu : iManager
 		return Account.DraftedItems.Count == 0 || draftCharacters.All(id => Account.EquippedDraftCharacters[id].Count >= 3);
 	}
 
-	private void ItemSelected(iItem node)
+	/// <summary>
+	/// The item is the button's id; the item tiles also show the selection.
+	/// </summary>
+	private void ItemSelected(iButton node)
 	{
-		if (selectedItem != null)
-			selectedItem.SetSelected(false);
+		iSelectableButton previous = selectedItem as iSelectableButton;
+		if (previous != null)
+			previous.SetSelected(false);
 
 		selectedItem = node;
-		node.SetSelected(true);
+		iSelectableButton tile = node as iSelectableButton;
+		if (tile != null)
+			tile.SetSelected(true);
 
 		if (GameMetadata.Items.ContainsKey(node._ID))
 		{
@@ -149,7 +155,7 @@ public class ItemDraftMenu : iManager
 		{
 			case "itemNode":
 				SoundManager.ExecuteSoundEvent("MenuClick");
-				ItemSelected((iItem)button);
+				ItemSelected(button);
 				break;
 			case "characterSlot1":
 				CharacterSelected(0);

@@ -25,7 +25,7 @@ public class ModalEquipCharacter : iManager
 	static CharacterData cachedCharacter;
 	static int cachedSlot;
 
-	private iItem selectedItem;
+	private iButton selectedItem;
 
 	public static void Show(CharacterData character, int slot)
 	{
@@ -97,17 +97,26 @@ public class ModalEquipCharacter : iManager
 		}
 	}
 
-	private void ItemSelected(iItem node)
+	/// <summary>
+	/// The item is the button's id; the item tiles also show the selection.
+	/// </summary>
+	private void ItemSelected(iButton node)
 	{
-		if (selectedItem != null)
-			selectedItem.SetSelected(false);
+		iSelectableButton previous = selectedItem as iSelectableButton;
+		if (previous != null)
+			previous.SetSelected(false);
 
 		selectedItem = node;
-		node.SetSelected(true);
+		iSelectableButton tile = node as iSelectableButton;
+		if (tile != null)
+			tile.SetSelected(true);
 
-		Item item = GameMetadata.Items[node._ID];
-		SelectedItemName.text = item.Name;
-		SelectedItemDescription.text = item.Description;
+		if (GameMetadata.Items.ContainsKey(node._ID))
+		{
+			Item item = GameMetadata.Items[node._ID];
+			SelectedItemName.text = item.Name;
+			SelectedItemDescription.text = item.Description;
+		}
 	}
 
 	public override void ButtonPressed(iButton button)
@@ -116,7 +125,7 @@ public class ModalEquipCharacter : iManager
 		{
 			case "itemNode":
 				SoundManager.ExecuteSoundEvent("MenuClick");
-				ItemSelected((iItem)button);
+				ItemSelected(button);
 				break;
 			case "equip":
 				if (selectedItem != null)
