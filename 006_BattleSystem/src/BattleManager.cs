@@ -680,8 +680,15 @@ public class BattleManager : MonoBehaviour
         AP = APLimit > 0 ? Mathf.Min(ap, APLimit) : ap;
         TotalAP = AP;
 
+        bool hasHUD = BattleHUDInited && APBattleHUD.instance != null;
         foreach (CharacterManager cm in CharacterManagers)
         {
+            // The HUD draws each character's abilities for the round when it shows the round;
+            // without it they are drawn here.
+            if (!hasHUD)
+            {
+                cm.SetActiveAbilities();
+            }
             if (cm.CachedAccount.ID == teamId)
             {
                 foreach (BattleAbility ability in cm.AllAbilities)
