@@ -1,0 +1,166 @@
+// Stand-in for the game's server: the game data it serves, read from the data file it ships
+// (gamedata.json) and built into the GameStruct the client loads (protobuf through MnMSerializer,
+// then BZip2, hashed with SHA1 over the compressed bytes).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using ICSharpCode.SharpZipLib.BZip2;
+using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Models;
+
+namespace GameServer
+{
+	/// <summary>
+	/// The data file as written: each table a list of the client's own model objects, the strings
+	/// of each language, and what a new account starts with.
+	/// </summary>
+	public sealed class GameDataFile
+	{
+		public int Version { get; set; }
+		public List<Character> Characters { get; set; }
+		public List<Ability> Abilities { get; set; }
+		public List<AbilityEffect> AbilityEffects { get; set; }
+		public List<TargetingMethod> TargetingMethods { get; set; }
+		public List<Region> Regions { get; set; }
+		public List<Zone> Zones { get; set; }
+		public List<Mission> Missions { get; set; }
+		public List<Item> Items { get; set; }
+		public List<BattleBoost> BattleBoosts { get; set; }
+		public List<BattleFlag> BattleFlags { get; set; }
+		public List<CurrencyTypeModel> Currencies { get; set; }
+		public List<ShopProduct> ShopProducts { get; set; }
+		public List<LanguageFile> Languages { get; set; }
+		public NewAccountFile NewAccount { get; set; }
+		public SystemAnnouncement Announcement { get; set; }
+	}
+
+	public sealed class LanguageFile
+	{
+		public int Id { get; set; }
+		public string LocalizedName { get; set; }
+		public Dictionary<int, string> Strings { get; set; }
+	}
+
+	public sealed class NewAccountFile
+	{
+		public int Gold { get; set; }
+		public int Gems { get; set; }
+		public int Orbs { get; set; }
+		public List<int> Characters { get; set; }
+		public int CharacterLevel { get; set; }
+	}
+
+	public sealed class GameData
+	{
+		GameDataFile file;
+
+		/// <summary>
+		/// BZip2 of the serialized GameStruct: the GameMetadataLoad payload.
+		/// </summary>
+		public byte[] Compressed { get; private set; }
+
+		/// <summary>
+		/// SHA1 of Compressed, as GameMetadata.LoadGameData checks its cached copy.
+		/// </summary>
+		public byte[] Hash { get; private set; }
+
+		public int Version { get { return file.Version; } }
+		public SystemAnnouncement Announcement { get { return file.Announcement; } }
+
+		public static GameData Load(string path)
+		{
+			var options = new JsonSerializerOptions {
+				ReadCommentHandling = JsonCommentHandling.Skip,
+				AllowTrailingCommas = true,
+				Converters = { new JsonStringEnumConverter() }
+			};
+			var data = new GameData { file = JsonSerializer.Deserialize<GameDataFile>(File.ReadAllText(path), options) };
+			data.Compressed = Compress(Serialize(data.BuildGameStruct()));
+			data.Hash = SHA1.HashData(data.Compressed);
+			return data;
+		}
+
+		GameStruct BuildGameStruct()
+		{
+			return new GameStruct {
+				Version = file.Version,
+				_Characters = ById(file.Characters, c => c.CharacterID),
+				_Abilities = ById(file.Abilities, a => a.ID),
+				_AbilityEffects = ById(file.AbilityEffects, e => e.EffectID),
+				_TargetingMethods = ById(file.TargetingMethods, t => t.MethodID),
+				_Regions = ById(file.Regions, r => r.RegionID),
+				_Zones = ById(file.Zones, z => z.ID),
+				_Missions = ById(file.Missions, m => m.ID),
+				_Items = ById(file.Items, i => i.ID),
+				_BattleBoosts = ById(file.BattleBoosts, b => b.ID),
+				_BattleFlags = ById(file.BattleFlags, f => f.BattleFlagID),
+				_Currencies = ById(file.Currencies, c => c.CurrencyType),
+				_ShopProducts = ById(file.ShopProducts, p => p.ProductID),
+				_Languages = ById(file.Languages, l => l.Id).ToDictionary(p => p.Key, p => new Language { LocalizedName = p.Value.LocalizedName }),
+			};
+		}
+
+		static Dictionary<TKey, T> ById<TKey, T>(List<T> list, Func<T, TKey> key)
+		{
+			return (list ?? new List<T>()).ToDictionary(key);
+		}
+
+		static byte[] Serialize(GameStruct gameStruct)
+		{
+			using (var ms = new MemoryStream())
+			{
+				new MnMSerializer().Serialize(ms, gameStruct);
+				return ms.ToArray();
+			}
+		}
+
+		static byte[] Compress(byte[] raw)
+		{
+			using (var input = new MemoryStream(raw))
+			using (var output = new MemoryStream())
+			{
+				BZip2.Compress(input, output, false, 9);
+				return output.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The strings of a language; a language the data does not have comes back with none.
+		/// </summary>
+		public LanguageData Strings(int languageId)
+		{
+			LanguageFile language = (file.Languages ?? new List<LanguageFile>()).FirstOrDefault(l => l.Id == languageId);
+			return new LanguageData {
+				LanguageId = languageId,
+				Strings = language == null || language.Strings == null ? new List<TranslatedStringModel>()
+					: language.Strings.Select(s => new TranslatedStringModel { Id = s.Key, Text = s.Value }).ToList()
+			};
+		}
+
+		/// <summary>
+		/// A new account's data: the starting currencies, and the starting characters at their level.
+		/// </summary>
+		public FullAccountData NewAccountData(Guid accountGuid, int accountId, string displayName)
+		{
+			NewAccountFile start = file.NewAccount ?? new NewAccountFile();
+			var data = new FullAccountData();
+			data.account.AccountGuid = accountGuid;
+			data.account.AccountID = accountId;
+			data.account.DisplayName = displayName;
+			data.account.Gold = start.Gold;
+			data.account.Gems = start.Gems;
+			data.account.Orbs = start.Orbs;
+			data.account.AccountCreationTimestamp = DateTime.UtcNow;
+			foreach (int characterId in start.Characters ?? new List<int>())
+			{
+				if (file.Characters.Any(c => c.CharacterID == characterId))
+					data.account._characterData[characterId] = new CharacterData(characterId, Math.Max(1, start.CharacterLevel)) { EquippedItems = new List<int>() };
+			}
+			return data;
+		}
+	}
+}
