@@ -1,3 +1,4 @@
+using System;
 using ProtoBuf;
 using TorlaNex.MightAndMayhem.Client.Models;
 
@@ -33,5 +34,28 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 
         [ProtoMember(8)]
         public int RewardValue { get; set; }
+
+        // The rules of the quest board. The sources give no numbers for them; these are this
+        // client's own.
+
+        /// <summary>
+        /// Quest slots an account can have unlocked at most.
+        /// </summary>
+        public const int MaximumDailyQuests = 3;
+
+        /// <summary>
+        /// Gems that unlock one more quest slot.
+        /// </summary>
+        public const int EarlyUnlockSlotCost = 50;
+
+        /// <summary>
+        /// Gems that start a waiting quest at once.
+        /// </summary>
+        public const int EarlyActivationCost = 10;
+
+        /// <summary>
+        /// How long a quest must have run before it can be recycled for another.
+        /// </summary>
+        public static readonly TimeSpan RecycleCooldown = TimeSpan.FromHours(1);
     }
 }

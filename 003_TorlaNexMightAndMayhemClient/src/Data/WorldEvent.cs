@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ProtoBuf;
 
@@ -40,6 +41,55 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         public WorldEvent()
         {
             EventTeamCharacters = new List<int>();
+        }
+
+        // The world event calendar. Server time is cut into cycles of WorldEventDowntimeDuration,
+        // each given to the next event in turn (GameMetadata.CurrentWorldEventId); an event runs for
+        // WorldEventDuration at the start of its cycle and the rest of the cycle is downtime. The
+        // sources give no lengths; these are this client's own.
+
+        public static readonly TimeSpan WorldEventDuration = TimeSpan.FromDays(3);
+
+        /// <summary>
+        /// The whole cycle of one event: its run and the downtime after it.
+        /// </summary>
+        public static readonly TimeSpan WorldEventDowntimeDuration = TimeSpan.FromDays(4);
+
+        public static DateTime CurrentWorldEventStart
+        {
+            get
+            {
+                DateTime now = ServerTime.Now;
+                return new DateTime(now.Ticks - (now.Ticks % WorldEventDowntimeDuration.Ticks), now.Kind);
+            }
+        }
+
+        public static DateTime CurrentWorldEventEnd
+        {
+            get { return CurrentWorldEventStart + WorldEventDuration; }
+        }
+
+        public static TimeSpan CurrentWorldEventTimeLapsed
+        {
+            get { return ServerTime.Now - CurrentWorldEventStart; }
+        }
+
+        public static bool CurrentWorldEventActive
+        {
+            get { return ServerTime.Now < CurrentWorldEventEnd; }
+        }
+
+        public static TimeSpan CurrentWorldEventTimeRemaining
+        {
+            get { return TimeSpan.FromTicks(Math.Max(0, (CurrentWorldEventEnd - ServerTime.Now).Ticks)); }
+        }
+
+        /// <summary>
+        /// Time until the next event begins.
+        /// </summary>
+        public static TimeSpan CurrentWorldEventDowntimeRemaining
+        {
+            get { return TimeSpan.FromTicks(Math.Max(0, (CurrentWorldEventStart + WorldEventDowntimeDuration - ServerTime.Now).Ticks)); }
         }
     }
 }
