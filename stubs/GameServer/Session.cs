@@ -77,7 +77,16 @@ namespace GameServer
 
 				var request = Deserialize<GameOpRequestModel>(message.Data);
 				foreach (ClientOperationItemModel op in request.Ops ?? new List<ClientOperationItemModel>())
-					Handle(op);
+				{
+					try
+					{
+						Handle(op);
+					}
+					catch (ProtoException e)
+					{
+						Log("op {0}: data not readable ({1}); ignored", op.op, e.Message);
+					}
+				}
 				Flush();
 			}
 		}
