@@ -77,6 +77,12 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         [ProtoMember(18)]
         public float BaseStatMultiplier { get; set; }
 
+        /// <summary>
+        /// True once the character has been knocked out in this battle (a horde counts these).
+        /// </summary>
+        [ProtoMember(19)]
+        public bool DefeatedThisBattle { get; set; }
+
         public BattleCharacterModel()
         {
             EquippedItems = new List<int>();

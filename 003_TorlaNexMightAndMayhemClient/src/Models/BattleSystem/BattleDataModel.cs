@@ -41,6 +41,18 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         public int CurrentRoundNumber { get; set; }
 
         /// <summary>
+        /// Difficulty of a mission battle (1 is the first).
+        /// </summary>
+        [ProtoMember(9)]
+        public int Difficulty { get; set; }
+
+        /// <summary>
+        /// True when each turn is timed.
+        /// </summary>
+        [ProtoMember(10)]
+        public bool HasShotClock { get; set; }
+
+        /// <summary>
         /// Both sides keyed by account id; a new dictionary on each read.
         /// </summary>
         [ProtoIgnore]
