@@ -140,9 +140,17 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         }
 
         /// <summary>
+        /// A span in full: "3d 04:05:06".
+        /// </summary>
+        public static string TimeSpanToString(this TimeSpan span)
+        {
+            return string.Format("{0}d {1:D2}:{2:D2}:{3:D2}", (int)span.TotalDays, span.Hours, span.Minutes, span.Seconds);
+        }
+
+        /// <summary>
         /// How long ago a day was: "Today", "1 day ago", "5 days ago".
         /// </summary>
-        public static string DaysElapsedString(DateTime since)
+        public static string DaysElapsedString(this DateTime since)
         {
             int days = Math.Max(0, (int)(ServerTime.Now.Date - since.Date).TotalDays);
             if (days == 0)

@@ -13,6 +13,7 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         public static string Player { get { return "<color=#99ccffff>"; } }
         public static string Title { get { return "<color=#ccffccff>"; } }
         public static string Enemy { get { return "<color=#ffccccff>"; } }
+        public static string purple { get { return "<color=#cc99ffff>"; } }
         /// <summary>
         /// This only closes a colour tag and opens no colour of its own.
         /// </summary>
