@@ -897,7 +897,7 @@ public class BattleResultsMenu : iManager
     {
         switch (button._CLASS)
         {
-            case iButton.ButtonClass.Normal:
+            case iManager.iCLASS.iButton:
                 switch (button._TYPE)
                 {
                     // All three portrait buttons are iResultsCharacter nodes. The cast throws if a

@@ -560,7 +560,7 @@ public class BattleResults_Campaign : iManager {
 	
 	public override void ButtonPressed (iButton button) {
 		
-		if (button._CLASS == iButton.Class.NGUIBUTTON) {
+		if (button._CLASS == iManager.iCLASS.iButton) {
 			switch (button._TYPE) {
 				case "character1": {
 					iResultsCharacter node = (iResultsCharacter)button;

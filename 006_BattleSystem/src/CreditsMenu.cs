@@ -89,7 +89,7 @@ public class CreditsMenu : iManager
 
         SoundManager.ExecuteSoundEvent("MenuClick");
 
-        if (button._CLASS == iButton.ButtonClass.UiButton)
+        if (button._CLASS == iManager.iCLASS.iButton)
         {
             switch(button._TYPE)
             {

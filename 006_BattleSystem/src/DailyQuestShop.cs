@@ -226,7 +226,7 @@ public class DailyQuestShop : iManager
 
         // Only presses from UiButton-class buttons are handled; all others are ignored after the
         // click sound.
-        if (button._CLASS == iButton.ButtonClass.UiButton)
+        if (button._CLASS == iManager.iCLASS.iButton)
         {
             switch (button._TYPE)
             {

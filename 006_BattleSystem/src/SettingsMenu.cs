@@ -200,7 +200,7 @@ public class SettingsMenu : iManager {
 
         SoundManager.ExecuteSoundEvent("ModalMenuClick");
 
-        if (button._CLASS == iButton._TYPES.UI) {
+        if (button._CLASS == iManager.iCLASS.iButton) {
             switch (button._TYPE) {
                 case "gameAlerts":
                     // Flips the value: 0 becomes 1, and any other value becomes 0.

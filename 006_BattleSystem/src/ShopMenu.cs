@@ -46,7 +46,7 @@ public class ShopMenu : iManager {
 
     public override void ButtonPressed(iButton button) {
         SoundManager.ExecuteSoundEvent("MenuClick");
-        if (button._CLASS == iButton._TYPES.UI) {
+        if (button._CLASS == iManager.iCLASS.iButton) {
             switch (button._TYPE) {
                 case "treasure":
                     ShopMenu_Treasure.Show();

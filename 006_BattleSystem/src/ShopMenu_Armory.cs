@@ -21,7 +21,7 @@ public class ShopMenu_Armory : iManager {
     }
 
     public override void ButtonPressed(iButton button) {
-        if (button._CLASS == iButton._TYPES.UI) {
+        if (button._CLASS == iManager.iCLASS.iButton) {
             switch (button._TYPE) {                
                 case "backButton":
                     ShopMenu.Show();                  

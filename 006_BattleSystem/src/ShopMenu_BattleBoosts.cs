@@ -153,7 +153,7 @@ public class ShopMenu_BattleBoosts : iManager
     {
         SoundManager.ExecuteSoundEvent("MenuClick");
 
-        if (button._CLASS == iButton._TYPES.UI)
+        if (button._CLASS == iManager.iCLASS.iButton)
         {
             switch (button._TYPE)
             {

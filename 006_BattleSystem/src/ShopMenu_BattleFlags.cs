@@ -122,7 +122,7 @@ public class ShopMenu_BattleFlags : iManager {
     }
 
     public override void ButtonPressed(iButton button) {
-        if (button._CLASS == iButton._TYPES.UI) {
+        if (button._CLASS == iManager.iCLASS.iButton) {
             switch (button._TYPE) {
                 case "node":
                     // Buys the flag if it is not owned and equips it if it is. Each path plays a

@@ -110,7 +110,7 @@ public class ShopMenu_Bundles : iManager {
     }
 
     public override void ButtonPressed(iButton button) {
-        if (button._CLASS == iButton._TYPES.UI) {
+        if (button._CLASS == iManager.iCLASS.iButton) {
             switch (button._TYPE) {                
                 case "bundle":
                     // The choice is stored before showing the confirmation, because PurchaseBundle

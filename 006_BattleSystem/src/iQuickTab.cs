@@ -149,7 +149,7 @@ public class iQuickTab : iManager
 			return;
 		}
 
-		if (button._CLASS == iButton.ButtonClass.main) {
+		if (button._CLASS == iManager.iCLASS.iButton) {
 			switch (button._TYPE) {
 			case "tab":
 				this.Toggle ();
