@@ -18,6 +18,10 @@ public class ModalCharacterDialogue : iManager {
 	bool sequenceCompleted;
 	int currentPhrase;
 	public static System.Action OnCompletionHandler;
+	/// <summary>
+	/// Whether the sequence freezes game time while it shows (Show's pauseGame).
+	/// </summary>
+	static bool pausesGame = true;
 	Alignment Docking;
 
 	public static ModalCharacterDialogue ActiveInstance;
@@ -34,15 +38,16 @@ public class ModalCharacterDialogue : iManager {
 	}
 	/// <summary>
 	/// Starts a new sequence at dialogue 0 and replaces any handler still stored from an earlier
-	/// sequence.
+	/// sequence. With pauseGame false the scene behind keeps moving (game time is not frozen).
 	/// </summary>
-	public static void Show (CharacterDialogue[] characterDialogues, System.Action completionHandler) {
+	public static void Show (CharacterDialogue[] characterDialogues, System.Action completionHandler, bool pauseGame = true) {
 		// 如果当前有显示的对话框实例，先隐藏它
 		if (ActiveInstance != null) {
 			Hide();
 		}
 
 		OnCompletionHandler = completionHandler;
+		pausesGame = pauseGame;
 		CharacterDialogues = characterDialogues;
 		currentDialogue = 0;
 		Next();
@@ -118,7 +123,7 @@ public class ModalCharacterDialogue : iManager {
 		// Game time is almost frozen instead of set to 0, and every tween and wait here uses real
 		// time so the dialogue still animates. It goes back to 1 only after the last dialogue
 		// closes.
-		Time.timeScale = 0.0000001f;
+		if (pausesGame) Time.timeScale = 0.0000001f;
 		// Taps are ignored until the intro animation and the first phrase are done.
 		sequenceCompleted = false;
 
@@ -171,7 +176,7 @@ public class ModalCharacterDialogue : iManager {
 		//  check if there's more to this dialogue
 		currentDialogue++;
 		if (currentDialogue >= CharacterDialogues.Length) {
-			Time.timeScale = 1f;
+			if (pausesGame) Time.timeScale = 1f;
 			if (OnCompletionHandler != null)
 				OnCompletionHandler();
 			Hide();
