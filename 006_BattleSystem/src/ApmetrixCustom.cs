@@ -17,6 +17,23 @@ public class ApmetrixCustom
 	public static bool AnalyticsEnabled = true;
 
 	/// <summary>
+	/// Analytics tables the screens name. Registration completions go to the corporate key-event
+	/// table (this client's own number: the analytics stand-in sends nothing).
+	/// </summary>
+	public static class Corporate
+	{
+		public static class KeyEvent
+		{
+			public const int RegComplete = 1;
+		}
+	}
+
+	public static class EventType
+	{
+		public const int TRAIN = ApmetrixEventType.Trained;
+	}
+
+	/// <summary>
 	/// Initializes a new Apmetrix log event
 	/// </summary>
 	/// <param name="table">The table being logged</param>
