@@ -46,7 +46,7 @@ public class BundleShopNode : MonoBehaviour
                     // Snaps to day 1: a purchase on day 20 of month 3 becomes day 20 of month 4,
                     // then day 1 of month 4.
                     dt = new DateTime(dt.Year, dt.Month, 1);
-                    Cost.SetText(2379, DisplayUtils.TimespanToLocalizedString(dt - ServerTime.Now));
+                    Cost.SetText(2379, 0, DisplayUtils.TimespanToLocalizedString(dt - ServerTime.Now));
                     // The countdown is shrunk and half-faded. Every other branch restores full
                     // scale and alpha, because a reused node would otherwise keep this look.
                     // Purchase types outside 1 to 4 leave Cost untouched.

@@ -220,6 +220,14 @@ public static class DisplayUtils
     }
 
     /// <summary>
+    /// A fractional time counts its started second.
+    /// </summary>
+    public static string ConvertSecondsToTimeString(float seconds)
+    {
+        return ConvertSecondsToTimeString(Mathf.CeilToInt(seconds));
+    }
+
+    /// <summary>
     /// "HH:MM:SS" under a day, "D:HH:MM:SS" from a day on; negative times show as "00:00:00".
     /// </summary>
     public static string ConvertSecondsToLongTimeString(int seconds)

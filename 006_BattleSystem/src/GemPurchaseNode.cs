@@ -59,8 +59,8 @@ public class GemPurchaseNode : MonoBehaviour
 			Description.SetText ("+{0}", product.Value * product.Duration);
 
 			RecurringInfo.SetActive (true);
-			RecurringAmount.SetText ("+{0}", product.Value.ToString());
-			RecurringDuration.SetText (LanguageIds.ShopHeader_FreeGemsOnX, product.Duration.ToString());
+			RecurringAmount.SetText ("+{0}", 0, product.Value.ToString());
+			RecurringDuration.SetText (LanguageIds.ShopHeader_FreeGemsOnX, 0, product.Duration.ToString());
 		}
 		else
 		{

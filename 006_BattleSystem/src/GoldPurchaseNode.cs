@@ -23,7 +23,7 @@ public class GoldPurchaseNode : MonoBehaviour
 		Name.SetText (fillAmount == 1 ? LanguageIds.IconHeader_UnitStorageFull : LanguageIds.IconHeader_UnitStorageUpgrade);
 		Description.SetText ("+{0}", goldAmount);
 		// The fill fraction is shown as a percent, e.g. 0.5 shows 50.
-		Info.SetText (LanguageIds.ShopInfo_GoldPouchFillDescription, fillAmount * 100);
+		Info.SetText (LanguageIds.ShopInfo_GoldPouchFillDescription, 0, fillAmount * 100);
 		Price.SetText (goldInGems_SaleAdjusted.ToString());
 
 		Icon.sprite = SpriteMap.GetSprite(fillAmount == 1 ? "goldbox" : "goldbag");
