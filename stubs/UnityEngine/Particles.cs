@@ -13,7 +13,14 @@ namespace UnityEngine
 		public float startLifetime = 5f;
 		public float startSize = 1f;
 		public float emissionRate = 10f;
-		public bool enableEmission = true;
+		bool m_emission = true;
+
+		/// <summary>Turning emission off while playing ends the production of particles, as stopping does.</summary>
+		public bool enableEmission
+		{
+			get { return m_emission; }
+			set { if (m_emission && !value && isPlaying) m_stopClock = Time.time; m_emission = value; }
+		}
 		public float playbackSpeed = 1f;
 
 		// Play state belongs to this instance; Instantiate copies only serialized fields.
@@ -70,10 +77,10 @@ namespace UnityEngine
 			if (withChildren) foreach (ParticleSystem child in Children()) child.Stop(false);
 		}
 
-		/// <summary>Alive while emitting, and for a particle lifetime after it stops.</summary>
+		/// <summary>Alive while it produces particles, and for a particle lifetime after it stops producing them.</summary>
 		public bool IsAlive(bool withChildren)
 		{
-			bool alive = isPlaying || m_paused || Time.time < m_stopClock + startLifetime;
+			bool alive = isPlaying && m_emission || m_paused || Time.time < m_stopClock + startLifetime;
 			if (!alive && withChildren)
 				foreach (ParticleSystem child in Children())
 					if (child.IsAlive(false)) return true;
