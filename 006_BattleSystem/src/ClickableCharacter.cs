@@ -1,6 +1,7 @@
 using System;
 using TorlaNex.AppUtilities;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 /// <summary>
 /// Battle portrait for one character: level, health, defeat greying and status effect icons, kept
