@@ -649,7 +649,11 @@ public static class DisplayUtils
     /// </summary>
     public static void SetLayerRecursively(Transform t, string layerName)
     {
-        int layer = LayerMask.NameToLayer(layerName);
+        SetLayer(t, LayerMask.NameToLayer(layerName));
+    }
+
+    private static void SetLayer(Transform t, int layer)
+    {
         foreach (Transform child in t.GetComponentsInChildren<Transform>(true))
         {
             child.gameObject.layer = layer;
@@ -768,7 +772,7 @@ public static class DisplayUtils
         Transform t = SpawnParticle(name, parent, offset, scale, lifetime);
         if (t != null && parent != null)
         {
-            SetLayerRecursively(t, LayerMask.LayerToName(parent.gameObject.layer));
+            SetLayer(t, parent.gameObject.layer);
         }
         return t;
     }
@@ -787,7 +791,7 @@ public static class DisplayUtils
         Transform t = SpawnParticle(name, target, Vector3.zero, 1f, 0f);
         if (t != null && target != null)
         {
-            SetLayerRecursively(t, uiLayer ? "UI" : LayerMask.LayerToName(target.gameObject.layer));
+            SetLayer(t, uiLayer ? LayerMask.NameToLayer("UI") : target.gameObject.layer);
         }
         return t;
     }
@@ -850,7 +854,7 @@ public static class DisplayUtils
         Transform t = ((GameObject)UnityEngine.Object.Instantiate(prefab)).transform;
         t.SetParent(parent, false);
         t.localPosition = offset;
-        SetLayerRecursively(t, LayerMask.LayerToName(parent.gameObject.layer));
+        SetLayer(t, parent.gameObject.layer);
     }
 
     /// <summary>
