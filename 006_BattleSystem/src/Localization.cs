@@ -91,16 +91,12 @@ public static class Localization
     private static readonly Dictionary<LocalizedText, Action> textActions = new Dictionary<LocalizedText, Action>();
     private static int currentLanguage = -1;
     private static bool defaultLanguageLoaded;
+    private static bool handlerRegistered;
 
     /// <summary>
     /// Raised once the strings of a newly chosen language are in place.
     /// </summary>
     public static event Action OnLanguageChanged;
-
-    static Localization()
-    {
-        GameOperations.RegisterOpHandler(GameServerOps.SendLanguageData, SendLanguageDataServerOp);
-    }
 
     /// <summary>
     /// The player's language id, kept in PlayerPrefs; DefaultLanguage until one is chosen.
@@ -226,14 +222,20 @@ public static class Localization
     }
 
     /// <summary>
-    /// Asks the server for a language's strings once. Nothing is sent before the game operations
-    /// manager runs; the next lookup asks again.
+    /// Asks the server for a language's strings once, taking its reply from then on. Nothing is
+    /// sent before the game operations manager runs; the next lookup asks again.
     /// </summary>
     private static void RequestLanguage(int languageId)
     {
         if (loadedLanguages.ContainsKey(languageId) || requestedLanguages.Contains(languageId) || GameOperationsManager.singleton == null)
         {
             return;
+        }
+
+        if (!handlerRegistered)
+        {
+            GameOperations.RegisterOpHandler(GameServerOps.SendLanguageData, SendLanguageDataServerOp);
+            handlerRegistered = true;
         }
 
         var op = new ClientOperationItem {
