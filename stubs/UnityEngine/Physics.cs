@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: rigidbodies, colliders and raycasts. Bodies and colliders keep what callers set;
-// no physics is simulated. A collider's own Raycast and bounds are computed for boxes and spheres; the scene-wide
+// no physics is simulated. A box collider's own Raycast and bounds are computed; the scene-wide
 // Physics queries have no physics scene here and find nothing.
 using System;
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: namespace UnityEngine.EventSystems (the pointer handler interfaces the game's scripts
-// implement, their event data, raycasters and the event system). No input is read; a caller may deliver events itself.
+// implement, their event data and raycasters). No input is read; a caller may deliver events itself.
 namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour
@@ -13,21 +13,12 @@ namespace UnityEngine.EventSystems
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
-	public class EventSystem : UIBehaviour
-	{
-	}
-
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-
-		public EventSystem eventSystem { get; private set; }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
 		public Vector2 delta { get; set; }
 	}
 
