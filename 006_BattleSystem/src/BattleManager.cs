@@ -504,9 +504,7 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes a copy of the prefab at the named bone of the target (or the target itself when the
-    /// bone is not found), parented to it when asked, and plays the sound event. Returns null
-    /// without a prefab.
+    /// The same at the target's bone of that name (the target itself when it has none).
     /// </summary>
     public static GameObject LoadFX(GameObject prefab, GameObject target, string boneName, string soundEvent = "", bool parented = false)
     {
@@ -528,7 +526,21 @@ public class BattleManager : MonoBehaviour
             }
         }
 
-        GameObject fx = LoadFXNew(prefab, bone, Vector3.zero, parented);
+        return LoadFX(prefab, target, bone, soundEvent, parented);
+    }
+
+    /// <summary>
+    /// Makes a copy of the prefab at the bone (or the target when there is none), parented to it
+    /// when asked, and plays the sound event. Returns null without a prefab.
+    /// </summary>
+    public static GameObject LoadFX(GameObject prefab, GameObject target, Transform bone, string soundEvent = "", bool parented = false)
+    {
+        if (prefab == null)
+        {
+            return null;
+        }
+
+        GameObject fx = LoadFXNew(prefab, bone != null ? bone : (target == null ? null : target.transform), Vector3.zero, parented);
         if (!string.IsNullOrEmpty(soundEvent))
         {
             SoundManager.ExecuteSoundEvent(soundEvent);

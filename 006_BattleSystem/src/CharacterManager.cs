@@ -1299,8 +1299,8 @@ public class CharacterManager : MonoBehaviour {
 
     /// <summary>
     /// Applies a status effect described by its model values: stacks are its rounds (the
-    /// StatusEffect_ class of the type, or a timed effect when there is none). Listeners of
-    /// BattleEvents.OnStatusEffectAdded may cancel it.
+    /// StatusEffect_ class of the type, or one counted down at every round end when there is
+    /// none). Listeners of BattleEvents.OnStatusEffectAdded may cancel it.
     /// </summary>
     public void ApplyEffect( BattleAbilityEffect effect, EffectTypes type, int nameId, int stacks, float potency = 0f, bool isNegative = false, bool isDispellable = false, bool isVisible = false, string iconOverride = "", string fxOverride = "" ) {
         if( ( isDead && type != EffectTypes.Revive ) || ( isNegative && HasStatusEffect( EffectTypes.Mesmerize ) ) ) {
@@ -1350,7 +1350,7 @@ public class CharacterManager : MonoBehaviour {
 
         string className = "StatusEffect_" + model.Type;
         if( Type.GetType( className ) == null ) {
-            className = "StatusEffect_Timed";
+            className = "StatusEffect_Timed_EveryRound";
         }
         var se = (StatusEffect)gameObject.AddComponent( className );
         se.Source = source;
