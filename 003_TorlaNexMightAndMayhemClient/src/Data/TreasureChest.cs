@@ -58,5 +58,19 @@ namespace TorlaNex.MightAndMayhem.Client.Data
             Level = level;
             ChestType = chestType;
         }
+
+        /// <summary>
+        /// First string id of the chest names: the name of a chest of type t is string
+        /// ChestNameIds + t. The sources give no ids; this block is this client's own.
+        /// </summary>
+        public const int ChestNameIds = 10700;
+
+        /// <summary>
+        /// String id of this chest's name, as the chest screen shows it.
+        /// </summary>
+        public int GetDisplayNameId()
+        {
+            return ChestNameIds + (int)ChestType;
+        }
     }
 }

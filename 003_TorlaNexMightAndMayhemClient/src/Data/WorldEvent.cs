@@ -91,5 +91,22 @@ namespace TorlaNex.MightAndMayhem.Client.Data
         {
             get { return TimeSpan.FromTicks(Math.Max(0, (CurrentWorldEventStart + WorldEventDowntimeDuration - ServerTime.Now).Ticks)); }
         }
+
+        /// <summary>
+        /// The rewards (WorldEventReward values) a wave's pool holds at a difficulty (1 to 3): later
+        /// waves add bigger chests, higher difficulties add premium crates. The sources give no
+        /// table; this one is this client's own.
+        /// </summary>
+        public static List<int> GetWaveRewardsForDifficulty(int wave, int difficulty)
+        {
+            List<int> rewards = new List<int> { (int)WorldEventReward.Gold, (int)WorldEventReward.SmallChest };
+            if (wave >= 2) rewards.Add((int)WorldEventReward.Chest);
+            if (wave >= 3) rewards.Add((int)WorldEventReward.BattleBoost);
+            if (wave >= 4) rewards.Add((int)WorldEventReward.LargeChest);
+            if (wave >= 5) rewards.Add((int)WorldEventReward.BossChest);
+            if (difficulty >= 2) rewards.Add((int)WorldEventReward.PremiumItemCrate);
+            if (difficulty >= 3) rewards.Add((int)WorldEventReward.PremiumCharacterCrate);
+            return rewards;
+        }
     }
 }
