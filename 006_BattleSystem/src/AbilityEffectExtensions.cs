@@ -1709,7 +1709,7 @@ public static class AbilityEffectExtensions
 	/// Turns a 0..1 fraction into a whole percentage, rounded up. Example: 0.25 gives "25", and
 	/// 0.333 gives 33.3, which becomes "34". Callers append the "%" sign themselves.
 	/// </summary>
-	public static string GetRoundedString(float val)
+	public static string GetRoundedString(this float val)
 	{
 		return Mathf.CeilToInt(val * 100).ToString();
 	}

@@ -32,6 +32,15 @@ public static class AbilityExtensions
 		return ability.Description;
 	}
 
+	/// <summary>
+	/// The description for a caster of this potency (its offense), as the tooltips show it; effects
+	/// scaled by defense read a defense of 0.
+	/// </summary>
+	public static string GetDescription(this Ability ability, float potency)
+	{
+		return ability.GetDescription(potency, 0f);
+	}
+
 	public static void BindEffects (this Ability ability)
 	{
 		var effectsToAdd = new List<AbilityEffect>();

@@ -989,5 +989,41 @@ public partial class Account
         }
     }
 
+    /// <summary>
+    /// An alliance raid encounter's dialogues keep to the Dialogues scheme in their own block: the
+    /// encounter's id in the tens and the moment in the last digit (1 first start, 2 random start,
+    /// 3 first horde), from EncounterDialogues on. An encounter with no such dialogue shows none.
+    /// </summary>
+    const int EncounterDialogues = 13000;
+
+    static bool ShowEncounterDialogue( int encounterId, int moment, System.Action callbackFunction )
+    {
+        Dialogues id = (Dialogues)( EncounterDialogues + encounterId * 10 + moment );
+        if ( !DialogueIndex.ContainsKey( id ) ) return false;
+        return ForceShowDialogue( id, callbackFunction );
+    }
+
+    public static bool ShowEncounterFirstStartDialogue( int encounterId, System.Action callbackFunction = null )
+    {
+        // Once per encounter on this device, as the world event dialogues are once per event.
+        if ( PlayerPrefs.GetInt( "lre_sd" ) == encounterId ) return false;
+        PlayerPrefs.SetInt( "lre_sd", encounterId );
+        return ShowEncounterDialogue( encounterId, 1, callbackFunction );
+    }
+
+    public static bool ShowEncounterStartRandomDialogue( int encounterId, System.Action callbackFunction = null )
+    {
+        // Same random gate as the world event battle-start dialogue.
+        if ( MathUtils.GetRandomInt( 0, 3 ) != 0 ) return false;
+        return ShowEncounterDialogue( encounterId, 2, callbackFunction );
+    }
+
+    public static bool ShowEncounterFirstHordeDialogue( int encounterId )
+    {
+        if ( PlayerPrefs.GetInt( "lre_hd" ) == encounterId ) return false;
+        PlayerPrefs.SetInt( "lre_hd", encounterId );
+        return ShowEncounterDialogue( encounterId, 3, null );
+    }
+
     #endregion
 }

@@ -96,6 +96,11 @@ public class AllianceMenu : iManager
     private int SelectedAllianceBoost;
     
     public static AllianceMenu ActiveInstance;
+
+    /// <summary>
+    /// Set by Show(true): the next opening goes to the battle tab at the raid's current state.
+    /// </summary>
+    private static bool OpenOnRaid;
     
     #endregion
 
@@ -197,6 +202,19 @@ public class AllianceMenu : iManager
         { 
             DisplayUI("AllianceMenu");
         }
+    }
+
+    /// <summary>
+    /// Show, from a button that must not be pressed twice: false when the menu is already open.
+    /// With showRaid (back from a raid battle) the menu opens on the battle tab instead of the chat.
+    /// </summary>
+    public static bool Show(bool showRaid)
+    {
+        if (ActiveInstance != null)
+            return false;
+        OpenOnRaid = showRaid;
+        Show();
+        return true;
     }
 
 	public static bool AllianceDataLoaded()
@@ -323,6 +341,11 @@ public class AllianceMenu : iManager
         UpdateAllianceFlags();
         RebuildAllianceMembers();
         ShowSocialMenu_ChatLog();
+        if (OpenOnRaid)
+        {
+            OpenOnRaid = false;
+            SelectRaidMenu();
+        }
     }
     
     /// <summary>
@@ -1708,6 +1731,24 @@ public class AllianceMenu : iManager
         else
         {
             GameOperations.RequestBeginNextAllianceRaidEncounter();
+        }
+    }
+
+    /// <summary>
+    /// An encounter picked on the raid map: the running one opens fighter selection for its battle,
+    /// any other shows the battle tab at the raid's current state.
+    /// </summary>
+    public void OnEncounterNodeTapped(int encounterId)
+    {
+        UpdateRaidStatus();
+        if (Account.Alliance.ActiveRaid != null && Account.Alliance.ActiveRaid.ActiveEncounter != null
+            && Account.Alliance.ActiveRaid.ActiveEncounter.Id == encounterId)
+        {
+            ShowBattleMenu_CharacterSelection_Main();
+        }
+        else
+        {
+            SelectRaidMenu();
         }
     }
 

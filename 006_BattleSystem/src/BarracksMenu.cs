@@ -47,6 +47,15 @@ public class BarracksMenu : iManager
 	//rather than the first/default button
 	public static int DefaultCharacterTarget = 0;
 
+	//Panels and button the help overlay points at
+	public GameObject SelectionPanel;
+	public GameObject CratePanel;
+	public GameObject EvolveButton;
+
+	//Set before Show to open on the crate panel (received character crates to open)
+	//rather than on the selected character
+	public static bool DefaultToCrateSelection = false;
+
 	//-----------------------------------------------------------------------------------\\
 	// Debug Buttons
 	public GameObject DebugButtons;
@@ -102,6 +111,12 @@ public class BarracksMenu : iManager
 
 		UpdateLevelCap();
 		RebuildBarracks();
+		if (DefaultToCrateSelection)
+		{
+			DefaultToCrateSelection = false;
+			SelectionPanel.SetActive(false);
+			CratePanel.SetActive(true);
+		}
 		UpdateSelectedAbility();
 		UpdateSelectedItem();
 		SetSortType();

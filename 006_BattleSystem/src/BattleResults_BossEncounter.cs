@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 /// <summary>
 /// Results screen after a boss battle. It shows alliance info, battle stats, victory or defeat, and

@@ -103,7 +103,7 @@ public class ModalCastleInfo : iManager {
 		if(true) {
 			int fav = Account.Analytic_FavoriteFighter;
 			// Shows "---" when the favourite fighter ID has no entry in character metadata.
-			items.Add(AddAnalyticLabel("Favorite Fighter",GameMetadata.Characters.ContainsKey(fav)?GameMetadata.Characters[fav].GetName(1): "---"));
+			items.Add(AddAnalyticLabel("Favorite Fighter",GameMetadata.Characters.ContainsKey(fav)?Localization.GetString(GameMetadata.Characters[fav].GetName(1)): "---"));
 			items.Add(AddAnalyticLabel("Highest Trophy Count",Account.Analytic_HighestTrophyCount.ToString()));
 			items.Add(AddAnalyticLabel("Flawless Arena Victories",Account.Analytic_FlawlessPvpVictories.ToString()));
 			items.Add(AddAnalyticLabel("Total Arena Victories",Account.Analytic_TotalPvpWins.ToString()));

@@ -51,11 +51,15 @@ public class MultiplayerMenu : iManager
 
     public static bool buttonsDisabled = false;
 
-    public static void Show()
+    /// <summary>
+    /// Returns false when the menu is already open.
+    /// </summary>
+    public static bool Show()
     {
-        if (MultiplayerMenu.ActiveInstance != null) return;
+        if (MultiplayerMenu.ActiveInstance != null) return false;
 
         iManager.DisplayUI("MultiplayerMenu");
+        return true;
     }
 
     public static void Hide()

@@ -70,6 +70,12 @@ public class WorkshopMenu : iManager
     public UILabel PotentialItemDescription;
 
     public UICenterOnTarget AutoScroller;
+
+    /// <summary>
+    /// The item and crate panels under the names the help overlay uses.
+    /// </summary>
+    public GameObject SelectionPanel { get { return SelectedPanel; } }
+    public GameObject CratePanel { get { return RandomCratePanel; } }
         
     public static WorkshopMenu ActiveInstance;
     private Dictionary<int, iSelectableButton> CraftingNodes = new Dictionary<int, iSelectableButton>();
@@ -77,6 +83,10 @@ public class WorkshopMenu : iManager
     private iSelectableButton selectedPotentialItem;
     public static bool AutoScrollToTarget;
     public static int DefaultSelection;
+    /// <summary>
+    /// Set before Show to open with this crate selected (received item crates to open).
+    /// </summary>
+    public static ItemCrateTypes DefaultCrateSelection;
     private int activeItemModelId = -1;
     private Item activeItem;
     private GameObject activeItemModel;
@@ -141,6 +151,11 @@ public class WorkshopMenu : iManager
         PremiumCrate.SetSelected(false);
 
         RebuildWorkshop();
+        if (DefaultCrateSelection == ItemCrateTypes.Premium)
+            PremiumCrateSelected();
+        else if (DefaultCrateSelection == ItemCrateTypes.Standard)
+            StandardCrateSelected();
+        DefaultCrateSelection = ItemCrateTypes.None;
 
         // Started after the rebuild so activeItem is already set when polling begins.
         StartCoroutine(UpdateCraftingProgress_Routine());

@@ -106,12 +106,17 @@ public class WorldEventMenu : iManager
 
     public static bool buttonsDisabled = false;
 
-    public static void Show()
+    /// <summary>
+    /// Returns false when the menu is already open.
+    /// </summary>
+    public static bool Show()
     {
         if (ActiveInstance == null)
         {
             iManager.DisplayUI("WorldEventMenu");
+            return true;
         }
+        return false;
     }
 
     public static void Hide()
