@@ -195,10 +195,7 @@ public class BattleManager : MonoBehaviour
         set
         {
             _ap = value;
-            if (OnAPModified != null)
-            {
-                OnAPModified(_ap);
-            }
+            Raise(OnAPModified, h => h(_ap));
             BattleEvents.APModified(_ap);
         }
     }
@@ -593,10 +590,7 @@ public class BattleManager : MonoBehaviour
         environment = BattleSceneLoader.GetEnvironmentObject();
         GameOperations.ClientAssetLoadCompleted();
 
-        if (OnBattleLoaded != null)
-        {
-            OnBattleLoaded();
-        }
+        Raise(OnBattleLoaded, h => h());
         BattleEvents.BattleLoaded();
 
         StartCoroutine(BattleStartIn_Sequence());
@@ -624,17 +618,11 @@ public class BattleManager : MonoBehaviour
             BattleSystem.CurrentBattle.BattleStarted = true;
         }
 
-        if (OnBattleStartIn != null)
-        {
-            OnBattleStartIn();
-        }
+        Raise(OnBattleStartIn, h => h());
         OnBattleActivated();
         BattleEvents.BattleStartIn();
 
-        if (OnBattleStartOut != null)
-        {
-            OnBattleStartOut();
-        }
+        Raise(OnBattleStartOut, h => h());
 
         StartRound(CachedBattleData.Player1.ID);
     }
@@ -716,10 +704,7 @@ public class BattleManager : MonoBehaviour
         Targeting = false;
         CurrentAbility = null;
 
-        if (OnRoundStartIn != null)
-        {
-            OnRoundStartIn(teamId);
-        }
+        Raise(OnRoundStartIn, h => h(teamId));
         BattleEvents.RoundStartIn(teamId);
 
         PaceRoundStep(RoundPhases.Starting, 3f, RoundStartOut);
@@ -737,10 +722,7 @@ public class BattleManager : MonoBehaviour
         }
         roundPhase = RoundPhases.Playing;
 
-        if (OnRoundStartOut != null)
-        {
-            OnRoundStartOut(CurrentTeamID);
-        }
+        Raise(OnRoundStartOut, h => h(CurrentTeamID));
         BattleEvents.RoundStartOut(CurrentTeamID);
     }
 
@@ -808,10 +790,7 @@ public class BattleManager : MonoBehaviour
             return;
         }
 
-        if (bm.OnCharacterNext != null)
-        {
-            bm.OnCharacterNext(bm.CurrentTeamID);
-        }
+        Raise(bm.OnCharacterNext, h => h(bm.CurrentTeamID));
         BeginTurn();
     }
 
@@ -855,10 +834,7 @@ public class BattleManager : MonoBehaviour
 
         bm.roundPhase = RoundPhases.Ending;
         int teamId = bm.CurrentTeamID;
-        if (bm.OnRoundEndIn != null)
-        {
-            bm.OnRoundEndIn(teamId);
-        }
+        Raise(bm.OnRoundEndIn, h => h(teamId));
         BattleEvents.RoundEndIn(teamId);
 
         bm.PaceRoundStep(RoundPhases.Ending, 1f, () => bm.RoundEndOut(teamId));
@@ -876,10 +852,7 @@ public class BattleManager : MonoBehaviour
         }
         roundPhase = RoundPhases.Ended;
 
-        if (OnRoundEndOut != null)
-        {
-            OnRoundEndOut(teamId);
-        }
+        Raise(OnRoundEndOut, h => h(teamId));
         BattleEvents.RoundEndOut(teamId);
 
         if (CheckBattleEnd())
@@ -992,10 +965,7 @@ public class BattleManager : MonoBehaviour
             BattleSystem.CurrentBattle.BattleEnded = true;
         }
 
-        if (OnBattleEndIn != null)
-        {
-            OnBattleEndIn();
-        }
+        Raise(OnBattleEndIn, h => h());
         BattleEvents.BattleEndIn();
 
         BattleAccountModel player = CachedBattleData.GetPlayerAccount();
@@ -1019,10 +989,7 @@ public class BattleManager : MonoBehaviour
         BattleSystem.LogBattleResults(results.BattleGuid, results);
         GameOperations.RequestSendBattleResults(results);
 
-        if (OnBattleEndOut != null)
-        {
-            OnBattleEndOut();
-        }
+        Raise(OnBattleEndOut, h => h());
         BattleEvents.BattleEndOut();
     }
 
@@ -1124,6 +1091,29 @@ public class BattleManager : MonoBehaviour
     }
     #endregion
 
+    /// <summary>
+    /// Calls each listener of the event in turn. A listener that fails (a screen missing a part,
+    /// say) is logged and the others, and the battle, go on.
+    /// </summary>
+    static void Raise<T>(T handlers, Action<T> call) where T : Delegate
+    {
+        if (handlers == null)
+        {
+            return;
+        }
+        foreach (T handler in handlers.GetInvocationList())
+        {
+            try
+            {
+                call(handler);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+    }
+
     #region Lookups & Random
     public static CharacterManager GetCharacterManager(Guid battleCharacterGuid)
     {
@@ -1197,10 +1187,7 @@ public class BattleManager : MonoBehaviour
         {
             Caster = cm;
         }
-        if (OnCharacterSelected != null)
-        {
-            OnCharacterSelected(cm);
-        }
+        Raise(OnCharacterSelected, h => h(cm));
         BattleEvents.CharacterSelected(cm);
     }
 
@@ -1225,10 +1212,7 @@ public class BattleManager : MonoBehaviour
 
     public void AbilityClicked(CharacterManager source, BattleAbility ability)
     {
-        if (OnAbilityClicked != null)
-        {
-            OnAbilityClicked(source, ability);
-        }
+        Raise(OnAbilityClicked, h => h(source, ability));
     }
 
     /// <summary>
@@ -1243,49 +1227,34 @@ public class BattleManager : MonoBehaviour
         {
             selectedAbilityTM = ability.AbilityRef.EffectList[0].TargetingMethod;
         }
-        if (OnAbilitySelected != null)
-        {
-            OnAbilitySelected(source, ability);
-        }
+        Raise(OnAbilitySelected, h => h(source, ability));
         BattleEvents.AbilitySelected(ability);
     }
 
     public void AbilityConfirmed(CharacterManager source, BattleAbility ability)
     {
         Targeting = false;
-        if (OnAbilityConfirmed != null)
-        {
-            OnAbilityConfirmed(source, ability);
-        }
+        Raise(OnAbilityConfirmed, h => h(source, ability));
         BattleEvents.AbilityConfirmed(ability);
     }
 
     public void AbilityCanceled(CharacterManager source, BattleAbility ability)
     {
         Targeting = false;
-        if (OnAbilityCanceled != null)
-        {
-            OnAbilityCanceled(source, ability);
-        }
+        Raise(OnAbilityCanceled, h => h(source, ability));
     }
     #endregion
 
     #region Ability Flow
     public void AbilityPreLogic(CharacterManager source, BattleAbility ability)
     {
-        if (OnAbilityPreLogic != null)
-        {
-            OnAbilityPreLogic(source, ability);
-        }
+        Raise(OnAbilityPreLogic, h => h(source, ability));
         AbilityStarting(null, ability);
     }
 
     public void TargetedAbilityPreLogic(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
-        if (OnTargetedAbilityPreLogic != null)
-        {
-            OnTargetedAbilityPreLogic(target, source, ability);
-        }
+        Raise(OnTargetedAbilityPreLogic, h => h(target, source, ability));
         AbilityStarting(target, ability);
     }
 
@@ -1306,18 +1275,12 @@ public class BattleManager : MonoBehaviour
 
     public void AbilityActivated(CharacterManager source, BattleAbility ability)
     {
-        if (OnAbilityActivated != null)
-        {
-            OnAbilityActivated(source, ability);
-        }
+        Raise(OnAbilityActivated, h => h(source, ability));
     }
 
     public void TargetedAbilityActivated(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
-        if (OnTargetedAbilityActivated != null)
-        {
-            OnTargetedAbilityActivated(target, source, ability);
-        }
+        Raise(OnTargetedAbilityActivated, h => h(target, source, ability));
     }
 
     /// <summary>
@@ -1354,10 +1317,7 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     public void AbilityPostLogic(CharacterManager source, BattleAbility ability)
     {
-        if (OnAbilityPostLogic != null)
-        {
-            OnAbilityPostLogic(source, ability);
-        }
+        Raise(OnAbilityPostLogic, h => h(source, ability));
         if (ability != null && ability.CinematicAbilityRef == null)
         {
             StartCoroutine(FinishWithoutCinematic(source, ability));
@@ -1381,29 +1341,20 @@ public class BattleManager : MonoBehaviour
 
     public void AbilityComplete(CharacterManager source, BattleAbility ability)
     {
-        if (OnAbilityComplete != null)
-        {
-            OnAbilityComplete(source, ability);
-        }
+        Raise(OnAbilityComplete, h => h(source, ability));
         BattleEvents.AbilityComplete(ability, Targeted, true);
     }
 
     public void CinematicAbilityActivate(CharacterManager source, BattleAbility ability)
     {
         AbilityAnimating = true;
-        if (OnCinematicAbilityActivate != null)
-        {
-            OnCinematicAbilityActivate(source, ability);
-        }
+        Raise(OnCinematicAbilityActivate, h => h(source, ability));
         BattleEvents.CinematicAbilityActivate(ability);
     }
 
     public void VisualImpact(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
-        if (OnVisualImpact != null)
-        {
-            OnVisualImpact(target, source, ability);
-        }
+        Raise(OnVisualImpact, h => h(target, source, ability));
         BattleEvents.VisualImpact(ability, target);
     }
 
@@ -1413,10 +1364,7 @@ public class BattleManager : MonoBehaviour
     public void AbilityAnimationComplete(CharacterManager source, BattleAbility ability)
     {
         AbilityAnimating = false;
-        if (OnAbilityAnimationComplete != null)
-        {
-            OnAbilityAnimationComplete(source, ability);
-        }
+        Raise(OnAbilityAnimationComplete, h => h(source, ability));
         BattleEvents.AbilityAnimationComplete(ability);
 
         if (QueuedAbilities.Count > 0)
@@ -1439,10 +1387,7 @@ public class BattleManager : MonoBehaviour
 
     public void CharacterArriveBack(CharacterManager source, BattleAbility ability)
     {
-        if (OnCharacterArriveBack != null)
-        {
-            OnCharacterArriveBack(source, ability);
-        }
+        Raise(OnCharacterArriveBack, h => h(source, ability));
         BattleEvents.CharacterArriveBack(ability);
     }
     #endregion
@@ -1454,40 +1399,26 @@ public class BattleManager : MonoBehaviour
 
     public void TargetedDamageAllocation(CharacterManager target, CharacterManager source, BattleAbility ability, ref float amount)
     {
-        if (OnTargetedDamageAllocation != null)
-        {
-            OnTargetedDamageAllocation(target, source, ability, ref amount);
-        }
-        if (OnDamageAllocation != null)
-        {
-            OnDamageAllocation(target, ability, ref amount);
-        }
+        float value = amount;
+        Raise(OnTargetedDamageAllocation, h => h(target, source, ability, ref value));
+        Raise(OnDamageAllocation, h => h(target, ability, ref value));
+        amount = value;
         BattleEvents.DamageAllocation(EffectApplying, target, EffectApplyingIcon, ref amount);
     }
 
     public void TargetedDamageApplied(CharacterManager target, CharacterManager source, BattleAbility ability, float amount)
     {
-        if (OnTargetedDamageApplied != null)
-        {
-            OnTargetedDamageApplied(target, source, ability, amount);
-        }
-        if (OnDamageApplied != null)
-        {
-            OnDamageApplied(target, ability, amount);
-        }
+        Raise(OnTargetedDamageApplied, h => h(target, source, ability, amount));
+        Raise(OnDamageApplied, h => h(target, ability, amount));
         BattleEvents.DamageApplied(EffectApplying, target, EffectApplyingIcon, amount);
     }
 
     public void TargetedHealAllocation(CharacterManager target, CharacterManager source, BattleAbility ability, ref float amount)
     {
-        if (OnTargetedHealAllocation != null)
-        {
-            OnTargetedHealAllocation(target, source, ability, ref amount);
-        }
-        if (OnHealAllocation != null)
-        {
-            OnHealAllocation(target, ability, ref amount);
-        }
+        float value = amount;
+        Raise(OnTargetedHealAllocation, h => h(target, source, ability, ref value));
+        Raise(OnHealAllocation, h => h(target, ability, ref value));
+        amount = value;
         BattleEvents.HealAllocation(EffectApplying, target, EffectApplyingIcon, ref amount);
     }
 
@@ -1498,10 +1429,7 @@ public class BattleManager : MonoBehaviour
 
     public void StatusEffectAdded(CharacterManager target, StatusEffect se)
     {
-        if (OnStatusEffectAdded != null)
-        {
-            OnStatusEffectAdded(target, se);
-        }
+        Raise(OnStatusEffectAdded, h => h(target, se));
     }
 
     /// <summary>
@@ -1509,10 +1437,7 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     public void CharacterDefeated(CharacterManager cm)
     {
-        if (OnCharacterDefeated != null)
-        {
-            OnCharacterDefeated(cm);
-        }
+        Raise(OnCharacterDefeated, h => h(cm));
         BattleEvents.CharacterDefeated(cm, null);
     }
 
@@ -1521,19 +1446,13 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     public void ClientCharacterDefeated(CharacterManager cm)
     {
-        if (OnClientCharacterDefeated != null)
-        {
-            OnClientCharacterDefeated(cm);
-        }
+        Raise(OnClientCharacterDefeated, h => h(cm));
         BattleEvents.ClientCharacterDefeated(cm);
     }
 
     public void CharacterReanimated(CharacterManager cm)
     {
-        if (OnCharacterReanimated != null)
-        {
-            OnCharacterReanimated(cm);
-        }
+        Raise(OnCharacterReanimated, h => h(cm));
         BattleEvents.CharacterRevived(cm);
     }
 

@@ -143,7 +143,7 @@ public class BattleSceneLoader : MonoBehaviour
             var battleCamera = worldEnv.GetComponentInChildren<BattleCamera>();
                 
             // Uses an orbital camera when the environment brings none of its own. Create can still
-            // return null, so the later use of battleCamera is not checked.
+            // return null; the field of view is then left alone.
             if (battleCamera == null)
             {
                 battleCamera = BattleCamera.Create(BattleCamera.CameraTypes.Orbital);
@@ -155,7 +155,7 @@ public class BattleSceneLoader : MonoBehaviour
             }
                 
             // Handle Camera FOV depending on the number of opponent characters.
-            if (BattleSystem.CurrentBattle != null && BattleSystem.CurrentBattle.BattleData != null)
+            if (battleCamera != null && BattleSystem.CurrentBattle != null && BattleSystem.CurrentBattle.BattleData != null)
             {
                 var opponentAccount = BattleSystem.CurrentBattle.BattleData.GetOpponentAccount();
                 if (opponentAccount != null && opponentAccount.Team != null)
