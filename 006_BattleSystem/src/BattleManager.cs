@@ -160,6 +160,7 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     private enum RoundPhases { Starting, Playing, Ending, Ended }
     private RoundPhases roundPhase = RoundPhases.Ended;
+    private int firstTeamId;
     private int roundsStarted;
     #endregion
 
@@ -300,6 +301,7 @@ public class BattleManager : MonoBehaviour
             {
                 AddCharacter(account, character);
             }
+            AddBattleBoost(account);
         }
 
         OnInit();
@@ -338,6 +340,47 @@ public class BattleManager : MonoBehaviour
 
         BattleEvents.CharacterAddedToTeam(cm);
         return cm;
+    }
+
+    /// <summary>
+    /// The account's battle boost: its ability, cast by a boost character that stands for the team
+    /// (with the stats of its first character) and cannot be targeted. It can be cast once.
+    /// </summary>
+    void AddBattleBoost(BattleAccountModel account)
+    {
+        if (account.BattleBoostID <= 0 || account.Team.Characters.Count == 0 || GameMetadata.BattleBoosts == null || !GameMetadata.BattleBoosts.ContainsKey(account.BattleBoostID))
+        {
+            return;
+        }
+        BattleBoost boost = GameMetadata.BattleBoosts[account.BattleBoostID];
+        if (!GameMetadata.Abilities.ContainsKey(boost.AbilityID))
+        {
+            return;
+        }
+
+        CharacterManager cm = gameObject.AddComponent<CharacterManager>();
+        cm.isBattleBoostCharacter = true;
+        cm.CachedAccount = account;
+        cm.CachedTeam = account.Team;
+        cm.CachedCharacter = account.Team.Characters[0].Duplicate();
+        cm.InitBattleBoostCharacter();
+
+        BattleAbility ability = gameObject.AddComponent<BattleAbility>();
+        ability.Source = cm;
+        ability.AbilityRef = GameMetadata.Abilities[boost.AbilityID];
+        ability.isBattleBoost = true;
+        ability.APCost = boost.APCost;
+        ability.Init();
+
+        BattleBoosts[account.ID] = ability;
+        if (account.ID == Account.AccountID)
+        {
+            Player_BattleBoostCharacter = cm;
+        }
+        else
+        {
+            Opponent_BattleBoostCharacter = cm;
+        }
     }
 
     public void InitializeTeamIndex(int teamId)
@@ -624,7 +667,9 @@ public class BattleManager : MonoBehaviour
 
         Raise(OnBattleStartOut, h => h());
 
-        StartRound(CachedBattleData.Player1.ID);
+        // The battle data names the account that begins; otherwise Player1 does.
+        firstTeamId = GetAccount(CachedBattleData.ActiveTeamId) != null ? CachedBattleData.ActiveTeamId : CachedBattleData.Player1.ID;
+        StartRound(firstTeamId);
     }
     #endregion
 
@@ -656,9 +701,9 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts the account's round: Player1's round opens a new round number. The account gets
-    /// StartingAP plus APPerRound for each round so far, at most APLimit (0 = no limit), and each
-    /// of its abilities may be cast once again.
+    /// Starts the account's round; the round of the account that began the battle opens a new
+    /// round number. The account gets StartingAP plus APPerRound for each round so far, at most
+    /// APLimit (0 = no limit), and each of its abilities may be cast once again.
     /// </summary>
     void StartRound(int teamId)
     {
@@ -671,10 +716,12 @@ public class BattleManager : MonoBehaviour
         roundsStarted++;
         CurrentTeamID = teamId;
         ActiveTeam = GetAccount(teamId);
-        if (teamId == CachedBattleData.Player1.ID)
+        if (teamId == firstTeamId)
         {
             RoundNumber++;
         }
+        CachedBattleData.ActiveTeamId = teamId;
+        CachedBattleData.CurrentRoundNumber = RoundNumber;
 
         int ap = StartingAP + APPerRound * RoundNumber;
         AP = APLimit > 0 ? Mathf.Min(ap, APLimit) : ap;
@@ -880,7 +927,7 @@ public class BattleManager : MonoBehaviour
     public static void BeginRound(int teamId, int roundNumber)
     {
         BattleManager bm = Instance;
-        bm.RoundNumber = teamId == bm.CachedBattleData.Player1.ID ? roundNumber : roundNumber + 1;
+        bm.RoundNumber = teamId == bm.firstTeamId ? roundNumber : roundNumber + 1;
         bm.StartRound(teamId);
     }
 
@@ -972,8 +1019,10 @@ public class BattleManager : MonoBehaviour
         BattleResultsModel results = new BattleResultsModel();
         results.BattleGuid = CachedBattleData.BattleGuid;
         results.Victory = victory;
+        results.MissionID = CachedBattleData.MissionID;
+        results.Difficulty = CachedBattleData.Difficulty;
         results.Rounds = RoundNumber;
-        results.PlayerBoostConsumed = player != null && player.BattleBoostID > 0 && !BattleBoosts.ContainsKey(player.ID);
+        results.PlayerBoostConsumed = player != null && player.BattleBoostConsumed;
         foreach (CharacterManager cm in CharacterManagers)
         {
             if (player != null && cm.CachedAccount.ID == player.ID && cm.isDead)
