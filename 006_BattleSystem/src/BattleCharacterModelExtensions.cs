@@ -77,4 +77,18 @@ public static class BattleCharacterModelExtensions
         model.Health = UnityEngine.Mathf.CeilToInt(model.Defense);
         return model;
     }
+
+    /// <summary>
+    /// A copy of the model. The callers find the copy again by the original's BattleCharacterGuid,
+    /// so it keeps that id unless newGuid is set.
+    /// </summary>
+    public static BattleCharacterModel Duplicate(this BattleCharacterModel model, bool newGuid)
+    {
+        BattleCharacterModel copy = model.Duplicate();
+        if (newGuid)
+        {
+            copy.BattleCharacterGuid = System.Guid.NewGuid();
+        }
+        return copy;
+    }
 }
