@@ -161,6 +161,9 @@ public class BattleManager : MonoBehaviour
     private enum RoundPhases { Starting, Playing, Ending, Ended }
     private RoundPhases roundPhase = RoundPhases.Ended;
     private int firstTeamId;
+
+    /// An AI move has been asked for and the caster is not back yet.
+    private bool aiTurnPending;
     private int roundsStarted;
     #endregion
 
@@ -714,6 +717,7 @@ public class BattleManager : MonoBehaviour
 
         roundPhase = RoundPhases.Starting;
         roundsStarted++;
+        aiTurnPending = false;
         CurrentTeamID = teamId;
         ActiveTeam = GetAccount(teamId);
         if (teamId == firstTeamId)
@@ -775,7 +779,7 @@ public class BattleManager : MonoBehaviour
 
     /// <summary>
     /// A turn is one ability use. A bot account's AI (not AI_Simple, which acts on the round and
-    /// character events) picks its move.
+    /// character events) picks its move; until the caster is back, a repeated call asks for none.
     /// </summary>
     public static void BeginTurn()
     {
@@ -789,8 +793,9 @@ public class BattleManager : MonoBehaviour
         BattleEvents.TurnStartOut();
 
         AI ai = AI.GetAIForAccount(bm.CurrentTeamID);
-        if (ai != null)
+        if (ai != null && !bm.aiTurnPending)
         {
+            bm.aiTurnPending = true;
             bm.StartCoroutine(bm.AITurn(ai));
         }
     }
@@ -802,7 +807,11 @@ public class BattleManager : MonoBehaviour
         {
             yield return null;
         }
-        if (ai != null && InProgress && roundPhase == RoundPhases.Playing && ai.TeamId == CurrentTeamID)
+        if (ai == null || !InProgress || roundPhase != RoundPhases.Playing || ai.TeamId != CurrentTeamID)
+        {
+            aiTurnPending = false;
+        }
+        else
         {
             ai.BuildOptions();
             ai.ProcessOptions();
@@ -822,6 +831,7 @@ public class BattleManager : MonoBehaviour
             return;
         }
 
+        bm.aiTurnPending = false;
         BattleEvents.TurnEndIn();
         BattleEvents.TurnEndOut();
 
