@@ -126,7 +126,7 @@ public static class Localization
         }
     }
 
-    public static string GetString(int id)
+    public static string GetString(this int id)
     {
         return GetString(id, null);
     }
