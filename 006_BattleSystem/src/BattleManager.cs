@@ -1130,6 +1130,8 @@ public class BattleManager : MonoBehaviour
         RemoteAccountData.Clear();
         BattleSystem.CurrentBattle = null;
 
+        // A defeat's slow motion ends with the characters' coroutines, so time is set back here.
+        Time.timeScale = 1f;
         BattleSceneLoader.Unload();
         BattleEvents.BattleUnloaded();
         if (bm != null && bm.gameObject != null)

@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
+
+/// <summary>
+/// Battles run by the game's BattleManager on the engine stand-in, from teams built with
+/// BattleSystem.BuildBattleCharacter.
+/// </summary>
+[Collection("Engine")]
+public class BattleTests : IDisposable
+{
+    const int Strike = 1, Mend = 2, Venom = 3, Bash = 4, Gamble = 5;
+
+    public BattleTests()
+    {
+        AbilityEffect Effect(int id, EffectTypes type, float multiplier, float baseValue, float chance, TargetingMethods method)
+        {
+            return new AbilityEffect { EffectID = id, EffectType = type, Multiplier = multiplier, BaseValue = baseValue, Chance = chance, TargetingMethod = method, TargetingRestriction = TargetingRestrictions.Alive };
+        }
+        Ability Skill(int id, int apCost, params int[] effects)
+        {
+            return new Ability { ID = id, AbilityType = AbilityTypes.Active, APCost = apCost, Effects = effects.ToList() };
+        }
+        Character Fighter(int id, params int[] abilities)
+        {
+            return new Character { CharacterID = id, Evolutions = new Dictionary<int, Evolution> { { 1, new Evolution { ID = id * 10 + 1, CharacterID = id, EvolutionNumber = 1, AbilityIDs = abilities.ToList() } } } };
+        }
+
+        GameMetadata.LoadGameStruct(new GameStruct
+        {
+            _AbilityEffects = new Dictionary<int, AbilityEffect>
+            {
+                { 1, Effect(1, EffectTypes.Damage, 1f, 0, 1f, TargetingMethods.EnemyWithTarget) },
+                { 2, Effect(2, EffectTypes.Heal, 0.8f, 0, 1f, TargetingMethods.Targeted) },
+                { 3, Effect(3, EffectTypes.Poison, 0.3f, 3, 1f, TargetingMethods.EnemyWithTarget) },
+                { 4, Effect(4, EffectTypes.Stun, 0f, 1, 1f, TargetingMethods.EnemyWithTarget) },
+                { 5, Effect(5, EffectTypes.Damage, 1f, 0, 0f, TargetingMethods.EnemyWithTarget) },
+            },
+            _Abilities = new[] { Skill(Strike, 1, 1), Skill(Mend, 2, 2), Skill(Venom, 2, 1, 3), Skill(Bash, 2, 4), Skill(Gamble, 1, 5) }.ToDictionary(a => a.ID),
+            _Characters = new[] { Fighter(1, Strike, Mend), Fighter(2, Strike, Venom), Fighter(3, Strike, Bash), Fighter(4, Gamble) }.ToDictionary(c => c.CharacterID),
+            _Items = new Dictionary<int, Item>(),
+            _BattleBoosts = new Dictionary<int, BattleBoost> { { 1, new BattleBoost { ID = 1, AbilityID = Strike, APCost = 1 } } },
+            _AssetManifest = new Dictionary<int, GameAssetInfo>(),
+        });
+        Account.account = new AccountData { AccountID = 1 };
+    }
+
+    public void Dispose()
+    {
+        BattleManager.NoChance = false;
+        if (BattleManager.HasInstance)
+        {
+            BattleManager.Instance.OnClose();
+        }
+        Engine.RunFrame(0.05f);
+    }
+
+    static BattleAccountModel Team(int accountId, bool bot, AITypes ai, params int[] characters)
+    {
+        var account = new BattleAccountModel { ID = accountId, Name = "Team" + accountId, IsBot = bot, AIType = ai, Team = new BattleTeamModel { Owner = accountId } };
+        foreach (int id in characters)
+        {
+            account.Team.Characters.Add(BattleSystem.BuildBattleCharacter(GameMetadata.Characters[id], 5, 1));
+        }
+        return account;
+    }
+
+    /// <summary>
+    /// Starts the battle and runs frames until the first round has begun.
+    /// </summary>
+    static BattleManager Start(BattleAccountModel player, BattleAccountModel opponent, bool autoplay = false)
+    {
+        var data = new BattleDataModel { BattleGuid = Guid.NewGuid(), BattleType = BattleTypes.Arena, PrefabName = "Arena_1", MissionID = -1, Player1 = player, Player2 = opponent };
+        BattleSystem.StartBattle(data, null);
+        if (autoplay)
+        {
+            BattleManager.SetBotModeForAccount(Account.AccountID, true);
+        }
+        for (int i = 0; i < 400 && !BattleManager.Instance.InProgress; i++)
+        {
+            Engine.RunFrame(0.05f);
+        }
+        Assert.True(BattleManager.Instance.InProgress);
+        return BattleManager.Instance;
+    }
+
+    static void RunFrames(int frames)
+    {
+        for (int i = 0; i < frames && !BattleSystem.CurrentBattle.BattleEnded; i++)
+        {
+            Engine.RunFrame(0.05f);
+        }
+    }
+
+    static CharacterManager Fighter(BattleManager bm, int accountId, int characterId)
+    {
+        return bm.CharacterManagers.First(cm => cm.CachedAccount.ID == accountId && cm.CachedCharacter.CharacterID == characterId);
+    }
+
+    [Fact]
+    public void TwoBotTeamsFightUntilOneHasNoOneLeft()
+    {
+        var player = Team(1, false, AITypes.Smart, 1, 2, 3);
+        player.BattleBoostID = 1;
+        var bm = Start(player, Team(2, true, AITypes.Smart, 1, 2, 3), true);
+        Assert.True(bm.BattleBoosts[1].CanCast());
+
+        // Each use must be a castable ability of the team whose round it is, paid from its AP.
+        // (Listeners' exceptions are only logged, so what they see is checked afterwards.)
+        var uses = new List<string>();
+        var illegal = new List<string>();
+        bool poisonTicked = false;
+        int apBefore = 0;
+        BattleManager.TargetedAbilityDelegate check = (target, source, ability) =>
+        {
+            apBefore = bm.AP;
+            uses.Add(source.CachedAccount.ID + ":" + ability.AbilityRef.ID);
+            if (source.CachedAccount.ID != bm.CurrentTeamID || ability.APCost > bm.AP || source.isDead || target.isDead)
+            {
+                illegal.Add(uses.Last());
+            }
+        };
+        bm.OnTargetedAbilityPreLogic += check;
+        bm.OnAbilityComplete += (source, ability) =>
+        {
+            if (bm.AP != apBefore - ability.APCost)
+            {
+                illegal.Add("AP " + apBefore + " -> " + bm.AP);
+            }
+        };
+        // Poison hurts at the end of each round, with no ability used.
+        var healthBeforeRoundEnd = new Dictionary<CharacterManager, float>();
+        bm.OnRoundEndIn += team =>
+        {
+            healthBeforeRoundEnd.Clear();
+            foreach (CharacterManager cm in bm.CharacterManagers.Where(c => c.HasStatusEffect(EffectTypes.Poison) && !c.isDead))
+            {
+                healthBeforeRoundEnd[cm] = cm.Defense;
+            }
+        };
+        bm.OnRoundEndOut += team => poisonTicked |= healthBeforeRoundEnd.Any(p => p.Key.Defense < p.Value);
+
+        RunFrames(20000);
+
+        Assert.True(BattleSystem.CurrentBattle.BattleEnded);
+        Assert.False(bm.InProgress);
+        Assert.Empty(illegal);
+        Assert.Contains(uses, u => u.StartsWith("1:"));
+        Assert.Contains(uses, u => u.StartsWith("2:"));
+        Assert.Contains(uses, u => u.EndsWith(":" + Venom));
+        Assert.True(poisonTicked);
+
+        BattleResultsModel results = BattleSystem.GetBattleResults(bm.CachedBattleData.BattleGuid);
+        Assert.Same(results, BattleSystem.CurrentBattle.BattleResults);
+        bool playerAlive = bm.CharacterManagers.Any(cm => cm.CachedAccount.ID == 1 && !cm.isDead);
+        bool opponentAlive = bm.CharacterManagers.Any(cm => cm.CachedAccount.ID == 2 && !cm.isDead);
+        Assert.NotEqual(playerAlive, opponentAlive);
+        Assert.Equal(playerAlive, results.Victory);
+        Assert.Equal(bm.RoundNumber, results.Rounds);
+        Assert.Equal(bm.CharacterManagers.Where(cm => cm.CachedAccount.ID == 1 && cm.isDead).Select(cm => cm.CachedCharacter.CharacterID).OrderBy(i => i),
+            results.PlayerLosses.OrderBy(i => i));
+    }
+
+    [Fact]
+    public void ARoundGivesAPAndAnAbilityCostsIt()
+    {
+        var bm = Start(Team(1, false, AITypes.Smart, 2), Team(2, false, AITypes.Smart, 1));
+        CharacterManager venomous = Fighter(bm, 1, 2), enemy = Fighter(bm, 2, 1);
+        Assert.Equal(1, bm.RoundNumber);
+        Assert.Equal(1, bm.CurrentTeamID);
+        Assert.Equal(bm.StartingAP + bm.APPerRound, bm.AP);
+
+        BattleAbility venom = venomous.AllAbilities.First(a => a.AbilityRef.ID == Venom);
+        Assert.False(venom.CanCast());
+        venom.Activate();
+        RunFrames(20);
+        Assert.Equal(1, bm.AP);
+        Assert.Equal(enemy.CachedCharacter.Defense, enemy.Defense);
+
+        BattleAbility strike = venomous.AllAbilities.First(a => a.AbilityRef.ID == Strike);
+        bm.Targeted = enemy;
+        strike.Activate();
+        RunFrames(20);
+        Assert.Equal(0, bm.AP);
+        Assert.Equal(enemy.CachedCharacter.Defense - Mathf.CeilToInt(venomous.Offense), enemy.Defense);
+        Assert.Equal(enemy.Defense, enemy.CachedCharacter.CurrentHealth);
+        Assert.True(strike.CastThisRound);
+    }
+
+    [Fact]
+    public void ADeadCharacterTakesNoDamageAndIsNotTargeted()
+    {
+        var bm = Start(Team(1, false, AITypes.Smart, 1), Team(2, false, AITypes.Smart, 1, 2));
+        CharacterManager striker = Fighter(bm, 1, 1), first = Fighter(bm, 2, 1), second = Fighter(bm, 2, 2);
+
+        first.ApplyDamage(striker, null, first.Defense + 100f);
+        Assert.True(first.isDead);
+        Assert.Equal(0f, first.Defense);
+        first.ApplyDamage(striker, null, 50f);
+        Assert.Equal(0f, first.Defense);
+
+        bm.Targeted = first;
+        striker.AllAbilities.First(a => a.AbilityRef.ID == Strike).Activate();
+        RunFrames(20);
+        Assert.Equal(0f, first.Defense);
+        Assert.True(second.Defense < second.CachedCharacter.Defense);
+    }
+
+    [Fact]
+    public void NoChanceMakesARollThatCannotSucceedSucceed()
+    {
+        var bm = Start(Team(1, false, AITypes.Smart, 4, 4), Team(2, false, AITypes.Smart, 1));
+        CharacterManager enemy = Fighter(bm, 2, 1);
+        bm.Targeted = enemy;
+        bm.CharacterManagers[0].AllAbilities.First().Activate();
+        RunFrames(20);
+        Assert.Equal(enemy.CachedCharacter.Defense, enemy.Defense);
+
+        BattleManager.NoChance = true;
+        bm.AP = 1;
+        bm.Targeted = enemy;
+        bm.CharacterManagers[1].AllAbilities.First().Activate();
+        RunFrames(20);
+        Assert.True(enemy.Defense < enemy.CachedCharacter.Defense);
+    }
+}
