@@ -164,6 +164,10 @@ public class BattleManager : MonoBehaviour
 
     /// An AI move has been asked for and the caster is not back yet.
     private bool aiTurnPending;
+
+    /// Each start or stop of the shot clock makes the count in progress stale.
+    private int shotClockCount;
+    private bool shotClockRunning;
     private int roundsStarted;
     #endregion
 
@@ -791,6 +795,7 @@ public class BattleManager : MonoBehaviour
 
         BattleEvents.TurnStartIn();
         BattleEvents.TurnStartOut();
+        bm.StartShotClock();
 
         AI ai = AI.GetAIForAccount(bm.CurrentTeamID);
         if (ai != null && !bm.aiTurnPending)
@@ -798,6 +803,56 @@ public class BattleManager : MonoBehaviour
             bm.aiTurnPending = true;
             bm.StartCoroutine(bm.AITurn(ai));
         }
+    }
+
+    /// <summary>
+    /// In a battle with a shot clock, each turn has 30 s in the first two rounds and then 15 s
+    /// plus one per living member of the team. When the local player's time runs out, the round
+    /// ends.
+    /// </summary>
+    void StartShotClock()
+    {
+        if (!CachedBattleData.HasShotClock || shotClockRunning)
+        {
+            return;
+        }
+        shotClockRunning = true;
+        Shotclock.Init(RoundNumber <= 2 ? 30 : 15 + ActiveTeam.Team.GetLivingMembers());
+        StartCoroutine(RunShotClock(++shotClockCount, Shotclock.Instance.CountMax));
+    }
+
+    IEnumerator RunShotClock(int count, int seconds)
+    {
+        Raise(OnStartShotClock, h => h(seconds));
+        for (int left = seconds; left > 0; left--)
+        {
+            Raise(OnShotClockTick, h => h(left));
+            yield return new WaitForSeconds(1f);
+            if (count != shotClockCount)
+            {
+                yield break;
+            }
+        }
+        StopShotClock();
+        if (CurrentTeamID == Account.AccountID)
+        {
+            RequestEndRound();
+        }
+    }
+
+    /// <summary>
+    /// The turn's move is made or the round ends.
+    /// </summary>
+    void StopShotClock()
+    {
+        if (!shotClockRunning)
+        {
+            return;
+        }
+        shotClockRunning = false;
+        shotClockCount++;
+        Shotclock.StopTimer();
+        Raise(OnStopShotClock, h => h());
     }
 
     IEnumerator AITurn(AI ai)
@@ -890,6 +945,7 @@ public class BattleManager : MonoBehaviour
         }
 
         bm.roundPhase = RoundPhases.Ending;
+        bm.StopShotClock();
         int teamId = bm.CurrentTeamID;
         Raise(bm.OnRoundEndIn, h => h(teamId));
         BattleEvents.RoundEndIn(teamId);
@@ -1326,6 +1382,7 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     void AbilityStarting(CharacterManager target, BattleAbility ability)
     {
+        StopShotClock();
         bool ignoreEffects = false;
         BattleEvents.AbilityActivated(ability, target, ref ignoreEffects);
         if (ignoreEffects)
