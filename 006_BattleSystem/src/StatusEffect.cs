@@ -6,7 +6,8 @@ using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 /// <summary>
 /// Base of every battle status effect. Subclasses override the hooks they need; every base hook
-/// here does nothing or returns a fixed default.
+/// here but Remove (which takes the effect off its character) does nothing or returns a fixed
+/// default.
 /// </summary>
 public class StatusEffect : MonoBehaviour 
 {
