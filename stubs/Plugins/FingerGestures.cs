@@ -10,7 +10,6 @@ public class FingerGestures : MonoBehaviour
 
 	public class Finger
 	{
-		public int Index;
 	}
 }
 

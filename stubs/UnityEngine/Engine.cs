@@ -20,7 +20,7 @@ namespace UnityEngine
 		static float s_lastFrame = -1f, s_fixedAccumulator;
 		static bool s_quitRequested, s_quitSent;
 
-		class Invocation { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
+		class Invocation { public MonoBehaviour Owner; public string Method; public float Time; }
 
 		#region The player hook
 
@@ -37,7 +37,6 @@ namespace UnityEngine
 		public static bool RunFrame(float deltaTime)
 		{
 			Time.BeginFrame(deltaTime);
-			Input.BeginFrame();
 			s_fixedAccumulator += Time.deltaTime;
 			for (int i = 0; s_fixedAccumulator >= Time.fixedDeltaTime && i < 10; i++)
 			{
@@ -52,7 +51,6 @@ namespace UnityEngine
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			RunDestroys();
 			SceneManagement.SceneManager.LoadPending();
-			Input.EndFrame();
 			s_behaviours.RemoveAll(mb => mb.m_destroyed);
 			if (s_quitRequested && !s_quitSent)
 			{
@@ -235,9 +233,9 @@ namespace UnityEngine
 				if ((object)c.m_owner == owner && match(c)) c.m_done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			s_invokes.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time, Repeat = repeat });
+			s_invokes.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -256,7 +254,7 @@ namespace UnityEngine
 			{
 				if (i.Owner.m_destroyed) { s_invokes.Remove(i); continue; }
 				if (Time.time < i.Time || !s_invokes.Contains(i)) continue;
-				if (i.Repeat > 0f) i.Time += i.Repeat; else s_invokes.Remove(i);
+				s_invokes.Remove(i);
 				MethodInfo m = FindMessage(i.Owner.GetType(), i.Method);
 				if (m != null) Call(i.Owner, m, null);
 				else Debug.LogError("Trying to Invoke method: " + i.Owner.GetType().Name + "." + i.Method + " couldn't be called.");

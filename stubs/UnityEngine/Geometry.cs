@@ -14,8 +14,6 @@ namespace UnityEngine
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
-		public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
 
 
 		public bool Equals(Rect o) { return m_XMin.Equals(o.m_XMin) && m_YMin.Equals(o.m_YMin) && m_Width.Equals(o.m_Width) && m_Height.Equals(o.m_Height); }

@@ -1,6 +1,4 @@
-// Stand-in for the Unity engine: Input. Reports nothing until the Player sets state through the Set... hooks.
-using System;
-using System.Collections.Generic;
+// Stand-in for the Unity engine: Input. No key or mouse button is ever held; touches are what the Player sets.
 
 namespace UnityEngine
 {
@@ -16,47 +14,25 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
+	/// <summary>No keyboard or mouse here: no key is ever held. Touches are what the Player's hook sets.</summary>
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_heldLastFrame = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_frameHeld = new HashSet<KeyCode>();
 		static Touch[] s_touches = new Touch[0];
-		static Vector3 s_mousePosition;
 
-		#region Stand-in hooks for the Player
-
-		/// <summary>Holds a key (or KeyCode.Mouse0..2) down or lets it go; GetKeyDown/Up report the change for one frame.</summary>
-		public static void SetKey(KeyCode key, bool down) { if (down) s_held.Add(key); else s_held.Remove(key); }
-		public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
-		public static void SetMousePosition(Vector3 position) { s_mousePosition = position; }
+		/// <summary>Stand-in hook for the Player: the touches on the screen from now on.</summary>
 		public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
 
-		#endregion
-
-		internal static void BeginFrame() { s_frameHeld.Clear(); s_frameHeld.UnionWith(s_held); }
-		internal static void EndFrame() { s_heldLastFrame.Clear(); s_heldLastFrame.UnionWith(s_frameHeld); }
-
-		public static bool GetKey(KeyCode key) { return s_frameHeld.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return s_frameHeld.Contains(key) && !s_heldLastFrame.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !s_frameHeld.Contains(key) && s_heldLastFrame.Contains(key); }
-
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static Vector3 mousePosition { get { return s_mousePosition; } }
-
-		public static bool anyKey { get { return s_frameHeld.Count > 0; } }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static bool anyKey { get { return false; } }
 
 		public static int touchCount { get { return s_touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
-		public static Touch GetTouch(int index) { return s_touches[index]; }
 	}
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		internal bool m_awoken, m_enableCalled, m_started;
 
-		public static void print(object message) { Debug.Log(message); }
-
 		#region Coroutines
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
@@ -35,8 +33,7 @@ namespace UnityEngine
 
 		#region Invoke
 
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
@@ -82,6 +79,5 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -44,12 +44,6 @@ namespace UnityEngine
 
 		public Transform root { get { Transform t = this; while ((object)t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t.m_parent) if ((object)t == parent) return true;
-			return false;
-		}
 
 		public Transform Find(string name)
 		{
@@ -65,17 +59,13 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string name) { return Find(name); }
 
-		public int GetSiblingIndex() { return (object)m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }
 		public void SetSiblingIndex(int index)
 		{
 			if ((object)m_parent == null) return;
 			m_parent.m_children.Remove(this);
 			m_parent.m_children.Insert(Math.Max(0, Math.Min(index, m_parent.m_children.Count)), this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null, true); }
 
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
@@ -164,8 +154,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(new Vector3(0f, 0f, 0f)); }
 
 		#endregion
 

@@ -19,7 +19,6 @@ namespace UnityEngine
 		volatile float m_progress;
 		byte[] m_bytes;
 		string m_error;
-		Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
 		readonly int m_cacheVersion = -1;
 		AssetBundle m_bundle;
 
@@ -50,7 +49,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
 			}
 		}
-		public Dictionary<string, string> responseHeaders { get { return m_done ? m_responseHeaders : new Dictionary<string, string>(); } }
 		public Texture2D texture { get { return new Texture2D(2, 2); } }
 		public AssetBundle assetBundle
 		{
@@ -78,11 +76,6 @@ namespace UnityEngine
 						else request.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				using (HttpResponseMessage response = await s_client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, m_cancel.Token))
 				{
-					var received = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-					received["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (var h in response.Headers) received[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (var h in response.Content.Headers) received[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					m_responseHeaders = received;
 					long? length = response.Content.Headers.ContentLength;
 					var body = new MemoryStream();
 					using (Stream stream = await response.Content.ReadAsStreamAsync(m_cancel.Token))
@@ -112,7 +105,6 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 	}
 
 	public class WWWForm
