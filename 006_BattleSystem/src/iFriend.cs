@@ -77,16 +77,12 @@ public class iFriend : iButton
 
 		if (options.Count == 0) return;
 
-		iContextMenu.Show(Icon.cachedTransform.position, null, options.ToArray(), OnContextMenuDismissed);
+		iContextMenu.Show(Icon.cachedTransform.position, null, options.ToArray());
 	}
 
 	private Friendship GetFriend()
 	{
 		return Account.FriendList.ContainsKey(friendId) ? Account.FriendList[friendId] : null;
-	}
-
-	private void OnContextMenuDismissed()
-	{
 	}
 
 	private void RequestDuelPressed(object target)
