@@ -1,6 +1,6 @@
 // Stand-in for the FingerGestures plug-in: the gesture recognizers, the gestures they hand to the game's OnTap/OnSwipe/
 // OnDrag/OnPinch handlers, ScreenRaycaster, and the Toolbox script TBPinchToScale. There is no touch screen here, so a
-// recognizer raises nothing until the Player sends it a gesture (Raise), and then only while it is enabled.
+// recognizer never raises a gesture.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -70,31 +70,18 @@ public abstract class GestureRecognizer : FGComponent
 {
 }
 
-/// <summary>Hands a recognized gesture to the game as the message of its kind, on this object and on the selection.</summary>
+/// <summary>Recognizes gestures of one kind. There is no touch screen here, so it never recognizes one.</summary>
 public abstract class GestureRecognizer<T> : GestureRecognizer where T : Gesture
 {
-	/// <summary>The message sent with each gesture (each recognizer has its default; a scene may name another).</summary>
-	public string EventMessageName;
-
-	protected GestureRecognizer(string eventMessageName) { EventMessageName = eventMessageName; }
-
-	/// <summary>The Player's input: a gesture of this kind happened. Ignored while the recognizer is disabled.</summary>
-	public void Raise(T gesture)
-	{
-		if (!enabled || !gameObject.activeInHierarchy || string.IsNullOrEmpty(EventMessageName)) return;
-		gameObject.SendMessage(EventMessageName, gesture, SendMessageOptions.DontRequireReceiver);
-		if (gesture.Selection != null && gesture.Selection != gameObject)
-			gesture.Selection.SendMessage(EventMessageName, gesture, SendMessageOptions.DontRequireReceiver);
-	}
 }
 
-public class TapRecognizer : GestureRecognizer<TapGesture> { public TapRecognizer() : base("OnTap") { } }
+public class TapRecognizer : GestureRecognizer<TapGesture> { }
 
-public class SwipeRecognizer : GestureRecognizer<SwipeGesture> { public SwipeRecognizer() : base("OnSwipe") { } }
+public class SwipeRecognizer : GestureRecognizer<SwipeGesture> { }
 
-public class DragRecognizer : GestureRecognizer<DragGesture> { public DragRecognizer() : base("OnDrag") { } }
+public class DragRecognizer : GestureRecognizer<DragGesture> { }
 
-public class PinchRecognizer : GestureRecognizer<PinchGesture> { public PinchRecognizer() : base("OnPinch") { } }
+public class PinchRecognizer : GestureRecognizer<PinchGesture> { }
 
 /// <summary>FingerGestures Toolbox: pinching scales this object; ScaleAmount follows IdealScaleAmount.</summary>
 public class TBPinchToScale : MonoBehaviour
