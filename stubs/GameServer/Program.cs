@@ -19,9 +19,10 @@ namespace GameServer
 		public GameData GameData;
 		public Accounts Accounts;
 		/// <summary>
-		/// The game version the server runs; a client reporting a lower one is out of date.
+		/// The game version the server runs; a client reporting a lower one is out of date. 0 by
+		/// default, the version the boot scene's ManagerInit holds.
 		/// </summary>
-		public int GameVersion = 1;
+		public int GameVersion;
 		public bool Maintenance;
 		/// <summary>
 		/// The version ("av") the last server-info request reported.
