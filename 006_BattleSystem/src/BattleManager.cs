@@ -426,7 +426,7 @@ public class BattleManager : MonoBehaviour
         }
 
         // AI_Simple plays only the opponent's side; the other AIs play any account.
-        BattleAccountModel account = bm.GetAccount(accountId);
+        BattleAccountModel account = bm.CachedBattleData.GetAccountModel(accountId);
         AITypes type = account == null ? AITypes.Smart : account.AIType;
         if (type == AITypes.Simple && accountId != Account.AccountID)
         {
@@ -437,23 +437,6 @@ public class BattleManager : MonoBehaviour
             ai = type == AITypes.Tutorial ? bm.gameObject.AddComponent<AI_Tutorial>() : bm.gameObject.AddComponent<AI_Smart>();
             ai.Init(account);
         }
-    }
-
-    BattleAccountModel GetAccount(int accountId)
-    {
-        if (CachedBattleData == null)
-        {
-            return null;
-        }
-        if (CachedBattleData.Player1 != null && CachedBattleData.Player1.ID == accountId)
-        {
-            return CachedBattleData.Player1;
-        }
-        if (CachedBattleData.Player2 != null && CachedBattleData.Player2.ID == accountId)
-        {
-            return CachedBattleData.Player2;
-        }
-        return null;
     }
 
     /// <summary>
@@ -675,7 +658,7 @@ public class BattleManager : MonoBehaviour
         Raise(OnBattleStartOut, h => h());
 
         // The battle data names the account that begins; otherwise Player1 does.
-        firstTeamId = GetAccount(CachedBattleData.ActiveTeamId) != null ? CachedBattleData.ActiveTeamId : CachedBattleData.Player1.ID;
+        firstTeamId = CachedBattleData.GetAccountModel(CachedBattleData.ActiveTeamId) != null ? CachedBattleData.ActiveTeamId : CachedBattleData.Player1.ID;
         StartRound(firstTeamId);
     }
     #endregion
@@ -723,7 +706,7 @@ public class BattleManager : MonoBehaviour
         roundsStarted++;
         aiTurnPending = false;
         CurrentTeamID = teamId;
-        ActiveTeam = GetAccount(teamId);
+        ActiveTeam = CachedBattleData.GetAccountModel(teamId);
         if (teamId == firstTeamId)
         {
             RoundNumber++;
