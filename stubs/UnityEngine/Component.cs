@@ -58,11 +58,9 @@ namespace UnityEngine
 
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		#endregion
 
