@@ -23,13 +23,6 @@ namespace GameServer
 		/// </summary>
 		const int MaxFrameSize = 1048576;
 
-		/// <summary>
-		/// The client's ServerOpMappings maps no op to DeviceRegisteredServerOp, so a registered
-		/// device is answered with the op it maps to SessionValidationCompletedServerOp, which
-		/// DeviceRegisteredServerOp only calls.
-		/// </summary>
-		const GameServerOps DeviceRegisteredOp = GameServerOps.SessionValidationCompleted;
-
 		readonly Stream stream;
 		readonly string name;
 		readonly Server server;
@@ -228,7 +221,8 @@ namespace GameServer
 			ServerAccount account = server.Accounts.FindByDevice(request.DeviceGuid) ?? server.Accounts.Create(null, null, null);
 			session = server.Accounts.OpenSession(account, request.DeviceGuid);
 			Log("device {0} ({1}) registered to account {2}", request.DeviceGuid, request.DeviceTypeID, account.AccountId);
-			Reply(DeviceRegisteredOp, SessionResponse());
+			// SessionEstablished is the op the client's ServerOpMappings maps to DeviceRegisteredServerOp.
+			Reply(GameServerOps.SessionEstablished, SessionResponse());
 		}
 
 		void SessionValidation(ValidateSessionRequestModel request)
