@@ -3,20 +3,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>An event at a point of an animator state: the message named and its argument.</summary>
-public class MecanimEvent
-{
-	public string functionName;
-	public float normalizedTime;
-	public object parameter;
-}
-
-/// <summary>The events of one animator state.</summary>
+/// <summary>The events of one animator state; the game hands entries on without reading them.</summary>
 public class MecanimEventDataEntry
 {
-	public int stateNameHash;
-	public int layer;
-	public MecanimEvent[] events = new MecanimEvent[0];
 }
 
 public class MecanimEventData : MonoBehaviour
@@ -37,7 +26,6 @@ public static class MecanimEventManager
 	static readonly List<MecanimEventData> sources = new List<MecanimEventData>();
 
 	/// <summary>The data sources registered last.</summary>
-	public static IList<MecanimEventData> EventDataSources { get { return sources.AsReadOnly(); } }
 
 	public static void SetEventDataSource(MecanimEventData dataSource)
 	{

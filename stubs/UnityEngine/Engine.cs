@@ -238,22 +238,12 @@ namespace UnityEngine
 			s_invokes.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			s_invokes.RemoveAll(i => (object)i.Owner == owner && (method == null || i.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(i => (object)i.Owner == owner && (method == null || i.Method == method));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (Invocation i in s_invokes.ToArray())
 			{
 				if (i.Owner.m_destroyed) { s_invokes.Remove(i); continue; }
-				if (Time.time < i.Time || !s_invokes.Contains(i)) continue;
+				if (Time.time < i.Time) continue;
 				s_invokes.Remove(i);
 				MethodInfo m = FindMessage(i.Owner.GetType(), i.Method);
 				if (m != null) Call(i.Owner, m, null);

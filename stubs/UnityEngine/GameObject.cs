@@ -47,7 +47,6 @@ namespace UnityEngine
 		{
 			get { return m_activeSelf && ((object)m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		/// <summary>Scripts of this object may run: it is in the scene and not being destroyed.</summary>
 		internal bool InScene { get { return !m_isAsset && !m_dying && !m_destroyed; } }

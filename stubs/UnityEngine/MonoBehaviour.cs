@@ -34,10 +34,6 @@ namespace UnityEngine
 		#region Invoke
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
 		#endregion
 	}
@@ -78,6 +74,5 @@ namespace UnityEngine
 	{
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public int priority { get; set; }
 	}
 }

@@ -143,7 +143,6 @@ namespace UnityEngine
 			Vector3 v = m_localPosition + m_localRotation * Mul(m_localScale, p);
 			return (object)m_parent == null ? v : m_parent.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
@@ -151,7 +150,6 @@ namespace UnityEngine
 			v = Quaternion.Inverse(m_localRotation) * (v - m_localPosition);
 			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
@@ -159,13 +157,10 @@ namespace UnityEngine
 
 		#region Moves
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position = relativeTo == Space.World ? position + translation : position + TransformDirection(translation);
 		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
 		public void Translate(Vector3 translation, Transform relativeTo)
 		{
 			position = (object)relativeTo == null ? position + translation : position + relativeTo.TransformDirection(translation);

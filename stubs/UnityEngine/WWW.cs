@@ -110,48 +110,22 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-		readonly List<Tuple<string, byte[], string, string>> m_files = new List<Tuple<string, byte[], string, string>>();
-		readonly string m_boundary = "----StandInBoundary" + Guid.NewGuid().ToString("N");
 
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			m_files.Add(Tuple.Create(fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
-		}
 
 		public Dictionary<string, string> headers
 		{
-			get
-			{
-				return new Dictionary<string, string> { { "Content-Type", m_files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + m_boundary + "\"" } };
-			}
+			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
 		}
 
 		public byte[] data
 		{
 			get
 			{
-				if (m_files.Count == 0)
-				{
-					var parts = new List<string>();
-					foreach (KeyValuePair<string, string> f in m_fields) parts.Add(WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value));
-					return Encoding.UTF8.GetBytes(string.Join("&", parts));
-				}
-				var body = new MemoryStream();
-				void Write(string s) { byte[] b = Encoding.UTF8.GetBytes(s); body.Write(b, 0, b.Length); }
-				foreach (KeyValuePair<string, string> f in m_fields)
-					Write("--" + m_boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\nContent-Type: text/plain; charset=\"utf-8\"\r\n\r\n" + f.Value + "\r\n");
-				foreach (var file in m_files)
-				{
-					Write("--" + m_boundary + "\r\nContent-Disposition: form-data; name=\"" + file.Item1 + "\"; filename=\"" + file.Item3 + "\"\r\nContent-Type: " + file.Item4 + "\r\n\r\n");
-					body.Write(file.Item2, 0, file.Item2.Length);
-					Write("\r\n");
-				}
-				Write("--" + m_boundary + "--\r\n");
-				return body.ToArray();
+				var parts = new List<string>();
+				foreach (KeyValuePair<string, string> f in m_fields) parts.Add(WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value));
+				return Encoding.UTF8.GetBytes(string.Join("&", parts));
 			}
 		}
 	}
@@ -170,8 +144,6 @@ namespace UnityEngine
 	/// <summary>A downloaded bundle; the assets it is asked for are the blank placeholders of Resources.</summary>
 	public class AssetBundle : Object
 	{
-		public Object LoadAsset(string name) { return Resources.Load(name); }
-		public Object LoadAsset(string name, Type type) { return Resources.Load(name, type); }
 		public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(name); }
 		public void Unload(bool unloadAllLoadedObjects) { DestroyNow(); }
 	}
