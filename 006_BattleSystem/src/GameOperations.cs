@@ -27,6 +27,7 @@ public static class GameOperations
 		// both battle result ops and both currency count ops.
 		ServerOpMappings = new Dictionary<GameServerOps, ServerOperationHandler> {
 			{ GameServerOps.SessionValidationCompleted, SessionValidationCompletedServerOp },
+			{ GameServerOps.SessionEstablished, DeviceRegisteredServerOp },
 			{ GameServerOps.SessionValidationFailed, SessionValidationFailedServerOp },
 			{ GameServerOps.AccountAuthenticated, AccountAuthenticatedServerOp },
 			{ GameServerOps.AccountAuthenticationFailed, AccountAuthenticationFailedServerOp },
