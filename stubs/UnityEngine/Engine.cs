@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player hook and the frame loop. Not a Unity type: the stand-in Player calls
-// Engine.RunFrame() over and over; each frame runs Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate,
+// Engine.RunFrame() over and over; each frame runs Start, FixedUpdate, Update, coroutines, LateUpdate,
 // end-of-frame coroutines and the pending Destroy calls and scene loads, and advances Time.
 using System;
 using System.Collections;
@@ -13,14 +13,11 @@ namespace UnityEngine
 		static readonly List<GameObject> s_objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_messages = new Dictionary<(Type, string), MethodInfo>();
 		static float s_lastFrame = -1f, s_fixedAccumulator;
 		static bool s_quitRequested, s_quitSent;
-
-		class Invocation { public MonoBehaviour Owner; public string Method; public float Time; }
 
 		#region The player hook
 
@@ -46,7 +43,6 @@ namespace UnityEngine
 			}
 			RunScripts("Update");
 			ResumeCoroutines(null);
-			RunInvokes();
 			RunScripts("LateUpdate");
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			RunDestroys();
@@ -231,24 +227,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in s_coroutines)
 				if ((object)c.m_owner == owner && match(c)) c.m_done = true;
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
-		{
-			s_invokes.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time });
-		}
-
-		static void RunInvokes()
-		{
-			foreach (Invocation i in s_invokes.ToArray())
-			{
-				if (i.Owner.m_destroyed) { s_invokes.Remove(i); continue; }
-				if (Time.time < i.Time) continue;
-				s_invokes.Remove(i);
-				MethodInfo m = FindMessage(i.Owner.GetType(), i.Method);
-				if (m != null) Call(i.Owner, m, null);
-				else Debug.LogError("Trying to Invoke method: " + i.Owner.GetType().Name + "." + i.Method + " couldn't be called.");
-			}
 		}
 
 		internal static void ScheduleDestroy(Object obj, float delay)

@@ -30,12 +30,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		#endregion
-
-		#region Invoke
-
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-
-		#endregion
 	}
 
 	public class YieldInstruction { }

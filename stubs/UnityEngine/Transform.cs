@@ -126,7 +126,6 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
-		public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
 
 		public Matrix4x4 localToWorldMatrix
 		{
