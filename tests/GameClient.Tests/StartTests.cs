@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start, as the Player runs it: the boot scene's ManagerInit on a new device (a fresh data
+/// folder), its server-info setting pointed at a GameServer that this class starts, through device
+/// registration, the game and account data and the login screen's sign-in.
+/// </summary>
+[Collection("Engine")]
+public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
+{
+    const string Email = "player@example.test", Password = "open-sesame";
+
+    readonly GameServerProcess server;
+    readonly string dataFolder = Path.Combine(Path.GetTempPath(), "GameClientStartTest-" + Guid.NewGuid().ToString("N"));
+    readonly string previousDataFolder = Application.DataFolder;
+    GameObject boot;
+
+    public StartTests(GameServerProcess server)
+    {
+        this.server = server;
+    }
+
+    [Fact]
+    public void NewDevice_RegistersLoadsTheData_AndSigningInOnTheLoginScreenReachesTheMainMenu()
+    {
+        iLogin login = StartToTheLoginScreen();
+        Assert.NotEqual(Guid.Empty, AuthManager.deviceGuid);
+        Assert.False(AuthManager.IsRegistered);
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "GameStruct.selrolin")));
+
+        SignIn(login, Email, Password);
+        RunUntil(() => MainMenu.ActiveInstance != null, "the main menu");
+
+        Assert.Equal(GameRunningState.Running, Game.gameState);
+        Assert.True(AuthManager.IsRegistered);
+        Assert.Equal(Email, AuthManager.accountEmail);
+    }
+
+    [Fact]
+    public void WrongPassword_ShowsLoginFailed_AndStaysOnTheLoginScreen()
+    {
+        iLogin login = StartToTheLoginScreen();
+
+        SignIn(login, Email, "not-the-password");
+        RunUntil(() => iAlert.ActiveAlert != null, "an alert");
+
+        Assert.Equal("Login Failed", iAlert.ActiveAlert._Title.text);
+        Assert.Equal("Invalid email address or password. Please try again.", iAlert.ActiveAlert._Body.text);
+        Assert.Equal(GameRunningState.LoginScreen, Game.gameState);
+        Assert.True(iLogin.ins == login);
+        Assert.True(MainMenu.ActiveInstance == null);
+        Assert.False(AuthManager.IsRegistered);
+    }
+
+    /// <summary>
+    /// The Player's start: the data folder, the server-info setting, then the boot scene's one
+    /// GameObject with ManagerInit; frames run until the login screen is open.
+    /// </summary>
+    iLogin StartToTheLoginScreen()
+    {
+        Application.DataFolder = dataFolder;
+        PlayerPrefs.SetString(GameValidator.ServerInfoUrlKey, "http://127.0.0.1:" + server.HttpPort + "/");
+        boot = new GameObject("ManagerInit");
+        boot.AddComponent<ManagerInit>();
+        RunUntil(() => iLogin.ins != null, "the login screen");
+        return (iLogin)iLogin.ins;
+    }
+
+    /// <summary>
+    /// Types into the login inputs and presses the login button, as its iButton does: the press
+    /// reaches the screen's ButtonPressed. The blank prefab has no button, so one is put on it.
+    /// </summary>
+    static void SignIn(iLogin login, string email, string password)
+    {
+        login._LoginEmailInput.text = email;
+        login._LoginPasswordInput.text = password;
+        var go = new GameObject("login");
+        go.transform.SetParent(login.transform, false);
+        iButton button = go.AddComponent<iButton>();
+        button._TYPE = "login";
+        button._Owner.ButtonPressed(button);
+    }
+
+    static void RunUntil(Func<bool> done, string what)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < 30, "No " + what + " after 30 s; the game state is " + Game.gameState);
+            Engine.RunFrame();
+            Thread.Sleep(5);
+        }
+    }
+
+    /// <summary>
+    /// Ends this start as a closed process would: the boot object and the screens go, the log
+    /// callback and the validation flag are the engine's and the game's first ones again.
+    /// </summary>
+    public void Dispose()
+    {
+        if (boot != null)
+            UnityEngine.Object.Destroy(boot);
+        iManager.ClearAllUI(true);
+        Engine.RunFrame();
+        Application.RegisterLogCallback(null);
+        GameValidator.Complete = false;
+        Application.DataFolder = previousDataFolder;
+        try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+    }
+
+    /// <summary>
+    /// The GameServer stand-in as a child process on free ports, with the test's account; killed
+    /// when the class's tests are done.
+    /// </summary>
+    public sealed class GameServerProcess : IDisposable
+    {
+        public readonly int HttpPort;
+        readonly Process process;
+        readonly List<string> output = new List<string>();
+
+        public GameServerProcess()
+        {
+            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false
+            };
+            foreach (string arg in new[] { ServerDll(), "--http-port", "0", "--tcp-port", "0", "--account", Email + ":" + Password })
+                start.ArgumentList.Add(arg);
+
+            var listening = new TaskCompletionSource<Match>(TaskCreationOptions.RunContinuationsAsynchronously);
+            process = new Process { StartInfo = start };
+            DataReceivedEventHandler read = (s, e) =>
+            {
+                if (e.Data == null) return;
+                lock (output) output.Add(e.Data);
+                Match m = Regex.Match(e.Data, @"http-port=(\d+) tcp-port=(\d+)");
+                if (m.Success) listening.TrySetResult(m);
+            };
+            process.OutputDataReceived += read;
+            process.ErrorDataReceived += read;
+            process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            if (!listening.Task.Wait(TimeSpan.FromSeconds(30)))
+            {
+                Dispose();
+                lock (output) throw new InvalidOperationException("The GameServer did not start:\n" + string.Join("\n", output));
+            }
+            HttpPort = int.Parse(listening.Task.Result.Groups[1].Value);
+        }
+
+        /// <summary>
+        /// The GameServer built beside this test project (same configuration), found from the
+        /// repository root.
+        /// </summary>
+        static string ServerDll()
+        {
+            var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            string configuration = bin.Parent.Name, framework = bin.Name;
+            DirectoryInfo root = bin;
+            while (root != null && !File.Exists(Path.Combine(root.FullName, "GameClient.sln")))
+                root = root.Parent;
+            Assert.NotNull(root);
+            return Path.Combine(root.FullName, "stubs", "GameServer", "bin", configuration, framework, "GameServer.dll");
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!process.HasExited)
+                {
+                    process.Kill(true);
+                    process.WaitForExit(5000);
+                }
+            }
+            catch (InvalidOperationException) { }
+            process.Dispose();
+        }
+    }
+}
