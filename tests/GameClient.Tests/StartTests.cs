@@ -5,8 +5,10 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using TorlaNex.AppUtilities;
 using UnityEngine;
 using Xunit;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// The start, as the Player runs it: the boot scene's ManagerInit on a new device (a fresh data
@@ -101,8 +103,8 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     }
 
     /// <summary>
-    /// Ends this start as a closed process would: the boot object and the screens go, the log
-    /// callback and the validation flag are the engine's and the game's first ones again.
+    /// Ends this start as a closed process would: the boot object and the screens go, and the log
+    /// hooks and the validation flag that the start set are as they were before it.
     /// </summary>
     public void Dispose()
     {
@@ -111,6 +113,11 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         iManager.ClearAllUI(true);
         Engine.RunFrame();
         Application.RegisterLogCallback(null);
+        SystemLogger.OnLogDebug -= Debug.Log;
+        SystemLogger.OnLogInformation -= Debug.Log;
+        SystemLogger.OnLogException -= Debug.LogException;
+        SystemLogger.OnLogError -= Debug.LogError;
+        SystemLogger.OnLogWarning -= Debug.LogWarning;
         GameValidator.Complete = false;
         Application.DataFolder = previousDataFolder;
         try { Directory.Delete(dataFolder, true); } catch (IOException) { }
