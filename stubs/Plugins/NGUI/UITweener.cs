@@ -64,6 +64,8 @@ public class TweenPosition : UITweener
 
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
+		// No object, no tween: WorkshopMenu slides out a model that may not be there.
+		if (go == null) return null;
 		TweenPosition comp = Begin<TweenPosition>(go, duration);
 		comp.from = go.transform.localPosition;
 		comp.to = pos;
