@@ -304,7 +304,10 @@ public class BattleManager : MonoBehaviour
                 SetBotModeForAccount(account.ID, true);
             }
 
-            foreach (BattleCharacterModel character in account.Team.Characters)
+            // A team fields at most MaximumActiveCharacters (0: all); the rest wait their turn (see
+            // LoadHordeCharacters).
+            int fielded = account.Team.MaximumActiveCharacters > 0 ? account.Team.MaximumActiveCharacters : account.Team.Characters.Count;
+            foreach (BattleCharacterModel character in account.Team.Characters.Take(fielded))
             {
                 AddCharacter(account, character);
             }
@@ -334,6 +337,8 @@ public class BattleManager : MonoBehaviour
         {
             character.Health = Mathf.CeilToInt(character.Defense);
         }
+
+        character.IsActive = true;
 
         CharacterManager cm = gameObject.AddComponent<CharacterManager>();
         cm.CachedAccount = account;
@@ -981,11 +986,15 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// No sudden-death rule is set for any battle type, so damage is never raised.
+    /// Sudden death: from round 10 on, damage is doubled (CharacterManager.ApplyDamage and poison
+    /// double it while SuddenDeath holds; the HUD shows the multiplier, "^200%"). Tutorial, horde and
+    /// boss battles, whose HUD shows no round count, have none.
     /// </summary>
     public static float GetSuddenDeathMultiplier(int roundNumber, BattleTypes battleType)
     {
-        return 1f;
+        // The files name no round: 10 is a plain choice, the round in which AP reaches APLimit.
+        bool hasSuddenDeath = battleType != BattleTypes.Tutorial && battleType != BattleTypes.HordeEncounter && battleType != BattleTypes.BossEncounter;
+        return hasSuddenDeath && roundNumber >= 10 ? 2f : 1f;
     }
 
     /// <summary>
@@ -1021,6 +1030,7 @@ public class BattleManager : MonoBehaviour
             return true;
         }
 
+        LoadHordeCharacters();
         BattleAccountModel player = CachedBattleData.GetPlayerAccount();
         BattleAccountModel opponent = CachedBattleData.GetOpponentAccount();
         bool playerDown = !IsAlive(player);
@@ -1032,6 +1042,29 @@ public class BattleManager : MonoBehaviour
 
         EndBattle(!playerDown);
         return true;
+    }
+
+    /// <summary>
+    /// A horde team has more characters than it may field at once. When a turn or round ends, each
+    /// of its fallen fighters is replaced by the next waiting character of its list (one never
+    /// brought in nor defeated), loaded into the scene; HordeCounter, the characters still to come,
+    /// drops by one for each. So the team is beaten only once its horde is exhausted.
+    /// </summary>
+    void LoadHordeCharacters()
+    {
+        foreach (BattleAccountModel account in new[] { CachedBattleData.Player1, CachedBattleData.Player2 })
+        {
+            BattleCharacterModel next;
+            while (account != null && account.Team != null
+                && CharacterManagers.Count(cm => cm.CachedAccount.ID == account.ID && !cm.isDead) < account.Team.MaximumActiveCharacters
+                && (next = account.Team.Characters.FirstOrDefault(c => !c.IsActive && !c.DefeatedThisBattle)) != null)
+            {
+                account.Team.HordeCounter = Mathf.Max(0, account.Team.HordeCounter - 1);
+                CharacterManager cm = AddCharacter(account, next);
+                LoadCharacter(cm);
+                BattleEvents.HordeCharacterLoaded(cm);
+            }
+        }
     }
 
     bool IsAlive(BattleAccountModel account)
@@ -1534,10 +1567,12 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A character's health reached zero (the battle's end is checked when the turn ends).
+    /// A character's health reached zero (the battle's end is checked when the turn ends). It counts
+    /// as defeated this battle, so a horde does not bring it in again.
     /// </summary>
     public void CharacterDefeated(CharacterManager cm)
     {
+        cm.CachedCharacter.DefeatedThisBattle = true;
         Raise(OnCharacterDefeated, h => h(cm));
         BattleEvents.CharacterDefeated(cm, null);
     }

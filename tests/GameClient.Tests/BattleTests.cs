@@ -228,4 +228,54 @@ public class BattleTests : IDisposable
         RunFrames(20);
         Assert.True(enemy.Defense < enemy.CachedCharacter.Defense);
     }
+
+    [Fact]
+    public void AHordeBringsInItsNextCharacterForEachFallenOneAndIsBeatenWhenExhausted()
+    {
+        var horde = Team(2, false, AITypes.Smart, 1, 2, 3);
+        horde.Team.MaximumActiveCharacters = 1;
+        horde.Team.HordeCounter = 2;
+        var loaded = new List<CharacterManager>();
+        Action<CharacterManager> onLoaded = loaded.Add;
+        BattleEvents.OnHordeCharacterLoaded += onLoaded;
+        try
+        {
+            var bm = Start(Team(1, false, AITypes.Smart, 1), horde);
+            CharacterManager striker = Fighter(bm, 1, 1);
+            for (int fallen = 0; fallen < 3; fallen++)
+            {
+                CharacterManager front = bm.CharacterManagers.Single(cm => cm.CachedAccount.ID == 2 && !cm.isDead);
+                Assert.Equal(horde.Team.Characters[fallen], front.CachedCharacter);
+                Assert.Equal(2 - fallen, horde.Team.HordeCounter);
+                Assert.True(bm.InProgress);
+                front.ApplyDamage(striker, null, front.Defense + 1f);
+                BattleManager.EndTurn();
+            }
+            Assert.Equal(horde.Team.Characters.Skip(1), loaded.Select(cm => cm.CachedCharacter));
+            Assert.True(loaded.All(cm => cm.WorldObject != null));
+            Assert.True(BattleSystem.CurrentBattle.BattleEnded);
+            Assert.True(BattleSystem.CurrentBattle.BattleResults.Victory);
+        }
+        finally
+        {
+            BattleEvents.OnHordeCharacterLoaded -= onLoaded;
+        }
+    }
+
+    [Fact]
+    public void SuddenDeathDoublesDamageFromRoundTenOutsideHordeBossAndTutorialBattles()
+    {
+        Assert.Equal(1f, BattleManager.GetSuddenDeathMultiplier(9, BattleTypes.Arena));
+        Assert.Equal(2f, BattleManager.GetSuddenDeathMultiplier(10, BattleTypes.Arena));
+        Assert.Equal(1f, BattleManager.GetSuddenDeathMultiplier(30, BattleTypes.HordeEncounter));
+        Assert.Equal(1f, BattleManager.GetSuddenDeathMultiplier(30, BattleTypes.BossEncounter));
+        Assert.Equal(1f, BattleManager.GetSuddenDeathMultiplier(30, BattleTypes.Tutorial));
+
+        var bm = Start(Team(1, false, AITypes.Smart, 1), Team(2, false, AITypes.Smart, 1));
+        CharacterManager striker = Fighter(bm, 1, 1), enemy = Fighter(bm, 2, 1);
+        bm.RoundNumber = 10;
+        Assert.True(bm.SuddenDeath);
+        enemy.ApplyDamage(striker, null, 3f);
+        Assert.Equal(enemy.CachedCharacter.Defense - 6f, enemy.Defense);
+    }
 }
