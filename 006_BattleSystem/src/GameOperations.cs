@@ -115,6 +115,7 @@ public static class GameOperations
 			{ GameServerOps.EmoteAction,ReceiveEmote },
 			{ GameServerOps.BeginTurnAction, BeginTurn },
             { GameServerOps.BeginRoundAction, BeginRound },
+            { GameServerOps.NotifyRemoteAccountStatusUpdated, NotifyRemoteAccountStatusUpdatedServerOp },
 			{ GameServerOps.EliteTournamentDataReceived, EliteTournamentEnteredServerOp },
 			{ GameServerOps.EliteTournamentRewardReceived, EliteTournamentRewardReceivedServerOp },
 			{ GameServerOps.DraftCharactersReceived, CharacterDraftOptionsReceivedServerOp },
@@ -2643,6 +2644,15 @@ public static class GameOperations
 	public static void RemoteHordeCharacterDefeated(ServerOperationItemModel sop)
 	{
 		RemoteHordeCharacterDefeatedModel model = OpSerializer<RemoteHordeCharacterDefeatedModel>.Deserialize(sop.data);
+	}
+
+	/// <summary>
+	/// Called by the server when another player's status in the shared battle changes.
+	/// </summary>
+	/// <param name="sop">Serialized RemoteAccountStatusModel.</param>
+	public static void NotifyRemoteAccountStatusUpdatedServerOp(ServerOperationItemModel sop)
+	{
+		BattleEvents.RemotePlayerDataUpdated(OpSerializer<RemoteAccountStatusModel>.Deserialize(sop.data));
 	}
 
 	

@@ -278,4 +278,18 @@ public class BattleTests : IDisposable
         enemy.ApplyDamage(striker, null, 3f);
         Assert.Equal(enemy.CachedCharacter.Defense - 6f, enemy.Defense);
     }
+
+    [Fact]
+    public void TheServersReportOfAnotherPlayersStatusReachesRemoteAccountData()
+    {
+        Start(Team(1, false, AITypes.Smart, 1), Team(2, false, AITypes.Smart, 1));
+        var status = new RemoteAccountStatusModel { IsConnected = true, AccountData = Team(3, false, AITypes.Smart, 2), EnemiesDefeated = 4 };
+        GameOperations.ServerOpMappings[GameServerOps.NotifyRemoteAccountStatusUpdated](new ServerOperationItemModel
+        {
+            op = GameServerOps.NotifyRemoteAccountStatusUpdated,
+            data = OpSerializer<RemoteAccountStatusModel>.Serialize(status),
+        });
+        Assert.Equal(4, BattleManager.RemoteAccountData[3].EnemiesDefeated);
+        Assert.True(BattleManager.RemoteAccountData[3].IsConnected);
+    }
 }
