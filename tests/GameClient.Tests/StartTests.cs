@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -68,7 +69,13 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// </summary>
     iLogin StartToTheLoginScreen()
     {
+        // As in a new process: no game data in memory, no server info yet, and the game data's
+        // cache file (whose path GameMetadata takes once per process) in the new device's folder.
+        GameMetadata.ForceReset();
+        GameValidator.Complete = false;
         Application.DataFolder = dataFolder;
+        typeof(GameMetadata).GetField("filePath", BindingFlags.NonPublic | BindingFlags.Static)
+            .SetValue(null, Application.persistentDataPath + "/GameStruct.selrolin");
         PlayerPrefs.SetString(GameValidator.ServerInfoUrlKey, "http://127.0.0.1:" + server.HttpPort + "/");
         boot = new GameObject("ManagerInit");
         boot.AddComponent<ManagerInit>();
@@ -104,7 +111,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 
     /// <summary>
     /// Ends this start as a closed process would: the boot object and the screens go, and the log
-    /// hooks and the validation flag that the start set are as they were before it.
+    /// hooks that the start added are removed.
     /// </summary>
     public void Dispose()
     {
@@ -118,7 +125,6 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         SystemLogger.OnLogException -= Debug.LogException;
         SystemLogger.OnLogError -= Debug.LogError;
         SystemLogger.OnLogWarning -= Debug.LogWarning;
-        GameValidator.Complete = false;
         Application.DataFolder = previousDataFolder;
         try { Directory.Delete(dataFolder, true); } catch (IOException) { }
     }
