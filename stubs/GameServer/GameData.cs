@@ -33,6 +33,14 @@ namespace GameServer
 		public List<BattleFlag> BattleFlags { get; set; }
 		public List<CurrencyTypeModel> Currencies { get; set; }
 		public List<ShopProduct> ShopProducts { get; set; }
+		public List<Achievement> Achievements { get; set; }
+		public List<DailyReward> DailyRewards { get; set; }
+		public List<DailyQuest> DailyQuests { get; set; }
+		public List<WorldEvent> WorldEvents { get; set; }
+		public List<SkinPackage> SkinPackages { get; set; }
+		public List<AllianceAchievement> AllianceAchievements { get; set; }
+		public List<AllianceBoost> AllianceBoosts { get; set; }
+		public List<AllianceFlagIcon> AllianceFlagIcons { get; set; }
 		public List<LanguageFile> Languages { get; set; }
 		public NewAccountFile NewAccount { get; set; }
 		public SystemAnnouncement Announcement { get; set; }
@@ -100,6 +108,14 @@ namespace GameServer
 				_BattleFlags = ById(file.BattleFlags, f => f.BattleFlagID),
 				_Currencies = ById(file.Currencies, c => c.CurrencyType),
 				_ShopProducts = ById(file.ShopProducts, p => p.ProductID),
+				_Achievements = ById(file.Achievements, a => a.AchievementID),
+				_DailyRewards = ById(file.DailyRewards, d => d.DailyRewardID),
+				_DailyQuests = ById(file.DailyQuests, q => q.ID),
+				_WorldEvents = ById(file.WorldEvents, w => w.EventID),
+				_SkinPackages = ById(file.SkinPackages, p => p.SkinPackageID),
+				_AllianceAchievements = ById(file.AllianceAchievements, a => a.Id),
+				_AllianceBoosts = ById(file.AllianceBoosts, b => b.Id),
+				_AllianceFlagIcons = ById(file.AllianceFlagIcons, i => i.Id),
 				_Languages = ById(file.Languages, l => l.Id).ToDictionary(p => p.Key, p => new Language { LocalizedName = p.Value.LocalizedName }),
 			};
 		}
