@@ -780,7 +780,7 @@ public class Console
 
     private void ShowMenu(string msg)
     {
-        iManager.DisplayUI(msg);
+        iManager.DisplayUI(msg.Trim());
     }
 	private void SubmitErrorLog( string msg )
 	{
