@@ -136,15 +136,18 @@ class Commands
 		if (w.Length <= at) { Say(Help); return; }
 		if (screen == null) { Say("No NGUI screen is open."); return; }
 		string type = w[at];
-		int? id = w.Length > at + 1 ? int.Parse(w[at + 1], CultureInfo.InvariantCulture) : (int?)null;
+		int parsed = 0;
+		if (w.Length > at + 1 && !int.TryParse(w[at + 1], NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed)) { Say(w[at + 1] + " is no button id" + (at == 1 ? "; no screen " + w[1] + " is open." : ".")); return; }
+		int? id = w.Length > at + 1 ? parsed : (int?)null;
 
 		iButton button = screen.GetComponentsInChildren<iButton>().FirstOrDefault(b => b._TYPE == type && (id == null || b._ID == id));
 		if (button == null)
 		{
 			// The screen's prefab would hold this button; a blank stand-in prefab does not, so it is placed on the screen.
+			// A selectable one, as screens cast their node buttons (characterNode, flag icons...) to iSelectableButton.
 			var go = new GameObject(type);
 			go.transform.SetParent(screen.transform, false);
-			button = go.AddComponent<iButton>();
+			button = go.AddComponent<iSelectableButton>();
 			button._TYPE = type;
 			button._ID = id ?? 0;
 		}
