@@ -158,7 +158,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A new account's data: the starting currencies, and the starting characters at their level.
+		/// A new account's data: the starting currencies, the starting characters at their level, and the
+		/// world event's first wave ready to begin.
 		/// </summary>
 		public FullAccountData NewAccountData(Guid accountGuid, int accountId, string displayName)
 		{
@@ -171,6 +172,7 @@ namespace GameServer
 			data.account.Gems = start.Gems;
 			data.account.Orbs = start.Orbs;
 			data.account.AccountCreationTimestamp = DateTime.UtcNow;
+			data.account.WorldEventWaveState = WorldEventWaveStates.AtStart;
 			foreach (int characterId in start.Characters ?? new List<int>())
 			{
 				if (file.Characters.Any(c => c.CharacterID == characterId))
