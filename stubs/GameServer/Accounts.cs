@@ -58,7 +58,7 @@ namespace GameServer
 	/// Everything the server keeps between connections. All members lock the instance, since each
 	/// connection runs on its own thread.
 	/// </summary>
-	public sealed class Accounts
+	public sealed partial class Accounts
 	{
 		readonly GameData gameData;
 		readonly Dictionary<Guid, ServerAccount> accounts = new Dictionary<Guid, ServerAccount>();

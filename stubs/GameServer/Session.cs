@@ -16,7 +16,7 @@ using TorlaNex.Social.Models;
 
 namespace GameServer
 {
-	public sealed class Session
+	public sealed partial class Session
 	{
 		/// <summary>
 		/// The client's receive limit (iMessageProcessor MaxMessageSize), prefix included.
