@@ -41,6 +41,11 @@ namespace GameServer
 		public List<AllianceAchievement> AllianceAchievements { get; set; }
 		public List<AllianceBoost> AllianceBoosts { get; set; }
 		public List<AllianceFlagIcon> AllianceFlagIcons { get; set; }
+		public List<ShopBundle> ShopBundles { get; set; }
+		/// <summary>
+		/// What each bundle holds, by BundleType; the server's own, not part of the GameStruct.
+		/// </summary>
+		public List<ShopBundleData> ShopBundleContents { get; set; }
 		public List<LanguageFile> Languages { get; set; }
 		public NewAccountFile NewAccount { get; set; }
 		public SystemAnnouncement Announcement { get; set; }
@@ -60,9 +65,13 @@ namespace GameServer
 		public int Orbs { get; set; }
 		public List<int> Characters { get; set; }
 		public int CharacterLevel { get; set; }
+		/// <summary>
+		/// A starting character's own level, in place of CharacterLevel.
+		/// </summary>
+		public Dictionary<int, int> CharacterLevels { get; set; }
 	}
 
-	public sealed class GameData
+	public sealed partial class GameData
 	{
 		GameDataFile file;
 
@@ -84,6 +93,7 @@ namespace GameServer
 			var options = new JsonSerializerOptions {
 				ReadCommentHandling = JsonCommentHandling.Skip,
 				AllowTrailingCommas = true,
+				IncludeFields = true,
 				Converters = { new JsonStringEnumConverter() }
 			};
 			var data = new GameData { file = JsonSerializer.Deserialize<GameDataFile>(File.ReadAllText(path), options) };
@@ -116,6 +126,7 @@ namespace GameServer
 				_AllianceAchievements = ById(file.AllianceAchievements, a => a.Id),
 				_AllianceBoosts = ById(file.AllianceBoosts, b => b.Id),
 				_AllianceFlagIcons = ById(file.AllianceFlagIcons, i => i.Id),
+				_ShopBundles = ById(file.ShopBundles, b => b.BundleType),
 				_Languages = ById(file.Languages, l => l.Id).ToDictionary(p => p.Key, p => new Language { LocalizedName = p.Value.LocalizedName }),
 			};
 		}
@@ -175,8 +186,11 @@ namespace GameServer
 			data.account.WorldEventWaveState = WorldEventWaveStates.AtStart;
 			foreach (int characterId in start.Characters ?? new List<int>())
 			{
+				int level;
+				if (start.CharacterLevels == null || !start.CharacterLevels.TryGetValue(characterId, out level))
+					level = Math.Max(1, start.CharacterLevel);
 				if (file.Characters.Any(c => c.CharacterID == characterId))
-					data.account._characterData[characterId] = new CharacterData(characterId, Math.Max(1, start.CharacterLevel)) { EquippedItems = new List<int>() };
+					data.account._characterData[characterId] = new CharacterData(characterId, level) { EquippedItems = new List<int>() };
 			}
 			return data;
 		}

@@ -181,6 +181,25 @@ namespace GameServer
 				case GameClientOps.SystemMailboxRequest: SystemMailboxRequest(); break;
 				case GameClientOps.ChatLogRequested: ChatLogRequested(); break;
 				case GameClientOps.ChatInboxRequested: ChatInboxRequested(); break;
+				case GameClientOps.BattleBoostPurchased: BattleBoostPurchased(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.BattleFlagPurchased: BattleFlagPurchased(Deserialize<int>(op.data)); break;
+				case GameClientOps.BattleFlagActivated: BattleFlagActivated(Deserialize<int>(op.data)); break;
+				case GameClientOps.PurchaseGoldPackage: PurchaseGoldPackage(Deserialize<float>(op.data)); break;
+				case GameClientOps.PurchaseShopBundle: PurchaseShopBundle(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterPurchase: CharacterPurchase(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterEarlyAllianceUnlock: CharacterEarlyAllianceUnlock(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterBoost: CharacterBoost(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterTraining: CharacterTraining(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterFinishTraining: CharacterFinishTraining(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterUpgrade: CharacterUpgrade(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterSkinPackagePurchase: CharacterSkinPackagePurchase(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterSkinPackageActivate: CharacterSkinPackageActivate(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.WorkshopItemUpgrade: WorkshopItemUpgrade(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemUpgradeComplete: WorkshopItemUpgradeComplete(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemSell: WorkshopItemSell(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemSellAll: WorkshopItemSellAll(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemEquip: WorkshopItemEquip(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.HackAddItem: HackAddItem(Deserialize<int>(op.data)); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.ClientError:
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
