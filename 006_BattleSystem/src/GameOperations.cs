@@ -100,7 +100,6 @@ public static class GameOperations
 			{ GameServerOps.StartBattle, StartBattleServerOp },
 			{ GameServerOps.BattleResults, BattleResultsServerOp },
 			{ GameServerOps.MatchEnded, null },
-			{ GameServerOps.StartBattleRecieved, StartBattleServerOp },
 			{ GameServerOps.BattleAbilityUsedAction,BattleAbilityUsedServerOp },
 			{ GameServerOps.TerminateBattle,TerminateBattleOps },
 			{ GameServerOps.EndRoundAction,EndRoundServerOp },

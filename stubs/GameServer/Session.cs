@@ -182,7 +182,6 @@ namespace GameServer
 				case GameClientOps.ChatLogRequested: ChatLogRequested(); break;
 				case GameClientOps.ChatInboxRequested: ChatInboxRequested(); break;
 				case GameClientOps.ScreenUpdate: break;
-				case GameClientOps.ClientError:
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
 			}
