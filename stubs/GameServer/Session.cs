@@ -201,7 +201,6 @@ namespace GameServer
 				case GameClientOps.WorkshopItemEquip: WorkshopItemEquip(Deserialize<int[]>(op.data)); break;
 				case GameClientOps.HackAddItem: HackAddItem(Deserialize<int>(op.data)); break;
 				case GameClientOps.ScreenUpdate: break;
-				case GameClientOps.ClientError:
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
 			}
