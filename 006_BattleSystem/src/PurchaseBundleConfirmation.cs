@@ -51,10 +51,13 @@ public class PurchaseBundleConfirmation : iManager
 
         var bundle = Data.ShopBundle.GetBundleInfo((Data.ShopBundleTypes)cachedBundleType);
 
-        // On an unknown bundle the pop-up never animates in and isReady stays false, so no button
-        // will act.
+        // On an unknown bundle the pop-up never animates in, but it is ready, so it can be
+        // cancelled; its purchase sends nothing (RequestPurchaseShopBundle finds no bundle).
         if (bundle == null)
+        {
+            isReady = true;
             return;
+        }
 
         Name.text = bundle.Name;
         Description.text = bundle.Description;

@@ -138,9 +138,10 @@ public class ShopMenu_BattleBoosts : iManager
             iPushAlert.ShowAlert("Requires Castle Level " + tInfo.LevelRequirement + ".");
             return;
         }
-        // Compares against four times PurchaseCost. For example, a cost of 10 needs 40 gems.
-        if (Account.Gems < (tInfo.PurchaseCost * 4)) {
-            iPushAlert.ShowAlert("Not enough " + DisplayUtils.GetCurrencyIcon(CurrencyTypes.Credits) + ".");
+        // Compares against four times PurchaseCost, the price of the five the confirmation offers,
+        // in the boost's own currency. For example, a cost of 10 needs 40.
+        if (!Account.ins.CanPurchase(tInfo.PurchaseCurrencyType, tInfo.PurchaseCost * 4)) {
+            iPushAlert.ShowAlert("Not enough " + DisplayUtils.GetCurrencyIcon(tInfo.PurchaseCurrencyType) + ".");
             return;
         }
 

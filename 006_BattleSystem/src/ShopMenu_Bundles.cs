@@ -61,7 +61,7 @@ public class ShopMenu_Bundles : iManager {
 
         // A null entry from GetBundleInfo is skipped and does not count toward the remaining
         // total.
-        foreach (ShopBundle bundle in bundles.OrderBy(i => i.Cost)) {
+        foreach (ShopBundle bundle in bundles.Where(i => i != null).OrderBy(i => i.Cost)) {
             if (bundle == null)
                 continue;
 

@@ -67,7 +67,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// The Player's start: the data folder, the server-info setting, then the boot scene's one
     /// GameObject with ManagerInit; frames run until the login screen is open.
     /// </summary>
-    iLogin StartToTheLoginScreen()
+    internal iLogin StartToTheLoginScreen()
     {
         // As in a new process: no game data in memory, no server info yet, and the game data's
         // cache file (whose path GameMetadata takes once per process) in the new device's folder.
@@ -98,7 +98,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         button._Owner.ButtonPressed(button);
     }
 
-    static void RunUntil(Func<bool> done, string what)
+    internal static void RunUntil(Func<bool> done, string what)
     {
         var clock = Stopwatch.StartNew();
         while (!done())
