@@ -118,7 +118,15 @@ namespace GameServer
 		{
 			string name = "tcp " + client.Client.RemoteEndPoint;
 			Console.WriteLine("[{0}] connected", name);
-			new Session(client.GetStream(), name, this).Run();
+			var session = new Session(client.GetStream(), name, this);
+			try
+			{
+				session.Run();
+			}
+			finally
+			{
+				Accounts.SetOffline(session);
+			}
 			Console.WriteLine("[{0}] closed", name);
 		}
 

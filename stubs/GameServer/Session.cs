@@ -80,6 +80,8 @@ namespace GameServer
 						Log("op {0}: data not readable ({1}); ignored", op.op, e.Message);
 					}
 				}
+				if (session != null)
+					server.Accounts.SetOnline(session.Account, this);
 				Flush();
 			}
 		}
@@ -106,6 +108,32 @@ namespace GameServer
 		/// Sends the replies gathered for one request as one frame, written in a single send.
 		/// </summary>
 		void Flush()
+		{
+			lock (replies)
+				FlushLocked();
+		}
+
+		/// <summary>
+		/// Sends one reply to this session from another session's thread (what one player's action
+		/// brings to another), with whatever this session has gathered so far.
+		/// </summary>
+		public void Push<T>(GameServerOps op, T payload)
+		{
+			lock (replies)
+			{
+				Reply(op, payload);
+				try
+				{
+					FlushLocked();
+				}
+				catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+				{
+					Log("{0} not delivered: connection gone", op);
+				}
+			}
+		}
+
+		void FlushLocked()
 		{
 			if (replies.Count == 0)
 				return;
@@ -154,7 +182,8 @@ namespace GameServer
 
 		void ReplyRaw(GameServerOps op, byte[] data)
 		{
-			replies.Add(new ServerOperationItemModel { op = op, sequence = ++sequence, data = data });
+			lock (replies)
+				replies.Add(new ServerOperationItemModel { op = op, sequence = ++sequence, data = data });
 		}
 
 		void Log(string format, params object[] args)
