@@ -39,7 +39,7 @@ public static class GameOperations
 			{ GameServerOps.SystemMailboxReceived, SystemMailboxReceivedServerOp },
 			{ GameServerOps.SystemMessageOpened, null},
 			{ GameServerOps.AdBannerReceived, null},
-			{ GameServerOps.SetDisplayNameCompleted, null},
+			{ GameServerOps.SetDisplayNameCompleted, SetDisplayNameCompletedServerOp},
 			{ GameServerOps.EmailVerified, null},
 			{ GameServerOps.ChangeEmailCompleted, null},
 			{ GameServerOps.ResetPasswordCompleted, null},
@@ -71,18 +71,21 @@ public static class GameOperations
 			{ GameServerOps.CurrencyPurchaseInfoReceived, null},
 			{ GameServerOps.CurrencyPurchaseCompleted, null},
 			{ GameServerOps.TreasureChestReceived, TreasureChestReceivedServerop},
+			{ GameServerOps.ItemCrateOpened, TreasureChestReceivedServerop},
+			{ GameServerOps.ItemAdded, ItemAddedServerOp},
 			{ GameServerOps.PurchaseStarted, OnPurchaseStartedServerOp },
 			{ GameServerOps.PurchaseVerified, OnPurchaseVerifiedServerOp },
 			{ GameServerOps.TokensModified, TokensModifiedServerOp },
 			{ GameServerOps.ShopBundlePurchased, OnShopBundlePurchasedOp},
 			{ GameServerOps.BattleStatsUpdate, null},
 			{ GameServerOps.LeaderBoardDataReceived, OnLeaderBoardDataReceived },
+			{ GameServerOps.TrophiesModified, TrophiesModifiedServerOp },
 			{ GameServerOps.RequestLeaderboardDataError, null },
 			{ GameServerOps.ChatLogReceived, ChatLogReceviedServerOp},
 			{ GameServerOps.ChatMessageReceived, ChatMessageReceivedServerOp},
 			{ GameServerOps.ChatInboxReceived, ChatInboxReceivedServerOp},
 			{ GameServerOps.PrivateMessageReceived, PrivateMessageReceivedServerOp},
-			{ GameServerOps.PrivateMessageDeleted,  null},
+			{ GameServerOps.PrivateMessageDeleted,  PrivateMessageDeletedServerOp},
 			{ GameServerOps.PrivateMessageDeletedFailed,  null},
 			{ GameServerOps.FriendRequestSent, FriendRequestSentServerOp},
 			{ GameServerOps.FriendRequestReceived, FriendRequestReceivedServerOp},
@@ -90,12 +93,15 @@ public static class GameOperations
 			{ GameServerOps.DailyGiftsReceived, DailyGiftsReceivedServerOp},
 			{ GameServerOps.DailyGiftNotification, DailyGiftNotificationServerOp},
 			{ GameServerOps.DailyChestRedeemed, DailyChestRedeemedServerOp},
-			{ GameServerOps.FriendRequestRejected,  null},
+			{ GameServerOps.ReferAFriendRequestResponse, ReferAFriendRequestResponseServerOp},
+			{ GameServerOps.FriendRequestRejected,  FriendRequestRejectedServerOp},
 			{ GameServerOps.FriendRemoved, FriendRemovedServerOp},
 			{ GameServerOps.FriendList, FriendListServerOp},
 			{ GameServerOps.FriendOnlineStatusChanged, FriendOnlineServerOp},
 			{ GameServerOps.FriendOfflineStatusChanged, FriendOfflineServerOp},
-			{ GameServerOps.FriendRequestCanceled, FriendIgnoredServerOp},
+			{ GameServerOps.FriendRequestCanceled, FriendRequestCanceledServerOp},
+			{ GameServerOps.FriendIgnored, FriendIgnoredServerOp},
+			{ GameServerOps.FriendRequestFailed, FriendRequestFailedServerOp},
 			{ GameServerOps.FriendStatsUpdated, FriendStatsUpdatedServerOp},
 			{ GameServerOps.StartBattle, StartBattleServerOp },
 			{ GameServerOps.BattleResults, BattleResultsServerOp },
@@ -351,6 +357,16 @@ public static class GameOperations
 		if (OnSystemMessageReceived != null) {
 			GameMessage message = DeserializeOp<GameMessage> (sOp.data);
 			OnSystemMessageReceived (message);
+		}
+	}
+
+	/// <summary>
+	/// The display name the server set for the account.
+	/// </summary>
+	public static void SetDisplayNameCompletedServerOp(ServerOperationItemModel sOp)
+	{
+		if (OnSetDisplayNameCompleted != null) {
+			OnSetDisplayNameCompleted(DeserializeOp<string>(sOp.data));
 		}
 	}
 
@@ -3232,6 +3248,24 @@ public static class GameOperations
 	}
 
     /// <summary>
+    /// The account's new trophy count.
+    /// </summary>
+    public static void TrophiesModifiedServerOp(ServerOperationItemModel sOp)
+    {
+        if (OnTrophiesModified != null) {
+            OnTrophiesModified(DeserializeOp<int>(sOp.data));
+        }
+    }
+
+    /// <summary>
+    /// An item (by id) the server added to the account.
+    /// </summary>
+    public static void ItemAddedServerOp(ServerOperationItemModel sOp)
+    {
+        Account.AddItem(DeserializeOp<int>(sOp.data));
+    }
+
+    /// <summary>
     /// Received the dust mod server op.
     /// </summary>
     /// <param name="sOp"></param>
@@ -4588,6 +4622,16 @@ public static class GameOperations
 			Friendship ignored = DeserializeOp<Friendship>(sOp.data);
             OnFriendIgnored (ignored);
         }         
+    }
+
+    /// <summary>
+    /// The server's answer to an entered refer-a-friend code, for the code dialog if it is open.
+    /// </summary>
+    public static void ReferAFriendRequestResponseServerOp(ServerOperationItemModel sOp)
+    {
+        if (ModalEnterReferAFriendCode.ActiveInstance != null) {
+            ModalEnterReferAFriendCode.ActiveInstance.CodeResponseReceived(DeserializeOp<ReferAFriendResponse>(sOp.data));
+        }
     }
 
 	public static void FriendStatsUpdatedServerOp(ServerOperationItemModel sOp)
