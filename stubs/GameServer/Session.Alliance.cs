@@ -1,0 +1,553 @@
+// Stand-in for the game's server: alliances. The server keeps every alliance (AllianceData, as the
+// client loads it) with the accounts of its members and applicants; each op checks the request
+// against the alliance's ranks as the client's own screens do, changes the alliance and tells the
+// members that are signed in (their connections, through Accounts.Online), so an application
+// reaches the leader and an accepted member, a deposit or a new announcement reaches every member.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Models;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Every alliance the server holds, and the accounts that belong to or applied to one. Lock the
+	/// instance around any use.
+	/// </summary>
+	public sealed class ServerAlliances
+	{
+		public readonly List<AllianceData> All = new List<AllianceData>();
+		public readonly Dictionary<int, ServerAccount> Accounts = new Dictionary<int, ServerAccount>();
+		public int LastId;
+		public long LastChatId;
+
+		public AllianceData Find(Guid allianceGuid)
+		{
+			return allianceGuid == Guid.Empty ? null : All.FirstOrDefault(a => a.AllianceGuid == allianceGuid);
+		}
+
+		public AllianceData Find(int allianceId)
+		{
+			return All.FirstOrDefault(a => a.AllianceId == allianceId);
+		}
+	}
+
+	public sealed partial class Accounts
+	{
+		public readonly ServerAlliances Alliances = new ServerAlliances();
+	}
+
+	public sealed partial class Session
+	{
+		#region Alliances
+
+		ServerAlliances Alliances { get { return server.Accounts.Alliances; } }
+
+		/// <summary>
+		/// Runs an alliance op for the signed-in account under the alliances' lock (and the account's).
+		/// </summary>
+		void Alliance(string what, Action<ServerAccount, AccountData> op)
+		{
+			if (!SignedIn(what))
+				return;
+			lock (Alliances)
+			lock (session.Account)
+			{
+				Alliances.Accounts[session.Account.AccountId] = session.Account;
+				op(session.Account, session.Account.Data.account);
+			}
+		}
+
+		/// <summary>
+		/// The signed-in account's alliance and its own member entry; null (and logged) when it has none.
+		/// </summary>
+		AllianceData MyAlliance(string what, AccountData account, out AllianceMemberData me)
+		{
+			me = null;
+			AllianceData alliance = Alliances.Find(account.AllianceGuid);
+			if (alliance == null || !alliance.Members.TryGetValue(account.AccountID, out me))
+			{
+				Log("{0} refused: account {1} is in no alliance", what, account.AccountID);
+				return null;
+			}
+			return alliance;
+		}
+
+		/// <summary>
+		/// Sends an op to the alliance's members that are signed in: this session's own account gets
+		/// it with this request's replies, the others on their connections.
+		/// </summary>
+		void ToMembers<T>(AllianceData alliance, GameServerOps op, T payload)
+		{
+			foreach (int id in alliance.Members.Keys.ToList())
+				ToAccount(id, op, payload);
+		}
+
+		void ToAccount<T>(int accountId, GameServerOps op, T payload)
+		{
+			if (accountId == session.Account.AccountId)
+			{
+				Reply(op, payload);
+				return;
+			}
+			Session other = server.Accounts.Online(accountId);
+			if (other != null)
+				other.Push(op, payload);
+		}
+
+		/// <summary>
+		/// A line of the alliance's activity log, sent to its members.
+		/// </summary>
+		void Activity(AllianceData alliance, string format, params object[] args)
+		{
+			var entry = new AllianceLog { Timestamp = DateTime.UtcNow, Message = string.Format(format, args) };
+			alliance.ActivityLog.Add(entry);
+			ToMembers(alliance, GameServerOps.AllianceActivityLogModified, entry);
+		}
+
+		static AllianceMemberData NewMember(ServerAccount member, AllianceRanks rank)
+		{
+			return new AllianceMemberData {
+				AccountId = member.AccountId,
+				Name = member.DisplayName,
+				Rank = rank,
+				TrophyCount = member.Data.account.Trophies,
+				BattleFlag = member.Data.account.ActiveBattleFlagID,
+				IsOnline = true
+			};
+		}
+
+		static AllianceListData ListRow(AllianceData alliance)
+		{
+			return new AllianceListData {
+				AllianceId = alliance.AllianceId,
+				Name = alliance.Name,
+				Level = alliance.Level,
+				MemberCount = alliance.Members.Count,
+				Trophies = alliance.AllianceTrophies,
+				FlagData = alliance.FlagData
+			};
+		}
+
+		/// <summary>
+		/// The alliances whose name holds the filter (any case); all of them for an empty filter.
+		/// </summary>
+		void AllianceListRequested(string filter)
+		{
+			List<AllianceListData> rows;
+			lock (Alliances)
+				rows = Alliances.All.Where(a => string.IsNullOrEmpty(filter) || a.Name.IndexOf(filter.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)
+					.Select(ListRow).ToList();
+			Log("alliance list \"{0}\": {1} found", filter, rows.Count);
+			Reply(GameServerOps.AllianceListReceived, rows);
+		}
+
+		/// <summary>
+		/// The alliances ranked by their members' trophies.
+		/// </summary>
+		void AllianceLeaderboardRequested(LeaderboardTypes type)
+		{
+			List<AllianceListData> rows;
+			lock (Alliances)
+				rows = Alliances.All.Select(ListRow).OrderByDescending(r => r.Trophies).ToList();
+			for (int i = 0; i < rows.Count; i++)
+				rows[i].Rank = rows[i].DenseRank = i + 1;
+			Reply(GameServerOps.AllianceLeaderboardDataReceived, rows);
+		}
+
+		/// <summary>
+		/// The account's alliance as it stands, each member marked online or not.
+		/// </summary>
+		void AllianceDataRequested()
+		{
+			Alliance("alliance data", (me, account) => {
+				AllianceData alliance = Alliances.Find(account.AllianceGuid);
+				if (alliance == null)
+				{
+					Log("alliance data: account {0} is in no alliance", account.AccountID);
+					return;
+				}
+				foreach (AllianceMemberData member in alliance.Members.Values)
+					member.IsOnline = member.AccountId == account.AccountID || server.Accounts.Online(member.AccountId) != null;
+				Reply(GameServerOps.AllianceDataReceived, alliance);
+			});
+		}
+
+		/// <summary>
+		/// A new alliance, its founder the leader, for AllianceData.CreationCost gems; the name is
+		/// 3 to 14 characters (AllianceSelectionMenu) and no other alliance's. The new gem total goes
+		/// back either way, as the client took the gems before asking.
+		/// </summary>
+		void AllianceCreated(NewAllianceModel request)
+		{
+			Alliance("alliance creation", (me, account) => {
+				string name = request.Name == null ? string.Empty : request.Name.Trim();
+				string refused = null;
+				if (Alliances.Find(account.AllianceGuid) != null)
+					refused = "already in an alliance";
+				else if (name.Length < 3 || name.Length > 14)
+					refused = "name must have 3 to 14 characters";
+				else if (Alliances.All.Any(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase)))
+					refused = "name taken";
+				else if (account.Gems < AllianceData.CreationCost)
+					refused = "not enough gems";
+				if (refused == null)
+				{
+					account.Gems -= AllianceData.CreationCost;
+					var alliance = new AllianceData {
+						AllianceGuid = Guid.NewGuid(),
+						AllianceId = ++Alliances.LastId,
+						Name = name,
+						FlagData = request.Flag,
+						Level = 1,
+						AllianceTimestamp = DateTime.UtcNow
+					};
+					alliance.Init();
+					alliance.Members.Add(me.AccountId, NewMember(me, AllianceRanks.Leader));
+					Alliances.All.Add(alliance);
+					account.AllianceGuid = alliance.AllianceGuid;
+					account.PendingAllianceId = 0;
+					account.LastAllianceMembership = DateTime.UtcNow;
+					Log("alliance {0} \"{1}\" created by account {2}; {3} gems left", alliance.AllianceId, name, me.AccountId, account.Gems);
+					Reply(GameServerOps.AllianceCreateAction, alliance);
+				}
+				else
+				{
+					Log("alliance creation refused: {0}", refused);
+					Reply(GameServerOps.Error, "The alliance could not be created: " + refused + ".");
+				}
+				Reply(GameServerOps.CurrencyCountsModified, new int[] { account.Orbs, account.Gold, account.Gems });
+			});
+		}
+
+		/// <summary>
+		/// An application: kept with the alliance and sent to its members, whose leader or officers
+		/// accept or reject it.
+		/// </summary>
+		void AllianceApplicationSubmitted(AllianceMembershipRequestModel request)
+		{
+			Alliance("alliance application", (me, account) => {
+				AllianceData alliance = Alliances.Find(request.AllianceId);
+				if (alliance == null || Alliances.Find(account.AllianceGuid) != null || alliance.Members.Count >= AllianceData.MaxMembers)
+				{
+					Log("alliance application to {0} refused", request.AllianceId);
+					account.PendingAllianceId = 0;
+					Reply(GameServerOps.AllianceApplicationRejected, me.AccountId);
+					return;
+				}
+				WithdrawApplication(account);
+				var pending = new AlliancePendingMemberData {
+					AccountId = me.AccountId,
+					Name = me.DisplayName,
+					Message = request.Message,
+					MessageLanguageId = request.MessageLanguageId,
+					TrophyCount = account.Trophies,
+					FlagId = account.ActiveBattleFlagID,
+					Timestamp = DateTime.UtcNow
+				};
+				alliance.PendingMembers[me.AccountId] = pending;
+				account.PendingAllianceId = alliance.AllianceId;
+				Log("account {0} applied to alliance {1}", me.AccountId, alliance.AllianceId);
+				ToMembers(alliance, GameServerOps.AllianceApplicationReceived, pending);
+			});
+		}
+
+		void AllianceApplicationCanceled()
+		{
+			Alliance("alliance application cancel", (me, account) => {
+				Log("account {0} withdrew its application", me.AccountId);
+				WithdrawApplication(account);
+			});
+		}
+
+		/// <summary>
+		/// Takes back the account's pending application; the alliance's members drop it as a
+		/// rejected one.
+		/// </summary>
+		void WithdrawApplication(AccountData account)
+		{
+			AllianceData alliance = Alliances.Find(account.PendingAllianceId);
+			account.PendingAllianceId = 0;
+			if (alliance != null && alliance.PendingMembers.Remove(account.AccountID))
+				ToMembers(alliance, GameServerOps.AllianceApplicationRejected, account.AccountID);
+		}
+
+		/// <summary>
+		/// The alliance's applicant, for its leader or an officer to decide on; null (logged) otherwise.
+		/// </summary>
+		ServerAccount Applicant(string what, AccountData account, int applicantId, out AllianceData alliance)
+		{
+			AllianceMemberData me;
+			alliance = MyAlliance(what, account, out me);
+			ServerAccount applicant;
+			if (alliance == null)
+				return null;
+			if (me.Rank != AllianceRanks.Leader && me.Rank != AllianceRanks.Officer)
+				Log("{0} refused: rank {1}", what, me.Rank);
+			else if (!alliance.PendingMembers.ContainsKey(applicantId) || !Alliances.Accounts.TryGetValue(applicantId, out applicant))
+				Log("{0} refused: account {1} has not applied", what, applicantId);
+			else
+				return applicant;
+			return null;
+		}
+
+		void AllianceApplicationAccepted(int applicantId)
+		{
+			Alliance("alliance acceptance", (me, account) => {
+				AllianceData alliance;
+				ServerAccount applicant = Applicant("alliance acceptance", account, applicantId, out alliance);
+				if (applicant == null)
+					return;
+				alliance.PendingMembers.Remove(applicantId);
+				AccountData joined = applicant.Data.account;
+				if (Alliances.Find(joined.AllianceGuid) != null || alliance.Members.Count >= AllianceData.MaxMembers)
+				{
+					Log("alliance acceptance refused: account {0} cannot join", applicantId);
+					joined.PendingAllianceId = 0;
+					ToMembers(alliance, GameServerOps.AllianceApplicationRejected, applicantId);
+					ToAccount(applicantId, GameServerOps.AllianceApplicationRejected, applicantId);
+					return;
+				}
+				AllianceMemberData member = NewMember(applicant, AllianceRanks.Member);
+				member.IsOnline = server.Accounts.Online(applicantId) != null;
+				lock (applicant)
+				{
+					joined.AllianceGuid = alliance.AllianceGuid;
+					joined.PendingAllianceId = 0;
+					joined.LastAllianceMembership = DateTime.UtcNow;
+				}
+				var acceptance = new AllianceMembershipAcceptanceModel { AccountId = applicantId, AllianceGuid = alliance.AllianceGuid, AllianceName = alliance.Name };
+				Log("account {0} accepted account {1} into alliance {2}", me.AccountId, applicantId, alliance.AllianceId);
+				ToMembers(alliance, GameServerOps.AllianceApplicationAccepted, acceptance);
+				ToMembers(alliance, GameServerOps.AllianceMemberAdded, member);
+				alliance.Members.Add(applicantId, member);
+				ToAccount(applicantId, GameServerOps.AllianceApplicationAccepted, acceptance);
+				Activity(alliance, "{0} joined the alliance.", member.Name);
+			});
+		}
+
+		void AllianceApplicationRejected(int applicantId)
+		{
+			Alliance("alliance rejection", (me, account) => {
+				AllianceData alliance;
+				ServerAccount applicant = Applicant("alliance rejection", account, applicantId, out alliance);
+				if (applicant == null)
+					return;
+				alliance.PendingMembers.Remove(applicantId);
+				lock (applicant)
+					applicant.Data.account.PendingAllianceId = 0;
+				Log("account {0} rejected account {1}", me.AccountId, applicantId);
+				ToMembers(alliance, GameServerOps.AllianceApplicationRejected, applicantId);
+				ToAccount(applicantId, GameServerOps.AllianceApplicationRejected, applicantId);
+			});
+		}
+
+		/// <summary>
+		/// The member leaves (the client has already dropped the alliance). A leaving leader hands
+		/// the lead to the next in rank; the last member's leaving ends the alliance.
+		/// </summary>
+		void AllianceLeft()
+		{
+			Alliance("leaving the alliance", (me, account) => {
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance("leaving the alliance", account, out member);
+				account.AllianceGuid = Guid.Empty;
+				account.PendingAllianceId = 0;
+				if (alliance == null)
+					return;
+				RemoveMember(alliance, member, "left");
+			});
+		}
+
+		/// <summary>
+		/// Takes a member out and tells the alliance (the member too, if it is still signed in).
+		/// </summary>
+		void RemoveMember(AllianceData alliance, AllianceMemberData member, string how)
+		{
+			ToMembers(alliance, GameServerOps.AllianceMemberLeftAlliance, member.AccountId);
+			alliance.Members.Remove(member.AccountId);
+			Log("account {0} {1} alliance {2}", member.AccountId, how, alliance.AllianceId);
+			if (alliance.Members.Count == 0)
+			{
+				Alliances.All.Remove(alliance);
+				Log("alliance {0} has no members left and is disbanded", alliance.AllianceId);
+				return;
+			}
+			Activity(alliance, "{0} {1} the alliance.", member.Name, how);
+			if (member.Rank != AllianceRanks.Leader)
+				return;
+			AllianceMemberData next = alliance.Members.Values.OrderBy(m => m.Rank == AllianceRanks.Officer ? 0 : 1).First();
+			// The client promotes one step at a time: Member to Officer, Officer to Leader.
+			while (next.Rank != AllianceRanks.Leader)
+			{
+				next.Rank = next.Rank == AllianceRanks.Officer ? AllianceRanks.Leader : AllianceRanks.Officer;
+				ToMembers(alliance, GameServerOps.AllianceMemberPromoted, next.AccountId);
+			}
+		}
+
+		/// <summary>
+		/// A member of the signed-in leader's alliance, other than the leader; null (logged) otherwise.
+		/// </summary>
+		AllianceMemberData OtherMember(string what, AccountData account, int memberId, bool leaderOnly, out AllianceData alliance, out AllianceMemberData me)
+		{
+			alliance = MyAlliance(what, account, out me);
+			AllianceMemberData member;
+			if (alliance == null)
+				return null;
+			if (memberId == account.AccountID || !alliance.Members.TryGetValue(memberId, out member))
+				Log("{0} refused: {1} is no other member", what, memberId);
+			else if (me.Rank != AllianceRanks.Leader && (leaderOnly || me.Rank != AllianceRanks.Officer || member.Rank != AllianceRanks.Member))
+				Log("{0} refused: rank {1} over {2}", what, me.Rank, member.Rank);
+			else
+				return member;
+			return null;
+		}
+
+		/// <summary>
+		/// Leader only: a member becomes an officer; an officer becomes the leader, and the leader an officer.
+		/// </summary>
+		void AllianceMemberPromoted(int memberId)
+		{
+			Alliance("promotion", (user, account) => {
+				AllianceData alliance;
+				AllianceMemberData me;
+				AllianceMemberData member = OtherMember("promotion", account, memberId, true, out alliance, out me);
+				if (member == null)
+					return;
+				bool toLeader = member.Rank == AllianceRanks.Officer;
+				member.Rank = toLeader ? AllianceRanks.Leader : AllianceRanks.Officer;
+				ToMembers(alliance, GameServerOps.AllianceMemberPromoted, memberId);
+				if (toLeader)
+				{
+					me.Rank = AllianceRanks.Officer;
+					ToMembers(alliance, GameServerOps.AllianceMemberDemoted, me.AccountId);
+				}
+				Activity(alliance, "{0} is now {1}.", member.Name, member.Rank);
+			});
+		}
+
+		/// <summary>
+		/// Leader only: an officer becomes a member.
+		/// </summary>
+		void AllianceMemberDemoted(int memberId)
+		{
+			Alliance("demotion", (user, account) => {
+				AllianceData alliance;
+				AllianceMemberData me;
+				AllianceMemberData member = OtherMember("demotion", account, memberId, true, out alliance, out me);
+				if (member == null || member.Rank != AllianceRanks.Officer)
+					return;
+				member.Rank = AllianceRanks.Member;
+				ToMembers(alliance, GameServerOps.AllianceMemberDemoted, memberId);
+				Activity(alliance, "{0} is now {1}.", member.Name, member.Rank);
+			});
+		}
+
+		/// <summary>
+		/// Officers remove members, the leader anyone (GameOperations.RequestKickAllianceMember).
+		/// </summary>
+		void AllianceMemberRemoved(int memberId)
+		{
+			Alliance("removal", (user, account) => {
+				AllianceData alliance;
+				AllianceMemberData me;
+				AllianceMemberData member = OtherMember("removal", account, memberId, false, out alliance, out me);
+				if (member == null)
+					return;
+				ServerAccount removed;
+				if (Alliances.Accounts.TryGetValue(memberId, out removed))
+					lock (removed)
+						removed.Data.account.AllianceGuid = Guid.Empty;
+				RemoveMember(alliance, member, "was removed from");
+			});
+		}
+
+		void AllianceChatMessageReceived(string text)
+		{
+			Alliance("alliance chat", (me, account) => {
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance("alliance chat", account, out member);
+				if (alliance == null || string.IsNullOrEmpty(text))
+					return;
+				var message = new ChatMessage { MessageId = ++Alliances.LastChatId, RoomId = alliance.AllianceId, SourceId = me.AccountId, SourceName = me.DisplayName, Timestamp = DateTime.UtcNow, Message = text };
+				alliance.ChatLog.Add(message);
+				ToMembers(alliance, GameServerOps.AllianceChatLogModified, message);
+			});
+		}
+
+		/// <summary>
+		/// Leader only (AllianceMenu shows the edit button to the leader): {title, message}.
+		/// </summary>
+		void AllianceAnnouncementEdited(string[] announcement)
+		{
+			Alliance("announcement", (me, account) => {
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance("announcement", account, out member);
+				if (alliance == null || announcement == null || announcement.Length != 2)
+					return;
+				if (member.Rank != AllianceRanks.Leader)
+				{
+					Log("announcement refused: rank {0}", member.Rank);
+					return;
+				}
+				alliance.AnnouncementTitle = announcement[0];
+				alliance.AnnouncementMessage = announcement[1];
+				Log("alliance {0} announcement: {1}", alliance.AllianceId, announcement[0]);
+				ToMembers(alliance, GameServerOps.AllianceAnnouncementUpdated, announcement);
+			});
+		}
+
+		void AllianceGemDepositRequested(int amount)
+		{
+			Deposit("gem deposit", amount, CurrencyTypes.Gems);
+		}
+
+		void AllianceGoldDepositRequested(int amount)
+		{
+			Deposit("gold deposit", amount, CurrencyTypes.Gold);
+		}
+
+		/// <summary>
+		/// Moves the member's gems or gold to the alliance's storage (gold up to its capacity); the
+		/// member gets its own totals back (the client took the amount before asking), the alliance
+		/// its new storage.
+		/// </summary>
+		void Deposit(string what, int amount, CurrencyTypes currency)
+		{
+			Alliance(what, (me, account) => {
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance(what, account, out member);
+				bool gold = currency == CurrencyTypes.Gold;
+				if (alliance == null)
+				{ }
+				else if (amount <= 0 || (gold ? account.Gold : account.Gems) < amount)
+					Log("{0} of {1} refused: not enough", what, amount);
+				else if (gold && alliance.StoredGold + amount > alliance.GoldStorageCapacity)
+					Log("{0} of {1} refused: the vault holds {2}", what, amount, alliance.GoldStorageCapacity);
+				else
+				{
+					if (gold)
+					{
+						account.Gold -= amount;
+						alliance.StoredGold += amount;
+						member.GoldContributions += amount;
+						ToMembers(alliance, GameServerOps.AllianceGoldStorageModified, alliance.StoredGold);
+					}
+					else
+					{
+						account.Gems -= amount;
+						alliance.StoredGems += amount;
+						member.GemContributions += amount;
+						ToMembers(alliance, GameServerOps.AllianceGemStorageModified, alliance.StoredGems);
+					}
+					Log("{0}: account {1} put {2} in alliance {3}", what, me.AccountId, amount, alliance.AllianceId);
+					Activity(alliance, "{0} deposited {1} {2}.", member.Name, amount, currency);
+				}
+				Reply(GameServerOps.CurrencyCountsModified, new int[] { account.Orbs, account.Gold, account.Gems });
+			});
+		}
+
+		#endregion
+	}
+}
