@@ -653,7 +653,9 @@ public class WorldEventMenu : iManager
             }
         }
 
-        Account.StartWorldEventBattle(selectedBoost, _characters);
+        // A refused start unlocks the buttons again, as CancelBattle does.
+        if (!Account.StartWorldEventBattle(selectedBoost, _characters))
+            CancelBattle();
     }
 
     private void CancelBattle()

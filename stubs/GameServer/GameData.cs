@@ -169,8 +169,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A new account's data: the starting currencies, the starting characters at their level, and the
-		/// world event's first wave ready to begin.
+		/// A new account's data: the starting currencies and the starting characters at their level.
 		/// </summary>
 		public FullAccountData NewAccountData(Guid accountGuid, int accountId, string displayName)
 		{
@@ -183,7 +182,6 @@ namespace GameServer
 			data.account.Gems = start.Gems;
 			data.account.Orbs = start.Orbs;
 			data.account.AccountCreationTimestamp = DateTime.UtcNow;
-			data.account.WorldEventWaveState = WorldEventWaveStates.AtStart;
 			foreach (int characterId in start.Characters ?? new List<int>())
 			{
 				int level;

@@ -245,6 +245,10 @@ namespace GameServer
 				case GameClientOps.AllianceAnnouncementEdited: AllianceAnnouncementEdited(Deserialize<string[]>(op.data)); break;
 				case GameClientOps.AllianceGemDepositRequested: AllianceGemDepositRequested(Deserialize<int>(op.data)); break;
 				case GameClientOps.AllianceGoldDepositRequested: AllianceGoldDepositRequested(Deserialize<int>(op.data)); break;
+				case GameClientOps.StartWorldEventBattle: StartWorldEventWave(); break;
+				case GameClientOps.ContinueWorldEventBattle: ContinueWorldEventWave(); break;
+				case GameClientOps.WorkshopItemPurchaseCrateType4: PurchaseTokenCrate(false); break;
+				case GameClientOps.WorkshopItemPurchaseCrateType5: PurchaseTokenCrate(true); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
@@ -434,6 +438,7 @@ namespace GameServer
 			lock (account)
 			{
 				account.Data.account.CurrentServerTime = DateTime.UtcNow;
+				UpdateWorldEventWave(account.Data.account);
 				account.Data.account.DisplayName = account.DisplayName;
 				Reply(GameServerOps.AccountDataLoad, account.Data);
 			}
