@@ -143,11 +143,12 @@ class Commands
 		iButton button = screen.GetComponentsInChildren<iButton>().FirstOrDefault(b => b._TYPE == type && (id == null || b._ID == id));
 		if (button == null)
 		{
-			// The screen's prefab would hold this button; a blank stand-in prefab does not, so it is placed on the screen.
-			// A selectable one, as screens cast their node buttons (characterNode, flag icons...) to iSelectableButton.
+			// The screen's prefab would hold this fixed button; a blank stand-in prefab does not, so a plain iButton is
+			// placed on the screen, ready at once (its Start has set _CLASS). A row or node the screen builds is touched.
 			var go = new GameObject(type);
 			go.transform.SetParent(screen.transform, false);
-			button = go.AddComponent<iSelectableButton>();
+			button = go.AddComponent<iButton>();
+			button.OnStart();
 			button._TYPE = type;
 			button._ID = id ?? 0;
 		}

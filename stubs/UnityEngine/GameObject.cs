@@ -15,6 +15,8 @@ namespace UnityEngine
 		internal bool m_activeSelf = true;
 		internal bool m_isAsset;
 		internal bool m_dontDestroyOnLoad;
+		/// <summary>A placeholder of Resources (a prefab the repo does not have), a copy of one or a child made for one: it answers as the prefab would.</summary>
+		internal bool m_placeholder;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -80,7 +82,10 @@ namespace UnityEngine
 			return AddComponent(type);
 		}
 
-		public Component AddComponent(Type componentType)
+		public Component AddComponent(Type componentType) { return AddComponent(componentType, null); }
+
+		/// <summary>Adds the component; <paramref name="fill"/> sets its fields before it wakes, as a prefab's are.</summary>
+		internal Component AddComponent(Type componentType, Action<Component> fill)
 		{
 			if (typeof(Transform).IsAssignableFrom(componentType))
 			{
@@ -93,6 +98,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
 			m_components.Add(c);
+			fill?.Invoke(c);
 			if (c is MonoBehaviour mb) Engine.Refresh(mb);
 			return c;
 		}
@@ -101,23 +107,31 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_components)
 				if (type.IsInstanceOfType(c)) return c;
-			return null;
+			return Supply(type);
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(string type)
 		{
 			foreach (Component c in m_components)
 				if (c.GetType().Name == type) return c;
-			return null;
+			return m_placeholder ? Supply(Engine.FindType(type, typeof(Component))) : null;
+		}
+
+		/// <summary>On a placeholder, the concrete component asked for and lacked, added now as the prefab would hold it; else null.</summary>
+		Component Supply(Type type) { return Supplies(type) ? Resources.Supply(this, type) : null; }
+
+		bool Supplies(Type type)
+		{
+			return m_placeholder && !m_destroyed && !m_dying && type != null && !type.IsAbstract && typeof(Component).IsAssignableFrom(type);
 		}
 
 		public Component[] GetComponents(Type type) { return Collect<Component>(type, false, false, true); }
 		public T[] GetComponents<T>() { return Collect<T>(typeof(T), false, false, true); }
 
-		public Component GetComponentInChildren(Type type) { return First<Component>(Collect<Component>(type, true, false, false)); }
-		public Component GetComponentInChildren(Type type, bool includeInactive) { return First<Component>(Collect<Component>(type, true, false, includeInactive)); }
-		public T GetComponentInChildren<T>() { return First<T>(Collect<T>(typeof(T), true, false, false)); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return First<T>(Collect<T>(typeof(T), true, false, includeInactive)); }
+		public Component GetComponentInChildren(Type type) { return InChildren<Component>(type, false); }
+		public Component GetComponentInChildren(Type type, bool includeInactive) { return InChildren<Component>(type, includeInactive); }
+		public T GetComponentInChildren<T>() { return InChildren<T>(typeof(T), false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return InChildren<T>(typeof(T), includeInactive); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Collect<Component>(type, true, false, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return Collect<T>(typeof(T), true, false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(typeof(T), true, false, includeInactive); }
@@ -129,6 +143,14 @@ namespace UnityEngine
 		public T[] GetComponentsInParent<T>(bool includeInactive) { return Collect<T>(typeof(T), false, true, includeInactive); }
 
 		static T First<T>(T[] all) { return all.Length > 0 ? all[0] : default(T); }
+
+		/// <summary>The first such component here or below; a placeholder that has none (and is searched) gets one on a new child, named after its type.</summary>
+		T InChildren<T>(Type type, bool includeInactive)
+		{
+			T[] all = Collect<T>(type, true, false, includeInactive);
+			if (all.Length > 0 || !Supplies(type) || (!includeInactive && !activeInHierarchy)) return all.Length > 0 ? all[0] : default(T);
+			return (T)(object)Resources.Child(m_transform, type.Name).Supply(type);
+		}
 
 		T[] Collect<T>(Type type, bool children, bool parents, bool includeInactive)
 		{
@@ -264,6 +286,7 @@ namespace UnityEngine
 		{
 			var clone = new GameObject(name);
 			clone.m_activeSelf = m_activeSelf;
+			clone.m_placeholder = m_placeholder;
 			clone.tag = tag;
 			clone.layer = layer;
 			map[this] = clone;

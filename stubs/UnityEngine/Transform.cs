@@ -52,6 +52,8 @@ namespace UnityEngine
 			{
 				Transform next = null;
 				foreach (Transform c in t.m_children) if (c.gameObject.name == part) { next = c; break; }
+				// A placeholder stands for a prefab whose children are not known: the one asked for is made.
+				if ((object)next == null && t.gameObject.m_placeholder && !t.gameObject.m_destroyed) next = Resources.Child(t, part).m_transform;
 				if ((object)next == null) return null;
 				t = next;
 			}

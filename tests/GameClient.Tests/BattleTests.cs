@@ -46,8 +46,43 @@ public class BattleTests : IDisposable
             _Items = new Dictionary<int, Item>(),
             _BattleBoosts = new Dictionary<int, BattleBoost> { { 1, new BattleBoost { ID = 1, AbilityID = Strike, APCost = 1 } } },
             _AssetManifest = new Dictionary<int, GameAssetInfo>(),
+            _BattleFlags = new Dictionary<int, BattleFlag>(),
         });
         Account.account = new AccountData { AccountID = 1 };
+        HudPrefabParts();
+    }
+
+    /// <summary>
+    /// The parts of the HUD's prefab that its code finds by name among its children (the ability
+    /// buttons, each character node's sprites and health bar): a placeholder cannot know them, so
+    /// the test puts them on the placeholder prefab, each made as the placeholder makes a child
+    /// asked for by name and a component asked for.
+    /// </summary>
+    static void HudPrefabParts()
+    {
+        var hud = (GameObject)Resources.Load(iDisplayManager.PrefabPath + "APBattleHUD", typeof(GameObject));
+        APBattleHUD screen = hud.GetComponent<APBattleHUD>();
+        if (screen.bm != null)
+        {
+            // The HUD takes BattleManager.Instance when it starts; its prefab holds none.
+            UnityEngine.Object.DestroyImmediate(screen.bm.gameObject);
+            screen.bm = null;
+        }
+        foreach (GameObject node in new[] { screen.PlayerCharacterTemplate, screen.OpponentCharacterTemplate })
+        {
+            node.transform.Find("Sprite").GetComponent<UISprite>();
+            node.transform.Find("Dead").GetComponent<UISprite>();
+            node.transform.Find("HealthBar").GetComponent<UISlider>();
+        }
+        screen.BattleBoostButton.name = "BattleBoostAbility";
+        foreach (Transform b in new[] { hud.transform.Find("Ability1"), hud.transform.Find("Ability2"), hud.transform.Find("Ability3"), screen.BattleBoostButton.transform })
+        {
+            b.GetComponent<iBattleAbility>();
+            foreach (string sprite in new[] { "Targeting", "Type", "Pie" })
+                b.Find(sprite).GetComponent<UISprite>();
+            b.Find("StatusBar").GetComponent<UISlider>();
+            b.Find("APCost").GetComponent<UILabel>();
+        }
     }
 
     public void Dispose()
@@ -81,11 +116,14 @@ public class BattleTests : IDisposable
         {
             BattleManager.SetBotModeForAccount(Account.AccountID, true);
         }
-        for (int i = 0; i < 400 && !BattleManager.Instance.InProgress; i++)
+        bool begun = false;
+        BattleManager.Instance.OnRoundStartOut += team => begun = true;
+        for (int i = 0; i < 400 && !begun; i++)
         {
             Engine.RunFrame(0.05f);
         }
         Assert.True(BattleManager.Instance.InProgress);
+        Assert.True(begun);
         return BattleManager.Instance;
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -61,6 +62,15 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         Assert.True(iLogin.ins == login);
         Assert.True(MainMenu.ActiveInstance == null);
         Assert.False(AuthManager.IsRegistered);
+
+        // The alert's Okay button (a copy of its button template) closes it; a second failure shows it again.
+        iAlert alert = iAlert.ActiveAlert;
+        iButton okay = alert.GetComponentsInChildren<iButton>().Single(b => b._TYPE == "Okay");
+        okay._Owner.ButtonPressed(okay);
+        RunUntil(() => alert == null && iAlert.ActiveAlert == null, "closed alert");
+        SignIn(login, Email, "still-not-the-password");
+        RunUntil(() => iAlert.ActiveAlert != null, "second alert");
+        Assert.Equal("Login Failed", iAlert.ActiveAlert._Title.text);
     }
 
     /// <summary>

@@ -28,16 +28,12 @@ public static class NGUITools
 		return null;
 	}
 
-	/// <summary>The component T on go or on its nearest ancestor that has one, or null.</summary>
+	/// <summary>The component T on go or on its nearest ancestor that has one, or null (a search: a placeholder is not given one).</summary>
 	public static T FindInParents<T>(GameObject go) where T : Component
 	{
 		if (go == null) return null;
-		for (Transform t = go.transform; t != null; t = t.parent)
-		{
-			T comp = t.GetComponent<T>();
-			if (comp != null) return comp;
-		}
-		return null;
+		T[] found = go.GetComponentsInParent<T>(true);
+		return found.Length > 0 ? found[0] : null;
 	}
 
 	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
