@@ -42,7 +42,7 @@ public class ModalSkinSelector : iManager
         // rebuilt for it.
         cachedCharacter = character;
         if (ActiveWindow == null)
-            iManager.DisplayUI("ModalSkinSelector");
+            iManager.DisplayUI("ModalSkinSelector", false);
     }
 
 

@@ -37,7 +37,7 @@ public class iManager : MonoBehaviour
 
     public static int DisplayUI(string name, float depth)
     {
-        return DisplayUI(name, depth, true);
+        return DisplayUI(name, depth, false);
     }
 
     public static int DisplayUI(string name, bool clearExistingUI)

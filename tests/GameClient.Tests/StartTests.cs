@@ -63,6 +63,27 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         Assert.False(AuthManager.IsRegistered);
     }
 
+    [Fact]
+    public void SettingsOpenedOverTheMainMenu_ClosesBackOntoIt()
+    {
+        SignIn(StartToTheLoginScreen(), Email, Password);
+        RunUntil(() => MainMenu.ActiveInstance != null, "the main menu");
+        MainMenu mainMenu = MainMenu.ActiveInstance;
+
+        Press(mainMenu, "settings");
+        RunUntil(() => SettingsMenu.ActiveInstance != null, "the settings menu");
+        SettingsMenu settings = SettingsMenu.ActiveInstance;
+        Assert.Contains(mainMenu, iManager.ActiveUIs.Values);
+        var opened = Stopwatch.StartNew();
+        RunUntil(() => opened.Elapsed.TotalSeconds > 0.5, "the end of the settings menu's opening");
+
+        Press(settings, "closeButton");
+        RunUntil(() => !iManager.ActiveUIs.ContainsValue(settings), "the settings menu closed");
+
+        Assert.Contains(mainMenu, iManager.ActiveUIs.Values);
+        Assert.True(MainMenu.ActiveInstance == mainMenu);
+    }
+
     /// <summary>
     /// The Player's start: the data folder, the server-info setting, then the boot scene's one
     /// GameObject with ManagerInit; frames run until the login screen is open.
@@ -84,17 +105,25 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     }
 
     /// <summary>
-    /// Types into the login inputs and presses the login button, as its iButton does: the press
-    /// reaches the screen's ButtonPressed. The blank prefab has no button, so one is put on it.
+    /// Types into the login inputs and presses the login button.
     /// </summary>
     static void SignIn(iLogin login, string email, string password)
     {
         login._LoginEmailInput.text = email;
         login._LoginPasswordInput.text = password;
-        var go = new GameObject("login");
-        go.transform.SetParent(login.transform, false);
+        Press(login, "login");
+    }
+
+    /// <summary>
+    /// Presses a button of the screen, as its iButton does: the press reaches the screen's
+    /// ButtonPressed. The blank prefab has no button, so one is put on it.
+    /// </summary>
+    static void Press(iManager screen, string type)
+    {
+        var go = new GameObject(type);
+        go.transform.SetParent(screen.transform, false);
         iButton button = go.AddComponent<iButton>();
-        button._TYPE = "login";
+        button._TYPE = type;
         button._Owner.ButtonPressed(button);
     }
 
