@@ -80,6 +80,8 @@ namespace GameServer
 						Log("op {0}: data not readable ({1}); ignored", op.op, e.Message);
 					}
 				}
+				if (session != null)
+					server.Accounts.SetOnline(session.Account, this);
 				Flush();
 			}
 		}
@@ -106,6 +108,32 @@ namespace GameServer
 		/// Sends the replies gathered for one request as one frame, written in a single send.
 		/// </summary>
 		void Flush()
+		{
+			lock (replies)
+				FlushLocked();
+		}
+
+		/// <summary>
+		/// Sends one reply to this session from another session's thread (what one player's action
+		/// brings to another), with whatever this session has gathered so far.
+		/// </summary>
+		public void Push<T>(GameServerOps op, T payload)
+		{
+			lock (replies)
+			{
+				Reply(op, payload);
+				try
+				{
+					FlushLocked();
+				}
+				catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+				{
+					Log("{0} not delivered: connection gone", op);
+				}
+			}
+		}
+
+		void FlushLocked()
 		{
 			if (replies.Count == 0)
 				return;
@@ -154,7 +182,8 @@ namespace GameServer
 
 		void ReplyRaw(GameServerOps op, byte[] data)
 		{
-			replies.Add(new ServerOperationItemModel { op = op, sequence = ++sequence, data = data });
+			lock (replies)
+				replies.Add(new ServerOperationItemModel { op = op, sequence = ++sequence, data = data });
 		}
 
 		void Log(string format, params object[] args)
@@ -181,6 +210,25 @@ namespace GameServer
 				case GameClientOps.SystemMailboxRequest: SystemMailboxRequest(); break;
 				case GameClientOps.ChatLogRequested: ChatLogRequested(); break;
 				case GameClientOps.ChatInboxRequested: ChatInboxRequested(); break;
+				case GameClientOps.BattleBoostPurchased: BattleBoostPurchased(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.BattleFlagPurchased: BattleFlagPurchased(Deserialize<int>(op.data)); break;
+				case GameClientOps.BattleFlagActivated: BattleFlagActivated(Deserialize<int>(op.data)); break;
+				case GameClientOps.PurchaseGoldPackage: PurchaseGoldPackage(Deserialize<float>(op.data)); break;
+				case GameClientOps.PurchaseShopBundle: PurchaseShopBundle(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterPurchase: CharacterPurchase(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterEarlyAllianceUnlock: CharacterEarlyAllianceUnlock(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterBoost: CharacterBoost(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterTraining: CharacterTraining(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterFinishTraining: CharacterFinishTraining(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterUpgrade: CharacterUpgrade(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterSkinPackagePurchase: CharacterSkinPackagePurchase(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterSkinPackageActivate: CharacterSkinPackageActivate(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.WorkshopItemUpgrade: WorkshopItemUpgrade(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemUpgradeComplete: WorkshopItemUpgradeComplete(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemSell: WorkshopItemSell(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemSellAll: WorkshopItemSellAll(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemEquip: WorkshopItemEquip(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.HackAddItem: HackAddItem(Deserialize<int>(op.data)); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
