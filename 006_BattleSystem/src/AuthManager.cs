@@ -97,6 +97,7 @@ public class AuthManager : MonoBehaviour
         AuthConfig.AccountEmail = authData.AccountEmail;
         AuthConfig.AccountID = authData.AccountID;
         AuthConfig.IsTempPassword = authData.IsTempPassword;
+        AuthConfig.Role = authData.Role;
 
         SaveConfig();
     }

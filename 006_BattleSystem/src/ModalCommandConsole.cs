@@ -70,6 +70,8 @@ public class iConsole : UI_Menu
 
         if (ManagerInit.SelectedServerOption == ServerTypes.LocalDev)
             return;
+
+        Display("iConsole");
     }
 
     public static void HideConsole()

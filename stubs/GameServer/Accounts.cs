@@ -24,6 +24,17 @@ namespace GameServer
 		public FullAccountData Data;
 		public List<GameMessage> Mailbox = new List<GameMessage>();
 		public List<GameMessage> Inbox = new List<GameMessage>();
+		/// <summary>
+		/// "Admin" or "Moderator" for the staff; null for a player.
+		/// </summary>
+		public string Role;
+		public bool IsModOrAdmin { get { return string.Equals(Role, "Admin", StringComparison.OrdinalIgnoreCase) || string.Equals(Role, "Moderator", StringComparison.OrdinalIgnoreCase); } }
+		public bool IsTempPassword;
+		/// <summary>
+		/// Gift chests sent to the account and not yet redeemed, and what each holds.
+		/// </summary>
+		public List<DailyGiftItem> Gifts = new List<DailyGiftItem>();
+		public Dictionary<long, TreasureChest> GiftChests = new Dictionary<long, TreasureChest>();
 		byte[] passwordSalt;
 		byte[] passwordHash;
 
@@ -91,6 +102,7 @@ namespace GameServer
 				if (password != null)
 					account.SetPassword(password);
 				account.Data = gameData.NewAccountData(account.AccountGuid, account.AccountId, account.DisplayName);
+				Welcome(account);
 				accounts.Add(account.AccountGuid, account);
 				return account;
 			}

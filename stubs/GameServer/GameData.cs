@@ -11,6 +11,7 @@ using System.Text.Json.Serialization;
 using ICSharpCode.SharpZipLib.BZip2;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.Social.Models;
 
 namespace GameServer
 {
@@ -44,6 +45,7 @@ namespace GameServer
 		public List<LanguageFile> Languages { get; set; }
 		public NewAccountFile NewAccount { get; set; }
 		public SystemAnnouncement Announcement { get; set; }
+		public GameMessage WelcomeMessage { get; set; }
 	}
 
 	public sealed class LanguageFile
@@ -60,6 +62,10 @@ namespace GameServer
 		public int Orbs { get; set; }
 		public List<int> Characters { get; set; }
 		public int CharacterLevel { get; set; }
+		/// <summary>
+		/// The battle flag a new account owns and flies; 0 for none.
+		/// </summary>
+		public int BattleFlag { get; set; }
 	}
 
 	public sealed class GameData
@@ -78,6 +84,15 @@ namespace GameServer
 
 		public int Version { get { return file.Version; } }
 		public SystemAnnouncement Announcement { get { return file.Announcement; } }
+		/// <summary>
+		/// The system message a new account finds in its mailbox; none if the data has none.
+		/// </summary>
+		public GameMessage WelcomeMessage { get { return file.WelcomeMessage; } }
+
+		public bool HasCharacter(int characterId)
+		{
+			return file.Characters != null && file.Characters.Any(c => c.CharacterID == characterId);
+		}
 
 		public static GameData Load(string path)
 		{
@@ -158,8 +173,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A new account's data: the starting currencies, the starting characters at their level, and the
-		/// world event's first wave ready to begin.
+		/// A new account's data: the starting currencies, the starting characters at their level, the
+		/// battle flag it flies, every statistic at 0, and the world event's first wave ready to begin.
 		/// </summary>
 		public FullAccountData NewAccountData(Guid accountGuid, int accountId, string displayName)
 		{
@@ -173,6 +188,14 @@ namespace GameServer
 			data.account.Orbs = start.Orbs;
 			data.account.AccountCreationTimestamp = DateTime.UtcNow;
 			data.account.WorldEventWaveState = WorldEventWaveStates.AtStart;
+			// Every statistic counts from 0, as the account's screens and the console read each one.
+			foreach (AccountStatistics stat in Enum.GetValues<AccountStatistics>())
+				data.stats[stat] = 0;
+			if (start.BattleFlag != 0)
+			{
+				data.account.BattleFlags.Add(start.BattleFlag);
+				data.account.ActiveBattleFlagID = start.BattleFlag;
+			}
 			foreach (int characterId in start.Characters ?? new List<int>())
 			{
 				if (file.Characters.Any(c => c.CharacterID == characterId))

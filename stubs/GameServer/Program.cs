@@ -31,7 +31,7 @@ namespace GameServer
 		public int HttpPort;
 		public int TcpPort;
 
-		const string Usage = "usage: GameServer [--http-port N] [--tcp-port N] [--data FILE] [--game-version N] [--maintenance] [--account EMAIL:PASSWORD[:NAME]]...";
+		const string Usage = "usage: GameServer [--http-port N] [--tcp-port N] [--data FILE] [--game-version N] [--maintenance] [--account EMAIL:PASSWORD[:NAME[:ROLE]]]...";
 
 		public static int Main(string[] args)
 		{
@@ -71,7 +71,8 @@ namespace GameServer
 					Console.Error.WriteLine(Usage);
 					return 2;
 				}
-				server.Accounts.Create(parts.Length > 2 ? parts[2] : null, parts[0], parts[1]);
+				ServerAccount account = server.Accounts.Create(parts.Length > 2 ? parts[2] : null, parts[0], parts[1]);
+				account.Role = parts.Length > 3 ? parts[3] : null;
 			}
 
 			var http = new TcpListener(IPAddress.Loopback, server.HttpPort);

@@ -181,6 +181,24 @@ namespace GameServer
 				case GameClientOps.SystemMailboxRequest: SystemMailboxRequest(); break;
 				case GameClientOps.ChatLogRequested: ChatLogRequested(); break;
 				case GameClientOps.ChatInboxRequested: ChatInboxRequested(); break;
+				case GameClientOps.ProfileItemAddOrUpdate: ProfileItemAddOrUpdate(Deserialize<KeyValuePair<string, string>>(op.data)); break;
+				case GameClientOps.ProfileItemDelete: ProfileItemDelete(Deserialize<string>(op.data)); break;
+				case GameClientOps.SetDisplayName: SetDisplayName(Deserialize<string>(op.data)); break;
+				case GameClientOps.ResetPassword: ResetPassword(Deserialize<string>(op.data)); break;
+				case GameClientOps.ChangePassword: ChangePassword(Deserialize<string>(op.data)); break;
+				case GameClientOps.SystemMarkMessageAsRead: SystemMarkMessageAsRead(Deserialize<string>(op.data)); break;
+				case GameClientOps.SystemMessageOpened: SystemMessageOpened(Deserialize<string>(op.data)); break;
+				case GameClientOps.HackAddGold: HackAddGold(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddGems: HackAddGems(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddOrbs: HackAddOrbs(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddDust: HackAddDust(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddTokens: HackAddTokens(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddCharacter: HackAddCharacter(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackSetTrophies: HackSetTrophies(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackResetDailyReward: HackResetDailyReward(); break;
+				case GameClientOps.HackRequestTime: HackRequestTime(); break;
+				case GameClientOps.SendAdminChest: SendAdminChest(Deserialize<AdminChestData>(op.data)); break;
+				case GameClientOps.DailyGiftChestsRequested: DailyGiftChestsRequested(); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.ClientError:
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
@@ -332,6 +350,8 @@ namespace GameServer
 				DisplayName = account.DisplayName,
 				AccountID = account.AccountId,
 				AccountEmail = account.Email,
+				IsTempPassword = account.IsTempPassword,
+				Role = account.Role,
 				GameStructureVersion = server.GameData.Version,
 				GameBuildVersion = server.GameVersion,
 				GameServerVersion = Server.ServerBuild
