@@ -214,7 +214,8 @@ namespace GameServer
 		#region Admin chest and gifts
 
 		/// <summary>
-		/// An admin's or moderator's chest for another account, kept as that account's pending gift.
+		/// An admin's or moderator's chest for another account: kept as that account's pending gift
+		/// and told to it at once if it is online.
 		/// </summary>
 		void SendAdminChest(AdminChestData chest)
 		{
@@ -235,6 +236,9 @@ namespace GameServer
 			}
 			DailyGiftItem gift = server.Accounts.AddGift(sender, target, DailyGiftTypes.AdminChest, chest.ChestData);
 			Log("account {0} sent admin chest {1} to account {2}", sender.AccountId, gift.DailyGiftID, target.AccountId);
+			Session online = server.Accounts.Online(target.AccountId);
+			if (online != null)
+				online.Push(GameServerOps.DailyGiftNotification, gift);
 		}
 
 		void DailyGiftChestsRequested()
