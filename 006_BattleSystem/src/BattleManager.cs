@@ -173,20 +173,25 @@ public class BattleManager : MonoBehaviour
 
     #region Properties
     /// <summary>
-    /// The manager of the current battle. Reading it before a battle exists creates one on a new
-    /// "BattleManager" object, of the subclass for the current battle's type when one is known.
+    /// The manager of the current battle; null while there is none.
     /// </summary>
     public static BattleManager Instance
     {
-        get
+        get { return _instance; }
+    }
+
+    /// <summary>
+    /// The manager for a battle being started: the current one, or else a new one on a new
+    /// "BattleManager" object, of the subclass for the current battle's type when one is known.
+    /// </summary>
+    public static BattleManager Create()
+    {
+        if (_instance == null)
         {
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("BattleManager");
-                _instance = (BattleManager)go.AddComponent(GetManagerType(BattleSystem.CurrentBattle == null ? null : BattleSystem.CurrentBattle.BattleData));
-            }
-            return _instance;
+            GameObject go = new GameObject("BattleManager");
+            _instance = (BattleManager)go.AddComponent(GetManagerType(BattleSystem.CurrentBattle == null ? null : BattleSystem.CurrentBattle.BattleData));
         }
+        return _instance;
     }
 
     public static bool HasInstance

@@ -82,7 +82,7 @@ public class BattleSystem
         CurrentBattle = new BattleState { BattleData = battleData };
 
         // start a battle manager.
-        BattleManager.Instance.Init(battleData.BattleGuid);
+        BattleManager.Create().Init(battleData.BattleGuid);
     }
 
     public BattleSimulator _battleSimulator

@@ -2252,9 +2252,9 @@ public static class GameOperations
 
 		// Reset the ability activated event, every time battle starts
 		OnAbilityActivated -= OnAbilityActivated;
-		// BattleManager.Instance is read here, so a battle manager must exist before the start op
-		// arrives. A repeat start op replaces the handler instead of stacking a second copy.
-		OnAbilityActivated += BattleManager.Instance.RemoteTargetedAbilityActivated;
+		// The battle manager is made here if none exists yet. A repeat start op replaces the
+		// handler instead of stacking a second copy.
+		OnAbilityActivated += BattleManager.Create().RemoteTargetedAbilityActivated;
 
 
 		BattleSystem.StartBattle(startData, null);

@@ -35,7 +35,7 @@ public class ModalDisconnected : iManager
 		ActiveInstance = this;
 		isReady = true;
 		// Ends any running battle and marks the tutorial sequence as over.
-		BattleManager.Instance.OnClose();
+		if (BattleManager.Instance != null) BattleManager.Instance.OnClose();
 		TutorialManager.Instance.SequenceTutOver = true;
 	}
 

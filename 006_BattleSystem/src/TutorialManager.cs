@@ -300,7 +300,7 @@ public class TutorialManager : MonoBehaviour
 		if (DisableTutorials)
 			yield break;
 		
-		if(BattleManager.Instance.isSandboxBattle)
+		if(BattleManager.Instance != null && BattleManager.Instance.isSandboxBattle)
 			yield break;
 
 		// Any open slide is closed before the short wait, so a new event always replaces the
@@ -362,7 +362,7 @@ public class TutorialManager : MonoBehaviour
 		if (DisableTutorials)
 			return;
 		
-		if(BattleManager.Instance.isSandboxBattle)
+		if(BattleManager.Instance != null && BattleManager.Instance.isSandboxBattle)
 			return;
 		
 		CurrentSlide = s;

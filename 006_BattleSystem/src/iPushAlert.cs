@@ -100,7 +100,7 @@ public class iPushAlert : iManager
 	public override void ButtonPressed (iButton button)
 	{
 		// During a battle the press only closes the alert and never runs the handler.
-		if (!BattleManager.Instance.InProgress && _PressHandler != null) {
+		if ((BattleManager.Instance == null || !BattleManager.Instance.InProgress) && _PressHandler != null) {
 			_PressHandler ();
 		}
 

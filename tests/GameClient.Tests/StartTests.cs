@@ -45,6 +45,8 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         Assert.Equal(GameRunningState.Running, Game.gameState);
         Assert.True(AuthManager.IsRegistered);
         Assert.Equal(Email, AuthManager.accountEmail);
+        // No battle, so no battle manager: the friend and chat rows offer a duel.
+        Assert.True(BattleManager.Instance == null);
     }
 
     [Fact]
