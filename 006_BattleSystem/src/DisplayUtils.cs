@@ -73,12 +73,13 @@ public static class DisplayUtils
     }
 
     /// <summary>
-    /// Logs a warning and shows it to the player in an alert.
+    /// Logs a warning and shows it to the player in an alert titled "Alert" (iAlert takes an empty
+    /// title for the one already shown, and drops the alert).
     /// </summary>
     public static void LogAlert(string message)
     {
         LogWarning(message);
-        ShowAlert(string.Empty, message, Localization.GetString(Localization.CommonStrings.Confirm));
+        ShowAlert("Alert", message, Localization.GetString(Localization.CommonStrings.Confirm));
     }
 
     /// <summary>
