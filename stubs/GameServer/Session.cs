@@ -11,6 +11,7 @@ using TorlaNex.Authentication.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Auth;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using TorlaNex.Network.Models;
 using TorlaNex.Social.Models;
 
@@ -229,6 +230,12 @@ namespace GameServer
 				case GameClientOps.WorkshopItemSellAll: WorkshopItemSellAll(Deserialize<int>(op.data)); break;
 				case GameClientOps.WorkshopItemEquip: WorkshopItemEquip(Deserialize<int[]>(op.data)); break;
 				case GameClientOps.HackAddItem: HackAddItem(Deserialize<int>(op.data)); break;
+				case GameClientOps.StartMissionBattle: StartMissionBattle(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.ClientAssetLoadAction: ClientAssetLoadAction(); break;
+				case GameClientOps.BattleAbilityUsedAction: BattleAbilityUsedAction(Deserialize<UseBattleAbilityModel>(op.data)); break;
+				case GameClientOps.BattleActivateBoost: BattleActivateBoost(Deserialize<UseBattleAbilityModel>(op.data)); break;
+				case GameClientOps.MatchForfeitAction: MatchForfeitAction(); break;
+				case GameClientOps.SendBattleResults: SendBattleResults(Deserialize<BattleResultsModel>(op.data)); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
