@@ -30,6 +30,10 @@ namespace GameServer
 		public List<Zone> Zones { get; set; }
 		public List<Mission> Missions { get; set; }
 		public List<Item> Items { get; set; }
+		/// <summary>
+		/// The asset bundle of each character model (Character.AssetId) and item model (Item.AssetBundleId).
+		/// </summary>
+		public List<GameAssetInfo> AssetManifest { get; set; }
 		public List<BattleBoost> BattleBoosts { get; set; }
 		public List<BattleFlag> BattleFlags { get; set; }
 		public List<CurrencyTypeModel> Currencies { get; set; }
@@ -129,6 +133,7 @@ namespace GameServer
 				_Zones = ById(file.Zones, z => z.ID),
 				_Missions = ById(file.Missions, m => m.ID),
 				_Items = ById(file.Items, i => i.ID),
+				_AssetManifest = ById(file.AssetManifest, a => a.AssetID),
 				_BattleBoosts = ById(file.BattleBoosts, b => b.ID),
 				_BattleFlags = ById(file.BattleFlags, f => f.BattleFlagID),
 				_Currencies = ById(file.Currencies, c => c.CurrencyType),

@@ -53,10 +53,10 @@ public class BattleTests : IDisposable
     }
 
     /// <summary>
-    /// The parts of the HUD's prefab that its code finds by name among its children (the ability
-    /// buttons, each character node's sprites and health bar): a placeholder cannot know them, so
-    /// the test puts them on the placeholder prefab, each made as the placeholder makes a child
-    /// asked for by name and a component asked for.
+    /// The parts of the HUD's prefab that its code counts on without naming them as its own: three
+    /// ability buttons beside the battle boost's (which it finds by the name BattleBoostAbility), and
+    /// no battle manager of its own (it takes BattleManager.Instance). A placeholder cannot know
+    /// them, so the test puts them on the placeholder prefab, made as its other parts are.
     /// </summary>
     static void HudPrefabParts()
     {
@@ -64,24 +64,13 @@ public class BattleTests : IDisposable
         APBattleHUD screen = hud.GetComponent<APBattleHUD>();
         if (screen.bm != null)
         {
-            // The HUD takes BattleManager.Instance when it starts; its prefab holds none.
             UnityEngine.Object.DestroyImmediate(screen.bm.gameObject);
             screen.bm = null;
         }
-        foreach (GameObject node in new[] { screen.PlayerCharacterTemplate, screen.OpponentCharacterTemplate })
-        {
-            node.transform.Find("Sprite").GetComponent<UISprite>();
-            node.transform.Find("Dead").GetComponent<UISprite>();
-            node.transform.Find("HealthBar").GetComponent<UISlider>();
-        }
         screen.BattleBoostButton.name = "BattleBoostAbility";
-        foreach (Transform b in new[] { hud.transform.Find("Ability1"), hud.transform.Find("Ability2"), hud.transform.Find("Ability3"), screen.BattleBoostButton.transform })
+        foreach (string button in new[] { "Ability1", "Ability2", "Ability3" })
         {
-            b.GetComponent<iBattleAbility>();
-            foreach (string sprite in new[] { "Targeting", "Type", "Pie" })
-                b.Find(sprite).GetComponent<UISprite>();
-            b.Find("StatusBar").GetComponent<UISlider>();
-            b.Find("APCost").GetComponent<UILabel>();
+            hud.transform.Find(button).GetComponent<iBattleAbility>();
         }
     }
 
