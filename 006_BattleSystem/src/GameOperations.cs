@@ -4167,8 +4167,17 @@ public static class GameOperations
 		GameOperationsManager.EnqueueClient(op);
 	}
 
+	/// <summary>
+	/// Asks for the account's daily quests; the answer (DailyQuestsReceived) replaces them.
+	/// </summary>
 	public static void RequestDailyQuest()
 	{
+		ClientOperationItem op = new ClientOperationItem {
+			op = GameClientOps.RequestDailyQuests,
+			priority = GameOpPriorities.medium
+		};
+		
+		GameOperationsManager.EnqueueClient(op);
 	}
 
 	public static void RequestArenaQuestReward()

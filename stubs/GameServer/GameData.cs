@@ -11,6 +11,7 @@ using System.Text.Json.Serialization;
 using ICSharpCode.SharpZipLib.BZip2;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 using TorlaNex.Social.Models;
 
 namespace GameServer
@@ -47,6 +48,9 @@ namespace GameServer
 		/// What each bundle holds, by BundleType; the server's own, not part of the GameStruct.
 		/// </summary>
 		public List<ShopBundleData> ShopBundleContents { get; set; }
+		public List<GameAssetInfo> Assets { get; set; }
+		public CountsFile Counts { get; set; }
+		public List<ChestFile> Chests { get; set; }
 		public List<LanguageFile> Languages { get; set; }
 		public NewAccountFile NewAccount { get; set; }
 		public SystemAnnouncement Announcement { get; set; }
@@ -58,6 +62,31 @@ namespace GameServer
 		public int Id { get; set; }
 		public string LocalizedName { get; set; }
 		public Dictionary<int, string> Strings { get; set; }
+	}
+
+	/// <summary>
+	/// What the server counts for each achievement and daily quest (the client's models do not
+	/// say): a name of the server's own, such as "BattlesWon" or "EnemiesDefeated", by id.
+	/// </summary>
+	public sealed class CountsFile
+	{
+		public Dictionary<int, string> Achievements { get; set; }
+		public Dictionary<int, string> DailyQuests { get; set; }
+	}
+
+	/// <summary>
+	/// What a chest of a type holds: gold and orbs per chest level, gems, whether an item (of at
+	/// least MinQuality) comes with it, and the gem price of one bought as a crate.
+	/// </summary>
+	public sealed class ChestFile
+	{
+		public ChestTypes ChestType { get; set; }
+		public int GoldPerLevel { get; set; }
+		public int OrbsPerLevel { get; set; }
+		public int Gems { get; set; }
+		public bool Item { get; set; }
+		public int MinQuality { get; set; }
+		public int Cost { get; set; }
 	}
 
 	public sealed class NewAccountFile
@@ -142,6 +171,7 @@ namespace GameServer
 				_AllianceBoosts = ById(file.AllianceBoosts, b => b.Id),
 				_AllianceFlagIcons = ById(file.AllianceFlagIcons, i => i.Id),
 				_ShopBundles = ById(file.ShopBundles, b => b.BundleType),
+				_AssetManifest = ById(file.Assets, a => a.AssetID),
 				_Languages = ById(file.Languages, l => l.Id).ToDictionary(p => p.Key, p => new Language { LocalizedName = p.Value.LocalizedName }),
 			};
 		}
@@ -198,6 +228,8 @@ namespace GameServer
 			data.account.Gems = start.Gems;
 			data.account.Orbs = start.Orbs;
 			data.account.AccountCreationTimestamp = DateTime.UtcNow;
+			// A day back, so the first day's daily reward is due (the client asks once per day).
+			data.account.LastDailyReward = DateTime.UtcNow.AddDays(-1);
 			data.account.WorldEventWaveState = WorldEventWaveStates.AtStart;
 			// Every statistic counts from 0, as the account's screens and the console read each one.
 			foreach (AccountStatistics stat in Enum.GetValues<AccountStatistics>())

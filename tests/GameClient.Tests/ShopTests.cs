@@ -113,7 +113,7 @@ public class ShopTests : IClassFixture<StartTests.GameServerProcess>, IDisposabl
 	/// The account data again from the server, after the ops sent so far (the queue keeps their
 	/// order), as the next start loads it.
 	/// </summary>
-	static void ReloadAccount()
+	internal static void ReloadAccount()
 	{
 		AccountData before = Account.account;
 		GameOperations.RequestAccountDataLoad();

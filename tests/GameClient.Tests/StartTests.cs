@@ -128,7 +128,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// Presses a button of the screen, as its iButton does: the press reaches the screen's
     /// ButtonPressed. The blank prefab has no button, so one is put on it.
     /// </summary>
-    static void Press(iManager screen, string type)
+    internal static void Press(iManager screen, string type)
     {
         var go = new GameObject(type);
         go.transform.SetParent(screen.transform, false);

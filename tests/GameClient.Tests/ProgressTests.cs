@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TorlaNex.MightAndMayhem.Client.Data;
+using Xunit;
+using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
+
+/// <summary>
+/// The account's progress, on a new device's guest account (as ShopTests): the castle, the
+/// daily reward, treasure chests and gear crates, through the game's Account and GameOperations
+/// methods that the screens and the console call, and the GameServer's answers; the account data
+/// the server sends again is what a restart loads.
+/// </summary>
+[Collection("Engine")]
+public class ProgressTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
+{
+	readonly StartTests start;
+
+	public ProgressTests(StartTests.GameServerProcess server)
+	{
+		start = new StartTests(server);
+	}
+
+	[Fact]
+	public void CastleUpgrade_AndFinishNow_HoldOnTheServer()
+	{
+		start.StartToTheLoginScreen();
+		// The upgrade from level 1 costs a full treasury (1000 gold) and an hour, bought off for 60 gems.
+		GameOperations.HackAddGold(DataUtils.GetCastleGoldCap(1) - Account.Gold);
+		StartTests.RunUntil(() => Account.Gold == DataUtils.GetCastleGoldCap(1), "the gold");
+		int gems = Account.Gems;
+
+		Assert.True(Account.PurchaseCastleUpgrade());
+		Assert.True(Account.FinishCastleUpgrade());
+		ShopTests.ReloadAccount();
+
+		Assert.Equal(2, Account.CastleLevel);
+		Assert.False(Account.account.CastleUpgrading);
+		Assert.Equal(0, Account.Gold);
+		Assert.Equal(gems - 60, Account.Gems);
+		// The cleric unlocks at castle level 2.
+		Assert.True(Account.HasCharacter(3));
+	}
+
+	[Fact]
+	public void DailyReward_IsCollectedOnTheFirstDay_AndOnlyOnce()
+	{
+		start.StartToTheLoginScreen();
+		int boosts = Account.BattleBoosts.ContainsKey(1) ? Account.BattleBoosts[1] : 0;
+
+		GameOperations.RequestDailyReward();
+		StartTests.RunUntil(() => Account.account.LastDailyReward.Date == ServerTime.Now.Date, "the daily reward");
+		// A second request the same day is refused by the server too.
+		Account.account.LastDailyReward = ServerTime.Now.AddDays(-1);
+		GameOperations.RequestDailyReward();
+		ShopTests.ReloadAccount();
+
+		Assert.Equal(boosts + 1, Account.BattleBoosts[1]);
+	}
+
+	[Fact]
+	public void TreasureChest_FromTheConsole_OpensAndItsGoldIsTheAccounts()
+	{
+		start.StartToTheLoginScreen();
+		int gold = Account.Gold;
+
+		global::Console.SubmitCommand("sendchest large 3");
+		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<iChest>().Length > 0, "the chest");
+		iChest chest = UnityEngine.Object.FindObjectsOfType<iChest>()[0];
+		StartTests.RunUntil(() => chest._TapToOpen.activeSelf, "the chest to drop");
+		StartTests.Press(chest, "chest");
+		StartTests.RunUntil(() => Account.Gold > gold, "the chest's gold");
+		int shown = Account.Gold;
+		ShopTests.ReloadAccount();
+
+		// A large chest gives 40 gold per level.
+		Assert.Equal(gold + 120, shown);
+		Assert.Equal(shown, Account.Gold);
+	}
+
+	[Fact]
+	public void GearCrate_IsPaidAndItsItemIsTheAccounts()
+	{
+		start.StartToTheLoginScreen();
+		int gems = Account.Gems;
+
+		Assert.True(Account.PurchaseWorkshopPremiumCrate());
+		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<SingleCrateModal>().Length > 0, "the crate");
+		List<int> items = Account.Items.Keys.ToList();
+		ShopTests.ReloadAccount();
+
+		Assert.Equal(gems - 200, Account.Gems);
+		Assert.Single(items);
+		Assert.True(GameMetadata.Items[items[0]].Quality >= 2);
+		Assert.True(Account.OwnsItem(items[0]));
+	}
+
+	public void Dispose()
+	{
+		start.Dispose();
+	}
+}
