@@ -52,7 +52,6 @@ namespace GameServer
 		/// What each bundle holds, by BundleType; the server's own, not part of the GameStruct.
 		/// </summary>
 		public List<ShopBundleData> ShopBundleContents { get; set; }
-		public List<GameAssetInfo> Assets { get; set; }
 		public CountsFile Counts { get; set; }
 		public List<ChestFile> Chests { get; set; }
 		public List<LanguageFile> Languages { get; set; }
@@ -176,7 +175,6 @@ namespace GameServer
 				_AllianceBoosts = ById(file.AllianceBoosts, b => b.Id),
 				_AllianceFlagIcons = ById(file.AllianceFlagIcons, i => i.Id),
 				_ShopBundles = ById(file.ShopBundles, b => b.BundleType),
-				_AssetManifest = ById(file.Assets, a => a.AssetID),
 				_Languages = ById(file.Languages, l => l.Id).ToDictionary(p => p.Key, p => new Language { LocalizedName = p.Value.LocalizedName }),
 			};
 		}

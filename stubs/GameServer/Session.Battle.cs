@@ -372,6 +372,11 @@ namespace GameServer
 					chest == null ? 0 : chest.Gold, chest == null ? 0 : chest.Orbs, results.BonusLoot, account.Gold, account.Orbs);
 			}
 			Reply(GameServerOps.BattleResults, results);
+			if (results.Victory)
+			{
+				CountProgress("BattlesWon", 1);
+				CountProgress("EnemiesDefeated", opponent.Team.Characters.Count);
+			}
 		}
 
 		#endregion

@@ -209,13 +209,17 @@ namespace GameServer
 
 		void FillDailyQuests(AccountData account)
 		{
-			while (account.DailyQuests.Count < account.DailyQuestLimit)
-			{
-				List<DailyQuest> free = server.GameData.DailyQuests.Where(q => !account.DailyQuests.Any(held => held.ID == q.ID)).ToList();
-				if (free.Count == 0)
-					return;
-				account.DailyQuests.Add(new DailyQuestData { ID = free[Random.Shared.Next(free.Count)].ID, ActivationTime = DateTime.UtcNow });
-			}
+			DailyQuest free;
+			while (account.DailyQuests.Count < account.DailyQuestLimit && (free = FreeDailyQuest(account)) != null)
+				account.DailyQuests.Add(new DailyQuestData { ID = free.ID, ActivationTime = DateTime.UtcNow });
+		}
+
+		/// <summary>
+		/// The data's first daily quest that the account does not hold.
+		/// </summary>
+		DailyQuest FreeDailyQuest(AccountData account)
+		{
+			return server.GameData.DailyQuests.FirstOrDefault(q => !account.DailyQuests.Any(held => held.ID == q.ID));
 		}
 
 		/// <summary>
@@ -255,11 +259,11 @@ namespace GameServer
 		{
 			Shop("daily quest cycle", account => {
 				DailyQuestData quest = account.DailyQuests.FirstOrDefault(q => q.ID == questId && q.ActivationTime < DateTime.UtcNow);
-				List<DailyQuest> free = server.GameData.DailyQuests.Where(q => !account.DailyQuests.Any(held => held.ID == q.ID)).ToList();
-				string refused = quest == null ? "no active daily quest " + questId : free.Count == 0 ? "no other daily quest" : null;
+				DailyQuest free = FreeDailyQuest(account);
+				string refused = quest == null ? "no active daily quest " + questId : free == null ? "no other daily quest" : null;
 				if (refused == null)
 				{
-					quest.ID = free[Random.Shared.Next(free.Count)].ID;
+					quest.ID = free.ID;
 					quest.Progress = 0;
 					Log("daily quest {0} cycled to {1}", questId, quest.ID);
 				}

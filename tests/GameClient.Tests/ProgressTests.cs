@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using Xunit;
 using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
 
@@ -40,6 +41,40 @@ public class ProgressTests : IClassFixture<StartTests.GameServerProcess>, IDispo
 		Assert.Equal(gems - 60, Account.Gems);
 		// The cleric unlocks at castle level 2.
 		Assert.True(Account.HasCharacter(3));
+	}
+
+	[Fact]
+	public void BattlesWon_RaiseAchievementAndDailyQuest_WhoseClaimsPay()
+	{
+		start.StartToTheLoginScreen();
+		GameOperations.RequestDailyQuest();
+		StartTests.RunUntil(() => Account.DailyQuests.Count == 1, "the daily quests");
+		// The first quest of the data: win three battles, for 100 gold.
+		Assert.Equal(1, Account.DailyQuests[0].ID);
+
+		for (int won = 1; won <= 3; won++)
+		{
+			Guid previous = BattleManager.HasInstance ? BattleManager.Instance.CachedBattleData.BattleGuid : Guid.Empty;
+			GameOperations.HackStartMission(1, 1, new List<int> { 1, 2 });
+			StartTests.RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.CachedBattleData != null && BattleManager.Instance.CachedBattleData.BattleGuid != previous, "the battle");
+			GameOperations.RequestSendBattleResults(new BattleResultsModel { BattleGuid = BattleManager.Instance.CachedBattleData.BattleGuid, Victory = true, Rounds = 1 });
+			StartTests.RunUntil(() => Account.GetAchievementData(16).Progress == won, "the achievement's progress");
+		}
+		StartTests.RunUntil(() => Account.DailyQuests[0].Progress == 3, "the quest's progress");
+		// The battles' own rewards are the account's on the server, so the claims are counted from there.
+		ShopTests.ReloadAccount();
+		int gems = Account.Gems, gold = Account.Gold;
+		Assert.True(Account.RequestAchievementReward(16));
+		Assert.True(Account.RequestDailyQuestReward(1));
+		StartTests.RunUntil(() => Account.Gold > gold, "the quest's reward");
+		ShopTests.ReloadAccount();
+
+		// Won battles: rank 1 of "win battles" pays 5 gems; the quest 100 gold (up to the cap).
+		Assert.Equal(1, Account.GetAchievementData(16).Rewarded);
+		Assert.Equal(gems + 5, Account.Gems);
+		Assert.Equal(Math.Min(gold + 100, DataUtils.GetCastleGoldCap(Account.CastleLevel)), Account.Gold);
+		Assert.Equal(0, Account.DailyQuests[0].Progress);
+		Assert.False(Account.DailyQuests[0].IsActive);
 	}
 
 	[Fact]
