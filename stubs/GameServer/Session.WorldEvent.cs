@@ -27,11 +27,6 @@ namespace GameServer
 				return file.WorldEvents[(int)(ServerTime.Now.Ticks % (file.WorldEvents.Count * cycle) / cycle)];
 			}
 		}
-
-		public List<Item> Items(Func<Item, bool> match)
-		{
-			return (file.Items ?? new List<Item>()).Where(match).ToList();
-		}
 	}
 
 	public sealed partial class Session
@@ -139,7 +134,7 @@ namespace GameServer
 		{
 			Shop(premium ? "premium token crate" : "standard token crate", account => {
 				int cost = premium ? PremiumCrateCost : StandardCrateCost;
-				List<Item> items = server.GameData.Items(i => premium ? i.Quality > 1 : i.Quality <= 1);
+				List<Item> items = server.GameData.Items.Where(i => premium ? i.Quality > 1 : i.Quality <= 1).ToList();
 				if (items.Count == 0)
 					return "no item for the crate";
 				if (!Pay(account, CurrencyTypes.Tokens, cost))
