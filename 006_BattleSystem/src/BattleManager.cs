@@ -913,7 +913,11 @@ public class BattleManager : MonoBehaviour
 
         if (bm.HasRemoteOpponent)
         {
-            GameOperations.RequestEndRound();
+            // The remote player's round ends when its own client asks.
+            if (bm.CurrentTeamID == Account.AccountID)
+            {
+                GameOperations.RequestEndRound();
+            }
         }
         else
         {

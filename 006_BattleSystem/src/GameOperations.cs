@@ -2902,7 +2902,7 @@ public static class GameOperations
 	{
 		// The queue screen is shown before the request is sent. The duel accept, reject and cancel
 		// handlers hide it again.
-		MultiplayerQueue.Show(BattleTypes.Duel, "Requesting duel with " + duelData.TargetName.Split('#')[0]);
+		MultiplayerQueue.Show(BattleTypes.Internal_ArenaDuel_1v1, "Requesting duel with " + duelData.TargetName.Split('#')[0]);
 
 		ClientOperationItem op = new ClientOperationItem {
 			op = GameClientOps.DuelRequestAction,
@@ -2920,7 +2920,7 @@ public static class GameOperations
 	/// <param name="duelData">Received duel data.</param>
 	public static void AcceptDuel(DuelRequestModel duelData)
 	{
-		MultiplayerQueue.Show(BattleTypes.Duel, "Starting duel with " + duelData.SourceName.Split('#')[0]);
+		MultiplayerQueue.Show(BattleTypes.Internal_ArenaDuel_1v1, "Starting duel with " + duelData.SourceName.Split('#')[0]);
 
 		ClientOperationItem op = new ClientOperationItem {
 			op = GameClientOps.DuelRequestAccepted,

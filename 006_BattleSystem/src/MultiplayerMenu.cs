@@ -486,7 +486,7 @@ public class MultiplayerMenu : iManager
 
         GameOperations.RequestEnqueueForMatch(teamMemberIDs, selectedBoost);
 
-        MultiplayerQueue.Show(TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleTypes.MultiRealtime, "Searching for opponent");
+        MultiplayerQueue.Show(TorlaNex.MightAndMayhem.Client.Models.BattleSystem.BattleTypes.Internal_ArenaRandom_3v3, "Searching for opponent");
     }
 
     private void CancelBattle()

@@ -41,6 +41,11 @@ namespace GameServer
 		/// Ids of the accounts whose battle boost was used.
 		/// </summary>
 		public readonly HashSet<int> BoostsUsed = new HashSet<int>();
+
+		/// <summary>
+		/// What the battle shares with the other player's connection; null against the computer.
+		/// </summary>
+		public ServerMatch Match;
 	}
 
 	public sealed partial class Session
@@ -257,6 +262,11 @@ namespace GameServer
 				Log("asset load outside a battle; ignored");
 				return;
 			}
+			if (opponent != null)
+			{
+				TwoPlayerLoaded();
+				return;
+			}
 			Log("battle {0}: client loaded", battle.Data.BattleGuid);
 			ReplyRaw(GameServerOps.ClientAssetLoadCompleted, new byte[0]);
 		}
@@ -273,6 +283,8 @@ namespace GameServer
 				return;
 			}
 			Log("battle {0}: ability {1} of {2} on {3}", battle.Data.BattleGuid, use.AbilityID, use.SourceID, use.TargetID);
+			if (opponent != null)
+				RelayAbility(use);
 		}
 
 		/// <summary>
@@ -307,6 +319,8 @@ namespace GameServer
 				return;
 			battle.Forfeited.Add(session.Account.AccountId);
 			Log("battle {0}: account {1} forfeits", battle.Data.BattleGuid, session.Account.AccountId);
+			if (opponent != null)
+				RelayForfeit();
 		}
 
 		/// <summary>

@@ -236,6 +236,17 @@ namespace GameServer
 				case GameClientOps.BattleActivateBoost: BattleActivateBoost(Deserialize<UseBattleAbilityModel>(op.data)); break;
 				case GameClientOps.MatchForfeitAction: MatchForfeitAction(); break;
 				case GameClientOps.SendBattleResults: SendBattleResults(Deserialize<BattleResultsModel>(op.data)); break;
+				case GameClientOps.StartBattle: QueueForMatch(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.TerminateBattle: DequeueForMatch(); break;
+				case GameClientOps.EndRoundAction: EndRoundAction(); break;
+				case GameClientOps.SendEmoteRequestAction: SendEmoteRequestAction(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.DuelRequestAction: RequestDuel(Deserialize<DuelRequestModel>(op.data)); break;
+				case GameClientOps.DuelRequestAccepted: AcceptDuel(Deserialize<DuelRequestModel>(op.data)); break;
+				case GameClientOps.DuelRequestRejected: RejectDuel(Deserialize<DuelRequestModel>(op.data)); break;
+				case GameClientOps.DuelCanceled: CancelDuel(); break;
+				case GameClientOps.DuelBattleStarted: DuelPlayerReady(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.DailyQuestArenaRequested: ArenaQuestReward(); break;
+				case GameClientOps.LeaderBoardDataRequested: LeaderboardData(Deserialize<LeaderboardTypes>(op.data)); break;
 				case GameClientOps.ProfileItemAddOrUpdate: ProfileItemAddOrUpdate(Deserialize<KeyValuePair<string, string>>(op.data)); break;
 				case GameClientOps.ProfileItemDelete: ProfileItemDelete(Deserialize<string>(op.data)); break;
 				case GameClientOps.SetDisplayName: SetDisplayName(Deserialize<string>(op.data)); break;
