@@ -12,11 +12,6 @@ using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 namespace GameServer
 {
-	public sealed partial class GameData
-	{
-		public List<Item> Items() { return file.Items ?? new List<Item>(); }
-	}
-
 	public sealed partial class Accounts
 	{
 		/// <summary>
@@ -442,7 +437,7 @@ namespace GameServer
 			if (!SignedIn("arena quest"))
 				return;
 			AccountData account = session.Account.Data.account;
-			List<Item> items = server.GameData.Items();
+			List<Item> items = server.GameData.Items.ToList();
 			TreasureChest chest;
 			lock (session.Account)
 			{
