@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using Xunit;
@@ -133,5 +136,64 @@ public class ProgressTests : IClassFixture<StartTests.GameServerProcess>, IDispo
 	public void Dispose()
 	{
 		start.Dispose();
+	}
+}
+
+/// <summary>
+/// The starting characters, on a GameServer whose data gives a new account no characters, so its
+/// guest is one that has not picked yet.
+/// </summary>
+[Collection("Engine")]
+public class StartingCharacterTests : IClassFixture<StartingCharacterTests.NoRosterServer>, IDisposable
+{
+	readonly StartTests start;
+
+	public StartingCharacterTests(NoRosterServer server)
+	{
+		start = new StartTests(server);
+	}
+
+	[Fact]
+	public void ThreePicks_AreTheAccountsCharacters()
+	{
+		start.StartToTheLoginScreen();
+		Assert.Empty(Account.Characters);
+
+		// As SelectStartingCharactersMenu hands them on once all three are picked.
+		Account.SetStartingCharacters(new List<int> { 44, 48, 50 });
+		ShopTests.ReloadAccount();
+
+		Assert.Equal(new[] { 44, 48, 50 }, Account.Characters.Keys.OrderBy(id => id));
+		Assert.All(Account.Characters.Values, c => Assert.Equal(5, c.Level));
+		Assert.Equal(DataUtils.MaxValue, Account.Characters[44].CompletionTime);
+	}
+
+	public void Dispose()
+	{
+		start.Dispose();
+	}
+
+	/// <summary>
+	/// The shipped data with NewAccount's characters taken out (--data); the file goes once the
+	/// server has read it.
+	/// </summary>
+	public sealed class NoRosterServer : StartTests.GameServerProcess
+	{
+		static string path;
+
+		public NoRosterServer() : base("--data", NoRosterData())
+		{
+			File.Delete(path);
+		}
+
+		static string NoRosterData()
+		{
+			string shipped = Path.Combine(Path.GetDirectoryName(ServerDll()), "gamedata.json");
+			JsonNode data = JsonNode.Parse(File.ReadAllText(shipped), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
+			data["NewAccount"]["Characters"] = new JsonArray();
+			path = Path.Combine(Path.GetTempPath(), "gamedata-noroster-" + Guid.NewGuid().ToString("N") + ".json");
+			File.WriteAllText(path, data.ToJsonString());
+			return path;
+		}
 	}
 }

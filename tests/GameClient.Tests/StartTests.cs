@@ -174,13 +174,20 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// The GameServer stand-in as a child process on free ports, with the test's account; killed
     /// when the class's tests are done.
     /// </summary>
-    public sealed class GameServerProcess : IDisposable
+    public class GameServerProcess : IDisposable
     {
         public readonly int HttpPort;
         readonly Process process;
         readonly List<string> output = new List<string>();
 
-        public GameServerProcess()
+        public GameServerProcess() : this(new string[0])
+        {
+        }
+
+        /// <summary>
+        /// With more command-line arguments (a data file of the test's own).
+        /// </summary>
+        protected GameServerProcess(params string[] more)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -188,7 +195,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
                 RedirectStandardError = true,
                 UseShellExecute = false
             };
-            foreach (string arg in new[] { ServerDll(), "--http-port", "0", "--tcp-port", "0", "--account", Email + ":" + Password })
+            foreach (string arg in new[] { ServerDll(), "--http-port", "0", "--tcp-port", "0", "--account", Email + ":" + Password }.Concat(more))
                 start.ArgumentList.Add(arg);
 
             var listening = new TaskCompletionSource<Match>(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -217,7 +224,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         /// The GameServer built beside this test project (same configuration), found from the
         /// repository root.
         /// </summary>
-        static string ServerDll()
+        protected static string ServerDll()
         {
             var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             string configuration = bin.Parent.Name, framework = bin.Name;
