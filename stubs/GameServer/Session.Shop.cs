@@ -322,6 +322,7 @@ namespace GameServer
 				if (!Pay(account, CurrencyTypes.Gems, item.FinishCraftingCost))
 					return "not enough gems";
 				item.CompletionTime = DateTime.UtcNow;
+				Log("item {0} crafted", itemId);
 				return null;
 			});
 		}

@@ -96,9 +96,12 @@ public class ShopTests : IClassFixture<StartTests.GameServerProcess>, IDisposabl
 			Account.AddItem(item);
 			GameOperations.HackAddItem(item);
 		}
-		// The iron sword becomes a steel sword, which goes on the veteran's one slot (as the equip
-		// alert's "Equip It!" confirms); the shield is sold for 15 dust.
+		// The iron sword becomes a steel sword (a minute's crafting, finished now for a gem), which
+		// goes on the veteran's one slot (as the equip alert's "Equip It!" confirms); the shield is
+		// sold for 15 dust.
+		int gems = Account.Gems;
 		Assert.True(Account.UpgradeItem(1));
+		Assert.True(Account.FinishCraftingItem(2));
 		Account.EquipItem(2, 5, 0);
 		Account.ConfirmEquipItem();
 		Assert.True(Account.SellItem(3));
@@ -107,6 +110,7 @@ public class ShopTests : IClassFixture<StartTests.GameServerProcess>, IDisposabl
 		Assert.Empty(Account.Items);
 		Assert.Equal(2, Account.Characters[5].EquippedItems[0]);
 		Assert.Equal(15, Account.Dust);
+		Assert.Equal(gems - 1, Account.Gems);
 	}
 
 	/// <summary>
