@@ -280,6 +280,26 @@ namespace GameServer
 				case GameClientOps.WorkshopItemPurchaseCrateType1: WorkshopItemPurchaseCrate(TorlaNex.MightAndMayhem.Client.Models.ChestTypes.StandardGear); break;
 				case GameClientOps.WorkshopItemPurchaseCrateType2: WorkshopItemPurchaseCrate(TorlaNex.MightAndMayhem.Client.Models.ChestTypes.PremiumGear); break;
 				case GameClientOps.RedeemDailyGift: RedeemDailyGift(Deserialize<long>(op.data)); break;
+				case GameClientOps.AllianceListRequested: AllianceListRequested(Deserialize<string>(op.data)); break;
+				case GameClientOps.AllianceLeaderboardRequested: AllianceLeaderboardRequested(Deserialize<LeaderboardTypes>(op.data)); break;
+				case GameClientOps.AllianceDataRequested: AllianceDataRequested(); break;
+				case GameClientOps.AllianceCreated: AllianceCreated(Deserialize<NewAllianceModel>(op.data)); break;
+				case GameClientOps.AllianceApplicationSubmitted: AllianceApplicationSubmitted(Deserialize<AllianceMembershipRequestModel>(op.data)); break;
+				case GameClientOps.AllianceApplicationCanceled: AllianceApplicationCanceled(); break;
+				case GameClientOps.AllianceApplicationAccepted: AllianceApplicationAccepted(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceApplicationRejected: AllianceApplicationRejected(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceLeft: AllianceLeft(); break;
+				case GameClientOps.AllianceMemberPromoted: AllianceMemberPromoted(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceMemberDemoted: AllianceMemberDemoted(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceMemberRemoved: AllianceMemberRemoved(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceChatMessageReceived: AllianceChatMessageReceived(Deserialize<string>(op.data)); break;
+				case GameClientOps.AllianceAnnouncementEdited: AllianceAnnouncementEdited(Deserialize<string[]>(op.data)); break;
+				case GameClientOps.AllianceGemDepositRequested: AllianceGemDepositRequested(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceGoldDepositRequested: AllianceGoldDepositRequested(Deserialize<int>(op.data)); break;
+				case GameClientOps.StartWorldEventBattle: StartWorldEventWave(); break;
+				case GameClientOps.ContinueWorldEventBattle: ContinueWorldEventWave(); break;
+				case GameClientOps.WorkshopItemPurchaseCrateType4: PurchaseTokenCrate(false); break;
+				case GameClientOps.WorkshopItemPurchaseCrateType5: PurchaseTokenCrate(true); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
@@ -471,6 +491,7 @@ namespace GameServer
 			lock (account)
 			{
 				account.Data.account.CurrentServerTime = DateTime.UtcNow;
+				UpdateWorldEventWave(account.Data.account);
 				account.Data.account.DisplayName = account.DisplayName;
 				Reply(GameServerOps.AccountDataLoad, account.Data);
 			}
