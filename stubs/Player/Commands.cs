@@ -1,7 +1,9 @@
-// Stand-in for the engine's player: the typed commands that take the place of touch and a screen. Each runs on the
-// frame thread between two frames and does what the screen's own widgets would: an NGUI iButton's press reaches its
-// owner's ButtonPressed, a uGUI prefab's button calls the screen's public On...Tapped method, a typed field sets the
-// input's text, and a console line is submitted as the in-game console submits it.
+// Stand-in for the engine's player: the typed commands that take the place of touch, keys and a screen. Each runs on
+// the frame thread between two frames and does what the screen's own widgets would: an NGUI iButton's press reaches
+// its owner's ButtonPressed, a touch on a shown object reaches it as NGUI, the engine's mouse messages, uGUI's event
+// system and a FingerGestures tap deliver one, a uGUI prefab's button calls the screen's public On...Tapped method, a
+// typed field sets the input's text, a key is held down for the next frame, and a console line is submitted as the
+// in-game console submits it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +11,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 class Commands
@@ -16,14 +19,25 @@ class Commands
 	const string Help =
 		"screens                          the open screens, top first, with the text of their labels and inputs\n" +
 		"press [<screen>] <type> [<id>]   press the iButton of that _TYPE (and _ID) on the top NGUI screen (or the one named)\n" +
+		"touch [<screen>] <object> [<n>]  touch a shown object of that name (the n-th, from 0), on the screen named or anywhere\n" +
 		"tap <screen> <OnXTapped> [<arg>] call a uGUI screen's button method; a GameObject argument names a child object\n" +
 		"type <screen> <input> <text>     type text into an input field, named or numbered as 'screens' shows\n" +
+		"key <KeyCode>                    hold a key down for one frame (Input.GetKeyDown), e.g. key F1\n" +
 		"console <command line>           submit an in-game console command\n" +
 		"wait <seconds> | wait <screen> [<seconds>]   hold the next commands back a while, or until the screen is open (at most 30 s)\n" +
 		"quit                             Application.Quit";
 
 	float waitUntil = -1f;
 	string waitScreen;
+	readonly List<KeyCode> keys = new List<KeyCode>();
+
+	/// <summary>The keys typed since the last frame, to be held down for the next one; the list is emptied.</summary>
+	public KeyCode[] TakeKeys()
+	{
+		KeyCode[] down = keys.ToArray();
+		keys.Clear();
+		return down;
+	}
 
 	static void Say(string text) { System.Console.Out.WriteLine(text); }
 
@@ -51,6 +65,8 @@ class Commands
 			{
 				case "screens": Screens(); break;
 				case "press": Press(w); break;
+				case "touch": Touch(w); break;
+				case "key": Key(w); break;
 				case "tap": Tap(w, Rest(line, w, 3)); break;
 				case "type": TypeInto(w, Rest(line, w, 3)); break;
 				case "console": Submit(Rest(line, w, 1)); break;
@@ -155,6 +171,66 @@ class Commands
 		if (button.clicksDisabled || button._Owner == null) { Say(type + " cannot be pressed."); return; }
 		Say(button._Owner.name + ": pressed " + type + (id != null ? " " + id : ""));
 		button._Owner.ButtonPressed(button);
+	}
+
+	/// <summary>touch [screen] object [n]: a touch on a shown object (the n-th of that name), on the screen named or anywhere.</summary>
+	static void Touch(string[] w)
+	{
+		Component screen = w.Length > 2 ? Screen(w[1]) : null;
+		int at = screen != null ? 2 : 1, n = 0;
+		if (w.Length <= at) { Say(Help); return; }
+		if (w.Length > at + 1 && !int.TryParse(w[at + 1], NumberStyles.Integer, CultureInfo.InvariantCulture, out n)) { Say(w[at + 1] + " is no number" + (at == 1 ? "; no screen " + w[1] + " is open." : ".")); return; }
+		IEnumerable<Transform> shown = screen != null ? screen.GetComponentsInChildren<Transform>() : UnityEngine.Object.FindObjectsOfType<Transform>();
+		List<GameObject> named = shown.Where(t => t.name == w[at]).Select(t => t.gameObject).ToList();
+		if (named.Count <= n)
+		{
+			// What the screen shows that a touch reaches: objects whose scripts take a press, click, mouse, pointer or tap.
+			string[] messages = { "OnPress", "OnClick", "OnMouseDown", "OnMouseUpAsButton", "OnTap", "OnPointerClick", "OnPointerDown" };
+			IEnumerable<string> touchable = shown.Where(t => t.GetComponents<MonoBehaviour>().Any(mb => messages.Any(m => mb.GetType().GetMethod(m, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)))
+				.Select(t => t.name).Distinct();
+			Say("No shown object " + w[at] + (n > 0 ? " #" + n : "") + (screen != null ? " on " + screen.name : "") + ". Touchable: " + string.Join(", ", touchable));
+			return;
+		}
+		GameObject target = named[n];
+		Say("touched " + w[at] + (named.Count > 1 ? " #" + n + " of " + named.Count : "") + (screen != null ? " on " + screen.name : ""));
+
+		// NGUI (UICamera): the touched object is pressed, released and clicked.
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		// The engine: the mouse messages of the touched collider's object.
+		target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+		// uGUI (EventSystem): pointer down, up and click, each to the nearest object up the hierarchy that handles it.
+		var pointer = new PointerEventData();
+		ToHandlers<IPointerDownHandler>(target, h => h.OnPointerDown(pointer));
+		ToHandlers<IPointerUpHandler>(target, h => h.OnPointerUp(pointer));
+		ToHandlers<IPointerClickHandler>(target, h => h.OnPointerClick(pointer));
+		// FingerGestures: a tap that selects the object, as a tap recognizer on it or on a parent reports it there.
+		var tap = new TapGesture { Selection = target, State = GestureRecognitionState.Ended };
+		for (Transform t = target.transform; t != null; t = t.parent)
+			t.gameObject.SendMessage("OnTap", tap, SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>Calls the handlers of the nearest object from <paramref name="target"/> up that has any, as ExecuteEvents.ExecuteHierarchy does.</summary>
+	static void ToHandlers<T>(GameObject target, Action<T> call)
+	{
+		for (Transform t = target.transform; t != null; t = t.parent)
+		{
+			T[] handlers = t.GetComponents<T>();
+			if (handlers.Length == 0) continue;
+			foreach (T h in handlers) call(h);
+			return;
+		}
+	}
+
+	/// <summary>key KeyCode: held down for the next frame, as Input.GetKeyDown reports a pressed key.</summary>
+	void Key(string[] w)
+	{
+		if (w.Length < 2 || !Enum.TryParse(w[1], true, out KeyCode key) || !Enum.IsDefined(key)) { Say(Help + "\nKeys: " + string.Join(" ", Enum.GetNames<KeyCode>())); return; }
+		keys.Add(key);
+		Say("key " + key);
 	}
 
 	/// <summary>tap screen method [arg]: what the uGUI prefab's button does.</summary>

@@ -2,7 +2,7 @@
 // PlayerPrefs and persistentDataPath live in, points the server-info request at a server through its PlayerPrefs
 // setting, makes the boot scene's one GameObject with ManagerInit and the inspector values the scene would hold,
 // then runs frames in real time. Typed commands (Commands.cs) are read on a background thread and run on the frame
-// thread between two frames, in place of touch and a screen.
+// thread between two frames, in place of touch, keys and a screen.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -78,8 +78,11 @@ static class Program
 			while (commands.Ready && typed.TryDequeue(out string line))
 				touched |= commands.Run(line);
 			if (touched) Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, tapCount = 1 });
+			KeyCode[] keys = commands.TakeKeys();
+			if (keys.Length > 0) Input.SetKeysDown(keys);
 			running = Engine.RunFrame();
 			if (touched) Input.SetTouches();
+			if (keys.Length > 0) Input.SetKeysDown();
 
 			int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
 			nextFrame = Math.Max(nextFrame + 1000.0 / fps, clock.Elapsed.TotalMilliseconds);

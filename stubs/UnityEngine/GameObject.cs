@@ -117,8 +117,15 @@ namespace UnityEngine
 			return m_placeholder ? Supply(Engine.FindType(type, typeof(Component))) : null;
 		}
 
-		/// <summary>On a placeholder, the concrete component asked for and lacked, added now as the prefab would hold it; else null.</summary>
-		Component Supply(Type type) { return Supplies(type) ? Resources.Supply(this, type) : null; }
+		/// <summary>
+		/// On a placeholder, the concrete component asked for and lacked, added now as the prefab would hold it; else null.
+		/// One that an object up the hierarchy holds is the prefab's own, there and not here (code that walks up the
+		/// parents asking each for it finds it there).
+		/// </summary>
+		Component Supply(Type type)
+		{
+			return Supplies(type) && Collect<Component>(type, false, true, true).Length == 0 ? Resources.Supply(this, type) : null;
+		}
 
 		bool Supplies(Type type)
 		{

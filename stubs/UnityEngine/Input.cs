@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input. No key or mouse button is ever held; touches are what the Player sets.
+// Stand-in for the Unity engine: Input. No mouse button is ever held; the keys pressed and the touches are what the Player sets.
 
 namespace UnityEngine
 {
@@ -18,20 +18,25 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	/// <summary>No keyboard or mouse here: no key is ever held. Touches are what the Player's hook sets.</summary>
+	/// <summary>No keyboard or mouse here: the keys pressed and the touches are what the Player's hooks set.</summary>
 	public static class Input
 	{
 		static Touch[] s_touches = new Touch[0];
+		static KeyCode[] s_keysDown = new KeyCode[0];
 
 		/// <summary>Stand-in hook for the Player: the touches on the screen from now on.</summary>
 		public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
 
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		/// <summary>Stand-in hook for the Player: the keys pressed down from now on (for one frame, the Player clears them after it).</summary>
+		public static void SetKeysDown(params KeyCode[] keys) { s_keysDown = keys ?? new KeyCode[0]; }
+
+		public static bool GetKeyDown(KeyCode key) { return System.Array.IndexOf(s_keysDown, key) >= 0; }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool anyKey { get { return false; } }
+		/// <summary>A key pressed or a finger on the screen (a touch counts as the mouse button it stands for).</summary>
+		public static bool anyKey { get { return s_keysDown.Length > 0 || s_touches.Length > 0; } }
 
 		public static int touchCount { get { return s_touches.Length; } }
 	}
