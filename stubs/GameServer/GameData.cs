@@ -218,7 +218,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A new account's data: the starting currencies, the starting characters at their level, the
-		/// battle flag it flies, every statistic at 0, and the world event's first wave ready to begin.
+		/// battle flag it flies and every statistic at 0.
 		/// </summary>
 		public FullAccountData NewAccountData(Guid accountGuid, int accountId, string displayName)
 		{
@@ -233,7 +233,6 @@ namespace GameServer
 			data.account.AccountCreationTimestamp = DateTime.UtcNow;
 			// A day back, so the first day's daily reward is due (the client asks once per day).
 			data.account.LastDailyReward = DateTime.UtcNow.AddDays(-1);
-			data.account.WorldEventWaveState = WorldEventWaveStates.AtStart;
 			// Every statistic counts from 0, as the account's screens and the console read each one.
 			foreach (AccountStatistics stat in Enum.GetValues<AccountStatistics>())
 				data.stats[stat] = 0;
