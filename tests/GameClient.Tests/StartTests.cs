@@ -176,7 +176,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// </summary>
     public sealed class GameServerProcess : IDisposable
     {
-        public readonly int HttpPort;
+        public readonly int HttpPort, TcpPort;
         readonly Process process;
         readonly List<string> output = new List<string>();
 
@@ -211,6 +211,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
                 lock (output) throw new InvalidOperationException("The GameServer did not start:\n" + string.Join("\n", output));
             }
             HttpPort = int.Parse(listening.Task.Result.Groups[1].Value);
+            TcpPort = int.Parse(listening.Task.Result.Groups[2].Value);
         }
 
         /// <summary>
