@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity, both generations the game calls: the 6.x global FB/FBResult with
 // Facebook.HttpMethod and Facebook.MiniJSON.Json, and the 7.x Facebook.Unity FB/IResult/AccessToken. There is no
 // Facebook here: init completes, the user is never logged in, logins and Graph requests come back with an error, so
-// there is no user, token or friend.
+// there is no user, token or friend. As on a device, each answer comes on a later frame than its call.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -36,14 +36,17 @@ public static class FB
 
 	public static void Init(InitDelegate onInitComplete)
 	{
-		Facebook.Unity.FB.IsInitialized = true;
-		if (onInitComplete != null) onInitComplete();
+		Facebook.Unity.FB.Later(() =>
+		{
+			Facebook.Unity.FB.IsInitialized = true;
+			if (onInitComplete != null) onInitComplete();
+		});
 	}
 
 	/// <summary>Asks for the permissions in scope; no login is possible here.</summary>
 	public static void Login(string scope, FacebookDelegate callback)
 	{
-		if (callback != null) callback(new FBResult("", "Facebook login is not available"));
+		if (callback != null) Facebook.Unity.FB.Later(() => callback(new FBResult("", "Facebook login is not available")));
 	}
 
 	public static void LogInWithReadPermissions(IEnumerable<string> permissions, Facebook.Unity.FacebookDelegate<Facebook.Unity.ILoginResult> callback)
@@ -56,7 +59,7 @@ public static class FB
 	/// <summary>A Graph API request; without a login every request is refused.</summary>
 	public static void API(string query, Facebook.HttpMethod method, FacebookDelegate callback)
 	{
-		if (callback != null) callback(new FBResult("", IsLoggedIn ? null : NotLoggedIn));
+		if (callback != null) Facebook.Unity.FB.Later(() => callback(new FBResult("", IsLoggedIn ? null : NotLoggedIn)));
 	}
 }
 
@@ -141,9 +144,37 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
-			if (callback != null) callback(new LoginResult { Error = "Facebook login is not available", RawResult = "" });
+			if (callback != null) Later(() => callback(new LoginResult { Error = "Facebook login is not available", RawResult = "" }));
 		}
 
 		public static void LogOut() { }
+
+		/// <summary>Hands an answer to its caller on a later frame than this one, through the SDK's own object.</summary>
+		internal static void Later(Action answer)
+		{
+			if (SDKObject.s_instance == null)
+			{
+				var go = new GameObject("UnityFacebookSDKPlugin");
+				UnityEngine.Object.DontDestroyOnLoad(go);
+				SDKObject.s_instance = go.AddComponent<SDKObject>();
+			}
+			SDKObject.s_instance.m_due.Add(new KeyValuePair<int, Action>(Time.frameCount, answer));
+		}
+	}
+
+	/// <summary>The SDK's object in the scene (the real SDK makes one too): it answers, late in a frame after the call's.</summary>
+	class SDKObject : MonoBehaviour
+	{
+		internal static SDKObject s_instance;
+		internal readonly List<KeyValuePair<int, Action>> m_due = new List<KeyValuePair<int, Action>>();
+
+		void LateUpdate()
+		{
+			foreach (KeyValuePair<int, Action> answer in m_due.FindAll(a => a.Key < Time.frameCount))
+			{
+				m_due.Remove(answer);
+				answer.Value();
+			}
+		}
 	}
 }
