@@ -1752,8 +1752,18 @@ public class AllianceMenu : iManager
         }
     }
 
+    /// <summary>
+    /// Sends the filled slots and the equipped boost to the running encounter's battle; nothing
+    /// while all three slots are empty (the start button shows inactive then).
+    /// </summary>
     private void StartRaidBattle()
     {
+        if(!VerifyCharacters())
+        {
+            return;
+        }
+        List<int> characterIds = SelectedCharacters.Where(c => c != null).Select(c => c.CharacterID).ToList();
+        GameOperations.RequestStartAllianceRaidEncounterBattle(characterIds, SelectedBattleBoost);
     }
 
     private void CollectAllianceAchievementReward()

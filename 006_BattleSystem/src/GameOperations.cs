@@ -2469,6 +2469,12 @@ public static class GameOperations
 		case BattleTypes.Sandbox:
 			BattleResults_Sandbox.Show(results);
 			break;
+		case BattleTypes.Raid:
+			// The raid's results screen reads the server's results (with each player's model) from
+			// the current battle.
+			BattleSystem.CurrentBattle.BattleResults = results;
+			BattleResults_BossEncounter.Show();
+			break;
 		}
     }
 	

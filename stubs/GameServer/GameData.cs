@@ -47,6 +47,8 @@ namespace GameServer
 		public List<AllianceAchievement> AllianceAchievements { get; set; }
 		public List<AllianceBoost> AllianceBoosts { get; set; }
 		public List<AllianceFlagIcon> AllianceFlagIcons { get; set; }
+		public List<AllianceRaid> AllianceRaids { get; set; }
+		public List<AllianceRaidEncounter> AllianceRaidEncounters { get; set; }
 		public List<ShopBundle> ShopBundles { get; set; }
 		/// <summary>
 		/// What each bundle holds, by BundleType; the server's own, not part of the GameStruct.
@@ -174,6 +176,8 @@ namespace GameServer
 				_AllianceAchievements = ById(file.AllianceAchievements, a => a.Id),
 				_AllianceBoosts = ById(file.AllianceBoosts, b => b.Id),
 				_AllianceFlagIcons = ById(file.AllianceFlagIcons, i => i.Id),
+				_AllianceRaids = ById(file.AllianceRaids, r => r.Id),
+				_AllianceRaidEncounters = ById(file.AllianceRaidEncounters, e => e.Id),
 				_ShopBundles = ById(file.ShopBundles, b => b.BundleType),
 				_Languages = ById(file.Languages, l => l.Id).ToDictionary(p => p.Key, p => new Language { LocalizedName = p.Value.LocalizedName }),
 			};

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 namespace GameServer
 {
@@ -30,6 +31,21 @@ namespace GameServer
 		public AllianceData Find(int allianceId)
 		{
 			return All.FirstOrDefault(a => a.AllianceId == allianceId);
+		}
+	}
+
+	public sealed partial class GameData
+	{
+		public AllianceRaid AllianceRaid(int id) { return Find(file.AllianceRaids, r => r.Id == id); }
+		public AllianceRaidEncounter AllianceRaidEncounter(int id) { return Find(file.AllianceRaidEncounters, e => e.Id == id); }
+
+		/// <summary>
+		/// The raid's encounter of its current stage; null after its last.
+		/// </summary>
+		public AllianceRaidEncounter StageEncounter(AllianceRaidData raid)
+		{
+			AllianceRaid data = AllianceRaid(raid.Id);
+			return data == null ? null : (data.Encounters ?? new List<int>()).Select(AllianceRaidEncounter).FirstOrDefault(e => e != null && e.ProgressionOrder == raid.CurrentStage);
 		}
 	}
 
@@ -546,6 +562,152 @@ namespace GameServer
 				}
 				Reply(GameServerOps.CurrencyCountsModified, new int[] { account.Orbs, account.Gold, account.Gems });
 			});
+		}
+
+		#endregion
+
+		#region Raids
+
+		/// <summary>
+		/// Captain rank or higher begins a raid (AllianceMenu.BeginRaid) at its first difficulty, for
+		/// its cost in the vault's gold; the members get the raid and the vault's new gold.
+		/// </summary>
+		void AllianceRaidStarted(int raidId)
+		{
+			Alliance("raid", (me, account) => {
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance("raid", account, out member);
+				AllianceRaid raid = server.GameData.AllianceRaid(raidId);
+				if (alliance == null)
+					return;
+				string refused = raid == null ? "no raid " + raidId
+					: member.Rank < AllianceRanks.Captain ? "rank " + member.Rank
+					: alliance.ActiveRaid != null ? "a raid is under way"
+					: alliance.StoredGold < raid.Cost ? "the vault holds " + alliance.StoredGold + " gold" : null;
+				if (refused != null)
+				{
+					Log("raid {0} refused: {1}", raidId, refused);
+					return;
+				}
+				alliance.StoredGold -= raid.Cost;
+				alliance.ActiveRaid = new AllianceRaidData { Id = raid.Id, Difficulty = 1, CurrentStage = 1, CompletedEncounters = new List<int>() };
+				Log("alliance {0} began raid {1} for {2} gold", alliance.AllianceId, raid.Id, raid.Cost);
+				ToMembers(alliance, GameServerOps.AllianceGoldStorageModified, alliance.StoredGold);
+				ToMembers(alliance, GameServerOps.AllianceRaidStarted, alliance.ActiveRaid);
+				RaidLog(alliance, "{0} began the raid {1}.", member.Name, Text(raid.NameId));
+			});
+		}
+
+		/// <summary>
+		/// Captain rank or higher begins the raid's encounter of its current stage.
+		/// </summary>
+		void AllianceRaidEncounterStarted()
+		{
+			Alliance("raid encounter", (me, account) => {
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance("raid encounter", account, out member);
+				if (alliance == null)
+					return;
+				AllianceRaidData raid = alliance.ActiveRaid;
+				AllianceRaidEncounter encounter = raid == null ? null : server.GameData.StageEncounter(raid);
+				string refused = encounter == null ? "no raid encounter is next"
+					: member.Rank < AllianceRanks.Captain ? "rank " + member.Rank
+					: raid.ActiveEncounter != null ? "an encounter is under way" : null;
+				if (refused != null)
+				{
+					Log("raid encounter refused: {0}", refused);
+					return;
+				}
+				raid.ActiveEncounter = new AllianceRaidEncounterData { Id = encounter.Id, StartTime = DateTime.UtcNow, HasStarted = true, Difficulty = raid.Difficulty, MaxActiveCharacters = 3 };
+				Log("alliance {0}: raid encounter {1} begun", alliance.AllianceId, encounter.Id);
+				ToMembers(alliance, GameServerOps.AllianceRaidEncounterStarted, raid);
+				RaidLog(alliance, "{0} led the alliance into {1}.", member.Name, encounter.Name);
+			});
+		}
+
+		/// <summary>
+		/// A member fights the running encounter: its characters at the raid's level. A won battle
+		/// completes the encounter for the alliance (the raid, after its last one) and pays the
+		/// encounter's chest.
+		/// </summary>
+		void AllianceRaidEncounterBattle(StartBattleRequestModel request)
+		{
+			if (!SignedIn("raid battle"))
+				return;
+			AllianceRaidData raid;
+			AllianceRaidEncounter encounter;
+			BattleAccountModel player;
+			lock (Alliances)
+			lock (session.Account)
+			{
+				AccountData account = session.Account.Data.account;
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance("raid battle", account, out member);
+				raid = alliance == null ? null : alliance.ActiveRaid;
+				encounter = raid == null || raid.ActiveEncounter == null ? null : server.GameData.AllianceRaidEncounter(raid.ActiveEncounter.Id);
+				if (encounter == null)
+				{
+					BattleRefused("no raid encounter is under way");
+					return;
+				}
+				string refused;
+				player = PlayerSide(account, request.Team, request.BattleBoostID, out refused);
+				if (player == null)
+				{
+					BattleRefused(refused);
+					return;
+				}
+				player.Team.Role = request.Role;
+			}
+			int level = server.GameData.AllianceRaid(raid.Id).GetRaidLevel(raid.Difficulty);
+			BattleAccountModel bot = BotSide(encounter.Name, (encounter.Characters ?? new List<int>()).Select(id => new CharacterData(id, level)), AITypes.Smart);
+			var data = new BattleDataModel {
+				BattleGuid = Guid.NewGuid(),
+				BattleType = encounter.BattleType,
+				Difficulty = raid.Difficulty,
+				PrefabName = encounter.EnvironmentPrefab,
+				Player1 = player,
+				Player2 = bot,
+				ActiveTeamId = player.ID
+			};
+			StartBattle(new ServerBattle { Data = data, Reward = (account, results) => RaidEncounterReward(account, encounter, level, results) });
+		}
+
+		void RaidEncounterReward(AccountData account, AllianceRaidEncounter encounter, int level, BattleResultsModel results)
+		{
+			if (!results.Victory)
+				return;
+			results.RewardChest = new TreasureChest(level, TorlaNex.MightAndMayhem.Client.Models.ChestTypes.NORMAL) { Gold = DataUtils.ConvertLevelToGold(level) * 5 };
+			lock (Alliances)
+			{
+				AllianceData alliance = Alliances.Find(account.AllianceGuid);
+				AllianceRaidData raid = alliance == null ? null : alliance.ActiveRaid;
+				if (raid == null || raid.ActiveEncounter == null || raid.ActiveEncounter.Id != encounter.Id)
+					return;
+				raid.ActiveEncounter = null;
+				raid.CompletedEncounters.Add(encounter.Id);
+				raid.CurrentStage++;
+				ToMembers(alliance, GameServerOps.AllianceRaidEncounterCompleted, 0);
+				RaidLog(alliance, "{0} won {1}.", session.Account.DisplayName, encounter.Name);
+				if (server.GameData.StageEncounter(raid) != null)
+					return;
+				int best;
+				alliance.CompletedRaids.TryGetValue(raid.Id, out best);
+				alliance.CompletedRaids[raid.Id] = Math.Max(best, raid.Difficulty);
+				alliance.RaidCooldowns[raid.Id] = DateTime.UtcNow;
+				alliance.ActiveRaid = null;
+				Log("alliance {0} completed raid {1}", alliance.AllianceId, raid.Id);
+			}
+		}
+
+		/// <summary>
+		/// A line of the alliance's raid log, sent to its members.
+		/// </summary>
+		void RaidLog(AllianceData alliance, string format, params object[] args)
+		{
+			var entry = new AllianceLog { Timestamp = DateTime.UtcNow, Message = string.Format(format, args) };
+			alliance.RaidLog.Add(entry);
+			ToMembers(alliance, GameServerOps.AllianceRaidLogModified, entry);
 		}
 
 		#endregion

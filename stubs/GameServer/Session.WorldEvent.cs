@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 namespace GameServer
 {
@@ -124,6 +125,72 @@ namespace GameServer
 			account.WorldEventWaveDuration = WaveDuration;
 			account.WorldEventWaveDowntime = WaveDowntime;
 			account.EventMultiplier = 0;
+		}
+
+		/// <summary>
+		/// The scene of the event's battles (the event data names none; the campaign's first).
+		/// </summary>
+		const string WorldEventScene = "e1_1";
+
+		/// <summary>
+		/// Tokens a won wave battle pays, times the knockout bonus.
+		/// </summary>
+		const int WaveTokens = 10;
+
+		/// <summary>
+		/// The running wave's battle, against the event's team at the level of the player's team.
+		/// Its results end the wave: a win pays tokens times the knockout bonus and raises the bonus
+		/// (kept if the next wave begins during the cooldown), a loss resets it.
+		/// </summary>
+		void StartWorldEventBattleRequest(StartBattleRequestModel request)
+		{
+			if (!SignedIn("world event battle"))
+				return;
+			WorldEvent worldEvent = server.GameData.CurrentWorldEvent;
+			BattleAccountModel player;
+			lock (session.Account)
+			{
+				AccountData account = session.Account.Data.account;
+				UpdateWorldEventWave(account);
+				string refused = null;
+				player = worldEvent == null || account.WorldEventWaveState != WorldEventWaveStates.Ready ? null : PlayerSide(account, request.Team, request.BattleBoostID, out refused);
+				if (player == null)
+				{
+					BattleRefused(refused ?? "no wave is running (" + account.WorldEventWaveState + ")");
+					return;
+				}
+			}
+			int level = (int)player.Team.Characters.Average(c => c.Level);
+			BattleAccountModel bot = BotSide(worldEvent.EventTitle, worldEvent.EventTeamCharacters.Select(id => new CharacterData(id, level)), AITypes.Smart);
+			var data = new BattleDataModel {
+				BattleGuid = Guid.NewGuid(),
+				BattleType = BattleTypes.WorldEvent,
+				PrefabName = WorldEventScene,
+				Player1 = player,
+				Player2 = bot,
+				ActiveTeamId = player.ID
+			};
+			StartBattle(new ServerBattle { Data = data, Reward = WorldEventReward });
+		}
+
+		void WorldEventReward(AccountData account, BattleResultsModel results)
+		{
+			if (results.Victory)
+			{
+				account.Tokens += WaveTokens * Math.Max(1, account.WorldEventWaveBonus);
+				account.WorldEventWaveBonus = Math.Max(1, account.WorldEventWaveBonus) + 1;
+			}
+			else
+				account.WorldEventWaveBonus = 1;
+			if (account.WorldEventWaveState == WorldEventWaveStates.InWave)
+			{
+				account.WorldEventWaveState = WorldEventWaveStates.Cooldown;
+				account.WorldEventWaveDuration = ServerTime.Now - account.WorldEventWaveStart;
+			}
+			Log("world event battle: {0}; {1} tokens, bonus {2}x, wave state {3}", results.Victory ? "won" : "lost", account.Tokens, account.WorldEventWaveBonus, account.WorldEventWaveState);
+			account.CurrentServerTime = DateTime.UtcNow;
+			Reply(GameServerOps.AccountDataLoad, session.Account.Data);
+			Reply(GameServerOps.TokensModified, account.Tokens);
 		}
 
 		/// <summary>

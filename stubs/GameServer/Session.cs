@@ -296,6 +296,10 @@ namespace GameServer
 				case GameClientOps.AllianceAnnouncementEdited: AllianceAnnouncementEdited(Deserialize<string[]>(op.data)); break;
 				case GameClientOps.AllianceGemDepositRequested: AllianceGemDepositRequested(Deserialize<int>(op.data)); break;
 				case GameClientOps.AllianceGoldDepositRequested: AllianceGoldDepositRequested(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceRaidStarted: AllianceRaidStarted(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceRaidEncounterStarted: AllianceRaidEncounterStarted(); break;
+				case GameClientOps.AllianceRaidEncounterBattle: AllianceRaidEncounterBattle(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.StartWorldEventBattleRequest: StartWorldEventBattleRequest(Deserialize<StartBattleRequestModel>(op.data)); break;
 				case GameClientOps.StartWorldEventBattle: StartWorldEventWave(); break;
 				case GameClientOps.ContinueWorldEventBattle: ContinueWorldEventWave(); break;
 				case GameClientOps.WorkshopItemPurchaseCrateType4: PurchaseTokenCrate(false); break;
