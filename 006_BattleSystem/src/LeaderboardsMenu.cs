@@ -5,7 +5,7 @@ using TorlaNex.MightAndMayhem.Client.Models;
 
 /// <summary>
 /// Arena leaderboards: the player, friend and alliance rankings, each asked from the server when
-/// its tab opens and listed as rows when the reply arrives.
+/// its tab opens and listed as rows when the reply arrives; and the arena tournament's ranks.
 /// </summary>
 public class LeaderboardsMenu : iManager
 {
@@ -15,6 +15,8 @@ public class LeaderboardsMenu : iManager
     public nui_AutoSizedGridOrdered Grid;
     public GameObject PlayerTemplate;
     public GameObject AllianceTemplate;
+    public GameObject TrophyRewardTemplate;
+    public GameObject SeasonRewardTemplate;
     public UILabel Title;
 
     private LeaderboardTypes selectedType = LeaderboardTypes.Account_Now;
@@ -37,6 +39,8 @@ public class LeaderboardsMenu : iManager
 
         PlayerTemplate.SetActive(false);
         AllianceTemplate.SetActive(false);
+        TrophyRewardTemplate.SetActive(false);
+        SeasonRewardTemplate.SetActive(false);
 
         GameOperations.OnLeaderboardDataReceived += OnLeaderboardDataReceived;
 
@@ -71,6 +75,30 @@ public class LeaderboardsMenu : iManager
 
         ClearRows();
         GameOperations.RequestLeaderboardData(type);
+    }
+
+    /// <summary>
+    /// The arena tournament: each trophy rank with its range and reward (the account's own rank
+    /// marked, a reached one claimable), then each season rank's reward, from ArenaTournament.
+    /// </summary>
+    private void ShowTournament()
+    {
+        // No board's reply is for this tab.
+        selectedType = default(LeaderboardTypes);
+        Title.text = "Tournament";
+
+        ClearRows();
+        for (int rank = 1; rank <= ArenaTournament.MaxTrophyRank; rank++)
+        {
+            AddRow(TrophyRewardTemplate).GetComponent<LeaderboardsMenu_TrophyReward>().Set(rank);
+        }
+        for (int rank = ArenaTournament.MaxSeasonRank; rank >= 1; rank--)
+        {
+            AddRow(SeasonRewardTemplate).GetComponent<LeaderboardsMenu_SeasonReward>().Set(rank);
+        }
+
+        Grid.objects = rows.ToArray();
+        Grid.repositionNow = true;
     }
 
     private void ClearRows()
@@ -152,6 +180,10 @@ public class LeaderboardsMenu : iManager
             case "showAlliances":
                 SoundManager.ExecuteSoundEvent("MenuClick");
                 ShowLeaderboard(LeaderboardTypes.Alliance_Now);
+                break;
+            case "showTournament":
+                SoundManager.ExecuteSoundEvent("MenuClick");
+                ShowTournament();
                 break;
             case "closeButton":
                 SoundManager.ExecuteSoundEvent("MenuClick");

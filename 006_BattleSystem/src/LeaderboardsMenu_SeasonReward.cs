@@ -12,7 +12,7 @@ public class LeaderboardsMenu_SeasonReward : MonoBehaviour
 	public void Set (int rank)
 	{
 		// The text argument is 100 minus the rank requirement.
-		Requirement.SetText (3245, 100 - ArenaTournament.GetSeasonRankRequirement(rank));
+		Requirement.SetText (3245, 0, 100 - ArenaTournament.GetSeasonRankRequirement(rank));
 		RewardText.SetText (ArenaTournament.GetSeasonRankReward(rank).ToString());
 		// Only ranks 1 to 3 get a tint; any other rank keeps the icon's current color.
 		switch(rank)

@@ -37,9 +37,9 @@ public class LeaderboardsMenu_TrophyReward : MonoBehaviour
 		// The range runs up to one below the next rank's requirement; the top rank has no next
 		// rank, so it shows an open-ended "N+" instead.
 		if(rank < ArenaTournament.MaxTrophyRank)
-			TrophyRequirement.SetText("{0} - {1}", ArenaTournament.GetTrophyRankRequirement(rank), ArenaTournament.GetTrophyRankRequirement(rank + 1) - 1);
+			TrophyRequirement.SetText("{0} - {1}", 0, ArenaTournament.GetTrophyRankRequirement(rank), ArenaTournament.GetTrophyRankRequirement(rank + 1) - 1);
 		else
-			TrophyRequirement.SetText("{0}+", ArenaTournament.GetTrophyRankRequirement(rank));
+			TrophyRequirement.SetText("{0}+", 0, ArenaTournament.GetTrophyRankRequirement(rank));
 
 		DisplayUtils.SetDraftRankIcon_ByRank(rank, RankIcon, visible:true);
 		RankIcon.transform.localScale = new Vector3(0.65f, 0.65f, 1);

@@ -148,12 +148,17 @@ namespace GameServer
 		/// </summary>
 		void AllianceLeaderboardRequested(LeaderboardTypes type)
 		{
+			Reply(GameServerOps.AllianceLeaderboardDataReceived, AllianceRanking());
+		}
+
+		List<AllianceListData> AllianceRanking()
+		{
 			List<AllianceListData> rows;
 			lock (Alliances)
 				rows = Alliances.All.Select(ListRow).OrderByDescending(r => r.Trophies).ToList();
 			for (int i = 0; i < rows.Count; i++)
 				rows[i].Rank = rows[i].DenseRank = i + 1;
-			Reply(GameServerOps.AllianceLeaderboardDataReceived, rows);
+			return rows;
 		}
 
 		/// <summary>

@@ -457,8 +457,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The accounts ranked by trophies (most first; equal counts share a dense rank), as the
-		/// board asks: every account, or the account and its friends (the server keeps none yet).
-		/// The server keeps no alliances, so alliance boards are empty.
+		/// board asks: every account, or the account and its friends (the server keeps none yet);
+		/// an alliance board ranks the alliances as their own leaderboard does.
 		/// </summary>
 		void LeaderboardData(LeaderboardTypes type)
 		{
@@ -466,7 +466,9 @@ namespace GameServer
 				return;
 			var data = new LeaderboardDataModel { LeaderboardType = type, LeaderboardAccounts = new List<LeaderboardAccountDataModel>(), LeaderboardAlliances = new List<AllianceListData>() };
 			bool alliances = type == LeaderboardTypes.Alliance_Now || type == LeaderboardTypes.Alliance_Recent || type == LeaderboardTypes.Alliance_AllTime || type == LeaderboardTypes.Local_Alliance || type == LeaderboardTypes.Global_Alliance;
-			if (!alliances)
+			if (alliances)
+				data.LeaderboardAlliances = AllianceRanking();
+			else
 			{
 				IEnumerable<ServerAccount> accounts = server.Accounts.All();
 				if (type == LeaderboardTypes.Account_Friends)
@@ -491,7 +493,7 @@ namespace GameServer
 					});
 				}
 			}
-			Log("leaderboard {0}: {1}", type, string.Join(", ", data.LeaderboardAccounts.Select(a => a.DenseRank + ". " + a.DisplayName + " " + a.Trophies)));
+			Log("leaderboard {0}: {1}", type, string.Join(", ", data.LeaderboardAccounts.Select(a => a.DenseRank + ". " + a.DisplayName + " " + a.Trophies).Concat(data.LeaderboardAlliances.Select(a => a.DenseRank + ". " + a.Name + " " + a.Trophies))));
 			Reply(GameServerOps.LeaderBoardDataReceived, data);
 		}
 

@@ -146,7 +146,7 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 	}
 
 	[Fact]
-	public void Leaderboard_RanksTheAccountsByTrophies()
+	public void Leaderboard_RanksTheAccountsByTrophies_AndTheTournamentShowsTheReachedRank()
 	{
 		remote.Send(GameClientOps.HackSetTrophies, 700);
 		Assert.Equal(700, remote.Expect<int>(GameServerOps.TrophiesModified));
@@ -168,6 +168,15 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		Assert.True(theirs < mine);
 		Assert.Equal(500, ranked[mine].Trophies);
 		Assert.Equal(ranked[theirs].DenseRank + 1, ranked[mine].DenseRank);
+
+		// The tournament tab: six trophy ranks; at 500 trophies the third (400-749) is reached and
+		// its reward can be claimed, the fourth not.
+		LeaderboardsMenu menu = UnityEngine.Object.FindObjectsOfType<LeaderboardsMenu>().Single();
+		menu.ButtonPressed(Button(menu, "showTournament"));
+		LeaderboardsMenu_TrophyReward[] ranks = UnityEngine.Object.FindObjectsOfType<LeaderboardsMenu_TrophyReward>().OrderBy(r => r.gameObject.GetId()).ToArray();
+		Assert.Equal(6, ranks.Length);
+		Assert.True(ranks[2].ClaimReward.activeSelf);
+		Assert.False(ranks[3].ClaimReward.activeSelf);
 	}
 
 	/// <summary>
