@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using TorlaNex.MightAndMayhem.Client.Data;
+using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using Xunit;
 using ChestTypes = TorlaNex.MightAndMayhem.Client.Models.ChestTypes;
@@ -194,6 +195,51 @@ public class StartingCharacterTests : IClassFixture<StartingCharacterTests.NoRos
 			path = Path.Combine(Path.GetTempPath(), "gamedata-noroster-" + Guid.NewGuid().ToString("N") + ".json");
 			File.WriteAllText(path, data.ToJsonString());
 			return path;
+		}
+	}
+}
+
+/// <summary>
+/// A gift chest, on a GameServer with an admin account: the admin's chest for its own account
+/// is listed among the pending gifts, and redeeming it opens GiftChestModal and credits it.
+/// </summary>
+[Collection("Engine")]
+public class GiftChestTests : IClassFixture<GiftChestTests.AdminServer>, IDisposable
+{
+	const string Admin = "admin@example.test", Password = "open-sesame";
+	readonly StartTests start;
+
+	public GiftChestTests(AdminServer server)
+	{
+		start = new StartTests(server);
+	}
+
+	[Fact]
+	public void AnAdminChest_IsRedeemedFromThePendingGifts()
+	{
+		StartTests.SignIn(start.StartToTheLoginScreen(), Admin, Password);
+		StartTests.RunUntil(() => MainMenu.ActiveInstance != null, "the main menu");
+		int gold = Account.Gold;
+
+		GameOperations.RequestSendAdminChest(new AdminChestData { TargetAccountId = Account.AccountID, ChestData = new TreasureChest(1, ChestTypes.Gift) { Gold = 50 } });
+		GameOperations.RequestPendingGiftChests();
+		StartTests.RunUntil(() => Account.GiftChests.Count == 1, "the pending gift");
+		Account.RedeemGiftChest(Account.GiftChests.Keys.First());
+		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<GiftChestModal>().Length > 0, "the gift chest");
+		ShopTests.ReloadAccount();
+
+		Assert.Equal(gold + 50, Account.Gold);
+	}
+
+	public void Dispose()
+	{
+		start.Dispose();
+	}
+
+	public sealed class AdminServer : StartTests.GameServerProcess
+	{
+		public AdminServer() : base("--account", Admin + ":" + Password + ":Admin:Admin")
+		{
 		}
 	}
 }

@@ -119,7 +119,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// <summary>
     /// Types into the login inputs and presses the login button.
     /// </summary>
-    static void SignIn(iLogin login, string email, string password)
+    internal static void SignIn(iLogin login, string email, string password)
     {
         login._LoginEmailInput.text = email;
         login._LoginPasswordInput.text = password;
