@@ -20,7 +20,7 @@ class Commands
 		"screens                          the open screens, top first, with the text of their labels and inputs\n" +
 		"press [<screen>] <type> [<id>]   press the iButton of that _TYPE (and _ID) on the top NGUI screen (or the one named)\n" +
 		"touch [<screen>] <object> [<n>]  touch a shown object of that name (the n-th, from 0), on the screen named or anywhere\n" +
-		"tap <screen> <OnXTapped> [<arg>] call a uGUI screen's button method; a GameObject argument names a child object\n" +
+		"tap <screen> <OnXTapped> [<arg>] call a uGUI screen's button method; a GameObject argument names a child object (or its sid)\n" +
 		"type <screen> <input> <text>     type text into an input field, named or numbered as 'screens' shows\n" +
 		"key <KeyCode>                    hold a key down for one frame (Input.GetKeyDown), e.g. key F1\n" +
 		"console <command line>           submit an in-game console command\n" +
@@ -248,7 +248,9 @@ class Commands
 			Type pt = method.GetParameters()[0].ParameterType;
 			if (pt == typeof(GameObject))
 			{
-				Transform child = menu.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == arg);
+				// A button the screen made is known to it by its sid (a context menu's entries by their title).
+				Transform child = menu.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == arg)
+					?? menu.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.GetComponents<ObjectProperties>().Any(p => p.Sid == arg));
 				if (child == null) { Say(menu.GetType().Name + " has no child object " + arg + "."); return; }
 				args = new object[] { child.gameObject };
 			}
