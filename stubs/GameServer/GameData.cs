@@ -249,6 +249,9 @@ namespace GameServer
 				if (file.Characters.Any(c => c.CharacterID == characterId))
 					data.account._characterData[characterId] = new CharacterData(characterId, level) { EquippedItems = new List<int>() };
 			}
+			// The missions that need no other are open: a record not yet won (MissionExtensions.IsUnlocked).
+			foreach (Mission mission in (file.Missions ?? new List<Mission>()).Where(m => m.PrereqMissionIDs == null || m.PrereqMissionIDs.Count == 0))
+				data.account.CompletedMissions[mission.ID] = new CompletedMission { MissionID = mission.ID, StarsEarned = new List<int> { 0, 0, 0 } };
 			return data;
 		}
 	}
