@@ -194,6 +194,10 @@ class Commands
 		GameObject target = named[n];
 		Say("touched " + w[at] + (named.Count > 1 ? " #" + n + " of " + named.Count : "") + (screen != null ? " on " + screen.name : ""));
 
+		// The finger is where the main camera shows the object (the screen's middle when it shows it nowhere).
+		Vector3 at3 = Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : new Vector3(-1f, -1f, -1f);
+		bool onScreen = at3.z > 0 && at3.x >= 0 && at3.x <= UnityEngine.Screen.width && at3.y >= 0 && at3.y <= UnityEngine.Screen.height;
+		Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, tapCount = 1, position = onScreen ? new Vector2(at3.x, at3.y) : new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) });
 		// NGUI (UICamera): the touched object is pressed, released and clicked.
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -211,6 +215,7 @@ class Commands
 		var tap = new TapGesture { Selection = target, State = GestureRecognitionState.Ended };
 		for (Transform t = target.transform; t != null; t = t.parent)
 			t.gameObject.SendMessage("OnTap", tap, SendMessageOptions.DontRequireReceiver);
+		Input.SetTouches();
 	}
 
 	/// <summary>Calls the handlers of the nearest object from <paramref name="target"/> up that has any, as ExecuteEvents.ExecuteHierarchy does.</summary>

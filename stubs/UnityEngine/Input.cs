@@ -16,6 +16,7 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
+		public Vector2 position { get; set; }
 	}
 
 	/// <summary>No keyboard or mouse here: the keys pressed and the touches are what the Player's hooks set.</summary>
@@ -34,7 +35,8 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		/// <summary>Where the first finger is (the engine reports a touch as the mouse); the corner without one.</summary>
+		public static Vector3 mousePosition { get { return s_touches.Length > 0 ? (Vector3)s_touches[0].position : Vector3.zero; } }
 		/// <summary>A key pressed or a finger on the screen (a touch counts as the mouse button it stands for).</summary>
 		public static bool anyKey { get { return s_keysDown.Length > 0 || s_touches.Length > 0; } }
 
