@@ -204,9 +204,10 @@ public partial class Account
 			return;
 		}
 
-		// Only an entry of type Requested can be cancelled. Accept and Reject below require
-		// Pending instead.
-		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Requested)
+		// Only a sent request can be cancelled: Requested, or FriendRequestSent as the social
+		// menu's pending tab lists it. Accept and Reject below require a received one (Pending or
+		// FriendRequest) instead.
+		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Requested && FriendList[accountRefId].FriendshipType != FriendshipTypes.FriendRequestSent)
 		{
 			DisplayUtils.LogError("Account.CancelFriendRequest : Account [" + accountRefId + "] is not a pending friend request.");
 			return;
@@ -236,7 +237,7 @@ public partial class Account
 			return;
 		}
 
-		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending)
+		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending && FriendList[accountRefId].FriendshipType != FriendshipTypes.FriendRequest)
 		{
 			DisplayUtils.LogError("Account.AcceptFriendRequest : Account [" + accountRefId + "] is not a pending friend request.");
 			return;
@@ -263,7 +264,7 @@ public partial class Account
 			return;
 		}
 		
-		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending)
+		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending && FriendList[accountRefId].FriendshipType != FriendshipTypes.FriendRequest)
 		{
 			DisplayUtils.LogError("Account.RejectFriendRequest : Account [" + accountRefId + "] is not a pending friend request.");
 			return;

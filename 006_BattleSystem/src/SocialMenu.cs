@@ -237,6 +237,7 @@ public class SocialMenu : iManager {
 				ShowIgnored();
 				break;
 			case "referAFriend":
+				ModalReferAFriend.Show();
 				break;
 			case "facebookConnect":
 				// Logged in but unregistered binds the Facebook account; logged in and registered

@@ -6,7 +6,7 @@ using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 /// <summary>
 /// One row of the social menu's friend lists. A tap opens a context menu of the actions that suit
-/// the friendship: duel or remove a friend, answer or cancel a request, stop ignoring.
+/// the friendship: duel, message or remove a friend, answer or cancel a request, stop ignoring.
 /// </summary>
 public class iFriend : iButton
 {
@@ -61,6 +61,7 @@ public class iFriend : iButton
 				{
 					options.Add(new iContextMenuData("Request Duel", RequestDuelPressed, iContextMenuData.Types.Positive));
 				}
+				options.Add(new iContextMenuData("Send Message", SendMessagePressed, iContextMenuData.Types.Positive));
 				options.Add(new iContextMenuData("Remove Friend", RemoveFriendPressed, iContextMenuData.Types.Negative));
 				break;
 			case FriendshipTypes.FriendRequest:
@@ -98,6 +99,25 @@ public class iFriend : iButton
 			TargetID = friend.AccountID,
 			TargetName = friend.DisplayName,
 			TargetLanguageId = friend.DisplayNameLanguageId });
+	}
+
+	/// <summary>
+	/// Asks for the text; the dialogue's Send hands it to Account.SendPrivateMessage.
+	/// </summary>
+	private void SendMessagePressed(object target)
+	{
+		Friendship friend = GetFriend();
+		if (friend == null) return;
+
+		var buttons = new Dictionary<string, System.Action<string>>();
+		buttons.Add("Send", PrivateMessageTextSubmitted);
+		buttons.Add("Cancel", null);
+		iTextInputDialogue.ShowTextInputDialogue("Message to " + friend.DisplayName.Split('#')[0] + ":", buttons);
+	}
+
+	private void PrivateMessageTextSubmitted(string messageText)
+	{
+		if (GetFriend() != null) Account.SendPrivateMessage(friendId, messageText);
 	}
 
 	private void RemoveFriendPressed(object target)

@@ -210,6 +210,18 @@ namespace GameServer
 				case GameClientOps.SystemMailboxRequest: SystemMailboxRequest(); break;
 				case GameClientOps.ChatLogRequested: ChatLogRequested(); break;
 				case GameClientOps.ChatInboxRequested: ChatInboxRequested(); break;
+				case GameClientOps.ChatMessageSent: ChatMessageSent(Deserialize<ChatMessage>(op.data)); break;
+				case GameClientOps.FriendListRefreshRequest: FriendListRefreshRequest(); break;
+				case GameClientOps.FriendRequestSent: FriendRequestSent(Deserialize<int>(op.data)); break;
+				case GameClientOps.FriendRequestAccepted: FriendshipAnswered(Deserialize<int>(op.data), FriendshipTypes.FriendRequest, GameServerOps.FriendRequestAccepted); break;
+				case GameClientOps.FriendRequestRejected: FriendshipAnswered(Deserialize<int>(op.data), FriendshipTypes.FriendRequest, GameServerOps.FriendRequestRejected); break;
+				case GameClientOps.FriendRequestCanceled: FriendshipAnswered(Deserialize<int>(op.data), FriendshipTypes.FriendRequestSent, GameServerOps.FriendRequestCanceled); break;
+				case GameClientOps.FriendRemoved: FriendshipAnswered(Deserialize<int>(op.data), FriendshipTypes.Friend, GameServerOps.FriendRemoved); break;
+				case GameClientOps.PrivateMessageSent: PrivateMessageSent(Deserialize<GameMessage>(op.data)); break;
+				case GameClientOps.MarkPrivateMessageAsRead: MarkPrivateMessageAsRead(Deserialize<string>(op.data)); break;
+				case GameClientOps.DeletePrivateMessage: DeletePrivateMessage(Deserialize<string>(op.data)); break;
+				case GameClientOps.ReferAFriendSubmitted: ReferAFriend(Deserialize<string>(op.data), false); break;
+				case GameClientOps.ReferAFriendSubmissionConfirmed: ReferAFriend(Deserialize<string>(op.data), true); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
