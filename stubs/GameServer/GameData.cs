@@ -11,6 +11,7 @@ using System.Text.Json.Serialization;
 using ICSharpCode.SharpZipLib.BZip2;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.Social.Models;
 
 namespace GameServer
 {
@@ -41,9 +42,15 @@ namespace GameServer
 		public List<AllianceAchievement> AllianceAchievements { get; set; }
 		public List<AllianceBoost> AllianceBoosts { get; set; }
 		public List<AllianceFlagIcon> AllianceFlagIcons { get; set; }
+		public List<ShopBundle> ShopBundles { get; set; }
+		/// <summary>
+		/// What each bundle holds, by BundleType; the server's own, not part of the GameStruct.
+		/// </summary>
+		public List<ShopBundleData> ShopBundleContents { get; set; }
 		public List<LanguageFile> Languages { get; set; }
 		public NewAccountFile NewAccount { get; set; }
 		public SystemAnnouncement Announcement { get; set; }
+		public GameMessage WelcomeMessage { get; set; }
 	}
 
 	public sealed class LanguageFile
@@ -60,9 +67,17 @@ namespace GameServer
 		public int Orbs { get; set; }
 		public List<int> Characters { get; set; }
 		public int CharacterLevel { get; set; }
+		/// <summary>
+		/// A starting character's own level, in place of CharacterLevel.
+		/// </summary>
+		public Dictionary<int, int> CharacterLevels { get; set; }
+		/// <summary>
+		/// The battle flag a new account owns and flies; 0 for none.
+		/// </summary>
+		public int BattleFlag { get; set; }
 	}
 
-	public sealed class GameData
+	public sealed partial class GameData
 	{
 		GameDataFile file;
 
@@ -78,12 +93,22 @@ namespace GameServer
 
 		public int Version { get { return file.Version; } }
 		public SystemAnnouncement Announcement { get { return file.Announcement; } }
+		/// <summary>
+		/// The system message a new account finds in its mailbox; none if the data has none.
+		/// </summary>
+		public GameMessage WelcomeMessage { get { return file.WelcomeMessage; } }
+
+		public bool HasCharacter(int characterId)
+		{
+			return file.Characters != null && file.Characters.Any(c => c.CharacterID == characterId);
+		}
 
 		public static GameData Load(string path)
 		{
 			var options = new JsonSerializerOptions {
 				ReadCommentHandling = JsonCommentHandling.Skip,
 				AllowTrailingCommas = true,
+				IncludeFields = true,
 				Converters = { new JsonStringEnumConverter() }
 			};
 			var data = new GameData { file = JsonSerializer.Deserialize<GameDataFile>(File.ReadAllText(path), options) };
@@ -116,6 +141,7 @@ namespace GameServer
 				_AllianceAchievements = ById(file.AllianceAchievements, a => a.Id),
 				_AllianceBoosts = ById(file.AllianceBoosts, b => b.Id),
 				_AllianceFlagIcons = ById(file.AllianceFlagIcons, i => i.Id),
+				_ShopBundles = ById(file.ShopBundles, b => b.BundleType),
 				_Languages = ById(file.Languages, l => l.Id).ToDictionary(p => p.Key, p => new Language { LocalizedName = p.Value.LocalizedName }),
 			};
 		}
@@ -158,8 +184,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A new account's data: the starting currencies, the starting characters at their level, and the
-		/// world event's first wave ready to begin.
+		/// A new account's data: the starting currencies, the starting characters at their level, the
+		/// battle flag it flies, every statistic at 0, and the world event's first wave ready to begin.
 		/// </summary>
 		public FullAccountData NewAccountData(Guid accountGuid, int accountId, string displayName)
 		{
@@ -173,10 +199,21 @@ namespace GameServer
 			data.account.Orbs = start.Orbs;
 			data.account.AccountCreationTimestamp = DateTime.UtcNow;
 			data.account.WorldEventWaveState = WorldEventWaveStates.AtStart;
+			// Every statistic counts from 0, as the account's screens and the console read each one.
+			foreach (AccountStatistics stat in Enum.GetValues<AccountStatistics>())
+				data.stats[stat] = 0;
+			if (start.BattleFlag != 0)
+			{
+				data.account.BattleFlags.Add(start.BattleFlag);
+				data.account.ActiveBattleFlagID = start.BattleFlag;
+			}
 			foreach (int characterId in start.Characters ?? new List<int>())
 			{
+				int level;
+				if (start.CharacterLevels == null || !start.CharacterLevels.TryGetValue(characterId, out level))
+					level = Math.Max(1, start.CharacterLevel);
 				if (file.Characters.Any(c => c.CharacterID == characterId))
-					data.account._characterData[characterId] = new CharacterData(characterId, Math.Max(1, start.CharacterLevel)) { EquippedItems = new List<int>() };
+					data.account._characterData[characterId] = new CharacterData(characterId, level) { EquippedItems = new List<int>() };
 			}
 			return data;
 		}

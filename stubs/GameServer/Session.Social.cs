@@ -26,12 +26,6 @@ namespace GameServer
 		public readonly Dictionary<int, int> Referrals = new Dictionary<int, int>();
 		long lastChatMessageId;
 
-		public ServerAccount FindById(int accountId)
-		{
-			lock (this)
-				return accounts.Values.FirstOrDefault(a => a.AccountId == accountId);
-		}
-
 		public long NextChatMessageId()
 		{
 			lock (ChatLog)

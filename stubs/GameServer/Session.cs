@@ -222,6 +222,43 @@ namespace GameServer
 				case GameClientOps.DeletePrivateMessage: DeletePrivateMessage(Deserialize<string>(op.data)); break;
 				case GameClientOps.ReferAFriendSubmitted: ReferAFriend(Deserialize<string>(op.data), false); break;
 				case GameClientOps.ReferAFriendSubmissionConfirmed: ReferAFriend(Deserialize<string>(op.data), true); break;
+				case GameClientOps.BattleBoostPurchased: BattleBoostPurchased(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.BattleFlagPurchased: BattleFlagPurchased(Deserialize<int>(op.data)); break;
+				case GameClientOps.BattleFlagActivated: BattleFlagActivated(Deserialize<int>(op.data)); break;
+				case GameClientOps.PurchaseGoldPackage: PurchaseGoldPackage(Deserialize<float>(op.data)); break;
+				case GameClientOps.PurchaseShopBundle: PurchaseShopBundle(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterPurchase: CharacterPurchase(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterEarlyAllianceUnlock: CharacterEarlyAllianceUnlock(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterBoost: CharacterBoost(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterTraining: CharacterTraining(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterFinishTraining: CharacterFinishTraining(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterUpgrade: CharacterUpgrade(Deserialize<int>(op.data)); break;
+				case GameClientOps.CharacterSkinPackagePurchase: CharacterSkinPackagePurchase(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.CharacterSkinPackageActivate: CharacterSkinPackageActivate(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.WorkshopItemUpgrade: WorkshopItemUpgrade(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemUpgradeComplete: WorkshopItemUpgradeComplete(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemSell: WorkshopItemSell(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemSellAll: WorkshopItemSellAll(Deserialize<int>(op.data)); break;
+				case GameClientOps.WorkshopItemEquip: WorkshopItemEquip(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.HackAddItem: HackAddItem(Deserialize<int>(op.data)); break;
+				case GameClientOps.ProfileItemAddOrUpdate: ProfileItemAddOrUpdate(Deserialize<KeyValuePair<string, string>>(op.data)); break;
+				case GameClientOps.ProfileItemDelete: ProfileItemDelete(Deserialize<string>(op.data)); break;
+				case GameClientOps.SetDisplayName: SetDisplayName(Deserialize<string>(op.data)); break;
+				case GameClientOps.ResetPassword: ResetPassword(Deserialize<string>(op.data)); break;
+				case GameClientOps.ChangePassword: ChangePassword(Deserialize<string>(op.data)); break;
+				case GameClientOps.SystemMarkMessageAsRead: SystemMarkMessageAsRead(Deserialize<string>(op.data)); break;
+				case GameClientOps.SystemMessageOpened: SystemMessageOpened(Deserialize<string>(op.data)); break;
+				case GameClientOps.HackAddGold: HackAddGold(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddGems: HackAddGems(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddOrbs: HackAddOrbs(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddDust: HackAddDust(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddTokens: HackAddTokens(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddCharacter: HackAddCharacter(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackSetTrophies: HackSetTrophies(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackResetDailyReward: HackResetDailyReward(); break;
+				case GameClientOps.HackRequestTime: HackRequestTime(); break;
+				case GameClientOps.SendAdminChest: SendAdminChest(Deserialize<AdminChestData>(op.data)); break;
+				case GameClientOps.DailyGiftChestsRequested: DailyGiftChestsRequested(); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
@@ -372,6 +409,8 @@ namespace GameServer
 				DisplayName = account.DisplayName,
 				AccountID = account.AccountId,
 				AccountEmail = account.Email,
+				IsTempPassword = account.IsTempPassword,
+				Role = account.Role,
 				GameStructureVersion = server.GameData.Version,
 				GameBuildVersion = server.GameVersion,
 				GameServerVersion = Server.ServerBuild

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -61,13 +62,43 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         Assert.True(iLogin.ins == login);
         Assert.True(MainMenu.ActiveInstance == null);
         Assert.False(AuthManager.IsRegistered);
+
+        // The alert's Okay button (a copy of its button template) closes it; a second failure shows it again.
+        iAlert alert = iAlert.ActiveAlert;
+        iButton okay = alert.GetComponentsInChildren<iButton>().Single(b => b._TYPE == "Okay");
+        okay._Owner.ButtonPressed(okay);
+        RunUntil(() => alert == null && iAlert.ActiveAlert == null, "closed alert");
+        SignIn(login, Email, "still-not-the-password");
+        RunUntil(() => iAlert.ActiveAlert != null, "second alert");
+        Assert.Equal("Login Failed", iAlert.ActiveAlert._Title.text);
+    }
+
+    [Fact]
+    public void SettingsOpenedOverTheMainMenu_ClosesBackOntoIt()
+    {
+        SignIn(StartToTheLoginScreen(), Email, Password);
+        RunUntil(() => MainMenu.ActiveInstance != null, "the main menu");
+        MainMenu mainMenu = MainMenu.ActiveInstance;
+
+        Press(mainMenu, "settings");
+        RunUntil(() => SettingsMenu.ActiveInstance != null, "the settings menu");
+        SettingsMenu settings = SettingsMenu.ActiveInstance;
+        Assert.Contains(mainMenu, iManager.ActiveUIs.Values);
+        var opened = Stopwatch.StartNew();
+        RunUntil(() => opened.Elapsed.TotalSeconds > 0.5, "the end of the settings menu's opening");
+
+        Press(settings, "closeButton");
+        RunUntil(() => !iManager.ActiveUIs.ContainsValue(settings), "the settings menu closed");
+
+        Assert.Contains(mainMenu, iManager.ActiveUIs.Values);
+        Assert.True(MainMenu.ActiveInstance == mainMenu);
     }
 
     /// <summary>
     /// The Player's start: the data folder, the server-info setting, then the boot scene's one
     /// GameObject with ManagerInit; frames run until the login screen is open.
     /// </summary>
-    iLogin StartToTheLoginScreen()
+    internal iLogin StartToTheLoginScreen()
     {
         // As in a new process: no game data in memory, no server info yet, and the game data's
         // cache file (whose path GameMetadata takes once per process) in the new device's folder.
@@ -84,21 +115,29 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     }
 
     /// <summary>
-    /// Types into the login inputs and presses the login button, as its iButton does: the press
-    /// reaches the screen's ButtonPressed. The blank prefab has no button, so one is put on it.
+    /// Types into the login inputs and presses the login button.
     /// </summary>
     static void SignIn(iLogin login, string email, string password)
     {
         login._LoginEmailInput.text = email;
         login._LoginPasswordInput.text = password;
-        var go = new GameObject("login");
-        go.transform.SetParent(login.transform, false);
+        Press(login, "login");
+    }
+
+    /// <summary>
+    /// Presses a button of the screen, as its iButton does: the press reaches the screen's
+    /// ButtonPressed. The blank prefab has no button, so one is put on it.
+    /// </summary>
+    static void Press(iManager screen, string type)
+    {
+        var go = new GameObject(type);
+        go.transform.SetParent(screen.transform, false);
         iButton button = go.AddComponent<iButton>();
-        button._TYPE = "login";
+        button._TYPE = type;
         button._Owner.ButtonPressed(button);
     }
 
-    static void RunUntil(Func<bool> done, string what)
+    internal static void RunUntil(Func<bool> done, string what)
     {
         var clock = Stopwatch.StartNew();
         while (!done())
