@@ -20,7 +20,7 @@ using Debug = UnityEngine.Debug;
 [Collection("Engine")]
 public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
 {
-    const string Email = "player@example.test", Password = "open-sesame";
+    internal const string Email = "player@example.test", Password = "open-sesame";
 
     readonly GameServerProcess server;
     readonly string dataFolder = Path.Combine(Path.GetTempPath(), "GameClientStartTest-" + Guid.NewGuid().ToString("N"));
@@ -117,7 +117,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// <summary>
     /// Types into the login inputs and presses the login button.
     /// </summary>
-    static void SignIn(iLogin login, string email, string password)
+    internal static void SignIn(iLogin login, string email, string password)
     {
         login._LoginEmailInput.text = email;
         login._LoginPasswordInput.text = password;
@@ -128,7 +128,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// Presses a button of the screen, as its iButton does: the press reaches the screen's
     /// ButtonPressed. The blank prefab has no button, so one is put on it.
     /// </summary>
-    static void Press(iManager screen, string type)
+    internal static void Press(iManager screen, string type)
     {
         var go = new GameObject(type);
         go.transform.SetParent(screen.transform, false);
@@ -174,7 +174,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// </summary>
     public sealed class GameServerProcess : IDisposable
     {
-        public readonly int HttpPort;
+        public readonly int HttpPort, TcpPort;
         readonly Process process;
         readonly List<string> output = new List<string>();
 
@@ -209,6 +209,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
                 lock (output) throw new InvalidOperationException("The GameServer did not start:\n" + string.Join("\n", output));
             }
             HttpPort = int.Parse(listening.Task.Result.Groups[1].Value);
+            TcpPort = int.Parse(listening.Task.Result.Groups[2].Value);
         }
 
         /// <summary>
