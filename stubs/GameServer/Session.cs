@@ -248,6 +248,17 @@ namespace GameServer
 				case GameClientOps.BattleActivateBoost: BattleActivateBoost(Deserialize<UseBattleAbilityModel>(op.data)); break;
 				case GameClientOps.MatchForfeitAction: MatchForfeitAction(); break;
 				case GameClientOps.SendBattleResults: SendBattleResults(Deserialize<BattleResultsModel>(op.data)); break;
+				case GameClientOps.StartBattle: QueueForMatch(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.TerminateBattle: DequeueForMatch(); break;
+				case GameClientOps.EndRoundAction: EndRoundAction(); break;
+				case GameClientOps.SendEmoteRequestAction: SendEmoteRequestAction(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.DuelRequestAction: RequestDuel(Deserialize<DuelRequestModel>(op.data)); break;
+				case GameClientOps.DuelRequestAccepted: AcceptDuel(Deserialize<DuelRequestModel>(op.data)); break;
+				case GameClientOps.DuelRequestRejected: RejectDuel(Deserialize<DuelRequestModel>(op.data)); break;
+				case GameClientOps.DuelCanceled: CancelDuel(); break;
+				case GameClientOps.DuelBattleStarted: DuelPlayerReady(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.DailyQuestArenaRequested: ArenaQuestReward(); break;
+				case GameClientOps.LeaderBoardDataRequested: LeaderboardData(Deserialize<LeaderboardTypes>(op.data)); break;
 				case GameClientOps.ProfileItemAddOrUpdate: ProfileItemAddOrUpdate(Deserialize<KeyValuePair<string, string>>(op.data)); break;
 				case GameClientOps.ProfileItemDelete: ProfileItemDelete(Deserialize<string>(op.data)); break;
 				case GameClientOps.SetDisplayName: SetDisplayName(Deserialize<string>(op.data)); break;
@@ -281,6 +292,26 @@ namespace GameServer
 				case GameClientOps.WorkshopItemPurchaseCrateType1: WorkshopItemPurchaseCrate(TorlaNex.MightAndMayhem.Client.Models.ChestTypes.StandardGear); break;
 				case GameClientOps.WorkshopItemPurchaseCrateType2: WorkshopItemPurchaseCrate(TorlaNex.MightAndMayhem.Client.Models.ChestTypes.PremiumGear); break;
 				case GameClientOps.RedeemDailyGift: RedeemDailyGift(Deserialize<long>(op.data)); break;
+				case GameClientOps.AllianceListRequested: AllianceListRequested(Deserialize<string>(op.data)); break;
+				case GameClientOps.AllianceLeaderboardRequested: AllianceLeaderboardRequested(Deserialize<LeaderboardTypes>(op.data)); break;
+				case GameClientOps.AllianceDataRequested: AllianceDataRequested(); break;
+				case GameClientOps.AllianceCreated: AllianceCreated(Deserialize<NewAllianceModel>(op.data)); break;
+				case GameClientOps.AllianceApplicationSubmitted: AllianceApplicationSubmitted(Deserialize<AllianceMembershipRequestModel>(op.data)); break;
+				case GameClientOps.AllianceApplicationCanceled: AllianceApplicationCanceled(); break;
+				case GameClientOps.AllianceApplicationAccepted: AllianceApplicationAccepted(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceApplicationRejected: AllianceApplicationRejected(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceLeft: AllianceLeft(); break;
+				case GameClientOps.AllianceMemberPromoted: AllianceMemberPromoted(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceMemberDemoted: AllianceMemberDemoted(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceMemberRemoved: AllianceMemberRemoved(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceChatMessageReceived: AllianceChatMessageReceived(Deserialize<string>(op.data)); break;
+				case GameClientOps.AllianceAnnouncementEdited: AllianceAnnouncementEdited(Deserialize<string[]>(op.data)); break;
+				case GameClientOps.AllianceGemDepositRequested: AllianceGemDepositRequested(Deserialize<int>(op.data)); break;
+				case GameClientOps.AllianceGoldDepositRequested: AllianceGoldDepositRequested(Deserialize<int>(op.data)); break;
+				case GameClientOps.StartWorldEventBattle: StartWorldEventWave(); break;
+				case GameClientOps.ContinueWorldEventBattle: ContinueWorldEventWave(); break;
+				case GameClientOps.WorkshopItemPurchaseCrateType4: PurchaseTokenCrate(false); break;
+				case GameClientOps.WorkshopItemPurchaseCrateType5: PurchaseTokenCrate(true); break;
 				case GameClientOps.ScreenUpdate: break;
 				case GameClientOps.LogGameClientError: ClientError(Deserialize<ClientErrorLogModel>(op.data)); break;
 				default: Log("op {0} ({1}) not handled; ignored", op.op, (int)op.op); break;
@@ -472,6 +503,7 @@ namespace GameServer
 			lock (account)
 			{
 				account.Data.account.CurrentServerTime = DateTime.UtcNow;
+				UpdateWorldEventWave(account.Data.account);
 				account.Data.account.DisplayName = account.DisplayName;
 				Reply(GameServerOps.AccountDataLoad, account.Data);
 			}
