@@ -20,7 +20,7 @@ class Commands
 		"screens                          the open screens, top first, with the text of their labels and inputs\n" +
 		"press [<screen>] <type> [<id>]   press the iButton of that _TYPE (and _ID) on the top NGUI screen (or the one named)\n" +
 		"touch [<screen>] <object> [<n>]  touch a shown object of that name (the n-th, from 0), on the screen named or anywhere\n" +
-		"tap <screen> <OnXTapped> [<arg>] call a uGUI screen's button method; a GameObject argument names a child object\n" +
+		"tap <screen> <OnXTapped> [<arg>] call a uGUI screen's button method; a GameObject argument names a child object (or its sid)\n" +
 		"type <screen> <input> <text>     type text into an input field, named or numbered as 'screens' shows\n" +
 		"key <KeyCode>                    hold a key down for one frame (Input.GetKeyDown), e.g. key F1\n" +
 		"console <command line>           submit an in-game console command\n" +
@@ -194,6 +194,10 @@ class Commands
 		GameObject target = named[n];
 		Say("touched " + w[at] + (named.Count > 1 ? " #" + n + " of " + named.Count : "") + (screen != null ? " on " + screen.name : ""));
 
+		// The finger is where the main camera shows the object (the screen's middle when it shows it nowhere).
+		Vector3 at3 = Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : new Vector3(-1f, -1f, -1f);
+		bool onScreen = at3.z > 0 && at3.x >= 0 && at3.x <= UnityEngine.Screen.width && at3.y >= 0 && at3.y <= UnityEngine.Screen.height;
+		Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, tapCount = 1, position = onScreen ? new Vector2(at3.x, at3.y) : new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) });
 		// NGUI (UICamera): the touched object is pressed, released and clicked.
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -211,6 +215,7 @@ class Commands
 		var tap = new TapGesture { Selection = target, State = GestureRecognitionState.Ended };
 		for (Transform t = target.transform; t != null; t = t.parent)
 			t.gameObject.SendMessage("OnTap", tap, SendMessageOptions.DontRequireReceiver);
+		Input.SetTouches();
 	}
 
 	/// <summary>Calls the handlers of the nearest object from <paramref name="target"/> up that has any, as ExecuteEvents.ExecuteHierarchy does.</summary>
@@ -248,7 +253,9 @@ class Commands
 			Type pt = method.GetParameters()[0].ParameterType;
 			if (pt == typeof(GameObject))
 			{
-				Transform child = menu.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == arg);
+				// A button the screen made is known to it by its sid (a context menu's entries by their title).
+				Transform child = menu.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == arg)
+					?? menu.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.GetComponents<ObjectProperties>().Any(p => p.Sid == arg));
 				if (child == null) { Say(menu.GetType().Name + " has no child object " + arg + "."); return; }
 				args = new object[] { child.gameObject };
 			}
