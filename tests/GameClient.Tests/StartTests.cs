@@ -20,7 +20,7 @@ using Debug = UnityEngine.Debug;
 [Collection("Engine")]
 public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
 {
-    const string Email = "player@example.test", Password = "open-sesame";
+    internal const string Email = "player@example.test", Password = "open-sesame";
 
     readonly GameServerProcess server;
     readonly string dataFolder = Path.Combine(Path.GetTempPath(), "GameClientStartTest-" + Guid.NewGuid().ToString("N"));
