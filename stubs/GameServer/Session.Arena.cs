@@ -66,12 +66,12 @@ namespace GameServer
 		/// What this connection's battle shares with another player's; null against the computer
 		/// or outside battles.
 		/// </summary>
-		ServerMatch match { get { return battle == null ? null : battle.Match; } }
+		ServerMatch Match { get { return battle == null ? null : battle.Match; } }
 
 		/// <summary>
 		/// The other player of this connection's battle, or null.
 		/// </summary>
-		Session opponent { get { return match == null ? null : match.First == this ? match.Second : match.First; } }
+		Session Opponent { get { return Match == null ? null : Match.First == this ? Match.Second : Match.First; } }
 
 		#region Arena
 
@@ -224,10 +224,10 @@ namespace GameServer
 		void TwoPlayerLoaded()
 		{
 			bool all;
-			lock (match)
+			lock (Match)
 			{
-				match.Loaded.Add(session.Account.AccountId);
-				all = match.Loaded.Count == 2;
+				Match.Loaded.Add(session.Account.AccountId);
+				all = Match.Loaded.Count == 2;
 			}
 			Log("battle {0}: account {1} loaded{2}", battle.Data.BattleGuid, session.Account.AccountId, all ? "; both players ready" : string.Empty);
 			if (all)
@@ -240,7 +240,7 @@ namespace GameServer
 		/// </summary>
 		void RelayAbility(UseBattleAbilityModel use)
 		{
-			opponent.Push(GameServerOps.BattleAbilityUsedAction, use);
+			Opponent.Push(GameServerOps.BattleAbilityUsedAction, use);
 		}
 
 		/// <summary>
@@ -248,21 +248,21 @@ namespace GameServer
 		/// </summary>
 		void EndRoundAction()
 		{
-			if (battle == null || match == null)
+			if (battle == null || Match == null)
 			{
 				Log("end of round outside a battle against a player; ignored");
 				return;
 			}
 			int self = session.Account.AccountId;
-			lock (match)
+			lock (Match)
 			{
-				if (match.ActiveTeamId != self)
+				if (Match.ActiveTeamId != self)
 				{
 					Log("battle {0}: end of round from account {1}, whose round it is not; ignored", battle.Data.BattleGuid, self);
 					return;
 				}
 				BattleDataModel data = battle.Data;
-				match.ActiveTeamId = data.Player1.ID == self ? data.Player2.ID : data.Player1.ID;
+				Match.ActiveTeamId = data.Player1.ID == self ? data.Player2.ID : data.Player1.ID;
 			}
 			Log("battle {0}: account {1} ends its round", battle.Data.BattleGuid, self);
 			ToBoth(GameServerOps.EndRoundAction);
@@ -273,7 +273,7 @@ namespace GameServer
 		/// </summary>
 		void RelayForfeit()
 		{
-			opponent.Push(GameServerOps.MatchForfeitAction, new byte[0]);
+			Opponent.Push(GameServerOps.MatchForfeitAction, new byte[0]);
 		}
 
 		/// <summary>
@@ -281,13 +281,13 @@ namespace GameServer
 		/// </summary>
 		void SendEmoteRequestAction(int[] emote)
 		{
-			if (opponent == null || emote == null || emote.Length != 2)
+			if (Opponent == null || emote == null || emote.Length != 2)
 			{
 				Log("emote outside a battle against a player; ignored");
 				return;
 			}
-			Log("battle {0}: emote {1}/{2} to account {3}", battle.Data.BattleGuid, emote[0], emote[1], opponent.session.Account.AccountId);
-			opponent.Push(GameServerOps.EmoteAction, emote);
+			Log("battle {0}: emote {1}/{2} to account {3}", battle.Data.BattleGuid, emote[0], emote[1], Opponent.session.Account.AccountId);
+			Opponent.Push(GameServerOps.EmoteAction, emote);
 		}
 
 		/// <summary>
@@ -296,7 +296,7 @@ namespace GameServer
 		void ToBoth(GameServerOps op)
 		{
 			ReplyRaw(op, new byte[0]);
-			opponent.Push(op, new byte[0]);
+			Opponent.Push(op, new byte[0]);
 		}
 
 		#endregion

@@ -262,7 +262,7 @@ namespace GameServer
 				Log("asset load outside a battle; ignored");
 				return;
 			}
-			if (opponent != null)
+			if (Opponent != null)
 			{
 				TwoPlayerLoaded();
 				return;
@@ -283,7 +283,7 @@ namespace GameServer
 				return;
 			}
 			Log("battle {0}: ability {1} of {2} on {3}", battle.Data.BattleGuid, use.AbilityID, use.SourceID, use.TargetID);
-			if (opponent != null)
+			if (Opponent != null)
 				RelayAbility(use);
 		}
 
@@ -319,7 +319,7 @@ namespace GameServer
 				return;
 			battle.Forfeited.Add(session.Account.AccountId);
 			Log("battle {0}: account {1} forfeits", battle.Data.BattleGuid, session.Account.AccountId);
-			if (opponent != null)
+			if (Opponent != null)
 				RelayForfeit();
 		}
 
