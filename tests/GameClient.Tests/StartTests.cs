@@ -20,7 +20,7 @@ using Debug = UnityEngine.Debug;
 [Collection("Engine")]
 public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
 {
-    const string Email = "player@example.test", Password = "open-sesame";
+    internal const string Email = "player@example.test", Password = "open-sesame";
 
     readonly GameServerProcess server;
     readonly string dataFolder = Path.Combine(Path.GetTempPath(), "GameClientStartTest-" + Guid.NewGuid().ToString("N"));
@@ -119,7 +119,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// <summary>
     /// Types into the login inputs and presses the login button.
     /// </summary>
-    static void SignIn(iLogin login, string email, string password)
+    internal static void SignIn(iLogin login, string email, string password)
     {
         login._LoginEmailInput.text = email;
         login._LoginPasswordInput.text = password;
