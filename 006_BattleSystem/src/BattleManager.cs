@@ -293,6 +293,9 @@ public class BattleManager : MonoBehaviour
         CachedBattleData = data;
         Rng = new System.Random(data.BattleGuid.GetHashCode());
         isSandboxBattle = data.BattleType == BattleTypes.Sandbox;
+        StartingAP = data.StartingAP;
+        APPerRound = data.APPerRound;
+        APLimit = data.APLimit;
 
         BattleEvents.OnAllAssetsLoaded += AllAssetsLoaded;
         BattleEvents.OnRemotePlayerDataUpdated += RemotePlayerDataUpdated;

@@ -243,6 +243,7 @@ namespace GameServer
 				case GameClientOps.WorkshopItemEquip: WorkshopItemEquip(Deserialize<int[]>(op.data)); break;
 				case GameClientOps.HackAddItem: HackAddItem(Deserialize<int>(op.data)); break;
 				case GameClientOps.StartMissionBattle: StartMissionBattle(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.CreateSandboxBattle: CreateSandboxBattle(Deserialize<SandboxBattleRequestModel>(op.data)); break;
 				case GameClientOps.ClientAssetLoadAction: ClientAssetLoadAction(); break;
 				case GameClientOps.BattleAbilityUsedAction: BattleAbilityUsedAction(Deserialize<UseBattleAbilityModel>(op.data)); break;
 				case GameClientOps.BattleActivateBoost: BattleActivateBoost(Deserialize<UseBattleAbilityModel>(op.data)); break;

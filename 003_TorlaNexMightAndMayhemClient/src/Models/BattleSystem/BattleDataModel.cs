@@ -53,6 +53,30 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
         public bool HasShotClock { get; set; }
 
         /// <summary>
+        /// AP each side has before its first round (a sandbox battle's own rules).
+        /// </summary>
+        [ProtoMember(11, IsRequired = true)]
+        public int StartingAP { get; set; }
+
+        [ProtoMember(12, IsRequired = true)]
+        public int APPerRound { get; set; }
+
+        /// <summary>
+        /// Most AP a side may hold; 0 is no limit.
+        /// </summary>
+        [ProtoMember(13, IsRequired = true)]
+        public int APLimit { get; set; }
+
+        /// <summary>
+        /// A battle's AP rules are 1 AP a round from 0, at most 10, unless it names its own.
+        /// </summary>
+        public BattleDataModel()
+        {
+            APPerRound = 1;
+            APLimit = 10;
+        }
+
+        /// <summary>
         /// Both sides keyed by account id; a new dictionary on each read.
         /// </summary>
         [ProtoIgnore]
