@@ -9,6 +9,7 @@ using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
+using TorlaNex.Social.Models;
 
 namespace GameServer
 {
@@ -457,7 +458,7 @@ namespace GameServer
 
 		/// <summary>
 		/// The accounts ranked by trophies (most first; equal counts share a dense rank), as the
-		/// board asks: every account, or the account and its friends (the server keeps none yet);
+		/// board asks: every account, or the account and its friends;
 		/// an alliance board ranks the alliances as their own leaderboard does.
 		/// </summary>
 		void LeaderboardData(LeaderboardTypes type)
@@ -472,7 +473,12 @@ namespace GameServer
 			{
 				IEnumerable<ServerAccount> accounts = server.Accounts.All();
 				if (type == LeaderboardTypes.Account_Friends)
-					accounts = accounts.Where(a => a == session.Account);
+				{
+					HashSet<int> friends;
+					lock (server.Accounts.Friendships)
+						friends = new HashSet<int>(server.Accounts.FriendsOf(session.Account.AccountId).Where(f => f.Value == FriendshipTypes.Friend).Select(f => f.Key));
+					accounts = accounts.Where(a => a == session.Account || friends.Contains(a.AccountId));
+				}
 				List<ServerAccount> ranked = accounts.OrderByDescending(a => a.Data.account.Trophies).ThenBy(a => a.AccountId).ToList();
 				int dense = 0, last = int.MinValue;
 				for (int i = 0; i < ranked.Count; i++)
