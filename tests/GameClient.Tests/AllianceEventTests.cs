@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using Xunit;
 
 /// <summary>
@@ -57,7 +58,7 @@ public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, I
 	}
 
 	[Fact]
-	public void WorldEvent_WaveBeginsWhileTheEventRuns_AndTokensBuyACrate()
+	public void WorldEvent_WaveBattleWonPaysTokens_TheCooldownIsBoughtOff_AndTokensBuyACrate()
 	{
 		start.StartToTheLoginScreen();
 		GameOperations.HackAddTokens(30);
@@ -75,16 +76,79 @@ public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, I
 			Assert.Equal(WorldEventWaveStates.Available, Account.account.WorldEventWaveState);
 			Assert.True(Account.StartWorldEventWave());
 			StartTests.RunUntil(() => Account.account.WorldEventWaveState == WorldEventWaveStates.Ready, "the running wave");
+
+			// The level-25 veteran and two recruits against the event's team at their mean level (9);
+			// the game's AI plays both sides.
+			Assert.True(Account.StartWorldEventBattle(-1, new[] { 5, 1, 2 }.Select(id => Account.Characters[id]).ToList()));
+			BattleDataModel data = PlayToResults();
+			Assert.Equal(BattleTypes.WorldEvent, data.BattleType);
+			StartTests.RunUntil(() => Account.account.WorldEventWaveState == WorldEventWaveStates.Cooldown, "the wave's end");
+			Assert.True(BattleSystem.GetBattleResults(data.BattleGuid).Victory);
+			Assert.Equal(40, Account.Tokens);
+			Assert.Equal(2, Account.account.WorldEventWaveBonus);
+
+			int gems = Account.Gems, cost = Account.account.ContinueWorldEventWaveCost;
+			Assert.True(Account.ContinueWorldEventWave());
+			StartTests.RunUntil(() => Account.account.WorldEventWaveState == WorldEventWaveStates.Ready, "the next wave");
+			Assert.Equal(gems - cost, Account.Gems);
+			Assert.Equal(2, Account.account.WorldEventWaveBonus);
 		}
+		int tokens = Account.Tokens;
 		Assert.True(Account.PurchaseTokenStandardCrate());
 		ShopTests.ReloadAccount();
 
-		Assert.Equal(5, Account.Tokens);
+		Assert.Equal(tokens - 25, Account.Tokens);
 		Assert.Equal(1, GameMetadata.Items[Account.Items.Keys.Single()].Quality);
+	}
+
+	[Fact]
+	public void Raid_BegunForVaultGold_ItsEncounterBattleWon_CompletesTheRaid()
+	{
+		start.StartToTheLoginScreen();
+		GameOperations.HackAddGems(1000);
+		ShopTests.ReloadAccount();
+		GameOperations.RequestCreateAlliance(new NewAllianceModel { Name = "Raiders" + Account.AccountID, Flag = new AllianceFlagData() });
+		StartTests.RunUntil(() => Account.Alliance != null, "the new alliance");
+		GameOperations.RequestAllianceGoldDeposit(GameMetadata.AllianceRaids[1].Cost);
+
+		GameOperations.RequestBeginAllianceRaid(1);
+		StartTests.RunUntil(() => Account.Alliance.ActiveRaid != null, "the raid");
+		GameOperations.RequestBeginNextAllianceRaidEncounter();
+		StartTests.RunUntil(() => Account.Alliance.ActiveRaid.ActiveEncounter != null, "the encounter");
+		GameOperations.RequestStartAllianceRaidEncounterBattle(new List<int> { 5 });
+		BattleDataModel data = PlayToResults();
+
+		Assert.Equal(BattleTypes.Raid, data.BattleType);
+		Assert.Equal(new[] { 3, 4 }, data.GetOpponentAccount().Team.Characters.Select(c => c.CharacterID));
+		StartTests.RunUntil(() => Account.Alliance.ActiveRaid == null, "the raid's end");
+		Assert.True(BattleSystem.GetBattleResults(data.BattleGuid).Victory);
+		Assert.Equal(0, Account.Alliance.StoredGold);
+		Assert.Equal(3, Account.Alliance.RaidLog.Count);
+	}
+
+	/// <summary>
+	/// The battle the server started, played by the game's AI on both sides (frames of 50 ms of
+	/// game time, as CampaignTests plays) until the server's results are in.
+	/// </summary>
+	static BattleDataModel PlayToResults()
+	{
+		StartTests.RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.InProgress, "the battle");
+		BattleDataModel data = BattleManager.Instance.CachedBattleData;
+		BattleManager.SetBotModeForAccount(Account.AccountID, true);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (BattleSystem.GetBattleResults(data.BattleGuid) == null || BattleSystem.GetBattleResults(data.BattleGuid).Players.Count == 0)
+		{
+			Assert.True(clock.Elapsed.TotalSeconds < 60, "No results of the battle after 60 s");
+			UnityEngine.Engine.RunFrame(0.05f);
+			System.Threading.Thread.Sleep(1);
+		}
+		return data;
 	}
 
 	public void Dispose()
 	{
+		if (BattleManager.HasInstance)
+			BattleManager.Instance.OnClose();
 		start.Dispose();
 	}
 }
