@@ -274,7 +274,7 @@ namespace GameServer
 		/// </summary>
 		void RelayForfeit()
 		{
-			Opponent.Push(GameServerOps.MatchForfeitAction, new byte[0]);
+			Opponent.Push(GameServerOps.MatchForfeitAction, battle.Data.BattleGuid);
 		}
 
 		/// <summary>
@@ -292,12 +292,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// An op with no data to this player and the other.
+		/// An op about the battle to this player and the other; it carries the battle's id (the
+		/// client reads no data from these ops).
 		/// </summary>
 		void ToBoth(GameServerOps op)
 		{
-			ReplyRaw(op, new byte[0]);
-			Opponent.Push(op, new byte[0]);
+			Reply(op, battle.Data.BattleGuid);
+			Opponent.Push(op, battle.Data.BattleGuid);
 		}
 
 		#endregion

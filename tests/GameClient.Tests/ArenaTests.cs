@@ -1,25 +1,19 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Threading;
-using ProtoBuf;
-using TorlaNex.Authentication.Client.Models;
-using TorlaNex.MightAndMayhem.Client.Auth;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
-using TorlaNex.Network.Models;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Two players on one GameServer: the game (a new device's guest account, started as StartTests
-/// starts it) and a second device that speaks the game's wire protocol itself (RemotePlayer), as
-/// another copy of the game would: the arena, duels, emotes, the arena quest and the leaderboards.
+/// starts it) and a second device that speaks the game's wire protocol itself (SocialTests'
+/// OtherDevice), as another copy of the game would: the arena, duels, emotes, the arena quest and
+/// the leaderboards.
 /// </summary>
 [Collection("Engine")]
 public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
@@ -27,13 +21,13 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 	static readonly List<int> Team = new List<int> { 5, 2, 1 };
 
 	readonly StartTests start;
-	readonly RemotePlayer remote;
+	readonly SocialTests.OtherDevice remote;
 
 	public ArenaTests(StartTests.GameServerProcess server)
 	{
 		start = new StartTests(server);
 		start.StartToTheLoginScreen();
-		remote = new RemotePlayer(server.TcpPort);
+		remote = new SocialTests.OtherDevice(server.TcpPort);
 	}
 
 	public void Dispose()
@@ -60,8 +54,8 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		CharacterManager target = bm.CharacterManagers.First(cm => cm.CachedAccount.ID == Account.AccountID);
 		remote.Send(GameClientOps.BattleAbilityUsedAction, new UseBattleAbilityModel { SourceID = 0, TargetID = target.CachedCharacter.BattleCharacterID, AbilityID = 1 });
 		StartTests.RunUntil(() => target.Defense < target.CachedCharacter.Defense, "the remote ability's damage");
-		remote.Send(GameClientOps.EndRoundAction);
-		remote.Expect<byte[]>(GameServerOps.EndRoundAction);
+		remote.Send(GameClientOps.EndRoundAction, 0);
+		Assert.Equal(bm.CachedBattleData.BattleGuid, remote.Expect<Guid>(GameServerOps.EndRoundAction));
 		StartTests.RunUntil(() => bm.CurrentTeamID == Account.AccountID, "the game's round");
 
 		// The game's ability and emote reach the remote player.
@@ -77,7 +71,7 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 
 		// The remote player gives up: the game wins, both get their results, the trophies move by the
 		// client's rule (both at 0: the winner +43, the loser -1).
-		remote.Send(GameClientOps.MatchForfeitAction);
+		remote.Send(GameClientOps.MatchForfeitAction, 0);
 		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BattleResults_Arena>().Length > 0, "the arena results");
 		remote.Send(GameClientOps.SendBattleResults, new BattleResultsModel { BattleGuid = bm.CachedBattleData.BattleGuid, Victory = true });
 		BattleResultsModel lost = remote.Expect<BattleResultsModel>(GameServerOps.BattleResults);
@@ -108,10 +102,10 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		Assert.Equal(DuelStates.ACCEPTED, remote.Expect<DuelRequestModel>(GameServerOps.DuelRequestAccepted).DuelStatus);
 		StartTests.RunUntil(() => DuelMenu.ActiveInstance != null, "the duel menu");
 		remote.Send(GameClientOps.DuelBattleStarted, new StartBattleRequestModel { BattleType = BattleTypes.Duel, DuelId = asked.DuelId, Team = Team });
-		DuelMenu.ActiveInstance.ButtonPressed(Button(DuelMenu.ActiveInstance, "startBattle"));
+		StartTests.Press(DuelMenu.ActiveInstance, "startBattle");
 		BattleManager bm = Begin(BattleTypes.Duel);
 
-		remote.Send(GameClientOps.MatchForfeitAction);
+		remote.Send(GameClientOps.MatchForfeitAction, 0);
 		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BattleResults_Duel>().Length > 0, "the duel results");
 		Assert.True(BattleSystem.GetBattleResults(bm.CachedBattleData.BattleGuid).Victory);
 	}
@@ -126,7 +120,7 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 			GameOperations.RequestEnqueueForMatch(Team);
 			BattleManager bm = Begin(BattleTypes.Arena);
 			Guid battle = bm.CachedBattleData.BattleGuid;
-			remote.Send(GameClientOps.MatchForfeitAction);
+			remote.Send(GameClientOps.MatchForfeitAction, 0);
 			StartTests.RunUntil(() => BattleSystem.GetBattleResults(battle) != null && BattleSystem.GetBattleResults(battle).TrophyCount > 0, "the results");
 			remote.Send(GameClientOps.SendBattleResults, new BattleResultsModel { BattleGuid = battle });
 			remote.Expect<BattleResultsModel>(GameServerOps.BattleResults);
@@ -139,7 +133,7 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		StartTests.RunUntil(() => ArenaQuestModal.ActiveInstance != null, "the arena quest");
 		var opened = Stopwatch.StartNew();
 		StartTests.RunUntil(() => opened.Elapsed.TotalSeconds > 2, "the end of the intro");
-		ArenaQuestModal.ActiveInstance.ButtonPressed(Button(ArenaQuestModal.ActiveInstance, "collectReward"));
+		StartTests.Press(ArenaQuestModal.ActiveInstance, "collectReward");
 		StartTests.RunUntil(() => ArenaQuestModal.ActiveInstance.ItemName.enabled, "the reward");
 		Assert.Equal(0, Account.account.DailyQuestCounter);
 		Assert.True(Account.account.Items.Count > 0);
@@ -172,7 +166,7 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		// The tournament tab: six trophy ranks; at 500 trophies the third (400-749) is reached and
 		// its reward can be claimed, the fourth not.
 		LeaderboardsMenu menu = UnityEngine.Object.FindObjectsOfType<LeaderboardsMenu>().Single();
-		menu.ButtonPressed(Button(menu, "showTournament"));
+		StartTests.Press(menu, "showTournament");
 		LeaderboardsMenu_TrophyReward[] ranks = UnityEngine.Object.FindObjectsOfType<LeaderboardsMenu_TrophyReward>().OrderBy(r => r.gameObject.GetId()).ToArray();
 		Assert.Equal(6, ranks.Length);
 		Assert.True(ranks[2].ClaimReward.activeSelf);
@@ -193,106 +187,10 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		BattleManager bm = BattleManager.Instance;
 		bool begun = false;
 		bm.OnRoundStartOut += team => begun = true;
-		remote.Send(GameClientOps.ClientAssetLoadAction);
-		remote.Expect<byte[]>(GameServerOps.ClientAssetLoadCompleted);
+		remote.Send(GameClientOps.ClientAssetLoadAction, 0);
+		Assert.Equal(data.BattleGuid, remote.Expect<Guid>(GameServerOps.ClientAssetLoadCompleted));
 		StartTests.RunUntil(() => BattleManager.Instance.AllClientsReady && begun, "the battle's first round");
 		Assert.Equal(data.BattleGuid, BattleManager.Instance.CachedBattleData.BattleGuid);
 		return BattleManager.Instance;
-	}
-
-	static iButton Button(iManager screen, string type)
-	{
-		var go = new GameObject(type);
-		go.transform.SetParent(screen.transform, false);
-		iButton button = go.AddComponent<iButton>();
-		button._TYPE = type;
-		return button;
-	}
-
-	/// <summary>
-	/// A second device on the GameServer, speaking the game's wire protocol (a 4-byte length and a
-	/// NetworkMessage through MnMSerializer; ops in, server ops out) as its own guest account.
-	/// </summary>
-	sealed class RemotePlayer : IDisposable
-	{
-		readonly TcpClient tcp = new TcpClient();
-		readonly NetworkStream stream;
-		readonly BlockingCollection<ServerOperationItemModel> received = new BlockingCollection<ServerOperationItemModel>();
-		public readonly int AccountId;
-
-		public RemotePlayer(int tcpPort)
-		{
-			tcp.Connect("127.0.0.1", tcpPort);
-			stream = tcp.GetStream();
-			new Thread(Read) { IsBackground = true }.Start();
-			Send(GameClientOps.DeviceRegistration, new DeviceRegistrationRequestModel { DeviceGuid = Guid.NewGuid() });
-			AccountId = Expect<AuthSessionResponseModel>(GameServerOps.SessionEstablished).AccountID;
-		}
-
-		public void Send(GameClientOps op)
-		{
-			SendRaw(op, new byte[0]);
-		}
-
-		public void Send<T>(GameClientOps op, T data)
-		{
-			SendRaw(op, Serialize(data));
-		}
-
-		void SendRaw(GameClientOps op, byte[] data)
-		{
-			var request = new GameOpRequestModel();
-			request.Ops.Add(new ClientOperationItemModel { op = op, data = data });
-			var message = new NetworkMessage { MessageType = NetworkMessageTypes.GameOperation, Data = Serialize(request) };
-			using (var ms = new MemoryStream())
-			{
-				new MnMSerializer().SerializeWithLengthPrefix(ms, message, typeof(NetworkMessage), PrefixStyle.Fixed32, 0);
-				stream.Write(ms.ToArray());
-			}
-		}
-
-		/// <summary>
-		/// The next server op of this kind (others are passed over), while the game runs its frames.
-		/// </summary>
-		public T Expect<T>(GameServerOps op)
-		{
-			ServerOperationItemModel found = null;
-			StartTests.RunUntil(() => { ServerOperationItemModel next; while (found == null && received.TryTake(out next)) if (next.op == op) found = next; return found != null; }, "server op " + op + " for the remote player");
-			if (typeof(T) == typeof(byte[]))
-				return (T)(object)found.data;
-			using (var ms = new MemoryStream(found.data ?? new byte[0]))
-				return (T)new MnMSerializer().Deserialize(ms, null, typeof(T));
-		}
-
-		void Read()
-		{
-			try
-			{
-				while (true)
-				{
-					var message = (NetworkMessage)new MnMSerializer().DeserializeWithLengthPrefix(stream, null, typeof(NetworkMessage), PrefixStyle.Fixed32, 0);
-					if (message == null)
-						return;
-					using (var ms = new MemoryStream(message.Data))
-						foreach (ServerOperationItemModel op in ((ServerOpResponseModel)new MnMSerializer().Deserialize(ms, null, typeof(ServerOpResponseModel))).Ops)
-							received.Add(op);
-				}
-			}
-			catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
-		}
-
-		static byte[] Serialize<T>(T value)
-		{
-			using (var ms = new MemoryStream())
-			{
-				new MnMSerializer().Serialize(ms, value);
-				return ms.ToArray();
-			}
-		}
-
-		public void Dispose()
-		{
-			tcp.Close();
-		}
 	}
 }
