@@ -244,6 +244,13 @@ namespace GameServer
 				case GameClientOps.HackAddItem: HackAddItem(Deserialize<int>(op.data)); break;
 				case GameClientOps.StartMissionBattle: StartMissionBattle(Deserialize<StartBattleRequestModel>(op.data)); break;
 				case GameClientOps.CreateSandboxBattle: CreateSandboxBattle(Deserialize<SandboxBattleRequestModel>(op.data)); break;
+				case GameClientOps.HackEnterEliteTournament: EnterEliteTournament(); break;
+				case GameClientOps.HackEliteTournamentCharacterSelected: DraftCharacterSelected(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackEliteTournamentItemSelected: DraftItemSelected(Deserialize<int[]>(op.data)); break;
+				case GameClientOps.HackEliteTournamentCompleted: DraftCompleted(); break;
+				case GameClientOps.EliteTournamentStarted: EliteTournamentStarted(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.EliteTournamentFinished: EliteTournamentFinished(); break;
+				case GameClientOps.HackResetDraft: HackResetDraft(); break;
 				case GameClientOps.ClientAssetLoadAction: ClientAssetLoadAction(); break;
 				case GameClientOps.BattleAbilityUsedAction: BattleAbilityUsedAction(Deserialize<UseBattleAbilityModel>(op.data)); break;
 				case GameClientOps.BattleActivateBoost: BattleActivateBoost(Deserialize<UseBattleAbilityModel>(op.data)); break;
