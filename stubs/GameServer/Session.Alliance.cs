@@ -540,13 +540,11 @@ namespace GameServer
 				AllianceMemberData member;
 				AllianceData alliance = MyAlliance(what, account, out member);
 				bool gold = currency == CurrencyTypes.Gold;
-				if (alliance == null)
-				{ }
-				else if (amount <= 0 || (gold ? account.Gold : account.Gems) < amount)
+				if (alliance != null && (amount <= 0 || (gold ? account.Gold : account.Gems) < amount))
 					Log("{0} of {1} refused: not enough", what, amount);
-				else if (gold && alliance.StoredGold + amount > alliance.GoldStorageCapacity)
+				else if (alliance != null && gold && alliance.StoredGold + amount > alliance.GoldStorageCapacity)
 					Log("{0} of {1} refused: the vault holds {2}", what, amount, alliance.GoldStorageCapacity);
-				else
+				else if (alliance != null)
 				{
 					if (gold)
 					{
