@@ -250,6 +250,8 @@ public class ModalSelectCharacter : UI_Menu
 
 		CharacterSelectionNode uiCharacterNode = newCharacterNode.GetComponent<CharacterSelectionNode>();
 		uiCharacterNode.Set(characterData);
+		// Selection reads the node's character by its guid, as the item nodes carry theirs.
+		newCharacterNode.SetGuid(characterData.CharacterGuid);
 		
 		return newCharacterTransform;
 	}

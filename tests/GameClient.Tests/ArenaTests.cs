@@ -84,8 +84,6 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 	[Fact]
 	public void Duel_ReachesTheTarget_ARejectionShowsToTheChallenger_AnAcceptedOneIsFought()
 	{
-		// The duel menu offers the arena team saved by the multiplayer menu.
-		PlayerPrefs.SetInt("MMLCS1", 5);
 		Action request = () => GameOperations.RequestDuel(new DuelRequestModel { DuelStatus = DuelStates.Requested, SourceID = Account.AccountID, SourceName = Account.DisplayName, TargetID = remote.AccountId, TargetName = "Remote" });
 
 		request();
@@ -102,8 +100,16 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		Assert.Equal(DuelStates.ACCEPTED, remote.Expect<DuelRequestModel>(GameServerOps.DuelRequestAccepted).DuelStatus);
 		StartTests.RunUntil(() => DuelMenu.ActiveInstance != null, "the duel menu");
 		remote.Send(GameClientOps.DuelBattleStarted, new StartBattleRequestModel { BattleType = BattleTypes.Duel, DuelId = asked.DuelId, Team = Team });
+		// The fighter picker offers the account's fighters, the strongest first.
+		StartTests.Press(DuelMenu.ActiveInstance, "characterSlot1");
+		StartTests.RunUntil(() => ModalSelectCharacter.ActiveInstance != null, "the fighter picker");
+		var opened = Stopwatch.StartNew();
+		StartTests.RunUntil(() => opened.Elapsed.TotalSeconds > 0.5, "the picker's opening");
+		ModalSelectCharacter.ActiveInstance.OnConfirmSelection();
+		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ModalSelectCharacter>().Length == 0, "the picker closed");
 		StartTests.Press(DuelMenu.ActiveInstance, "startBattle");
 		BattleManager bm = Begin(BattleTypes.Duel);
+		Assert.Equal(new[] { 5 }, bm.CachedBattleData.GetPlayerAccount().Team.Characters.Select(c => c.CharacterID));
 
 		remote.Send(GameClientOps.MatchForfeitAction, 0);
 		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BattleResults_Duel>().Length > 0, "the duel results");
