@@ -165,8 +165,13 @@ namespace GameServer
 			StartBattle(new ServerBattle { Data = data, Reward = (owner, results) => TournamentBattleEnded(owner.EliteTournamentData, results) });
 		}
 
+		/// <summary>
+		/// A tournament battle pays nothing of its own, but its results carry a chest, as
+		/// BattleResults_EliteTournament reads one also on a defeat.
+		/// </summary>
 		static void TournamentBattleEnded(EliteTournamentData draft, BattleResultsModel results)
 		{
+			results.RewardChest = new TreasureChest(EliteTournament.DefaultCharacterLevel, ChestTypes.EMPTY);
 			if (draft == null)
 				return;
 			if (results.Victory)
