@@ -104,6 +104,10 @@ namespace GameServer
 		/// </summary>
 		public Dictionary<int, int> CharacterLevels { get; set; }
 		/// <summary>
+		/// Starting characters that are down (CompletionTime at DataUtils.MaxValue) until trained.
+		/// </summary>
+		public List<int> Defeated { get; set; }
+		/// <summary>
 		/// The battle flag a new account owns and flies; 0 for none.
 		/// </summary>
 		public int BattleFlag { get; set; }
@@ -247,7 +251,10 @@ namespace GameServer
 				if (start.CharacterLevels == null || !start.CharacterLevels.TryGetValue(characterId, out level))
 					level = Math.Max(1, start.CharacterLevel);
 				if (file.Characters.Any(c => c.CharacterID == characterId))
-					data.account._characterData[characterId] = new CharacterData(characterId, level) { EquippedItems = new List<int>() };
+					data.account._characterData[characterId] = new CharacterData(characterId, level) {
+						EquippedItems = new List<int>(),
+						CompletionTime = start.Defeated != null && start.Defeated.Contains(characterId) ? DataUtils.MaxValue : DateTime.MinValue
+					};
 			}
 			return data;
 		}
