@@ -260,6 +260,9 @@ namespace GameServer
 						CompletionTime = start.Defeated != null && start.Defeated.Contains(characterId) ? DataUtils.MaxValue : DateTime.MinValue
 					};
 			}
+			// The missions that need no other are open: a record not yet won (MissionExtensions.IsUnlocked).
+			foreach (Mission mission in (file.Missions ?? new List<Mission>()).Where(m => m.PrereqMissionIDs == null || m.PrereqMissionIDs.Count == 0))
+				data.account.CompletedMissions[mission.ID] = new CompletedMission { MissionID = mission.ID, StarsEarned = new List<int> { 0, 0, 0 } };
 			return data;
 		}
 	}
