@@ -168,7 +168,6 @@ public class BattleManager : MonoBehaviour
     /// Each start or stop of the shot clock makes the count in progress stale.
     private int shotClockCount;
     private bool shotClockRunning;
-    private int roundsStarted;
     #endregion
 
     #region Properties
@@ -640,17 +639,15 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the HUD and waits up to 5 s for it to report ready (and, against a remote player,
-    /// for the server to report every client loaded), then starts the battle and its first round.
+    /// Shows the HUD and waits for it to report ready (and, against a remote player, for the
+    /// server to report every client loaded), then starts the battle and its first round.
     /// </summary>
     IEnumerator BattleStartIn_Sequence()
     {
         APBattleHUD.Show();
 
-        float waited = 0f;
-        while ((!BattleHUDInited || (HasRemoteOpponent && !AllClientsReady)) && waited < 5f)
+        while (!BattleHUDInited || (HasRemoteOpponent && !AllClientsReady))
         {
-            waited += Time.deltaTime;
             yield return null;
         }
 
@@ -675,32 +672,6 @@ public class BattleManager : MonoBehaviour
 
     #region Rounds & Turns
     /// <summary>
-    /// The HUD paces the rounds (RoundStartOut after its banner, RoundEndOut after its clean-up);
-    /// without a HUD, or when it has not called back after the given seconds, the step is taken
-    /// here.
-    /// </summary>
-    void PaceRoundStep(RoundPhases phase, float seconds, Action step)
-    {
-        if (BattleHUDInited && APBattleHUD.instance != null)
-        {
-            StartCoroutine(RoundStepFallback(roundsStarted, phase, seconds, step));
-        }
-        else
-        {
-            step();
-        }
-    }
-
-    IEnumerator RoundStepFallback(int round, RoundPhases phase, float seconds, Action step)
-    {
-        yield return new WaitForSeconds(seconds);
-        if (round == roundsStarted && roundPhase == phase)
-        {
-            step();
-        }
-    }
-
-    /// <summary>
     /// Starts the account's round; the round of the account that began the battle opens a new
     /// round number. The account gets StartingAP plus APPerRound for each round so far, at most
     /// APLimit (0 = no limit), and each of its abilities may be cast once again.
@@ -713,7 +684,6 @@ public class BattleManager : MonoBehaviour
         }
 
         roundPhase = RoundPhases.Starting;
-        roundsStarted++;
         aiTurnPending = false;
         CurrentTeamID = teamId;
         ActiveTeam = CachedBattleData.GetAccountModel(teamId);
@@ -728,15 +698,8 @@ public class BattleManager : MonoBehaviour
         AP = APLimit > 0 ? Mathf.Min(ap, APLimit) : ap;
         TotalAP = AP;
 
-        bool hasHUD = BattleHUDInited && APBattleHUD.instance != null;
         foreach (CharacterManager cm in CharacterManagers)
         {
-            // The HUD draws each character's abilities for the round when it shows the round;
-            // without it they are drawn here.
-            if (!hasHUD)
-            {
-                cm.SetActiveAbilities();
-            }
             if (cm.CachedAccount.ID == teamId)
             {
                 foreach (BattleAbility ability in cm.AllAbilities)
@@ -752,10 +715,9 @@ public class BattleManager : MonoBehaviour
         Targeting = false;
         CurrentAbility = null;
 
+        // The HUD draws the round's abilities and calls RoundStartOut once its banner is done.
         Raise(OnRoundStartIn, h => h(teamId));
         BattleEvents.RoundStartIn(teamId);
-
-        PaceRoundStep(RoundPhases.Starting, 3f, RoundStartOut);
     }
 
     /// <summary>
@@ -944,10 +906,9 @@ public class BattleManager : MonoBehaviour
         bm.roundPhase = RoundPhases.Ending;
         bm.StopShotClock();
         int teamId = bm.CurrentTeamID;
+        // The HUD calls RoundEndOut after its clean-up.
         Raise(bm.OnRoundEndIn, h => h(teamId));
         BattleEvents.RoundEndIn(teamId);
-
-        bm.PaceRoundStep(RoundPhases.Ending, 1f, () => bm.RoundEndOut(teamId));
     }
 
     /// <summary>

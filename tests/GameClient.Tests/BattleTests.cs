@@ -101,6 +101,11 @@ public class BattleTests : IDisposable
     {
         var data = new BattleDataModel { BattleGuid = Guid.NewGuid(), BattleType = BattleTypes.Arena, PrefabName = "Arena_1", MissionID = -1, Player1 = player, Player2 = opponent };
         BattleSystem.StartBattle(data, null);
+        if (!opponent.IsBot)
+        {
+            // Against another player the server reports when both clients have loaded.
+            GameOperations.AllBattleAssetsLoaded(null);
+        }
         if (autoplay)
         {
             BattleManager.SetBotModeForAccount(Account.AccountID, true);
@@ -127,6 +132,31 @@ public class BattleTests : IDisposable
     static CharacterManager Fighter(BattleManager bm, int accountId, int characterId)
     {
         return bm.CharacterManagers.First(cm => cm.CachedAccount.ID == accountId && cm.CachedCharacter.CharacterID == characterId);
+    }
+
+    [Fact]
+    public void TheHUDShowsANodePerCharacter_AndItsRoundBannerBeginsTheFirstRound()
+    {
+        var data = new BattleDataModel { BattleGuid = Guid.NewGuid(), BattleType = BattleTypes.Arena, PrefabName = "Arena_1", MissionID = -1,
+            Player1 = Team(1, false, AITypes.Smart, 1, 2), Player2 = Team(2, true, AITypes.Smart, 3) };
+        BattleSystem.StartBattle(data, null);
+        BattleManager bm = BattleManager.Instance;
+        float roundIn = -1f, roundOut = -1f;
+        bm.OnRoundStartIn += team => roundIn = Time.time;
+        bm.OnRoundStartOut += team => roundOut = Time.time;
+        for (int i = 0; i < 400 && roundOut < 0f; i++)
+        {
+            Engine.RunFrame(0.05f);
+        }
+
+        APBattleHUD hud = APBattleHUD.instance;
+        Assert.True(hud != null && bm.BattleHUDInited);
+        Assert.Equal(bm.CharacterManagers.Where(cm => cm.CachedAccount.ID == 1), hud.HUDTeam01.Select(n => n.character));
+        Assert.Equal(bm.CharacterManagers.Where(cm => cm.CachedAccount.ID == 2), hud.HUDTeam02.Select(n => n.character));
+        // The round begins when the HUD's "Round 1" banner has faded (1.5 s), not before.
+        Assert.Equal("Round 1", hud.RoundText.text);
+        Assert.True(roundIn >= 0f && roundOut - roundIn >= 1.5f, "round start in at " + roundIn + ", out at " + roundOut);
+        Assert.Equal(1, bm.CurrentTeamID);
     }
 
     [Fact]
