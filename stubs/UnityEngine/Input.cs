@@ -33,7 +33,8 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return System.Array.IndexOf(s_keysDown, key) >= 0; }
 		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
+		/// <summary>The left button goes down as a first finger touches (the engine reports a touch as the mouse).</summary>
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_touches.Length > 0 && s_touches[0].phase == TouchPhase.Began; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		/// <summary>Where the first finger is (the engine reports a touch as the mouse); the corner without one.</summary>
 		public static Vector3 mousePosition { get { return s_touches.Length > 0 ? (Vector3)s_touches[0].position : Vector3.zero; } }
