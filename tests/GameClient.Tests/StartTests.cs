@@ -90,24 +90,45 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// </summary>
     internal iLogin StartToTheLoginScreen()
     {
-        // As in a new process: no game data in memory, no server info yet, and the game data's
-        // cache file (whose path GameMetadata takes once per process) in the new device's folder.
+        Boot();
+        RunUntil(() => iLogin.ins != null, "the login screen");
+        return (iLogin)iLogin.ins;
+    }
+
+    /// <summary>
+    /// The boot scene's start on this device's folder, without waiting for a screen.
+    /// </summary>
+    void Boot()
+    {
+        // As in a new process: no game data in memory, no server info yet, no tutorial set up, and
+        // the game data's cache file (whose path GameMetadata takes once per process) in the new device's folder.
         GameMetadata.ForceReset();
         GameValidator.Complete = false;
+        TutorialManager.Initialized = false;
         Application.DataFolder = dataFolder;
         typeof(GameMetadata).GetField("filePath", BindingFlags.NonPublic | BindingFlags.Static)
             .SetValue(null, Application.persistentDataPath + "/GameStruct.selrolin");
         PlayerPrefs.SetString(GameValidator.ServerInfoUrlKey, "http://127.0.0.1:" + server.HttpPort + "/");
         boot = new GameObject("ManagerInit");
         boot.AddComponent<ManagerInit>();
-        RunUntil(() => iLogin.ins != null, "the login screen");
-        return (iLogin)iLogin.ins;
+    }
+
+    /// <summary>
+    /// Quits and starts again on the same device (its data folder kept); frames run until the
+    /// main menu or the login screen is open.
+    /// </summary>
+    internal void Restart()
+    {
+        End();
+        iLogin.ins = null;
+        Boot();
+        RunUntil(() => MainMenu.ActiveInstance != null || iLogin.ins != null, "the main menu or the login screen");
     }
 
     /// <summary>
     /// Types into the login inputs and presses the login button.
     /// </summary>
-    static void SignIn(iLogin login, string email, string password)
+    internal static void SignIn(iLogin login, string email, string password)
     {
         login._LoginEmailInput.text = email;
         login._LoginPasswordInput.text = password;
@@ -118,7 +139,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// Presses a button of the screen, as its iButton does: the press reaches the screen's
     /// ButtonPressed. The blank prefab has no button, so one is put on it.
     /// </summary>
-    static void Press(iManager screen, string type)
+    internal static void Press(iManager screen, string type)
     {
         var go = new GameObject(type);
         go.transform.SetParent(screen.transform, false);
@@ -139,14 +160,25 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     }
 
     /// <summary>
-    /// Ends this start as a closed process would: the boot object and the screens go, and the log
-    /// hooks that the start added are removed.
+    /// Ends this start, and the device's data folder goes.
     /// </summary>
     public void Dispose()
+    {
+        End();
+        try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+    }
+
+    /// <summary>
+    /// Ends this start as a closed process would: the boot object, the screens and the tutorial go,
+    /// and the log hooks that the start added are removed.
+    /// </summary>
+    void End()
     {
         if (boot != null)
             UnityEngine.Object.Destroy(boot);
         iManager.ClearAllUI(true);
+        foreach (TutorialManager tutorial in UnityEngine.Object.FindObjectsOfType<TutorialManager>())
+            UnityEngine.Object.Destroy(tutorial.gameObject);
         Engine.RunFrame();
         Application.RegisterLogCallback(null);
         SystemLogger.OnLogDebug -= Debug.Log;
@@ -155,20 +187,26 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         SystemLogger.OnLogError -= Debug.LogError;
         SystemLogger.OnLogWarning -= Debug.LogWarning;
         Application.DataFolder = previousDataFolder;
-        try { Directory.Delete(dataFolder, true); } catch (IOException) { }
     }
 
     /// <summary>
     /// The GameServer stand-in as a child process on free ports, with the test's account; killed
     /// when the class's tests are done.
     /// </summary>
-    public sealed class GameServerProcess : IDisposable
+    public class GameServerProcess : IDisposable
     {
         public readonly int HttpPort;
         readonly Process process;
         readonly List<string> output = new List<string>();
 
-        public GameServerProcess()
+        public GameServerProcess() : this(new string[0])
+        {
+        }
+
+        /// <summary>
+        /// With more accounts (EMAIL:PASSWORD[:NAME[:ROLE]]) besides the test's own.
+        /// </summary>
+        protected GameServerProcess(params string[] accounts)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -178,6 +216,11 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
             };
             foreach (string arg in new[] { ServerDll(), "--http-port", "0", "--tcp-port", "0", "--account", Email + ":" + Password })
                 start.ArgumentList.Add(arg);
+            foreach (string account in accounts)
+            {
+                start.ArgumentList.Add("--account");
+                start.ArgumentList.Add(account);
+            }
 
             var listening = new TaskCompletionSource<Match>(TaskCreationOptions.RunContinuationsAsynchronously);
             process = new Process { StartInfo = start };
