@@ -46,8 +46,32 @@ public class BattleTests : IDisposable
             _Items = new Dictionary<int, Item>(),
             _BattleBoosts = new Dictionary<int, BattleBoost> { { 1, new BattleBoost { ID = 1, AbilityID = Strike, APCost = 1 } } },
             _AssetManifest = new Dictionary<int, GameAssetInfo>(),
+            _BattleFlags = new Dictionary<int, BattleFlag>(),
         });
         Account.account = new AccountData { AccountID = 1 };
+        HudPrefabParts();
+    }
+
+    /// <summary>
+    /// The parts of the HUD's prefab that its code counts on without naming them as its own: three
+    /// ability buttons beside the battle boost's (which it finds by the name BattleBoostAbility), and
+    /// no battle manager of its own (it takes BattleManager.Instance). A placeholder cannot know
+    /// them, so the test puts them on the placeholder prefab, made as its other parts are.
+    /// </summary>
+    static void HudPrefabParts()
+    {
+        var hud = (GameObject)Resources.Load(iDisplayManager.PrefabPath + "APBattleHUD", typeof(GameObject));
+        APBattleHUD screen = hud.GetComponent<APBattleHUD>();
+        if (screen.bm != null)
+        {
+            UnityEngine.Object.DestroyImmediate(screen.bm.gameObject);
+            screen.bm = null;
+        }
+        screen.BattleBoostButton.name = "BattleBoostAbility";
+        foreach (string button in new[] { "Ability1", "Ability2", "Ability3" })
+        {
+            hud.transform.Find(button).GetComponent<iBattleAbility>();
+        }
     }
 
     public void Dispose()
@@ -81,11 +105,14 @@ public class BattleTests : IDisposable
         {
             BattleManager.SetBotModeForAccount(Account.AccountID, true);
         }
-        for (int i = 0; i < 400 && !BattleManager.Instance.InProgress; i++)
+        bool begun = false;
+        BattleManager.Instance.OnRoundStartOut += team => begun = true;
+        for (int i = 0; i < 400 && !begun; i++)
         {
             Engine.RunFrame(0.05f);
         }
         Assert.True(BattleManager.Instance.InProgress);
+        Assert.True(begun);
         return BattleManager.Instance;
     }
 
