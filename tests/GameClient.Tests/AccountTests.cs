@@ -188,7 +188,7 @@ public class AccountTests : IClassFixture<AccountTests.Server>, IDisposable
 
 	public sealed class Server : StartTests.GameServerProcess
 	{
-		public Server() : base(AdminEmail + ":" + AdminPassword + "::Admin", PlayerEmail + ":" + PlayerPassword + ":Dave", ForgetfulEmail + ":forgot-it1")
+		public Server() : base("--account", AdminEmail + ":" + AdminPassword + "::Admin", "--account", PlayerEmail + ":" + PlayerPassword + ":Dave", "--account", ForgetfulEmail + ":forgot-it1")
 		{
 		}
 	}

@@ -216,9 +216,9 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         }
 
         /// <summary>
-        /// With more accounts (EMAIL:PASSWORD[:NAME[:ROLE]]) besides the test's own.
+        /// With more command-line arguments (a data file of the test's own).
         /// </summary>
-        protected GameServerProcess(params string[] accounts)
+        protected GameServerProcess(params string[] more)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -226,13 +226,8 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
                 RedirectStandardError = true,
                 UseShellExecute = false
             };
-            foreach (string arg in new[] { ServerDll(), "--http-port", "0", "--tcp-port", "0", "--account", Email + ":" + Password })
+            foreach (string arg in new[] { ServerDll(), "--http-port", "0", "--tcp-port", "0", "--account", Email + ":" + Password }.Concat(more))
                 start.ArgumentList.Add(arg);
-            foreach (string account in accounts)
-            {
-                start.ArgumentList.Add("--account");
-                start.ArgumentList.Add(account);
-            }
 
             var listening = new TaskCompletionSource<Match>(TaskCreationOptions.RunContinuationsAsynchronously);
             process = new Process { StartInfo = start };
@@ -261,7 +256,7 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         /// The GameServer built beside this test project (same configuration), found from the
         /// repository root.
         /// </summary>
-        static string ServerDll()
+        protected static string ServerDll()
         {
             var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             string configuration = bin.Parent.Name, framework = bin.Name;
