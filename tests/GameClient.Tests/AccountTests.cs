@@ -93,8 +93,7 @@ public class AccountTests : IClassFixture<AccountTests.Server>, IDisposable
 		StartTests.RunUntil(() => NewsMenu.ActiveInstance != null, "the news");
 		NewsMenu news = NewsMenu.ActiveInstance;
 		Assert.Equal("Welcome to the realm!", news.SystemAnnouncementTitle.text);
-		Assert.Single(news.MailboxGrid.objects);
-		Assert.Equal("Welcome, hero!", Account.SystemMailbox.Values.Single().Title);
+		Assert.Equal("Welcome, hero!", news.GetComponentsInChildren<iSystemMessage>().Single().Title.text);
 		WaitSeconds(0.6);
 		StartTests.Press(news, "closeButton");
 		StartTests.RunUntil(() => NewsMenu.ActiveInstance == null || !iManager.ActiveUIs.ContainsValue(news), "the news closed");
