@@ -1,13 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
+using TorlaNex.Social.Models;
 using Xunit;
 
 /// <summary>
 /// The account's own jobs on a device as StartTests starts it, against a GameServer with two more
-/// accounts, an admin and a player: guest play and its resume, password reset, the display name,
+/// accounts, an admin and one that forgets its password: guest play and its resume, password reset, the display name,
 /// the news and system mail, the console and the admin chest. A restart is the same device started
 /// again, as the Player's next start on the same data folder.
 /// </summary>
@@ -15,10 +17,7 @@ using Xunit;
 public class AccountTests : IClassFixture<AccountTests.Server>, IDisposable
 {
 	const string AdminEmail = "admin@example.test", AdminPassword = "staff-only1";
-	const string PlayerEmail = "dave@example.test", PlayerPassword = "dave-plays1";
 	const string ForgetfulEmail = "forgetful@example.test";
-	// The seeded accounts are numbered in the order the server is given them, before any guest.
-	const int PlayerAccountId = 3;
 
 	readonly Server server;
 	readonly StartTests start;
@@ -41,6 +40,7 @@ public class AccountTests : IClassFixture<AccountTests.Server>, IDisposable
 		Assert.True(MainMenu.ActiveInstance != null);
 		Assert.True(iLogin.ins == null);
 		Assert.False(AuthManager.IsRegistered);
+		Assert.False(AuthManager.IsModOrAdmin);
 	}
 
 	[Fact]
@@ -122,42 +122,37 @@ public class AccountTests : IClassFixture<AccountTests.Server>, IDisposable
 	}
 
 	[Fact]
-	public void AdminChest_SentByTheAdmin_IsAGiftChestOfItsTarget_WhoIsNoAdmin()
+	public void AdminChest_FromTheChatLineOfAnotherPlayer_ReachesThatPlayerAsAGiftChest()
 	{
 		StartTests.SignIn(start.StartToTheLoginScreen(), AdminEmail, AdminPassword);
 		StartTests.RunUntil(() => MainMenu.ActiveInstance != null, "the main menu");
-		Assert.True(AuthManager.IsModOrAdmin);
-
-		ModalAdminChest.Show(PlayerAccountId);
-		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ModalAdminChest>().Length > 0, "the admin chest");
-		ModalAdminChest chest = UnityEngine.Object.FindObjectsOfType<ModalAdminChest>()[0];
-		WaitSeconds(0.6);
-		foreach (var input in new[] { chest.GemsInput, chest.GoldInput, chest.OrbsInput, chest.TokensInput, chest.StandardItemCrateInput, chest.PremiumItemCrateInput, chest.StandardCharacterCrateInput, chest.PremiumCharacterCrateInput })
-			input.text = "0";
-		chest.GemsInput.text = "25";
-		chest.OnConfirmTapped();
-		ReloadAccount();
-
-		// The player, on another device.
-		start.Dispose();
-		var other = new StartTests(server);
-		try
+		using (var other = new SocialTests.OtherDevice(server.TcpPort))
 		{
-			StartTests.SignIn(other.StartToTheLoginScreen(), PlayerEmail, PlayerPassword);
-			StartTests.RunUntil(() => MainMenu.ActiveInstance != null, "the main menu");
-			Assert.False(AuthManager.IsModOrAdmin);
-			Account.HasReceivedGiftChests = false;
-			GameOperations.RequestPendingGiftChests();
-			StartTests.RunUntil(() => Account.HasReceivedGiftChests, "the gift chests");
-		}
-		finally
-		{
-			other.Dispose();
-		}
+			other.Send(GameClientOps.ChatMessageSent, new ChatMessage { Message = "hello" });
+			StartTests.RunUntil(() => Account.ChatLog.Values.Any(m => m.SourceId == other.AccountId), "the other player's line");
 
-		DailyGiftItem gift = Account.GiftChests.Values.Single();
-		Assert.Equal(DailyGiftTypes.AdminChest, gift.GiftType);
-		Assert.Equal(PlayerAccountId, gift.RecipientID);
+			StartTests.RunUntil(() => Localization.GetString(2239).Length > 0, "the language's strings");
+			// The chat as BattleHUD's chat button opens it; the other player's line pressed.
+			ChatMenu.Show();
+			StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChatMenu_ChatMessage>().Length > 0, "the chat's lines");
+			UnityEngine.Object.FindObjectsOfType<ChatMenu_ChatMessage>().Single().OnPress();
+			StartTests.RunUntil(() => iContextMenu.ActiveInstance != null, "the context menu");
+			Assert.Contains(iContextMenu.ButtonData, b => b.Title == "Send Admin Chest");
+			iContextMenu.ActiveInstance.OnButtonTapped(iContextMenu.ActiveInstance.GetComponentsInChildren<UnityEngine.Transform>().First(t => t.gameObject.GetSid() == "Send Admin Chest").gameObject);
+			StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ModalAdminChest>().Length > 0, "the admin chest");
+			ModalAdminChest chest = UnityEngine.Object.FindObjectsOfType<ModalAdminChest>()[0];
+			WaitSeconds(0.6);
+			foreach (var input in new[] { chest.GemsInput, chest.GoldInput, chest.OrbsInput, chest.TokensInput, chest.StandardItemCrateInput, chest.PremiumItemCrateInput, chest.StandardCharacterCrateInput, chest.PremiumCharacterCrateInput })
+				input.text = "0";
+			chest.GemsInput.text = "25";
+			chest.OnConfirmTapped();
+
+			DailyGiftItem gift = other.Expect<DailyGiftItem>(GameServerOps.DailyGiftNotification);
+			Assert.Equal(DailyGiftTypes.AdminChest, gift.GiftType);
+			Assert.Equal(Account.AccountID, gift.SenderID);
+			other.Send(GameClientOps.DailyGiftChestsRequested, 0);
+			Assert.Equal(gift.DailyGiftID, other.Expect<List<DailyGiftItem>>(GameServerOps.DailyGiftsReceived).Single().DailyGiftID);
+		}
 	}
 
 	/// <summary>
@@ -187,7 +182,7 @@ public class AccountTests : IClassFixture<AccountTests.Server>, IDisposable
 
 	public sealed class Server : StartTests.GameServerProcess
 	{
-		public Server() : base("--account", AdminEmail + ":" + AdminPassword + "::Admin", "--account", PlayerEmail + ":" + PlayerPassword + ":Dave", "--account", ForgetfulEmail + ":forgot-it1")
+		public Server() : base("--account", AdminEmail + ":" + AdminPassword + "::Admin", "--account", ForgetfulEmail + ":forgot-it1")
 		{
 		}
 	}

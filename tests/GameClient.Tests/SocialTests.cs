@@ -160,7 +160,7 @@ public class SocialTests : IClassFixture<StartTests.GameServerProcess>, IDisposa
 	/// server's replies as the game's message processor frames them. Waiting for a reply runs the
 	/// game's frames, so the game's own requests go out meanwhile.
 	/// </summary>
-	sealed class OtherDevice : IDisposable
+	internal sealed class OtherDevice : IDisposable
 	{
 		readonly TcpClient tcp;
 		readonly NetworkStream stream;
