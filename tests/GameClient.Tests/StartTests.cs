@@ -112,11 +112,17 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// </summary>
     void Boot()
     {
-        // As in a new process: no game data in memory, no server info yet, no tutorial set up, and
-        // the game data's cache file (whose path GameMetadata takes once per process) in the new device's folder.
+        // As in a new process: no game data in memory, no server info yet, no tutorial set up, no
+        // language strings loaded or asked for, and the game data's cache file (whose path
+        // GameMetadata takes once per process) in the new device's folder.
         GameMetadata.ForceReset();
         GameValidator.Complete = false;
         TutorialManager.Initialized = false;
+        const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+        ((System.Collections.IDictionary)typeof(Localization).GetField("loadedLanguages", statics).GetValue(null)).Clear();
+        ((HashSet<int>)typeof(Localization).GetField("requestedLanguages", statics).GetValue(null)).Clear();
+        typeof(Localization).GetField("currentLanguage", statics).SetValue(null, -1);
+        typeof(Localization).GetField("defaultLanguageLoaded", statics).SetValue(null, false);
         Application.DataFolder = dataFolder;
         typeof(GameMetadata).GetField("filePath", BindingFlags.NonPublic | BindingFlags.Static)
             .SetValue(null, Application.persistentDataPath + "/GameStruct.selrolin");
