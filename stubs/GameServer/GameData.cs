@@ -106,6 +106,10 @@ namespace GameServer
 		/// </summary>
 		public Dictionary<int, int> CharacterLevels { get; set; }
 		/// <summary>
+		/// Starting characters that are down (CompletionTime at DataUtils.MaxValue) until trained.
+		/// </summary>
+		public List<int> Defeated { get; set; }
+		/// <summary>
 		/// The battle flag a new account owns and flies; 0 for none.
 		/// </summary>
 		public int BattleFlag { get; set; }
@@ -251,7 +255,10 @@ namespace GameServer
 				if (start.CharacterLevels == null || !start.CharacterLevels.TryGetValue(characterId, out level))
 					level = Math.Max(1, start.CharacterLevel);
 				if (file.Characters.Any(c => c.CharacterID == characterId))
-					data.account._characterData[characterId] = new CharacterData(characterId, level) { EquippedItems = new List<int>() };
+					data.account._characterData[characterId] = new CharacterData(characterId, level) {
+						EquippedItems = new List<int>(),
+						CompletionTime = start.Defeated != null && start.Defeated.Contains(characterId) ? DataUtils.MaxValue : DateTime.MinValue
+					};
 			}
 			// The missions that need no other are open: a record not yet won (MissionExtensions.IsUnlocked).
 			foreach (Mission mission in (file.Missions ?? new List<Mission>()).Where(m => m.PrereqMissionIDs == null || m.PrereqMissionIDs.Count == 0))
