@@ -102,18 +102,45 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     /// </summary>
     internal iLogin StartToTheLoginScreen()
     {
-        // As in a new process: no game data in memory, no server info yet, and the game data's
-        // cache file (whose path GameMetadata takes once per process) in the new device's folder.
+        Boot();
+        RunUntil(() => iLogin.ins != null, "the login screen");
+        return (iLogin)iLogin.ins;
+    }
+
+    /// <summary>
+    /// The boot scene's start on this device's folder, without waiting for a screen.
+    /// </summary>
+    void Boot()
+    {
+        // As in a new process: no game data in memory, no server info yet, no tutorial set up, no
+        // language strings loaded or asked for, and the game data's cache file (whose path
+        // GameMetadata takes once per process) in the new device's folder.
         GameMetadata.ForceReset();
         GameValidator.Complete = false;
+        TutorialManager.Initialized = false;
+        const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+        ((System.Collections.IDictionary)typeof(Localization).GetField("loadedLanguages", statics).GetValue(null)).Clear();
+        ((HashSet<int>)typeof(Localization).GetField("requestedLanguages", statics).GetValue(null)).Clear();
+        typeof(Localization).GetField("currentLanguage", statics).SetValue(null, -1);
+        typeof(Localization).GetField("defaultLanguageLoaded", statics).SetValue(null, false);
         Application.DataFolder = dataFolder;
         typeof(GameMetadata).GetField("filePath", BindingFlags.NonPublic | BindingFlags.Static)
             .SetValue(null, Application.persistentDataPath + "/GameStruct.selrolin");
         PlayerPrefs.SetString(GameValidator.ServerInfoUrlKey, "http://127.0.0.1:" + server.HttpPort + "/");
         boot = new GameObject("ManagerInit");
         boot.AddComponent<ManagerInit>();
-        RunUntil(() => iLogin.ins != null, "the login screen");
-        return (iLogin)iLogin.ins;
+    }
+
+    /// <summary>
+    /// Quits and starts again on the same device (its data folder kept); frames run until the
+    /// main menu or the login screen is open.
+    /// </summary>
+    internal void Restart()
+    {
+        End();
+        iLogin.ins = null;
+        Boot();
+        RunUntil(() => MainMenu.ActiveInstance != null || iLogin.ins != null, "the main menu or the login screen");
     }
 
     /// <summary>
@@ -151,14 +178,25 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
     }
 
     /// <summary>
-    /// Ends this start as a closed process would: the boot object and the screens go, and the log
-    /// hooks that the start added are removed.
+    /// Ends this start, and the device's data folder goes.
     /// </summary>
     public void Dispose()
+    {
+        End();
+        try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+    }
+
+    /// <summary>
+    /// Ends this start as a closed process would: the boot object, the screens and the tutorial go,
+    /// and the log hooks that the start added are removed.
+    /// </summary>
+    void End()
     {
         if (boot != null)
             UnityEngine.Object.Destroy(boot);
         iManager.ClearAllUI(true);
+        foreach (TutorialManager tutorial in UnityEngine.Object.FindObjectsOfType<TutorialManager>())
+            UnityEngine.Object.Destroy(tutorial.gameObject);
         Engine.RunFrame();
         Application.RegisterLogCallback(null);
         SystemLogger.OnLogDebug -= Debug.Log;
@@ -167,7 +205,6 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         SystemLogger.OnLogError -= Debug.LogError;
         SystemLogger.OnLogWarning -= Debug.LogWarning;
         Application.DataFolder = previousDataFolder;
-        try { Directory.Delete(dataFolder, true); } catch (IOException) { }
     }
 
     /// <summary>
