@@ -244,10 +244,9 @@ public static class Localization
             priority = GameOpPriorities.High
         };
 
-        if (GameOperationsManager.EnqueueClient(op))
-        {
-            requestedLanguages.Add(languageId);
-        }
+        // EnqueueClient answers false for a High op it has queued, so its answer is not asked.
+        GameOperationsManager.EnqueueClient(op);
+        requestedLanguages.Add(languageId);
     }
 
     /// <summary>
