@@ -58,7 +58,7 @@ public class CampaignTests : IClassFixture<StartTests.GameServerProcess>, IDispo
 	/// <summary>
 	/// Frames of 50 ms of game time, as fast as the server answers.
 	/// </summary>
-	static void RunUntil(Func<bool> done, string what)
+	internal static void RunUntil(Func<bool> done, string what)
 	{
 		var clock = Stopwatch.StartNew();
 		while (!done())

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 using UnityEngine;
@@ -33,14 +31,14 @@ public class SandboxAndDraftTests : IClassFixture<StartTests.GameServerProcess>,
 		request.Player2.Team.Characters.Add(BattleSystem.BuildBattleCharacter(GameMetadata.Characters[4], 1, 1, 1, new List<int>()));
 
 		GameOperations.RequestSandboxBattle(request);
-		RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.InProgress && BattleManager.Instance.RoundNumber == 1, "the battle's first round");
+		CampaignTests.RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.InProgress && BattleManager.Instance.RoundNumber == 1, "the battle's first round");
 		BattleDataModel data = BattleManager.Instance.CachedBattleData;
 		Assert.Equal(BattleTypes.Sandbox, data.BattleType);
 		// 3 to start and 2 for the first round, held to the limit of 4 (the default rules give 1).
 		Assert.Equal(4, BattleManager.Instance.TotalAP);
 
 		BattleManager.SetBotModeForAccount(Account.AccountID, true);
-		RunUntil(() => BattleSystem.GetBattleResults(data.BattleGuid) != null, "the server's results");
+		CampaignTests.RunUntil(() => BattleSystem.GetBattleResults(data.BattleGuid) != null, "the server's results");
 		Assert.True(BattleSystem.GetBattleResults(data.BattleGuid).Victory);
 	}
 
@@ -53,50 +51,32 @@ public class SandboxAndDraftTests : IClassFixture<StartTests.GameServerProcess>,
 		Assert.True(Account.EnterEliteTournament());
 		while (Account.EquippedDraftCharacters.Count < EliteTournament.DraftCharacterLimit)
 		{
-			RunUntil(() => Account.CharacterDraftOptions.Count > 0, "the draft's options");
+			CampaignTests.RunUntil(() => Account.CharacterDraftOptions.Count > 0, "the draft's options");
 			Account.SubmitDraftCharacterSelection(Account.CharacterDraftOptions[0]);
 		}
 		int first = Account.EquippedDraftCharacters.Keys.First();
-		RunUntil(() => Account.DraftedItems.Count > 0, "the drafted items");
+		CampaignTests.RunUntil(() => Account.DraftedItems.Count > 0, "the drafted items");
 		Account.SubmitDraftItemSelection(first, Account.DraftedItems[0]);
 		Account.SubmitDraftCompleted();
 		Account.QueueForDraftMatch(Account.EquippedDraftCharacters.Keys.Take(3).ToList(), -1);
 
-		RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.InProgress, "the tournament battle");
+		CampaignTests.RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.InProgress, "the tournament battle");
 		BattleDataModel data = BattleManager.Instance.CachedBattleData;
 		Assert.Equal(BattleTypes.EliteTournament, data.BattleType);
 		Assert.All(data.GetPlayerAccount().Team.Characters, c => Assert.Equal(EliteTournament.DefaultCharacterLevel, c.Level));
 		Assert.Single(data.GetPlayerAccount().Team.Characters.First(c => c.CharacterID == first).EquippedItems);
 		BattleManager.SetBotModeForAccount(Account.AccountID, true);
-		RunUntil(() => BattleSystem.GetBattleResults(data.BattleGuid) != null, "the server's results");
+		CampaignTests.RunUntil(() => BattleSystem.GetBattleResults(data.BattleGuid) != null, "the server's results");
 		bool won = BattleSystem.GetBattleResults(data.BattleGuid).Victory;
 		BattleManager.Instance.OnClose();
 
 		GameOperations.RequestEliteTournamentReward();
 		int crates = EliteTournament.GetDraftRankRewards(won ? 1 : 0).StandardCrates;
-		RunUntil(() => Account.account.Items.Values.Sum(i => i.Quantity) == items + crates, "the reward's crates");
-		ReloadAccount();
+		CampaignTests.RunUntil(() => Account.account.Items.Values.Sum(i => i.Quantity) == items + crates, "the reward's crates");
+		ShopTests.ReloadAccount();
 		Assert.Equal(gems - EliteTournament.EntryFee, Account.Gems);
 		Assert.Equal(items + crates, Account.account.Items.Values.Sum(i => i.Quantity));
 		Assert.False(Account.DraftStarted);
-	}
-
-	static void ReloadAccount()
-	{
-		AccountData before = Account.account;
-		GameOperations.RequestAccountDataLoad();
-		RunUntil(() => !ReferenceEquals(Account.account, before), "the account data again");
-	}
-
-	static void RunUntil(Func<bool> done, string what)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.Elapsed.TotalSeconds < 60, "No " + what + " after 60 s");
-			Engine.RunFrame(0.05f);
-			Thread.Sleep(1);
-		}
 	}
 
 	public void Dispose()
