@@ -207,7 +207,7 @@ public class BattleManager : MonoBehaviour
         set
         {
             _ap = value;
-            Raise(OnAPModified, h => h(_ap));
+            OnAPModified?.Invoke(_ap);
             BattleEvents.APModified(_ap);
         }
     }
@@ -635,7 +635,7 @@ public class BattleManager : MonoBehaviour
         environment = BattleSceneLoader.GetEnvironmentObject();
         GameOperations.ClientAssetLoadCompleted();
 
-        Raise(OnBattleLoaded, h => h());
+        OnBattleLoaded?.Invoke();
         BattleEvents.BattleLoaded();
 
         StartCoroutine(BattleStartIn_Sequence());
@@ -661,11 +661,11 @@ public class BattleManager : MonoBehaviour
             BattleSystem.CurrentBattle.BattleStarted = true;
         }
 
-        Raise(OnBattleStartIn, h => h());
+        OnBattleStartIn?.Invoke();
         OnBattleActivated();
         BattleEvents.BattleStartIn();
 
-        Raise(OnBattleStartOut, h => h());
+        OnBattleStartOut?.Invoke();
 
         // The battle data names the account that begins; otherwise Player1 does.
         firstTeamId = CachedBattleData.GetAccountModel(CachedBattleData.ActiveTeamId) != null ? CachedBattleData.ActiveTeamId : CachedBattleData.Player1.ID;
@@ -719,7 +719,7 @@ public class BattleManager : MonoBehaviour
         CurrentAbility = null;
 
         // The HUD draws the round's abilities and calls RoundStartOut once its banner is done.
-        Raise(OnRoundStartIn, h => h(teamId));
+        OnRoundStartIn?.Invoke(teamId);
         BattleEvents.RoundStartIn(teamId);
     }
 
@@ -735,7 +735,7 @@ public class BattleManager : MonoBehaviour
         }
         roundPhase = RoundPhases.Playing;
 
-        Raise(OnRoundStartOut, h => h(CurrentTeamID));
+        OnRoundStartOut?.Invoke(CurrentTeamID);
         BattleEvents.RoundStartOut(CurrentTeamID);
     }
 
@@ -781,10 +781,10 @@ public class BattleManager : MonoBehaviour
 
     IEnumerator RunShotClock(int count, int seconds)
     {
-        Raise(OnStartShotClock, h => h(seconds));
+        OnStartShotClock?.Invoke(seconds);
         for (int left = seconds; left > 0; left--)
         {
-            Raise(OnShotClockTick, h => h(left));
+            OnShotClockTick?.Invoke(left);
             yield return new WaitForSeconds(1f);
             if (count != shotClockCount)
             {
@@ -810,7 +810,7 @@ public class BattleManager : MonoBehaviour
         shotClockRunning = false;
         shotClockCount++;
         Shotclock.StopTimer();
-        Raise(OnStopShotClock, h => h());
+        OnStopShotClock?.Invoke();
     }
 
     IEnumerator AITurn(AI ai)
@@ -860,7 +860,7 @@ public class BattleManager : MonoBehaviour
             return;
         }
 
-        Raise(bm.OnCharacterNext, h => h(bm.CurrentTeamID));
+        bm.OnCharacterNext?.Invoke(bm.CurrentTeamID);
         BeginTurn();
     }
 
@@ -910,7 +910,7 @@ public class BattleManager : MonoBehaviour
         bm.StopShotClock();
         int teamId = bm.CurrentTeamID;
         // The HUD calls RoundEndOut after its clean-up.
-        Raise(bm.OnRoundEndIn, h => h(teamId));
+        bm.OnRoundEndIn?.Invoke(teamId);
         BattleEvents.RoundEndIn(teamId);
     }
 
@@ -926,7 +926,7 @@ public class BattleManager : MonoBehaviour
         }
         roundPhase = RoundPhases.Ended;
 
-        Raise(OnRoundEndOut, h => h(teamId));
+        OnRoundEndOut?.Invoke(teamId);
         BattleEvents.RoundEndOut(teamId);
 
         if (CheckBattleEnd())
@@ -1067,7 +1067,7 @@ public class BattleManager : MonoBehaviour
             BattleSystem.CurrentBattle.BattleEnded = true;
         }
 
-        Raise(OnBattleEndIn, h => h());
+        OnBattleEndIn?.Invoke();
         BattleEvents.BattleEndIn();
 
         BattleAccountModel player = CachedBattleData.GetPlayerAccount();
@@ -1093,7 +1093,7 @@ public class BattleManager : MonoBehaviour
         BattleSystem.LogBattleResults(results.BattleGuid, results);
         GameOperations.RequestSendBattleResults(results);
 
-        Raise(OnBattleEndOut, h => h());
+        OnBattleEndOut?.Invoke();
         BattleEvents.BattleEndOut();
     }
 
@@ -1197,29 +1197,6 @@ public class BattleManager : MonoBehaviour
     }
     #endregion
 
-    /// <summary>
-    /// Calls each listener of the event in turn. A listener that fails (a screen missing a part,
-    /// say) is logged and the others, and the battle, go on.
-    /// </summary>
-    static void Raise<T>(T handlers, Action<T> call) where T : Delegate
-    {
-        if (handlers == null)
-        {
-            return;
-        }
-        foreach (T handler in handlers.GetInvocationList())
-        {
-            try
-            {
-                call(handler);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
-    }
-
     #region Lookups & Random
     public static CharacterManager GetCharacterManager(Guid battleCharacterGuid)
     {
@@ -1293,7 +1270,7 @@ public class BattleManager : MonoBehaviour
         {
             Caster = cm;
         }
-        Raise(OnCharacterSelected, h => h(cm));
+        OnCharacterSelected?.Invoke(cm);
         BattleEvents.CharacterSelected(cm);
     }
 
@@ -1318,7 +1295,7 @@ public class BattleManager : MonoBehaviour
 
     public void AbilityClicked(CharacterManager source, BattleAbility ability)
     {
-        Raise(OnAbilityClicked, h => h(source, ability));
+        OnAbilityClicked?.Invoke(source, ability);
     }
 
     /// <summary>
@@ -1333,34 +1310,34 @@ public class BattleManager : MonoBehaviour
         {
             selectedAbilityTM = ability.AbilityRef.EffectList[0].TargetingMethod;
         }
-        Raise(OnAbilitySelected, h => h(source, ability));
+        OnAbilitySelected?.Invoke(source, ability);
         BattleEvents.AbilitySelected(ability);
     }
 
     public void AbilityConfirmed(CharacterManager source, BattleAbility ability)
     {
         Targeting = false;
-        Raise(OnAbilityConfirmed, h => h(source, ability));
+        OnAbilityConfirmed?.Invoke(source, ability);
         BattleEvents.AbilityConfirmed(ability);
     }
 
     public void AbilityCanceled(CharacterManager source, BattleAbility ability)
     {
         Targeting = false;
-        Raise(OnAbilityCanceled, h => h(source, ability));
+        OnAbilityCanceled?.Invoke(source, ability);
     }
     #endregion
 
     #region Ability Flow
     public void AbilityPreLogic(CharacterManager source, BattleAbility ability)
     {
-        Raise(OnAbilityPreLogic, h => h(source, ability));
+        OnAbilityPreLogic?.Invoke(source, ability);
         AbilityStarting(null, ability);
     }
 
     public void TargetedAbilityPreLogic(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
-        Raise(OnTargetedAbilityPreLogic, h => h(target, source, ability));
+        OnTargetedAbilityPreLogic?.Invoke(target, source, ability);
         AbilityStarting(target, ability);
     }
 
@@ -1382,12 +1359,12 @@ public class BattleManager : MonoBehaviour
 
     public void AbilityActivated(CharacterManager source, BattleAbility ability)
     {
-        Raise(OnAbilityActivated, h => h(source, ability));
+        OnAbilityActivated?.Invoke(source, ability);
     }
 
     public void TargetedAbilityActivated(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
-        Raise(OnTargetedAbilityActivated, h => h(target, source, ability));
+        OnTargetedAbilityActivated?.Invoke(target, source, ability);
     }
 
     /// <summary>
@@ -1424,7 +1401,7 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     public void AbilityPostLogic(CharacterManager source, BattleAbility ability)
     {
-        Raise(OnAbilityPostLogic, h => h(source, ability));
+        OnAbilityPostLogic?.Invoke(source, ability);
         if (ability != null && ability.CinematicAbilityRef == null)
         {
             StartCoroutine(FinishWithoutCinematic(source, ability));
@@ -1448,20 +1425,20 @@ public class BattleManager : MonoBehaviour
 
     public void AbilityComplete(CharacterManager source, BattleAbility ability)
     {
-        Raise(OnAbilityComplete, h => h(source, ability));
+        OnAbilityComplete?.Invoke(source, ability);
         BattleEvents.AbilityComplete(ability, Targeted, true);
     }
 
     public void CinematicAbilityActivate(CharacterManager source, BattleAbility ability)
     {
         AbilityAnimating = true;
-        Raise(OnCinematicAbilityActivate, h => h(source, ability));
+        OnCinematicAbilityActivate?.Invoke(source, ability);
         BattleEvents.CinematicAbilityActivate(ability);
     }
 
     public void VisualImpact(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
-        Raise(OnVisualImpact, h => h(target, source, ability));
+        OnVisualImpact?.Invoke(target, source, ability);
         BattleEvents.VisualImpact(ability, target);
     }
 
@@ -1471,7 +1448,7 @@ public class BattleManager : MonoBehaviour
     public void AbilityAnimationComplete(CharacterManager source, BattleAbility ability)
     {
         AbilityAnimating = false;
-        Raise(OnAbilityAnimationComplete, h => h(source, ability));
+        OnAbilityAnimationComplete?.Invoke(source, ability);
         BattleEvents.AbilityAnimationComplete(ability);
 
         if (QueuedAbilities.Count > 0)
@@ -1494,7 +1471,7 @@ public class BattleManager : MonoBehaviour
 
     public void CharacterArriveBack(CharacterManager source, BattleAbility ability)
     {
-        Raise(OnCharacterArriveBack, h => h(source, ability));
+        OnCharacterArriveBack?.Invoke(source, ability);
         BattleEvents.CharacterArriveBack(ability);
     }
     #endregion
@@ -1507,24 +1484,24 @@ public class BattleManager : MonoBehaviour
     public void TargetedDamageAllocation(CharacterManager target, CharacterManager source, BattleAbility ability, ref float amount)
     {
         float value = amount;
-        Raise(OnTargetedDamageAllocation, h => h(target, source, ability, ref value));
-        Raise(OnDamageAllocation, h => h(target, ability, ref value));
+        OnTargetedDamageAllocation?.Invoke(target, source, ability, ref value);
+        OnDamageAllocation?.Invoke(target, ability, ref value);
         amount = value;
         BattleEvents.DamageAllocation(EffectApplying, target, EffectApplyingIcon, ref amount);
     }
 
     public void TargetedDamageApplied(CharacterManager target, CharacterManager source, BattleAbility ability, float amount)
     {
-        Raise(OnTargetedDamageApplied, h => h(target, source, ability, amount));
-        Raise(OnDamageApplied, h => h(target, ability, amount));
+        OnTargetedDamageApplied?.Invoke(target, source, ability, amount);
+        OnDamageApplied?.Invoke(target, ability, amount);
         BattleEvents.DamageApplied(EffectApplying, target, EffectApplyingIcon, amount);
     }
 
     public void TargetedHealAllocation(CharacterManager target, CharacterManager source, BattleAbility ability, ref float amount)
     {
         float value = amount;
-        Raise(OnTargetedHealAllocation, h => h(target, source, ability, ref value));
-        Raise(OnHealAllocation, h => h(target, ability, ref value));
+        OnTargetedHealAllocation?.Invoke(target, source, ability, ref value);
+        OnHealAllocation?.Invoke(target, ability, ref value);
         amount = value;
         BattleEvents.HealAllocation(EffectApplying, target, EffectApplyingIcon, ref amount);
     }
@@ -1536,7 +1513,7 @@ public class BattleManager : MonoBehaviour
 
     public void StatusEffectAdded(CharacterManager target, StatusEffect se)
     {
-        Raise(OnStatusEffectAdded, h => h(target, se));
+        OnStatusEffectAdded?.Invoke(target, se);
     }
 
     /// <summary>
@@ -1546,7 +1523,7 @@ public class BattleManager : MonoBehaviour
     public void CharacterDefeated(CharacterManager cm)
     {
         cm.CachedCharacter.DefeatedThisBattle = true;
-        Raise(OnCharacterDefeated, h => h(cm));
+        OnCharacterDefeated?.Invoke(cm);
         BattleEvents.CharacterDefeated(cm, null);
     }
 
@@ -1555,13 +1532,13 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     public void ClientCharacterDefeated(CharacterManager cm)
     {
-        Raise(OnClientCharacterDefeated, h => h(cm));
+        OnClientCharacterDefeated?.Invoke(cm);
         BattleEvents.ClientCharacterDefeated(cm);
     }
 
     public void CharacterReanimated(CharacterManager cm)
     {
-        Raise(OnCharacterReanimated, h => h(cm));
+        OnCharacterReanimated?.Invoke(cm);
         BattleEvents.CharacterRevived(cm);
     }
 

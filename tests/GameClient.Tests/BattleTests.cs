@@ -14,7 +14,7 @@ using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 [Collection("Engine")]
 public class BattleTests : IDisposable
 {
-    const int Strike = 1, Mend = 2, Venom = 3, Bash = 4, Gamble = 5;
+    const int Strike = 1, Mend = 2, Venom = 3, Bash = 4, Gamble = 5, Steady = 6;
 
     public BattleTests()
     {
@@ -28,7 +28,8 @@ public class BattleTests : IDisposable
         }
         Character Fighter(int id, params int[] abilities)
         {
-            return new Character { CharacterID = id, Evolutions = new Dictionary<int, Evolution> { { 1, new Evolution { ID = id * 10 + 1, CharacterID = id, EvolutionNumber = 1, AbilityIDs = abilities.ToList() } } } };
+            // Two actives and a passive, as the HUD's three ability buttons take them.
+            return new Character { CharacterID = id, Evolutions = new Dictionary<int, Evolution> { { 1, new Evolution { ID = id * 10 + 1, CharacterID = id, EvolutionNumber = 1, AbilityIDs = abilities.Append(Steady).ToList() } } } };
         }
 
         GameMetadata.LoadGameStruct(new GameStruct
@@ -40,38 +41,16 @@ public class BattleTests : IDisposable
                 { 3, Effect(3, EffectTypes.Poison, 0.3f, 3, 1f, TargetingMethods.EnemyWithTarget) },
                 { 4, Effect(4, EffectTypes.Stun, 0f, 1, 1f, TargetingMethods.EnemyWithTarget) },
                 { 5, Effect(5, EffectTypes.Damage, 1f, 0, 0f, TargetingMethods.EnemyWithTarget) },
+                { 6, Effect(6, EffectTypes.OffBoost, 1f, 0, 1f, TargetingMethods.Self) },
             },
-            _Abilities = new[] { Skill(Strike, 1, 1), Skill(Mend, 2, 2), Skill(Venom, 2, 1, 3), Skill(Bash, 2, 4), Skill(Gamble, 1, 5) }.ToDictionary(a => a.ID),
-            _Characters = new[] { Fighter(1, Strike, Mend), Fighter(2, Strike, Venom), Fighter(3, Strike, Bash), Fighter(4, Gamble) }.ToDictionary(c => c.CharacterID),
+            _Abilities = new[] { Skill(Strike, 1, 1), Skill(Mend, 2, 2), Skill(Venom, 2, 1, 3), Skill(Bash, 2, 4), Skill(Gamble, 1, 5), new Ability { ID = Steady, AbilityType = AbilityTypes.Passive, Effects = new List<int> { 6 } } }.ToDictionary(a => a.ID),
+            _Characters = new[] { Fighter(1, Strike, Mend), Fighter(2, Strike, Venom), Fighter(3, Strike, Bash), Fighter(4, Gamble, Strike) }.ToDictionary(c => c.CharacterID),
             _Items = new Dictionary<int, Item>(),
             _BattleBoosts = new Dictionary<int, BattleBoost> { { 1, new BattleBoost { ID = 1, AbilityID = Strike, APCost = 1 } } },
             _AssetManifest = new Dictionary<int, GameAssetInfo>(),
             _BattleFlags = new Dictionary<int, BattleFlag>(),
         });
         Account.account = new AccountData { AccountID = 1 };
-        HudPrefabParts();
-    }
-
-    /// <summary>
-    /// The parts of the HUD's prefab that its code counts on without naming them as its own: three
-    /// ability buttons beside the battle boost's (which it finds by the name BattleBoostAbility), and
-    /// no battle manager of its own (it takes BattleManager.Instance). A placeholder cannot know
-    /// them, so the test puts them on the placeholder prefab, made as its other parts are.
-    /// </summary>
-    static void HudPrefabParts()
-    {
-        var hud = (GameObject)Resources.Load(iDisplayManager.PrefabPath + "APBattleHUD", typeof(GameObject));
-        APBattleHUD screen = hud.GetComponent<APBattleHUD>();
-        if (screen.bm != null)
-        {
-            UnityEngine.Object.DestroyImmediate(screen.bm.gameObject);
-            screen.bm = null;
-        }
-        screen.BattleBoostButton.name = "BattleBoostAbility";
-        foreach (string button in new[] { "Ability1", "Ability2", "Ability3" })
-        {
-            hud.transform.Find(button).GetComponent<iBattleAbility>();
-        }
     }
 
     public void Dispose()
@@ -168,7 +147,6 @@ public class BattleTests : IDisposable
         Assert.True(bm.BattleBoosts[1].CanCast());
 
         // Each use must be a castable ability of the team whose round it is, paid from its AP.
-        // (Listeners' exceptions are only logged, so what they see is checked afterwards.)
         var uses = new List<string>();
         var illegal = new List<string>();
         bool poisonTicked = false;
