@@ -33,6 +33,7 @@ namespace GameServer
 				APPerRound = request.APPerRound,
 				APLimit = request.APLimit
 			};
+			Log("sandbox AP rules: {0} to start, {1} a round, limit {2}", data.StartingAP, data.APPerRound, data.APLimit);
 			StartBattle(new ServerBattle { Data = data });
 		}
 	}
