@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
-using System.Text.Json.Nodes;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
@@ -141,15 +139,15 @@ public class ProgressTests : IClassFixture<StartTests.GameServerProcess>, IDispo
 }
 
 /// <summary>
-/// The starting characters, on a GameServer whose data gives a new account no characters, so its
-/// guest is one that has not picked yet.
+/// The starting characters, on a GameServer with the shipped data, whose new accounts have not
+/// picked yet.
 /// </summary>
 [Collection("Engine")]
-public class StartingCharacterTests : IClassFixture<StartingCharacterTests.NoRosterServer>, IDisposable
+public class StartingCharacterTests : IClassFixture<StartingCharacterTests.ShippedDataServer>, IDisposable
 {
 	readonly StartTests start;
 
-	public StartingCharacterTests(NoRosterServer server)
+	public StartingCharacterTests(ShippedDataServer server)
 	{
 		start = new StartTests(server);
 	}
@@ -175,26 +173,12 @@ public class StartingCharacterTests : IClassFixture<StartingCharacterTests.NoRos
 	}
 
 	/// <summary>
-	/// The shipped data with NewAccount's characters taken out (--data); the file goes once the
-	/// server has read it.
+	/// The shipped data (--data), whose new accounts have no characters.
 	/// </summary>
-	public sealed class NoRosterServer : StartTests.GameServerProcess
+	public sealed class ShippedDataServer : StartTests.GameServerProcess
 	{
-		static string path;
-
-		public NoRosterServer() : base("--data", NoRosterData())
+		public ShippedDataServer() : base("--data", ShippedData())
 		{
-			File.Delete(path);
-		}
-
-		static string NoRosterData()
-		{
-			string shipped = Path.Combine(Path.GetDirectoryName(ServerDll()), "gamedata.json");
-			JsonNode data = JsonNode.Parse(File.ReadAllText(shipped), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
-			data["NewAccount"]["Characters"] = new JsonArray();
-			path = Path.Combine(Path.GetTempPath(), "gamedata-noroster-" + Guid.NewGuid().ToString("N") + ".json");
-			File.WriteAllText(path, data.ToJsonString());
-			return path;
 		}
 	}
 }

@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -222,7 +224,8 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
         }
 
         /// <summary>
-        /// With more command-line arguments (a data file of the test's own).
+        /// With more command-line arguments. Without a data file of the test's own, the server
+        /// reads RosterData.
         /// </summary>
         protected GameServerProcess(params string[] more)
         {
@@ -232,8 +235,14 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
                 RedirectStandardError = true,
                 UseShellExecute = false
             };
+            string roster = more.Contains("--data") ? null : RosterData();
             foreach (string arg in new[] { ServerDll(), "--http-port", "0", "--tcp-port", "0", "--account", Email + ":" + Password }.Concat(more))
                 start.ArgumentList.Add(arg);
+            if (roster != null)
+            {
+                start.ArgumentList.Add("--data");
+                start.ArgumentList.Add(roster);
+            }
 
             var listening = new TaskCompletionSource<Match>(TaskCreationOptions.RunContinuationsAsynchronously);
             process = new Process { StartInfo = start };
@@ -256,6 +265,33 @@ public class StartTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
             }
             HttpPort = int.Parse(listening.Task.Result.Groups[1].Value);
             TcpPort = int.Parse(listening.Task.Result.Groups[2].Value);
+            if (roster != null)
+                File.Delete(roster);
+        }
+
+        /// <summary>
+        /// The shipped data file, read by the server when the test names it with --data.
+        /// </summary>
+        protected static string ShippedData()
+        {
+            return Path.Combine(Path.GetDirectoryName(ServerDll()), "gamedata.json");
+        }
+
+        /// <summary>
+        /// A copy of the shipped data whose NewAccount gives each new account the roster that the
+        /// jobs' tests play with: the knight (1), the archer (2), a level-25 veteran (5) and a
+        /// recruit of level 6 who is down until trained (8). The shipped data gives none: a new
+        /// account there has its starting pick to make (StartingCharacterTests).
+        /// </summary>
+        static string RosterData()
+        {
+            JsonNode data = JsonNode.Parse(File.ReadAllText(ShippedData()), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
+            data["NewAccount"]["Characters"] = new JsonArray(1, 2, 5, 8);
+            data["NewAccount"]["CharacterLevels"] = new JsonObject { ["5"] = 25, ["8"] = 6 };
+            data["NewAccount"]["Defeated"] = new JsonArray(8);
+            string path = Path.Combine(Path.GetTempPath(), "gamedata-roster-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, data.ToJsonString());
+            return path;
         }
 
         /// <summary>
