@@ -79,6 +79,7 @@ public static class GameOperations
 			{ GameServerOps.ShopBundlePurchased, OnShopBundlePurchasedOp},
 			{ GameServerOps.BattleStatsUpdate, null},
 			{ GameServerOps.LeaderBoardDataReceived, OnLeaderBoardDataReceived },
+			{ GameServerOps.TournamentInfo, OnTournamentInfoServerOp },
 			{ GameServerOps.TrophiesModified, TrophiesModifiedServerOp },
 			{ GameServerOps.RequestLeaderboardDataError, null },
 			{ GameServerOps.ChatLogReceived, ChatLogReceviedServerOp},
@@ -264,6 +265,7 @@ public static class GameOperations
     #region Event Declarations (LeaderBoard Data)
     public static event System.Action<LeaderboardDataModel> OnLeaderboardDataReceived;
     public static event System.Action<LeaderboardDataModel> OnRequestLeaderboardDataError;
+    public static event System.Action<LeaderboardAccountDataModel> OnTournamentInfoReceived;
     #endregion
 
     #region Event Declarations (Shop)
@@ -4099,6 +4101,17 @@ public static class GameOperations
             OnLeaderboardDataReceived(data);
         }
     }
+
+	/// <summary>
+	/// The arena tournament's info: the account's own standing (trophies, percentile) on the board.
+	/// </summary>
+	public static void OnTournamentInfoServerOp(ServerOperationItemModel sop)
+	{
+		LeaderboardAccountDataModel data = OpSerializer<LeaderboardAccountDataModel>.Deserialize(sop.data);
+		if (data != null && OnTournamentInfoReceived != null) {
+			OnTournamentInfoReceived(data);
+		}
+	}
 				
     /// <summary>
     /// request server's leaderboard data for specified LeaderBoardType

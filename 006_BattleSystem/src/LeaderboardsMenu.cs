@@ -43,6 +43,7 @@ public class LeaderboardsMenu : iManager
         SeasonRewardTemplate.SetActive(false);
 
         GameOperations.OnLeaderboardDataReceived += OnLeaderboardDataReceived;
+        GameOperations.OnTournamentInfoReceived += OnTournamentInfoReceived;
 
         ShowLeaderboard(LeaderboardTypes.Account_Now);
     }
@@ -51,6 +52,7 @@ public class LeaderboardsMenu : iManager
     {
         base.OnClose();
         GameOperations.OnLeaderboardDataReceived -= OnLeaderboardDataReceived;
+        GameOperations.OnTournamentInfoReceived -= OnTournamentInfoReceived;
         if (ActiveInstance == this) ActiveInstance = null;
     }
     #endregion
@@ -99,6 +101,18 @@ public class LeaderboardsMenu : iManager
 
         Grid.objects = rows.ToArray();
         Grid.repositionNow = true;
+        GameOperations.RequestTournamentInfo();
+    }
+
+    /// <summary>
+    /// The tournament's info for the account: its trophy rank's name (as its row names it) and the season rank its
+    /// percentile reaches. Ignored once another tab shows.
+    /// </summary>
+    private void OnTournamentInfoReceived(LeaderboardAccountDataModel info)
+    {
+        if (selectedType != default(LeaderboardTypes)) return;
+
+        Title.text = string.Format("Tournament: {0}, season rank {1}", Localization.GetString(LeaderboardsMenu_TrophyReward.GetRankName(ArenaTournament.GetTrophyRank(info.Trophies))), ArenaTournament.GetSeasonRank(info.PercentileRank));
     }
 
     private void ClearRows()

@@ -480,28 +480,48 @@ namespace GameServer
 						friends = new HashSet<int>(server.Accounts.FriendsOf(session.Account.AccountId).Where(f => f.Value == FriendshipTypes.Friend).Select(f => f.Key));
 					accounts = accounts.Where(a => a == session.Account || friends.Contains(a.AccountId));
 				}
-				List<ServerAccount> ranked = accounts.OrderByDescending(a => a.Data.account.Trophies).ThenBy(a => a.AccountId).ToList();
-				int dense = 0, last = int.MinValue;
-				for (int i = 0; i < ranked.Count; i++)
-				{
-					AccountData account = ranked[i].Data.account;
-					if (i == 0 || account.Trophies != last)
-						dense++;
-					last = account.Trophies;
-					data.LeaderboardAccounts.Add(new LeaderboardAccountDataModel {
-						AccountID = ranked[i].AccountId,
-						DisplayName = ranked[i].DisplayName,
-						DisplayNameLanguageId = account.DisplayNameLanguageId,
-						Trophies = account.Trophies,
-						ActiveBattleFlag = account.ActiveBattleFlagID,
-						Rank = i + 1,
-						DenseRank = dense,
-						PercentileRank = 100 * (ranked.Count - i) / ranked.Count
-					});
-				}
+				data.LeaderboardAccounts = Ranked(accounts);
 			}
 			Log("leaderboard {0}: {1}", type, string.Join(", ", data.LeaderboardAccounts.Select(a => a.DenseRank + ". " + a.DisplayName + " " + a.Trophies).Concat(data.LeaderboardAlliances.Select(a => a.DenseRank + ". " + a.Name + " " + a.Trophies))));
 			Reply(GameServerOps.LeaderBoardDataReceived, data);
+		}
+
+		List<LeaderboardAccountDataModel> Ranked(IEnumerable<ServerAccount> accounts)
+		{
+			var rows = new List<LeaderboardAccountDataModel>();
+			List<ServerAccount> ranked = accounts.OrderByDescending(a => a.Data.account.Trophies).ThenBy(a => a.AccountId).ToList();
+			int dense = 0, last = int.MinValue;
+			for (int i = 0; i < ranked.Count; i++)
+			{
+				AccountData account = ranked[i].Data.account;
+				if (i == 0 || account.Trophies != last)
+					dense++;
+				last = account.Trophies;
+				rows.Add(new LeaderboardAccountDataModel {
+					AccountID = ranked[i].AccountId,
+					DisplayName = ranked[i].DisplayName,
+					DisplayNameLanguageId = account.DisplayNameLanguageId,
+					Trophies = account.Trophies,
+					ActiveBattleFlag = account.ActiveBattleFlagID,
+					Rank = i + 1,
+					DenseRank = dense,
+					PercentileRank = 100 * (ranked.Count - i) / ranked.Count
+				});
+			}
+			return rows;
+		}
+
+		/// <summary>
+		/// The arena tournament's info for the account: its own row of the players' board (trophies,
+		/// rank and percentile, which the client turns into its trophy and season ranks).
+		/// </summary>
+		void TournamentInfo()
+		{
+			if (!SignedIn("tournament info"))
+				return;
+			LeaderboardAccountDataModel me = Ranked(server.Accounts.All()).Single(a => a.AccountID == session.Account.AccountId);
+			Log("tournament info: {0}, {1} trophies, rank {2}, percentile {3}", me.DisplayName, me.Trophies, me.Rank, me.PercentileRank);
+			Reply(GameServerOps.TournamentInfo, me);
 		}
 
 		#endregion

@@ -267,6 +267,7 @@ namespace GameServer
 				case GameClientOps.DuelBattleStarted: DuelPlayerReady(Deserialize<StartBattleRequestModel>(op.data)); break;
 				case GameClientOps.DailyQuestArenaRequested: ArenaQuestReward(); break;
 				case GameClientOps.LeaderBoardDataRequested: LeaderboardData(Deserialize<LeaderboardTypes>(op.data)); break;
+				case GameClientOps.TournamentInfoRequested: TournamentInfo(); break;
 				case GameClientOps.ProfileItemAddOrUpdate: ProfileItemAddOrUpdate(Deserialize<KeyValuePair<string, string>>(op.data)); break;
 				case GameClientOps.ProfileItemDelete: ProfileItemDelete(Deserialize<string>(op.data)); break;
 				case GameClientOps.SetDisplayName: SetDisplayName(Deserialize<string>(op.data)); break;

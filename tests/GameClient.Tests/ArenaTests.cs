@@ -177,6 +177,8 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		Assert.Equal(6, ranks.Length);
 		Assert.True(ranks[2].ClaimReward.activeSelf);
 		Assert.False(ranks[3].ClaimReward.activeSelf);
+		// Its info from the server: the account's trophy rank by name and its season rank.
+		StartTests.RunUntil(() => menu.Title.text.StartsWith("Tournament: Knight, season rank "), "the tournament info");
 	}
 
 	/// <summary>
