@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
@@ -153,13 +152,26 @@ public class StartingCharacterTests : IClassFixture<StartingCharacterTests.Shipp
 	}
 
 	[Fact]
-	public void ThreePicks_AreTheAccountsCharacters()
+	public void ThreePicks_OnTheSelectionMenu_AreTheAccountsCharacters()
 	{
 		start.StartToTheLoginScreen();
 		Assert.Empty(Account.Characters);
 
-		// As SelectStartingCharactersMenu hands them on once all three are picked.
-		Account.SetStartingCharacters(new List<int> { 44, 48, 50 });
+		// As the console's characterselect opens it: each round shows a pair (44 or 29, 48 or 27,
+		// 50 or 60); a touch on the left model opens the confirmation, whose choose picks it.
+		SelectStartingCharactersMenu.Show();
+		foreach (int[] pair in new[] { new[] { 44, 29 }, new[] { 48, 27 }, new[] { 50, 60 } })
+		{
+			StartTests.RunUntil(() => SelectStartingCharactersMenu.ActiveInstance != null && SelectStartingCharacter_TapController.TapsEnabled
+				&& SelectStartingCharactersMenu.ActiveInstance.Character2.cachedCharacter?.CharacterID == pair[1], "the pair of " + pair[0]);
+			SelectStartingCharacter_TapController left = SelectStartingCharactersMenu.ActiveInstance.Character1;
+			left.OnTap(new TapGesture { Selection = left.ModelContainer.gameObject, State = GestureRecognitionState.Ended });
+			StartTests.RunUntil(() => ModalConfirmStartingCharacter.ActiveInstance != null, "the confirmation");
+			var opened = System.Diagnostics.Stopwatch.StartNew();
+			StartTests.RunUntil(() => opened.Elapsed.TotalSeconds > 0.5, "the confirmation's opening");
+			StartTests.Press(ModalConfirmStartingCharacter.ActiveInstance, "choose");
+		}
+		StartTests.RunUntil(() => Account.Characters.Count == 3, "the picks");
 		ShopTests.ReloadAccount();
 
 		Assert.Equal(new[] { 44, 48, 50 }, Account.Characters.Keys.OrderBy(id => id));
