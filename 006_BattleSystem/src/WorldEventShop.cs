@@ -277,9 +277,9 @@ public class WorldEventShop : iManager
         // Use this to add custom play custom sounds
         SoundManager.ExecuteSoundEvent("MenuClick");
 
-        // Only selectable buttons are handled; their _TYPE strings must match the ones set in
-        // RebuildShop or on the crate and navigation prefabs.
-        if (button._CLASS == iManager.iCLASS.iSelectableButton)
+        // Only plain buttons are handled (the iShop node buttons RebuildShop sets up are iButtons);
+        // their _TYPE strings must match the ones set in RebuildShop or on the crate and navigation prefabs.
+        if (button._CLASS == iManager.iCLASS.iButton)
         {
             switch (button._TYPE)
             {

@@ -93,8 +93,14 @@ public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, I
 			Assert.Equal(gems - cost, Account.Gems);
 			Assert.Equal(2, Account.account.WorldEventWaveBonus);
 		}
+		// The event shop's crate, bought as its button and the confirmation's purchase button do.
 		int tokens = Account.Tokens;
-		Assert.True(Account.PurchaseTokenStandardCrate());
+		WorldEventShop.Show();
+		StartTests.RunUntil(() => WorldEventShop.ActiveInstance != null, "the event shop");
+		StartTests.Press(WorldEventShop.ActiveInstance, "normalCrate");
+		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopItemConfirmation>().Length > 0, "the crate's confirmation");
+		StartTests.Press(UnityEngine.Object.FindObjectsOfType<ShopItemConfirmation>()[0], "purchase");
+		StartTests.RunUntil(() => Account.Tokens < tokens, "the crate");
 		ShopTests.ReloadAccount();
 
 		Assert.Equal(tokens - 25, Account.Tokens);
