@@ -136,7 +136,8 @@ public class APBattleHUD : iManager {
         HUDTeam01.Clear();
         HUDTeam02.Clear();
 
-        EmoteButton.SetActive(bm.CachedBattleData.BattleType == BattleTypes.Practice || bm.CachedBattleData.BattleType == BattleTypes.Private || bm.CachedBattleData.BattleType == BattleTypes.Tournament);
+        // Emotes in the two-player battles: this version's duel and arena (the HUD named them Private and Tournament).
+        EmoteButton.SetActive(bm.CachedBattleData.BattleType == BattleTypes.Practice || bm.CachedBattleData.BattleType == BattleTypes.Duel || bm.CachedBattleData.BattleType == BattleTypes.Arena);
 
         orthoCam = transform.parent.GetComponent<Camera>();
 

@@ -58,7 +58,8 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		Assert.Equal(bm.CachedBattleData.BattleGuid, remote.Expect<Guid>(GameServerOps.EndRoundAction));
 		StartTests.RunUntil(() => bm.CurrentTeamID == Account.AccountID, "the game's round");
 
-		// The game's ability and emote reach the remote player.
+		// The game's ability and emote reach the remote player; the HUD offers emotes in the arena.
+		Assert.True(APBattleHUD.instance.EmoteButton.activeSelf);
 		CharacterManager caster = bm.CharacterManagers.First(cm => cm.CachedAccount.ID == Account.AccountID && cm.CachedCharacter.CharacterID == 5);
 		bm.Targeted = bm.CharacterManagers.First(cm => cm.CachedAccount.ID == remote.AccountId);
 		caster.AllAbilities.First(a => a.AbilityRef.ID == 1).Activate();
