@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
-using System.Text.Json.Nodes;
 using TorlaNex.MightAndMayhem.Client.Data;
 using TorlaNex.MightAndMayhem.Client.Models;
 using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
@@ -141,27 +138,40 @@ public class ProgressTests : IClassFixture<StartTests.GameServerProcess>, IDispo
 }
 
 /// <summary>
-/// The starting characters, on a GameServer whose data gives a new account no characters, so its
-/// guest is one that has not picked yet.
+/// The starting characters, on a GameServer with the shipped data, whose new accounts have not
+/// picked yet.
 /// </summary>
 [Collection("Engine")]
-public class StartingCharacterTests : IClassFixture<StartingCharacterTests.NoRosterServer>, IDisposable
+public class StartingCharacterTests : IClassFixture<StartingCharacterTests.ShippedDataServer>, IDisposable
 {
 	readonly StartTests start;
 
-	public StartingCharacterTests(NoRosterServer server)
+	public StartingCharacterTests(ShippedDataServer server)
 	{
 		start = new StartTests(server);
 	}
 
 	[Fact]
-	public void ThreePicks_AreTheAccountsCharacters()
+	public void ThreePicks_OnTheSelectionMenu_AreTheAccountsCharacters()
 	{
 		start.StartToTheLoginScreen();
 		Assert.Empty(Account.Characters);
 
-		// As SelectStartingCharactersMenu hands them on once all three are picked.
-		Account.SetStartingCharacters(new List<int> { 44, 48, 50 });
+		// As the console's characterselect opens it: each round shows a pair (44 or 29, 48 or 27,
+		// 50 or 60); a touch on the left model opens the confirmation, whose choose picks it.
+		SelectStartingCharactersMenu.Show();
+		foreach (int[] pair in new[] { new[] { 44, 29 }, new[] { 48, 27 }, new[] { 50, 60 } })
+		{
+			StartTests.RunUntil(() => SelectStartingCharactersMenu.ActiveInstance != null && SelectStartingCharacter_TapController.TapsEnabled
+				&& SelectStartingCharactersMenu.ActiveInstance.Character2.cachedCharacter?.CharacterID == pair[1], "the pair of " + pair[0]);
+			SelectStartingCharacter_TapController left = SelectStartingCharactersMenu.ActiveInstance.Character1;
+			left.OnTap(new TapGesture { Selection = left.ModelContainer.gameObject, State = GestureRecognitionState.Ended });
+			StartTests.RunUntil(() => ModalConfirmStartingCharacter.ActiveInstance != null, "the confirmation");
+			var opened = System.Diagnostics.Stopwatch.StartNew();
+			StartTests.RunUntil(() => opened.Elapsed.TotalSeconds > 0.5, "the confirmation's opening");
+			StartTests.Press(ModalConfirmStartingCharacter.ActiveInstance, "choose");
+		}
+		StartTests.RunUntil(() => Account.Characters.Count == 3, "the picks");
 		ShopTests.ReloadAccount();
 
 		Assert.Equal(new[] { 44, 48, 50 }, Account.Characters.Keys.OrderBy(id => id));
@@ -175,26 +185,12 @@ public class StartingCharacterTests : IClassFixture<StartingCharacterTests.NoRos
 	}
 
 	/// <summary>
-	/// The shipped data with NewAccount's characters taken out (--data); the file goes once the
-	/// server has read it.
+	/// The shipped data (--data), whose new accounts have no characters.
 	/// </summary>
-	public sealed class NoRosterServer : StartTests.GameServerProcess
+	public sealed class ShippedDataServer : StartTests.GameServerProcess
 	{
-		static string path;
-
-		public NoRosterServer() : base("--data", NoRosterData())
+		public ShippedDataServer() : base("--data", ShippedData())
 		{
-			File.Delete(path);
-		}
-
-		static string NoRosterData()
-		{
-			string shipped = Path.Combine(Path.GetDirectoryName(ServerDll()), "gamedata.json");
-			JsonNode data = JsonNode.Parse(File.ReadAllText(shipped), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
-			data["NewAccount"]["Characters"] = new JsonArray();
-			path = Path.Combine(Path.GetTempPath(), "gamedata-noroster-" + Guid.NewGuid().ToString("N") + ".json");
-			File.WriteAllText(path, data.ToJsonString());
-			return path;
 		}
 	}
 }
