@@ -58,7 +58,8 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		Assert.Equal(bm.CachedBattleData.BattleGuid, remote.Expect<Guid>(GameServerOps.EndRoundAction));
 		StartTests.RunUntil(() => bm.CurrentTeamID == Account.AccountID, "the game's round");
 
-		// The game's ability and emote reach the remote player.
+		// The game's ability and emote reach the remote player; the HUD offers emotes in the arena.
+		Assert.True(APBattleHUD.instance.EmoteButton.activeSelf);
 		CharacterManager caster = bm.CharacterManagers.First(cm => cm.CachedAccount.ID == Account.AccountID && cm.CachedCharacter.CharacterID == 5);
 		bm.Targeted = bm.CharacterManagers.First(cm => cm.CachedAccount.ID == remote.AccountId);
 		caster.AllAbilities.First(a => a.AbilityRef.ID == 1).Activate();
@@ -177,6 +178,8 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		Assert.Equal(6, ranks.Length);
 		Assert.True(ranks[2].ClaimReward.activeSelf);
 		Assert.False(ranks[3].ClaimReward.activeSelf);
+		// Its info from the server: the account's trophy rank by name and its season rank.
+		StartTests.RunUntil(() => menu.Title.text.StartsWith("Tournament: Knight, season rank "), "the tournament info");
 	}
 
 	/// <summary>
