@@ -519,6 +519,13 @@ public class BattleManager : MonoBehaviour
         {
             cm._Clickable = wo.AddComponent<ClickableCharacter>();
         }
+        // A touch (ClickableCharacter) finds the character through the CinematicAbility on its world object; the
+        // cinematics themselves are not played here (AbilityPostLogic finishes an ability without one).
+        CinematicAbility cinematic = wo.GetComponent<CinematicAbility>();
+        if (cinematic != null)
+        {
+            cinematic.Source = cm;
+        }
 
         BattleEvents.CharacterLoaded(cm);
     }
