@@ -741,6 +741,11 @@ public class BattleManager : MonoBehaviour
             return;
         }
         roundPhase = RoundPhases.Playing;
+        if (CurrentTeamID == Account.AccountID)
+        {
+            // The player's characters take touches again (the HUD turned them off as the last round ended).
+            ClickableCharacter.ClickAllOn();
+        }
 
         OnRoundStartOut?.Invoke(CurrentTeamID);
         BattleEvents.RoundStartOut(CurrentTeamID);
