@@ -134,8 +134,9 @@ namespace GameServer
 			};
 		}
 
-		static AllianceListData ListRow(AllianceData alliance)
+		AllianceListData ListRow(AllianceData alliance)
 		{
+			CountTrophies(alliance);
 			return new AllianceListData {
 				AllianceId = alliance.AllianceId,
 				Name = alliance.Name,
@@ -144,6 +145,15 @@ namespace GameServer
 				Trophies = alliance.AllianceTrophies,
 				FlagData = alliance.FlagData
 			};
+		}
+
+		/// <summary>
+		/// Each member's trophies as its account holds them now.
+		/// </summary>
+		void CountTrophies(AllianceData alliance)
+		{
+			foreach (AllianceMemberData member in alliance.Members.Values)
+				member.TrophyCount = server.Accounts.FindById(member.AccountId).Data.account.Trophies;
 		}
 
 		/// <summary>
@@ -191,6 +201,7 @@ namespace GameServer
 				}
 				foreach (AllianceMemberData member in alliance.Members.Values)
 					member.IsOnline = member.AccountId == account.AccountID || server.Accounts.Online(member.AccountId) != null;
+				CountTrophies(alliance);
 				Reply(GameServerOps.AllianceDataReceived, alliance);
 			});
 		}
@@ -561,7 +572,7 @@ namespace GameServer
 						ToMembers(alliance, GameServerOps.AllianceGemStorageModified, alliance.StoredGems);
 					}
 					Log("{0}: account {1} put {2} in alliance {3}", what, me.AccountId, amount, alliance.AllianceId);
-					Activity(alliance, "{0} deposited {1} {2}.", member.Name, amount, currency);
+					Activity(alliance, "{0} deposited {1} {2}.", member.Name, amount, Text(server.GameData.Currency(currency).NameId));
 				}
 				Reply(GameServerOps.CurrencyCountsModified, new int[] { account.Orbs, account.Gold, account.Gems });
 			});
@@ -667,6 +678,7 @@ namespace GameServer
 			var data = new BattleDataModel {
 				BattleGuid = Guid.NewGuid(),
 				BattleType = encounter.BattleType,
+				MissionID = -1,
 				Difficulty = raid.Difficulty,
 				PrefabName = encounter.EnvironmentPrefab,
 				Player1 = player,

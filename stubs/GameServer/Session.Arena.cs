@@ -149,6 +149,7 @@ namespace GameServer
 			var data = new BattleDataModel {
 				BattleGuid = Guid.NewGuid(),
 				BattleType = type,
+				MissionID = -1,
 				PrefabName = ArenaScene,
 				Player1 = firstSide,
 				Player2 = secondSide,

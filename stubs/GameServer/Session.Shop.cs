@@ -20,6 +20,7 @@ namespace GameServer
 		public BattleFlag BattleFlag(int id) { return Find(file.BattleFlags, f => f.BattleFlagID == id); }
 		public SkinPackage SkinPackage(int id) { return Find(file.SkinPackages, p => p.SkinPackageID == id); }
 		public ShopBundle ShopBundle(int type) { return Find(file.ShopBundles, b => b.BundleType == type); }
+		public CurrencyTypeModel Currency(CurrencyTypes type) { return Find(file.Currencies, c => c.CurrencyType == type); }
 
 		/// <summary>
 		/// What a bundle of this type holds (the data file's ShopBundleContents, by BundleType).
@@ -119,7 +120,7 @@ namespace GameServer
 				if (!Pay(account, CurrencyTypes.Gems, bundle.Cost))
 					return "not enough gems";
 				account.PurchasedBundles.Add(bundleType);
-				account.Gold += contents.Gold;
+				account.Gold = Math.Min(DataUtils.GetCastleGoldCap(account.CastleLevel), account.Gold + contents.Gold);
 				account.Gems += contents.Gems;
 				account.Orbs += contents.Orbs;
 				foreach (KeyValuePair<int, int> boost in contents.BattleBoosts)

@@ -75,7 +75,8 @@ namespace GameServer
 		#region Friends
 
 		/// <summary>
-		/// How the viewer sees one friendship; online while the other account is signed in.
+		/// How the viewer sees one friendship; online while the other account is signed in, with its
+		/// trophies and battle flag.
 		/// </summary>
 		Friendship FriendshipOf(ServerAccount other, FriendshipTypes type)
 		{
@@ -83,7 +84,8 @@ namespace GameServer
 				AccountID = other.AccountId,
 				DisplayName = other.DisplayName,
 				FriendshipType = type,
-				IsOnline = server.Accounts.Online(other.AccountId) != null
+				IsOnline = server.Accounts.Online(other.AccountId) != null,
+				Stats = new FriendStatsInfo { AccountID = other.AccountId, Trophies = other.Data.account.Trophies, BattleFlagID = other.Data.account.ActiveBattleFlagID }
 			};
 		}
 

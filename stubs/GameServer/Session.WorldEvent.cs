@@ -165,6 +165,7 @@ namespace GameServer
 			var data = new BattleDataModel {
 				BattleGuid = Guid.NewGuid(),
 				BattleType = BattleTypes.WorldEvent,
+				MissionID = -1,
 				PrefabName = WorldEventScene,
 				Player1 = player,
 				Player2 = bot,

@@ -59,8 +59,13 @@ public class ArenaTests : IClassFixture<StartTests.GameServerProcess>, IDisposab
 		StartTests.RunUntil(() => bm.CurrentTeamID == Account.AccountID, "the game's round");
 
 		// The game's ability and emote reach the remote player; the HUD offers emotes in the arena.
+		// On a first launch a touch on the caster's node shows end turn and forfeit (the arena is no
+		// campaign mission, so the first mission's tutorial does not hold them back).
 		Assert.True(APBattleHUD.instance.EmoteButton.activeSelf);
 		CharacterManager caster = bm.CharacterManagers.First(cm => cm.CachedAccount.ID == Account.AccountID && cm.CachedCharacter.CharacterID == 5);
+		StartTests.RunUntil(() => caster._Clickable.CanClick, "the game's characters taking touches");
+		caster.UIBattleCharacterNode.OnPress(false);
+		Assert.True(APBattleHUD.instance.EndTurnButton.gameObject.activeSelf && APBattleHUD.instance.ForfeitButton.gameObject.activeSelf);
 		bm.Targeted = bm.CharacterManagers.First(cm => cm.CachedAccount.ID == remote.AccountId);
 		caster.AllAbilities.First(a => a.AbilityRef.ID == 1).Activate();
 		UseBattleAbilityModel used = remote.Expect<UseBattleAbilityModel>(GameServerOps.BattleAbilityUsedAction);

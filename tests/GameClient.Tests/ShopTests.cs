@@ -96,15 +96,18 @@ public class ShopTests : IClassFixture<StartTests.GameServerProcess>, IDisposabl
 			Account.AddItem(item);
 			GameOperations.HackAddItem(item);
 		}
-		// The iron sword becomes a steel sword (a minute's crafting, finished now for a gem), which
-		// goes on the veteran's one slot (as the equip alert's "Equip It!" confirms); the shield is
-		// sold for 15 dust.
+		// The shield is sold for 15 dust, too little for the steel sword's 100; with 100 more (the
+		// console's adddust) the iron sword becomes a steel sword (a minute's crafting, finished
+		// now for a gem), which goes on the veteran's one slot (as the equip alert's "Equip It!" confirms).
 		int gems = Account.Gems;
+		Assert.True(Account.SellItem(3));
+		Assert.False(Account.UpgradeItem(1));
+		GameOperations.HackAddDust(100);
+		StartTests.RunUntil(() => Account.Dust == 115, "the added dust");
 		Assert.True(Account.UpgradeItem(1));
 		Assert.True(Account.FinishCraftingItem(2));
 		Account.EquipItem(2, 5, 0);
 		Account.ConfirmEquipItem();
-		Assert.True(Account.SellItem(3));
 		ReloadAccount();
 
 		Assert.Empty(Account.Items);
