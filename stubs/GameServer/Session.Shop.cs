@@ -186,6 +186,8 @@ namespace GameServer
 		/// <summary>
 		/// {character id, orbs}: the orbs go into the character's boost, and each level's
 		/// requirement met raises its level, up to the castle's level cap (Account.BoostCharacter).
+		/// The client has taken the orbs before asking and may boost again before this answer comes,
+		/// so a boost done is answered with the character alone (the totals only when refused).
 		/// </summary>
 		void CharacterBoost(int[] request)
 		{
@@ -202,7 +204,7 @@ namespace GameServer
 					character.Level++;
 				}
 				return null;
-			});
+			}, false);
 		}
 
 		void CharacterTraining(int characterId)
@@ -430,7 +432,7 @@ namespace GameServer
 		/// A change to one owned character; the character comes back in CharacterModified, as it now
 		/// stands (also when refused), then the currency totals.
 		/// </summary>
-		void Barracks(string what, int characterId, Func<AccountData, CharacterData, string> change)
+		void Barracks(string what, int characterId, Func<AccountData, CharacterData, string> change, bool sendCurrencies = true)
 		{
 			Shop(what, account => {
 				CharacterData character;
@@ -441,7 +443,7 @@ namespace GameServer
 					Log("{0} of character {1}: level {2}, boost {3}, evolution {4}, skin {5}", what, characterId, character.Level, character.Boost, character.Evolution, character.ActiveSkinPackage);
 				Reply(GameServerOps.CharacterModified, character);
 				return refused;
-			});
+			}, sendCurrencies);
 		}
 
 		static bool Pay(AccountData account, CurrencyTypes currency, int cost)
