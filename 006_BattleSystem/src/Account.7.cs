@@ -204,10 +204,9 @@ public partial class Account
 			return;
 		}
 
-		// Only a sent request can be cancelled: Requested, or FriendRequestSent as the social
-		// menu's pending tab lists it. Accept and Reject below require a received one (Pending or
-		// FriendRequest) instead.
-		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Requested && FriendList[accountRefId].FriendshipType != FriendshipTypes.FriendRequestSent)
+		// Only an entry of type Requested can be cancelled. Accept and Reject below require
+		// Pending instead.
+		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Requested)
 		{
 			DisplayUtils.LogError("Account.CancelFriendRequest : Account [" + accountRefId + "] is not a pending friend request.");
 			return;
@@ -237,7 +236,7 @@ public partial class Account
 			return;
 		}
 
-		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending && FriendList[accountRefId].FriendshipType != FriendshipTypes.FriendRequest)
+		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending)
 		{
 			DisplayUtils.LogError("Account.AcceptFriendRequest : Account [" + accountRefId + "] is not a pending friend request.");
 			return;
@@ -264,7 +263,7 @@ public partial class Account
 			return;
 		}
 		
-		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending && FriendList[accountRefId].FriendshipType != FriendshipTypes.FriendRequest)
+		if (FriendList[accountRefId].FriendshipType != FriendshipTypes.Pending)
 		{
 			DisplayUtils.LogError("Account.RejectFriendRequest : Account [" + accountRefId + "] is not a pending friend request.");
 			return;

@@ -173,8 +173,6 @@ public class SocialMenu : iManager {
 			case FriendshipTypes.Ignored: ShowIgnored(); break;
 			case FriendshipTypes.FriendRequest: ShowPending(); break;
 			case FriendshipTypes.FriendRequestSent: ShowPending(); break;
-			// The Pending type falls back to the friends tab.
-			case FriendshipTypes.Pending: ShowFriends(); break;
 		}
 	}
 

@@ -6,7 +6,8 @@ using TorlaNex.MightAndMayhem.Client.Models.BattleSystem;
 
 /// <summary>
 /// One row of the social menu's friend lists. A tap opens a context menu of the actions that suit
-/// the friendship: duel, message or remove a friend, answer or cancel a request, stop ignoring.
+/// the friendship: for a friend the admin chest (staff only), message, gift chest, duel and
+/// removal; answer or cancel a request; stop ignoring.
 /// </summary>
 public class iFriend : iButton
 {
@@ -56,12 +57,18 @@ public class iFriend : iButton
 		switch (friend.FriendshipType)
 		{
 			case FriendshipTypes.Friend:
+				if (AuthManager.IsModOrAdmin)
+				{
+					options.Add(new iContextMenuData("Send Admin Chest", SendAdminChestPressed, iContextMenuData.Types.Positive));
+				}
+				options.Add(new iContextMenuData("Send Message", SendMessagePressed, iContextMenuData.Types.Positive));
+				// Listed always; disabled while no gift chest is available.
+				options.Add(new iContextMenuData("Gift Chest!", SendGiftChestPressed, Account.account.GiftChestAvailable ? iContextMenuData.Types.Positive : iContextMenuData.Types.Disabled));
 				// A duel needs the friend online and no battle in progress.
 				if (friend.IsOnline && BattleManager.Instance == null)
 				{
 					options.Add(new iContextMenuData("Request Duel", RequestDuelPressed, iContextMenuData.Types.Positive));
 				}
-				options.Add(new iContextMenuData("Send Message", SendMessagePressed, iContextMenuData.Types.Positive));
 				options.Add(new iContextMenuData("Remove Friend", RemoveFriendPressed, iContextMenuData.Types.Negative));
 				break;
 			case FriendshipTypes.FriendRequest:
@@ -118,6 +125,16 @@ public class iFriend : iButton
 	private void PrivateMessageTextSubmitted(string messageText)
 	{
 		if (GetFriend() != null) Account.SendPrivateMessage(friendId, messageText);
+	}
+
+	private void SendAdminChestPressed(object target)
+	{
+		if (GetFriend() != null) Account.SendAdminChest(friendId);
+	}
+
+	private void SendGiftChestPressed(object target)
+	{
+		if (GetFriend() != null) Account.SendGiftChest(friendId);
 	}
 
 	private void RemoveFriendPressed(object target)

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the ops of the account itself (profile items, display name,
-// password reset and change), the system mailbox, the admin chest and the debug ops that the
-// console's commands send (Hack...), each done to the signed-in account's state.
+// password reset and change), the system mailbox, the admin chest, gift chests to friends and the
+// debug ops that the console's commands send (Hack...), each done to the signed-in account's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -236,9 +236,40 @@ namespace GameServer
 			}
 			DailyGiftItem gift = server.Accounts.AddGift(sender, target, DailyGiftTypes.AdminChest, chest.ChestData);
 			Log("account {0} sent admin chest {1} to account {2}", sender.AccountId, gift.DailyGiftID, target.AccountId);
-			Session online = server.Accounts.Online(target.AccountId);
-			if (online != null)
-				online.Push(GameServerOps.DailyGiftNotification, gift);
+			PushTo(target.AccountId, GameServerOps.DailyGiftNotification, gift);
+		}
+
+		/// <summary>
+		/// A gift chest to a friend (Account.SendGiftChest), as often as the sender's
+		/// GiftChestAvailable allows: kept as the friend's pending gift, told to it at once if it is
+		/// online; its chest is built when it is redeemed.
+		/// </summary>
+		void SendDailyGiftChest(int targetId)
+		{
+			if (!SignedIn("gift chest"))
+				return;
+			ServerAccount sender = session.Account;
+			ServerAccount target = server.Accounts.FindById(targetId);
+			FriendshipTypes type = 0;
+			lock (server.Accounts.Friendships)
+				server.Accounts.FriendsOf(sender.AccountId).TryGetValue(targetId, out type);
+			string refused = target == null || type != FriendshipTypes.Friend ? "not a friend" : null;
+			lock (sender)
+			{
+				if (refused == null && !sender.Data.account.GiftChestAvailable)
+					refused = "one gift chest a day; the next in " + sender.Data.account.GiftChestCooldownRemaining;
+				if (refused == null)
+					sender.Data.account.LastDailyGiftSent = ServerTime.Now;
+			}
+			if (refused != null)
+			{
+				Log("gift chest from account {0} to {1} refused: {2}", sender.AccountId, targetId, refused);
+				Reply(GameServerOps.Error, "Gift chest refused: " + refused + ".");
+				return;
+			}
+			DailyGiftItem gift = server.Accounts.AddGift(sender, target, DailyGiftTypes.Chest, null);
+			Log("account {0} sent gift chest {1} to account {2}", sender.AccountId, gift.DailyGiftID, target.AccountId);
+			PushTo(target.AccountId, GameServerOps.DailyGiftNotification, gift);
 		}
 
 		void DailyGiftChestsRequested()

@@ -408,6 +408,20 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// Every pending gift up to the given id opened, each as RedeemDailyGift opens it.
+		/// </summary>
+		void RedeemAllDailyGifts(long maxGiftId)
+		{
+			if (!SignedIn("gift chests"))
+				return;
+			List<long> ids;
+			lock (session.Account)
+				ids = session.Account.Gifts.Where(g => g.DailyGiftID <= maxGiftId).Select(g => g.DailyGiftID).ToList();
+			foreach (long id in ids)
+				RedeemDailyGift(id);
+		}
+
+		/// <summary>
 		/// Builds the chest, credits it and sends it (TreasureChestReceived); null when done.
 		/// </summary>
 		string GiveChest(AccountData account, ChestTypes type, int level)

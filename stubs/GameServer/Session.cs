@@ -286,6 +286,7 @@ namespace GameServer
 				case GameClientOps.HackRequestTime: HackRequestTime(); break;
 				case GameClientOps.SendAdminChest: SendAdminChest(Deserialize<AdminChestData>(op.data)); break;
 				case GameClientOps.DailyGiftChestsRequested: DailyGiftChestsRequested(); break;
+				case GameClientOps.SendDailyGiftChest: SendDailyGiftChest(Deserialize<int>(op.data)); break;
 				case GameClientOps.CastleUpgrade: CastleUpgrade(); break;
 				case GameClientOps.CastleFinishUpgrade: CastleFinishUpgrade(Deserialize<int[]>(op.data)); break;
 				case GameClientOps.CharacterStartingListSet: CharacterStartingListSet(Deserialize<List<int>>(op.data)); break;
@@ -301,6 +302,7 @@ namespace GameServer
 				case GameClientOps.WorkshopItemPurchaseCrateType1: WorkshopItemPurchaseCrate(TorlaNex.MightAndMayhem.Client.Models.ChestTypes.StandardGear); break;
 				case GameClientOps.WorkshopItemPurchaseCrateType2: WorkshopItemPurchaseCrate(TorlaNex.MightAndMayhem.Client.Models.ChestTypes.PremiumGear); break;
 				case GameClientOps.RedeemDailyGift: RedeemDailyGift(Deserialize<long>(op.data)); break;
+				case GameClientOps.RedeemAllDailyGifts: RedeemAllDailyGifts(Deserialize<long>(op.data)); break;
 				case GameClientOps.AllianceListRequested: AllianceListRequested(Deserialize<string>(op.data)); break;
 				case GameClientOps.AllianceLeaderboardRequested: AllianceLeaderboardRequested(Deserialize<LeaderboardTypes>(op.data)); break;
 				case GameClientOps.AllianceDataRequested: AllianceDataRequested(); break;

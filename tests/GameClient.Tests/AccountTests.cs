@@ -122,23 +122,24 @@ public class AccountTests : IClassFixture<AccountTests.Server>, IDisposable
 	}
 
 	[Fact]
-	public void AdminChest_FromTheChatLineOfAnotherPlayer_ReachesThatPlayerAsAGiftChest()
+	public void AdminChest_FromTheFriendRowOfAnotherPlayer_ReachesThatPlayerAsAGiftChest()
 	{
 		StartTests.SignIn(start.StartToTheLoginScreen(), AdminEmail, AdminPassword);
 		StartTests.RunUntil(() => MainMenu.ActiveInstance != null, "the main menu");
 		using (var other = new SocialTests.OtherDevice(server.TcpPort))
 		{
-			other.Send(GameClientOps.ChatMessageSent, new ChatMessage { Message = "hello" });
-			StartTests.RunUntil(() => Account.ChatLog.Values.Any(m => m.SourceId == other.AccountId), "the other player's line");
+			other.Send(GameClientOps.FriendRequestSent, Account.AccountID);
+			StartTests.RunUntil(() => Account.FriendList.ContainsKey(other.AccountId), "the friend request");
+			Account.AcceptFriendRequest(other.AccountId);
+			StartTests.RunUntil(() => Account.FriendList[other.AccountId].FriendshipType == FriendshipTypes.Friend, "the friendship");
 
-			StartTests.RunUntil(() => Localization.GetString(2239).Length > 0, "the language's strings");
-			// The chat as BattleHUD's chat button opens it; the other player's line pressed.
-			ChatMenu.Show();
-			StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChatMenu_ChatMessage>().Length > 0, "the chat's lines");
-			UnityEngine.Object.FindObjectsOfType<ChatMenu_ChatMessage>().Single().OnPress();
+			// The social menu's row of the friend pressed.
+			SocialMenu.Show();
+			StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<iFriend>().Length > 0, "the friend's row");
+			UnityEngine.Object.FindObjectsOfType<iFriend>().Single().OnPress(false);
 			StartTests.RunUntil(() => iContextMenu.ActiveInstance != null, "the context menu");
 			Assert.Contains(iContextMenu.ButtonData, b => b.Title == "Send Admin Chest");
-			iContextMenu.ActiveInstance.OnButtonTapped(iContextMenu.ActiveInstance.GetComponentsInChildren<UnityEngine.Transform>().First(t => t.gameObject.GetSid() == "Send Admin Chest").gameObject);
+			SocialTests.TapMenu("Send Admin Chest");
 			StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ModalAdminChest>().Length > 0, "the admin chest");
 			ModalAdminChest chest = UnityEngine.Object.FindObjectsOfType<ModalAdminChest>()[0];
 			WaitSeconds(0.6);

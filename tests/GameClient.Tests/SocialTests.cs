@@ -14,9 +14,9 @@ using TorlaNex.Social.Models;
 using Xunit;
 
 /// <summary>
-/// Chat, friends, private messages and refer-a-friend between two players on one GameServer: the
-/// game (signed in on the main menu, as StartTests starts it) and a second device that speaks the
-/// game's protocol on its own connection.
+/// Chat, friends, gift chests, private messages and refer-a-friend between two players on one
+/// GameServer: the game (signed in on the main menu, as StartTests starts it) and a second device
+/// that speaks the game's protocol on its own connection.
 /// </summary>
 [Collection("Engine")]
 public class SocialTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
@@ -39,7 +39,9 @@ public class SocialTests : IClassFixture<StartTests.GameServerProcess>, IDisposa
 		StartTests.RunUntil(() => iChatTab.ActiveInstance != null, "the chat tab");
 
 		iChatTab.ActiveInstance.ChatInput.text = "hello from the game";
-		StartTests.Press(iChatTab.ActiveInstance, "submitChat");
+		// The tab takes no press while it builds the lines of the log (earlier tests' lines), so
+		// the send is pressed until it empties the input.
+		StartTests.RunUntil(() => { StartTests.Press(iChatTab.ActiveInstance, "submitChat"); return iChatTab.ActiveInstance.ChatInput.text.Length == 0; }, "the line sent");
 		ChatMessage line = other.Expect<ChatMessage>(GameServerOps.ChatMessageReceived);
 		other.Send(GameClientOps.ChatMessageSent, new ChatMessage { Message = "hello back" });
 
@@ -51,7 +53,7 @@ public class SocialTests : IClassFixture<StartTests.GameServerProcess>, IDisposa
 	}
 
 	[Fact]
-	public void FriendRequest_AcceptedThenRemoved_ReachesBothPlayers()
+	public void FriendRequest_AcceptedThenAGiftChestFromTheChatLine_ThenRemoved_ReachesBothPlayers()
 	{
 		SignInToTheMainMenu();
 		OtherDevice other = Other();
@@ -66,6 +68,20 @@ public class SocialTests : IClassFixture<StartTests.GameServerProcess>, IDisposa
 		StartTests.RunUntil(() => Account.FriendList[other.AccountId].FriendshipType == FriendshipTypes.Friend, "the accepted friendship");
 		Assert.Equal(Account.AccountID, accepted.AccountID);
 		Assert.Equal(FriendshipTypes.Friend, accepted.FriendshipType);
+
+		// The friend's chat line offers the friend's menu; its gift chest reaches the friend, who opens it.
+		other.Send(GameClientOps.ChatMessageSent, new ChatMessage { Message = "a friend's line" });
+		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<iChatMessage>().Any(m => m.Message.text == "a friend's line"), "the friend's chat line");
+		iChatMessage line = UnityEngine.Object.FindObjectsOfType<iChatMessage>().Single(m => m.Message.text == "a friend's line");
+		line.OnPress(true);
+		line.OnPress(false);
+		Assert.Equal(new[] { "Send Message", "Request Duel", "Gift Chest!", "Ignore User" }, iContextMenu.ButtonData.Select(b => b.Title));
+		TapMenu("Gift Chest!");
+		DailyGiftItem gift = other.Expect<DailyGiftItem>(GameServerOps.DailyGiftNotification);
+		Assert.Equal(Account.AccountID, gift.SenderID);
+		other.Send(GameClientOps.RedeemDailyGift, gift.DailyGiftID);
+		Assert.True(other.Expect<RedeemedDailyGiftItem>(GameServerOps.DailyChestRedeemed).Chest.Gold > 0);
+		Assert.False(Account.account.GiftChestAvailable);
 
 		Account.RemoveFriend(other.AccountId);
 		Assert.Equal(Account.AccountID, other.Expect<int>(GameServerOps.FriendRemoved));
@@ -133,6 +149,15 @@ public class SocialTests : IClassFixture<StartTests.GameServerProcess>, IDisposa
 
 		StartTests.RunUntil(() => dialog.Response.activeSelf, "the response");
 		Assert.Equal(other.DisplayName, dialog.FriendName.text.text);
+	}
+
+	/// <summary>
+	/// Taps the open context menu's entry of that title, as its button does.
+	/// </summary>
+	internal static void TapMenu(string title)
+	{
+		StartTests.RunUntil(() => iContextMenu.ActiveInstance != null, "the context menu");
+		iContextMenu.ActiveInstance.OnButtonTapped(iContextMenu.ActiveInstance.GetComponentsInChildren<UnityEngine.Transform>().First(t => t.gameObject.GetSid() == title).gameObject);
 	}
 
 	void SignInToTheMainMenu()

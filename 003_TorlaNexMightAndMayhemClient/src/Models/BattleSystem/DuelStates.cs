@@ -6,9 +6,9 @@ namespace TorlaNex.MightAndMayhem.Client.Models.BattleSystem
 	    /// Values are positional: PENDING is 0 and COMPLETED is 5.
 	    /// </summary>
 	    PENDING,ACCEPTED,REJECTED_TARGETDECLINED,REJECTED_TARGETINBATTLE,REJECTED_TARGETOFFLINE,COMPLETED,
-	    Invitation,
-	    Requested,
-	    Waiting,
+	    Invitation = PENDING,
+	    Requested = PENDING,
+	    Waiting = PENDING,
 	    Pending = PENDING,
 	    Rejected = REJECTED_TARGETDECLINED,
 	    TargetInBattle = REJECTED_TARGETINBATTLE,
