@@ -79,7 +79,7 @@ public class SocialTests : IClassFixture<StartTests.GameServerProcess>, IDisposa
 		TapMenu("Gift Chest!");
 		DailyGiftItem gift = other.Expect<DailyGiftItem>(GameServerOps.DailyGiftNotification);
 		Assert.Equal(Account.AccountID, gift.SenderID);
-		other.Send(GameClientOps.RedeemDailyGift, gift.DailyGiftID);
+		other.Send(GameClientOps.RedeemAllDailyGifts, gift.DailyGiftID);
 		Assert.True(other.Expect<RedeemedDailyGiftItem>(GameServerOps.DailyChestRedeemed).Chest.Gold > 0);
 		Assert.False(Account.account.GiftChestAvailable);
 
