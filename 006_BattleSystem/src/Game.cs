@@ -362,6 +362,7 @@ public static class Game
 
 	public static void GameDataStartup()
 	{
+		Localization.RequestLanguage(Localization.CurrentLanguage);
 		// Data already in memory or in the local cache goes straight to account loading. Otherwise
 		// the server's reply is expected to move the state on.
 		if (GameMetadata.GameMetadataLoaded)

@@ -7,10 +7,10 @@ using UnityEngine;
 /// <summary>
 /// The game's string table. Every string is looked up by a plain numeric id in the strings of the
 /// current language, which the server sends as game data: the client asks with RequestLanguageData
-/// and the reply, SendLanguageData, carries a LanguageData of TranslatedStringModels. A language is
-/// requested the first time it is needed. An id the current language lacks falls back to the
-/// default language, and an id neither has gives an empty string, which LocalizedText treats as
-/// "keep the previous text".
+/// and the reply, SendLanguageData, carries a LanguageData of TranslatedStringModels. The current
+/// language is requested on start, with the game data; another the first time it is needed. An id
+/// the current language lacks falls back to the default language, and an id neither has gives an
+/// empty string, which LocalizedText treats as "keep the previous text".
 /// </summary>
 public static class Localization
 {
@@ -225,7 +225,7 @@ public static class Localization
     /// Asks the server for a language's strings once, taking its reply from then on. Nothing is
     /// sent before the game operations manager runs; the next lookup asks again.
     /// </summary>
-    private static void RequestLanguage(int languageId)
+    public static void RequestLanguage(int languageId)
     {
         if (loadedLanguages.ContainsKey(languageId) || requestedLanguages.Contains(languageId) || GameOperationsManager.singleton == null)
         {

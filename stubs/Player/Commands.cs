@@ -21,7 +21,7 @@ class Commands
 		"press [<screen>] <type> [<id>]   press the iButton of that _TYPE (and _ID) on the top NGUI screen (or the one named)\n" +
 		"touch [<screen>] <object> [<n>]  touch a shown object of that name (the n-th, from 0), on the screen named or anywhere\n" +
 		"tap <screen> <OnXTapped> [<arg>] call a uGUI screen's button method; a GameObject argument names a child object (or its sid)\n" +
-		"type <screen> <input> <text>     type text into an input field, named or numbered as 'screens' shows\n" +
+		"type <screen> <input> <text>     type text into an input field, named or numbered as 'screens' shows, and submit it\n" +
 		"key <KeyCode>                    hold a key down for one frame (Input.GetKeyDown), e.g. key F1\n" +
 		"console <command line>           submit an in-game console command\n" +
 		"wait <seconds> | wait <screen> [<seconds>]   hold the next commands back a while, or until the screen is open (at most 30 s)\n" +
@@ -265,7 +265,7 @@ class Commands
 		method.Invoke(menu, args);
 	}
 
-	/// <summary>type screen input text: the input field's text, as typing sets it.</summary>
+	/// <summary>type screen input text: the input field's text, as typing sets it; an NGUI input is then submitted, as the Return key does.</summary>
 	static void TypeInto(string[] w, string text)
 	{
 		if (w.Length < 3) { Say(Help); return; }
@@ -275,7 +275,7 @@ class Commands
 		Component input = inputs.FirstOrDefault(c => string.Equals(c.name, w[2], StringComparison.OrdinalIgnoreCase))
 			?? (int.TryParse(w[2], out int i) && i >= 0 && i < inputs.Count ? inputs[i] : null);
 		if (input == null) { Say(screen.name + " has no input " + w[2] + "."); return; }
-		if (input is UIInput u) u.text = text ?? ""; else ((InputField)input).text = text ?? "";
+		if (input is UIInput u) { u.text = text ?? ""; u.Submit(); } else ((InputField)input).text = text ?? "";
 		Say(screen.name + ": " + input.name + " = \"" + (text ?? "") + "\"");
 	}
 

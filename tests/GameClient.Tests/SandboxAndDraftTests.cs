@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Battles set up outside the campaign, on a new device's guest account: a sandbox battle as
-/// SandboxMenu asks for one, and the Elite Tournament's draft through Account.
+/// Battles set up outside the campaign, on a new device's guest account: a sandbox battle set up
+/// in SandboxMenu, and the Elite Tournament's draft through Account.
 /// </summary>
 [Collection("Engine")]
 public class SandboxAndDraftTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
@@ -21,16 +21,23 @@ public class SandboxAndDraftTests : IClassFixture<StartTests.GameServerProcess>,
 	}
 
 	[Fact]
-	public void ASandboxBattle_PlaysByTheRequestsAPRules_ToItsResults()
+	public void ASandboxBattle_PlaysByTheTypedAPRules_ToItsResults()
 	{
 		start.StartToTheLoginScreen();
-		var request = new SandboxBattleRequestModel { StartingAP = 3, APPerRound = 2, APLimit = 4, Difficulty = 1, MissionID = -1, PrefabName = "e1_1" };
-		request.Player1 = new BattleAccountModel { ID = Account.AccountID, Name = "Me", Team = new BattleTeamModel { Owner = Account.AccountID } };
-		request.Player1.Team.Characters.Add(BattleSystem.BuildBattleCharacter(GameMetadata.Characters[5], 25, 1, 1, new List<int>()));
-		request.Player2 = new BattleAccountModel { ID = -1, IsBot = true, Name = "Them", Team = new BattleTeamModel { Owner = -1 } };
-		request.Player2.Team.Characters.Add(BattleSystem.BuildBattleCharacter(GameMetadata.Characters[4], 1, 1, 1, new List<int>()));
+		SandboxMenu.Show();
+		CampaignTests.RunUntil(() => SandboxMenu.ActiveModal != null, "the sandbox menu");
+		SandboxMenu menu = SandboxMenu.ActiveModal;
+		menu.AddCharacterToPlayerTeam(5, 1, 25, new List<int> { 1, 1, 1 });
+		menu.AddCharacterToEnemyTeam(4);
+		// The rules typed into the settings panel's inputs, each submitted as the Return key does.
+		foreach (var typed in new[] { ("StartingAPInput", "3"), ("APPerRoundInput", "2"), ("APLimitInput", "4") })
+		{
+			UIInput input = menu.SettingsPanel.transform.Find(typed.Item1).GetComponent<UIInput>();
+			input.text = typed.Item2;
+			input.Submit();
+		}
 
-		GameOperations.RequestSandboxBattle(request);
+		StartTests.Press(menu, "startBattle");
 		CampaignTests.RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.InProgress && BattleManager.Instance.RoundNumber == 1, "the battle's first round");
 		BattleDataModel data = BattleManager.Instance.CachedBattleData;
 		Assert.Equal(BattleTypes.Sandbox, data.BattleType);
