@@ -629,7 +629,7 @@ public class AllianceSelectionMenu : iManager
         switch (button._TYPE)
         {
             case "closeButton":
-                RemoveUI(_mID);
+                MainMenu.Show();
                 break;
             case "showcreate":
                 ShowCreatePanel();

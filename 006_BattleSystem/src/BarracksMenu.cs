@@ -694,7 +694,7 @@ public class BarracksMenu : iManager
 
 
 		if (CharacterInfoPanel != null)
-			CharacterInfoPanel.SetCharacterInfo(cdata);
+			CharacterInfoPanel.SetCharacterInfo(cdata, true);
 
 		//This is all new and can be used currently to show the "Change Equipment" screen
 		lastSelected = -1;

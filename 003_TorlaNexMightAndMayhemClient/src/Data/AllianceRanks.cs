@@ -8,7 +8,7 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 		Member,
 		Captain,
 		Leader,
-		Officer,
+		Officer = Captain,
 		MEMBER = Member
 	}
 }
