@@ -15,9 +15,11 @@ using Xunit;
 public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, IDisposable
 {
 	readonly StartTests start;
+	readonly StartTests.GameServerProcess server;
 
 	public AllianceEventTests(StartTests.GameServerProcess server)
 	{
+		this.server = server;
 		start = new StartTests(server);
 	}
 
@@ -47,6 +49,21 @@ public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, I
 		{
 			GameOperations.OnAllianceListReceived -= listed;
 		}
+		// A second player's application, accepted; the leader promotes it to officer, and the
+		// officer's row shows its name with the rank's mark and offers the leader its menu.
+		using var other = new SocialTests.OtherDevice(server.TcpPort);
+		other.Send(GameClientOps.AllianceApplicationSubmitted, new AllianceMembershipRequestModel { AllianceId = Account.Alliance.AllianceId });
+		StartTests.RunUntil(() => Account.Alliance.PendingMembers.ContainsKey(other.AccountId), "the application");
+		GameOperations.RequestAcceptAllianceMembershipRequest(other.AccountId);
+		GameOperations.RequestPromoteAllianceMember(other.AccountId);
+		StartTests.RunUntil(() => Account.Alliance.Members.TryGetValue(other.AccountId, out AllianceMemberData m) && m.Rank == AllianceRanks.Officer, "the promotion");
+		AllianceMenu.Show();
+		StartTests.RunUntil(() => UnityEngine.Object.FindObjectsOfType<iAllianceMember>().Length == 2, "the member rows");
+		iAllianceMember row = UnityEngine.Object.FindObjectsOfType<iAllianceMember>().Single(r => r.Name.text.EndsWith(other.DisplayName));
+		row.OnPress(true);
+		row.OnPress(false);
+		Assert.Equal("₄ " + other.DisplayName, row.Name.text);
+		Assert.Equal(new[] { "Promote", "Demote", "Kick" }, iContextMenu.ButtonData.Select(b => b.Title));
 		AllianceData alliance = Account.Alliance;
 		ShopTests.ReloadAccount();
 
