@@ -269,6 +269,8 @@ public class AllianceMenu : iManager
         GameOperations.OnAllianceRaidCompleted += OnAllianceRaidCompleted;
         GameOperations.OnAllianceRaidEncounterStarted += OnAllianceRaidEncounterStarted;
         GameOperations.OnAllianceRaidEncounterCompleted += OnAllianceRaidEncounterCompleted;
+        GameOperations.OnAllianceBoostActivated += OnAllianceBoostActivated;
+        GameOperations.OnAllianceAchievementModified += OnAllianceAchievementModified;
         CharacterSelectionNode.OnCharacterTrainingCompleted += OnCharacterTrainingCompleted;
         // Slots are fixed at three entries, one per character slot, and a null entry means the
         // slot is empty. The restore code below and UpdateSlotSelections index 0 to 2 directly, so
@@ -375,6 +377,8 @@ public class AllianceMenu : iManager
         GameOperations.OnAllianceRaidCompleted -= OnAllianceRaidCompleted;
         GameOperations.OnAllianceRaidEncounterStarted -= OnAllianceRaidEncounterStarted;
         GameOperations.OnAllianceRaidEncounterCompleted -= OnAllianceRaidEncounterCompleted;
+        GameOperations.OnAllianceBoostActivated -= OnAllianceBoostActivated;
+        GameOperations.OnAllianceAchievementModified -= OnAllianceAchievementModified;
         CharacterSelectionNode.OnCharacterTrainingCompleted -= OnCharacterTrainingCompleted;
         // Empty slots are saved as -1. They are written on every close so a slot that was cleared
         // does not restore an older fighter next time.
@@ -1007,7 +1011,7 @@ public class AllianceMenu : iManager
 
     /// <summary>
     /// Does nothing if the id is already selected. Otherwise it marks only the matching node as
-    /// selected and shows that boost's name, description and gem cost.
+    /// selected and shows that boost's name, description and gem cost ("Active" while it runs).
     /// </summary>
     private void SelectAllianceBoostNode(int id)
     {
@@ -1031,6 +1035,10 @@ public class AllianceMenu : iManager
         AllianceBoostName.text = boost.Name;
         AllianceBoostDescription.text = boost.Description;
         AllianceBoostCost.text = string.Format("{0}{1}", DisplayUtils.GetCurrencyIcon(CurrencyTypes.Gems), boost.Cost);
+        if(Account.HasActiveAllianceBoost(id))
+        {
+            AllianceBoostCost.text = "Active";
+        }
     }
 
     #endregion
@@ -1766,16 +1774,92 @@ public class AllianceMenu : iManager
         GameOperations.RequestStartAllianceRaidEncounterBattle(characterIds, SelectedBattleBoost);
     }
 
+    /// <summary>
+    /// The button names no achievement: the reward of each one whose goal the alliance has reached
+    /// and whose reward is not yet collected is asked for.
+    /// </summary>
     private void CollectAllianceAchievementReward()
     {
+        List<AllianceAchievementData> reached = Account.Alliance.Achievements.Values.Where(a => !a.HasCompleted
+            && GameMetadata.AllianceAchievements.ContainsKey(a.Id) && a.Progress >= GameMetadata.AllianceAchievements[a.Id].Goal).ToList();
+        if(reached.Count == 0)
+        {
+            iPushAlert.ShowAlert("No achievement reward to collect.");
+        }
+        foreach(AllianceAchievementData achievement in reached)
+        {
+            GameOperations.RequestAllianceReward(achievement.Id);
+        }
     }
 
+    /// <summary>
+    /// The vault pays the gem cost the boost shop shows, under the same Captain rank rule as
+    /// BeginRaid. A running boost, or one above the castle's level, is not bought.
+    /// </summary>
     private void PurchaseSelectedAllianceBoost()
     {
+        if(!HasCaptainRank("buy alliance boosts") || !GameMetadata.AllianceBoosts.ContainsKey(SelectedAllianceBoost))
+        {
+            return;
+        }
+        AllianceBoost boost = GameMetadata.AllianceBoosts[SelectedAllianceBoost];
+        if(Account.CastleLevel < boost.LevelRequirement)
+        {
+            iPushAlert.ShowAlert("Requires Castle Level " + boost.LevelRequirement + ".");
+        }
+        else if(Account.HasActiveAllianceBoost(boost.Id))
+        {
+            iPushAlert.ShowAlert(string.Format("{0} is already active.", boost.Name));
+        }
+        else if(Account.Alliance.StoredGems < boost.Cost)
+        {
+            iPushAlert.ShowAlert(string.Format("Not enough {0} in Vault.", LogCharacters.Gem));
+        }
+        else
+        {
+            GameOperations.RequestPurchaseAllianceBoost(boost.Id);
+        }
     }
     
+    /// <summary>
+    /// The vault pays the alliance level's UpgradeCost in gold, under the same Captain rank rule as
+    /// BeginRaid. A level without a price is the last.
+    /// </summary>
     private void PurchaseAllianceUpgrade()
     {
+        if(!HasCaptainRank("upgrade the alliance"))
+        {
+            return;
+        }
+        if(Account.Alliance.UpgradeCost == 0)
+        {
+            iPushAlert.ShowAlert("The alliance is at its highest level.");
+        }
+        else if(Account.Alliance.StoredGold < Account.Alliance.UpgradeCost)
+        {
+            iPushAlert.ShowAlert(string.Format("Not enough {0} in Vault.", LogCharacters.Gold));
+        }
+        else
+        {
+            GameOperations.RequestPurchaseAllianceUpgrade();
+        }
+    }
+
+    /// <summary>
+    /// BeginRaid's rank rule for what the vault pays: false, with its alert, below Captain.
+    /// </summary>
+    private bool HasCaptainRank(string action)
+    {
+        if(!Account.Alliance.Members.ContainsKey(Account.AccountID))
+        {
+            return false;
+        }
+        if(Account.Alliance.Members[Account.AccountID].Rank < AllianceRanks.Captain)
+        {
+            iPushAlert.ShowAlert(string.Format("{0} rank is required to {1}.", LogColors.WrapTitle(AllianceRanks.Captain.ToString()), action));
+            return false;
+        }
+        return true;
     }
     
     /// <summary>
@@ -1932,6 +2016,22 @@ public class AllianceMenu : iManager
             SelectRaidMenu();
         }
    }
+
+    private void OnAllianceBoostActivated(int boostId)
+    {
+        if(Panel_Base_Vault_Boosts.activeInHierarchy)
+        {
+            RebuildAllianceBoosts();
+        }
+    }
+
+    private void OnAllianceAchievementModified(AllianceAchievementData data)
+    {
+        if(Panel_Base_Trophy_Achievements.activeInHierarchy)
+        {
+            RebuildAchievements();
+        }
+    }
 
     #endregion
 

@@ -148,6 +148,10 @@ public static class GameOperations
 			{ GameServerOps.AllianceRaidEncounterStarted, AllianceRaidEncounterStartedServerOp },
 			{ GameServerOps.AllianceRaidEncounterCompleted, AllianceRaidEncounterCompletedServerOp },
 			{ GameServerOps.AllianceRaidLogModified, AllianceRaidLogModifiedServerOp },
+			{ GameServerOps.AllianceBoostActivated, AllianceBoostActivatedServerOp },
+			{ GameServerOps.AllianceAchievementProgressModified, AllianceAchievementModifiedServerOp },
+			{ GameServerOps.AllianceAchievementCompleted, AllianceAchievementModifiedServerOp },
+			{ GameServerOps.AllianceLevelModified, AllianceLevelModifiedServerOp },
 			{ GameServerOps.HackAllianceListReceived, HackAllianceListReceivedServerOp },
             { GameServerOps.GameMetadataLoad, GameMetadataLoadHandler },
             { GameServerOps.GameMetadataLoadFailed, null },
@@ -213,6 +217,8 @@ public static class GameOperations
 	public static event System.Action OnAllianceRaidCompleted;
 	public static event System.Action OnAllianceRaidEncounterStarted;
 	public static event System.Action OnAllianceRaidEncounterCompleted;
+	public static event System.Action<int> OnAllianceBoostActivated;
+	public static event System.Action<AllianceAchievementData> OnAllianceAchievementModified;
 
 	#endregion 
 
@@ -660,6 +666,67 @@ public static class GameOperations
 		if (OnAllianceGoldStorageModified != null) {
 			OnAllianceGoldStorageModified();
 		}
+	}
+
+	/// <summary>
+	/// informs the client that an alliance boost was activated
+	/// </summary>
+	/// <param name="sop"></param>
+	public static void AllianceBoostActivatedServerOp(ServerOperationItemModel sop)
+	{
+		// ensure alliance instance is available or return
+		if (Account.Alliance == null) {
+			return;
+		}
+
+		// the boost runs from its start time (Account.HasActiveAllianceBoost)
+		AllianceBoostData boost = OpSerializer<AllianceBoostData>.Deserialize(sop.data);
+		Account.Alliance.Boosts[boost.Id] = boost;
+
+		// notify event
+		if (OnAllianceBoostActivated != null) {
+			OnAllianceBoostActivated(boost.Id);
+		}
+	}
+
+	/// <summary>
+	/// informs the client of an alliance achievement's progress, or that its reward was collected
+	/// (completed)
+	/// </summary>
+	/// <param name="sop"></param>
+	public static void AllianceAchievementModifiedServerOp(ServerOperationItemModel sop)
+	{
+		// ensure alliance instance is available or return
+		if (Account.Alliance == null) {
+			return;
+		}
+
+		AllianceAchievementData achievement = OpSerializer<AllianceAchievementData>.Deserialize(sop.data);
+		Account.Alliance.Achievements[achievement.Id] = achievement;
+		if (achievement.HasCompleted && GameMetadata.AllianceAchievements.ContainsKey(achievement.Id)) {
+			AllianceAchievement data = GameMetadata.AllianceAchievements[achievement.Id];
+			iPushAlert.ShowAlert(string.Format("{0} completed: {1}{2} to the Vault!", data.Name, DisplayUtils.GetCurrencyIcon(CurrencyTypes.Gems), data.Reward));
+		}
+
+		// notify event
+		if (OnAllianceAchievementModified != null) {
+			OnAllianceAchievementModified(achievement);
+		}
+	}
+
+	/// <summary>
+	/// informs the client that the alliance's level has risen
+	/// </summary>
+	/// <param name="sop"></param>
+	public static void AllianceLevelModifiedServerOp(ServerOperationItemModel sop)
+	{
+		// ensure alliance instance is available or return
+		if (Account.Alliance == null) {
+			return;
+		}
+
+		Account.Alliance.Level = OpSerializer<int>.Deserialize(sop.data);
+		iPushAlert.ShowAlert(string.Format("{0} is now level {1}!", Account.Alliance.Name, Account.Alliance.Level));
 	}
 
 	/// <summary>
@@ -1484,6 +1551,49 @@ public static class GameOperations
 		ClientOperationItem op = new ClientOperationItem {
 			op = GameClientOps.AllianceGoldDepositRequested,
 			data = OpSerializer<int>.Serialize(amount),
+			priority = GameOpPriorities.low
+		};
+		
+		GameOperationsManager.EnqueueClient(op);
+	}
+
+	/// <summary>
+	/// request purchase of an alliance boost with the alliance's stored gems
+	/// </summary>
+	/// <param name="boostId"></param>
+	public static void RequestPurchaseAllianceBoost(int boostId)
+	{
+		ClientOperationItem op = new ClientOperationItem {
+			op = GameClientOps.RequestPurchaseAllianceBoost,
+			data = OpSerializer<int>.Serialize(boostId),
+			priority = GameOpPriorities.low
+		};
+		
+		GameOperationsManager.EnqueueClient(op);
+	}
+
+	/// <summary>
+	/// request the reward of an alliance achievement whose goal was reached
+	/// </summary>
+	/// <param name="achievementId"></param>
+	public static void RequestAllianceReward(int achievementId)
+	{
+		ClientOperationItem op = new ClientOperationItem {
+			op = GameClientOps.RequestAllianceReward,
+			data = OpSerializer<int>.Serialize(achievementId),
+			priority = GameOpPriorities.low
+		};
+		
+		GameOperationsManager.EnqueueClient(op);
+	}
+
+	/// <summary>
+	/// request the alliance's upgrade to its next level with the alliance's stored gold
+	/// </summary>
+	public static void RequestPurchaseAllianceUpgrade()
+	{
+		ClientOperationItem op = new ClientOperationItem {
+			op = GameClientOps.RequestPurchaseAllianceUpgrade,
 			priority = GameOpPriorities.low
 		};
 		

@@ -70,13 +70,15 @@ namespace GameServer
 	}
 
 	/// <summary>
-	/// What the server counts for each achievement and daily quest (the client's models do not
-	/// say): a name of the server's own, such as "BattlesWon" or "EnemiesDefeated", by id.
+	/// What the server counts for each achievement, daily quest and alliance achievement (the
+	/// client's models do not say): a name of the server's own, such as "BattlesWon" or
+	/// "EnemiesDefeated", by id.
 	/// </summary>
 	public sealed class CountsFile
 	{
 		public Dictionary<int, string> Achievements { get; set; }
 		public Dictionary<int, string> DailyQuests { get; set; }
+		public Dictionary<int, string> AllianceAchievements { get; set; }
 	}
 
 	/// <summary>

@@ -38,6 +38,14 @@ namespace GameServer
 	{
 		public AllianceRaid AllianceRaid(int id) { return Find(file.AllianceRaids, r => r.Id == id); }
 		public AllianceRaidEncounter AllianceRaidEncounter(int id) { return Find(file.AllianceRaidEncounters, e => e.Id == id); }
+		public AllianceBoost AllianceBoost(int id) { return Find(file.AllianceBoosts, b => b.Id == id); }
+		public AllianceAchievement AllianceAchievement(int id) { return Find(file.AllianceAchievements, a => a.Id == id); }
+
+		/// <summary>
+		/// What each alliance achievement counts (the data's Counts), by id: "Members", the
+		/// alliance's member count, is the one the server knows.
+		/// </summary>
+		public Dictionary<int, string> AllianceCounts { get { return (file.Counts == null ? null : file.Counts.AllianceAchievements) ?? new Dictionary<int, string>(); } }
 
 		/// <summary>
 		/// The raid's encounter of its current stage; null after its last.
@@ -345,6 +353,7 @@ namespace GameServer
 				alliance.Members.Add(applicantId, member);
 				ToAccount(applicantId, GameServerOps.AllianceApplicationAccepted, acceptance);
 				Activity(alliance, "{0} joined the alliance.", member.Name);
+				CountAllianceProgress(alliance);
 			});
 		}
 
@@ -564,6 +573,110 @@ namespace GameServer
 					Activity(alliance, "{0} deposited {1} {2}.", member.Name, amount, currency);
 				}
 				Reply(GameServerOps.CurrencyCountsModified, new int[] { account.Orbs, account.Gold, account.Gems });
+			});
+		}
+
+		/// <summary>
+		/// Each alliance achievement's progress, from the alliance's state as the data's Counts
+		/// names it, kept at its highest; a change goes to the members.
+		/// </summary>
+		void CountAllianceProgress(AllianceData alliance)
+		{
+			foreach (KeyValuePair<int, string> counted in server.GameData.AllianceCounts)
+			{
+				AllianceAchievementData data;
+				if (!alliance.Achievements.TryGetValue(counted.Key, out data))
+					alliance.Achievements.Add(counted.Key, data = new AllianceAchievementData { Id = counted.Key });
+				int progress = counted.Value == "Members" ? alliance.Members.Count : 0;
+				if (data.HasCompleted || progress <= data.Progress)
+					continue;
+				data.Progress = progress;
+				Log("alliance {0}: achievement {1} progress {2}", alliance.AllianceId, counted.Key, progress);
+				ToMembers(alliance, GameServerOps.AllianceAchievementProgressModified, data);
+			}
+		}
+
+		/// <summary>
+		/// Runs a vault op of the signed-in account's alliance: refused (logged) when the check
+		/// names a reason, as the client's own checks do.
+		/// </summary>
+		void Vault(string what, Func<AllianceData, AllianceMemberData, AccountData, string> check, Action<AllianceData, AllianceMemberData> op)
+		{
+			Alliance(what, (me, account) => {
+				AllianceMemberData member;
+				AllianceData alliance = MyAlliance(what, account, out member);
+				string refused = alliance == null ? null : check(alliance, member, account);
+				if (refused != null)
+					Log("{0} refused: {1}", what, refused);
+				else if (alliance != null)
+					op(alliance, member);
+			});
+		}
+
+		/// <summary>
+		/// Captain rank or higher (AllianceMenu.PurchaseSelectedAllianceBoost) starts a boost that is
+		/// not running and that the castle's level allows, for its gem Cost from the vault.
+		/// </summary>
+		void PurchaseAllianceBoost(int boostId)
+		{
+			AllianceBoost boost = server.GameData.AllianceBoost(boostId);
+			Vault("alliance boost " + boostId, (alliance, member, account) => {
+				AllianceBoostData running;
+				return boost == null ? "no such boost"
+					: member.Rank < AllianceRanks.Captain ? "rank " + member.Rank
+					: account.CastleLevel < boost.LevelRequirement ? "castle level " + account.CastleLevel
+					: alliance.Boosts.TryGetValue(boostId, out running) && running.StartTime.AddMinutes(boost.Duration) > DateTime.UtcNow ? "it is running"
+					: alliance.StoredGems < boost.Cost ? "the vault holds " + alliance.StoredGems + " gems" : null;
+			}, (alliance, member) => {
+				alliance.StoredGems -= boost.Cost;
+				var data = new AllianceBoostData { Id = boostId, StartTime = DateTime.UtcNow };
+				alliance.Boosts[boostId] = data;
+				Log("alliance {0} activated boost {1} for {2} gems; {3} left", alliance.AllianceId, boostId, boost.Cost, alliance.StoredGems);
+				ToMembers(alliance, GameServerOps.AllianceGemStorageModified, alliance.StoredGems);
+				ToMembers(alliance, GameServerOps.AllianceBoostActivated, data);
+				Activity(alliance, "{0} activated {1}.", member.Name, Text(boost.NameId));
+			});
+		}
+
+		/// <summary>
+		/// The gems of an achievement whose goal the alliance has reached go to its vault, once
+		/// (AllianceMenu.CollectAllianceAchievementReward); the members get it completed.
+		/// </summary>
+		void AllianceReward(int achievementId)
+		{
+			AllianceAchievement achievement = server.GameData.AllianceAchievement(achievementId);
+			Vault("alliance reward " + achievementId, (alliance, member, account) => {
+				AllianceAchievementData data;
+				return achievement == null || !alliance.Achievements.TryGetValue(achievementId, out data) || data.Progress < achievement.Goal ? "its goal is not reached"
+					: data.HasCompleted ? "it was paid" : null;
+			}, (alliance, member) => {
+				AllianceAchievementData data = alliance.Achievements[achievementId];
+				data.HasCompleted = true;
+				alliance.StoredGems += achievement.Reward;
+				Log("alliance {0}: achievement {1} paid {2} gems; {3} stored", alliance.AllianceId, achievementId, achievement.Reward, alliance.StoredGems);
+				ToMembers(alliance, GameServerOps.AllianceGemStorageModified, alliance.StoredGems);
+				ToMembers(alliance, GameServerOps.AllianceAchievementCompleted, data);
+				Activity(alliance, "{0} collected {1} gems for {2}.", member.Name, achievement.Reward, achievement.Name);
+			});
+		}
+
+		/// <summary>
+		/// Captain rank or higher (AllianceMenu.PurchaseAllianceUpgrade) raises the alliance a level
+		/// for its UpgradeCost from the vault's gold; a level without a price is the last.
+		/// </summary>
+		void PurchaseAllianceUpgrade()
+		{
+			Vault("alliance upgrade", (alliance, member, account) => member.Rank < AllianceRanks.Captain ? "rank " + member.Rank
+				: alliance.UpgradeCost == 0 ? "level " + alliance.Level + " is the last"
+				: alliance.StoredGold < alliance.UpgradeCost ? "the vault holds " + alliance.StoredGold + " gold" : null,
+			(alliance, member) => {
+				int cost = alliance.UpgradeCost;
+				alliance.StoredGold -= cost;
+				alliance.Level++;
+				Log("alliance {0} upgraded to level {1} for {2} gold", alliance.AllianceId, alliance.Level, cost);
+				ToMembers(alliance, GameServerOps.AllianceGoldStorageModified, alliance.StoredGold);
+				ToMembers(alliance, GameServerOps.AllianceLevelModified, alliance.Level);
+				Activity(alliance, "{0} raised the alliance to level {1}.", member.Name, alliance.Level);
 			});
 		}
 

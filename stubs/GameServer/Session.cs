@@ -320,6 +320,9 @@ namespace GameServer
 				case GameClientOps.AllianceRaidStarted: AllianceRaidStarted(Deserialize<int>(op.data)); break;
 				case GameClientOps.AllianceRaidEncounterStarted: AllianceRaidEncounterStarted(); break;
 				case GameClientOps.AllianceRaidEncounterBattle: AllianceRaidEncounterBattle(Deserialize<StartBattleRequestModel>(op.data)); break;
+				case GameClientOps.RequestPurchaseAllianceBoost: PurchaseAllianceBoost(Deserialize<int>(op.data)); break;
+				case GameClientOps.RequestAllianceReward: AllianceReward(Deserialize<int>(op.data)); break;
+				case GameClientOps.RequestPurchaseAllianceUpgrade: PurchaseAllianceUpgrade(); break;
 				case GameClientOps.StartWorldEventBattleRequest: StartWorldEventBattleRequest(Deserialize<StartBattleRequestModel>(op.data)); break;
 				case GameClientOps.StartWorldEventBattle: StartWorldEventWave(); break;
 				case GameClientOps.ContinueWorldEventBattle: ContinueWorldEventWave(); break;

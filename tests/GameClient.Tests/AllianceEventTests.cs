@@ -55,6 +55,19 @@ public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, I
 		Assert.Contains(found, row => row.Name == name && row.MemberCount == 1);
 		Assert.Equal(gems - AllianceData.CreationCost, Account.Gems);
 		Assert.Equal(gold - 100, Account.Gold);
+
+		// The vault's gems buy its boost (the only one, so the one selected), as the vault's button does.
+		int cost = GameMetadata.AllianceBoosts[1].Cost;
+		GameOperations.RequestAllianceData();
+		StartTests.RunUntil(() => Account.Alliance != null, "the alliance's data");
+		AllianceMenu.Show();
+		StartTests.RunUntil(() => AllianceMenu.ActiveInstance != null, "the alliance menu");
+		GameOperations.RequestAllianceGemDeposit(cost);
+		StartTests.RunUntil(() => Account.Alliance.StoredGems == cost, "the gem deposit");
+		StartTests.Press(AllianceMenu.ActiveInstance, "vault");
+		StartTests.Press(AllianceMenu.ActiveInstance, "purchaseallianceboost");
+		StartTests.RunUntil(() => Account.HasActiveAllianceBoost(1), "the boost");
+		Assert.Equal(0, Account.Alliance.StoredGems);
 	}
 
 	[Fact]
