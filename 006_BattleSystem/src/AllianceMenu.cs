@@ -945,11 +945,6 @@ public class AllianceMenu : iManager
 	}
 
     /// <summary>
-    /// The selection is reset to 0 so that the early return in SelectAllianceBoostNode does not
-    /// skip refreshing the details for the default. The default is the last boost in enumeration
-    /// order.
-    /// </summary>
-    /// <summary>
     /// Rebuilds the boost list (a boost that ran out shows as inactive again).
     /// </summary>
     public void RebuildActiveBoosts()
@@ -957,6 +952,11 @@ public class AllianceMenu : iManager
         RebuildAllianceBoosts();
     }
 
+    /// <summary>
+    /// The selection is reset to 0 so that the early return in SelectAllianceBoostNode does not
+    /// skip refreshing the details for the default. The default is the last boost in enumeration
+    /// order.
+    /// </summary>
     private void RebuildAllianceBoosts()
     {
         SelectedAllianceBoost = 0;
@@ -1287,20 +1287,9 @@ public class AllianceMenu : iManager
             {
                 continue;
             }
-            GameObject node = Instantiate(CharacterNodeTemplate) as GameObject;
-            node.SetActive(true);
-            node.transform.parent = CharacterNodeTemplate.transform.parent;
-            node.transform.localPosition = CharacterNodeTemplate.transform.localPosition;
-            node.transform.localScale = CharacterNodeTemplate.transform.localScale;
-            objectList.Add(node.transform);
-            CharacterSelectionNode nodeScript = node.GetComponent<CharacterSelectionNode>();
+            CharacterSelectionNode nodeScript = CharacterSelectionNode.Create(CharacterNodeTemplate, c, this, objectList);
             if(nodeScript != null)
             {
-                nodeScript.Set(c);
-                nodeScript._Owner = this;
-                nodeScript._ID = c.CharacterID;
-                nodeScript._TYPE = "characterSelectionNode";
-                nodeScript.SetSelected(false);
                 if(defaultNode == null)
                 {
                     defaultNode = nodeScript;

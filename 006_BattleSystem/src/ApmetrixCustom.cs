@@ -18,7 +18,7 @@ public class ApmetrixCustom
 
 	/// <summary>
 	/// Analytics tables the screens name. Registration completions go to the corporate key-event
-	/// table (this client's own number: the analytics stand-in sends nothing).
+	/// table.
 	/// </summary>
 	public static class Corporate
 	{

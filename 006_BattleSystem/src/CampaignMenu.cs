@@ -149,22 +149,7 @@ public class CampaignMenu : iManager
         {
             if (character == null || selectedCharacters.Contains(character)) continue;
 
-            GameObject go = Instantiate(CharacterNodeTemplate) as GameObject;
-            go.SetActive(true);
-            go.transform.parent = CharacterNodeTemplate.transform.parent;
-            go.transform.localPosition = CharacterNodeTemplate.transform.localPosition;
-            go.transform.localScale = CharacterNodeTemplate.transform.localScale;
-            outArray.Add(go.transform);
-
-            CharacterSelectionNode csn = go.GetComponent<CharacterSelectionNode>();
-            if (csn != null)
-            {
-                csn.Set(character);
-                csn._Owner = this;
-                csn._ID = character.CharacterID;
-                csn._TYPE = "characterSelectionNode";
-                csn.SetSelected(false);
-            }
+            CharacterSelectionNode.Create(CharacterNodeTemplate, character, this, outArray);
         }
 
         CharacterGrid.objects = outArray.ToArray();

@@ -105,6 +105,30 @@ public class CharacterSelectionNode : iSelectableButton
 
     }
 
+    /// <summary>
+    /// A screen's unselected node for the character, made from the screen's template beside it;
+    /// its transform joins the grid's list.
+    /// </summary>
+    public static CharacterSelectionNode Create(GameObject template, CharacterData c, iManager owner, List<Transform> objectList)
+    {
+        GameObject node = Instantiate(template) as GameObject;
+        node.SetActive(true);
+        node.transform.parent = template.transform.parent;
+        node.transform.localPosition = template.transform.localPosition;
+        node.transform.localScale = template.transform.localScale;
+        objectList.Add(node.transform);
+        CharacterSelectionNode nodeScript = node.GetComponent<CharacterSelectionNode>();
+        if(nodeScript != null)
+        {
+            nodeScript.Set(c);
+            nodeScript._Owner = owner;
+            nodeScript._ID = c.CharacterID;
+            nodeScript._TYPE = "characterSelectionNode";
+            nodeScript.SetSelected(false);
+        }
+        return nodeScript;
+    }
+
     IEnumerator UpdateUnits()
     {
         while (true)

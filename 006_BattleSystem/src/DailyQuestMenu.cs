@@ -56,9 +56,6 @@ public class DailyQuestMenu : iManager
 
         // create the quest grid dynamically
         RebuildQuests();
-
-        // The server's answer replaces the quests and rebuilds the grid (DailyQuestsUpdated).
-        GameOperations.RequestDailyQuest();
     }
 
     // ---------------------------------------------------------------------

@@ -1523,11 +1523,13 @@ public static class GameOperations
 	/// </summary>
 	/// <param name="characterIds"></param>
 	/// <param name="BattleBoostID"></param>
-	public static void RequestStartAllianceRaidEncounterBattle(List<int> characterIds, int BattleBoostID = -1)
+	/// <param name="role">None but where the player picked a team role.</param>
+	public static void RequestStartAllianceRaidEncounterBattle(List<int> characterIds, int BattleBoostID = -1, TeamRoles role = TeamRoles.None)
 	{
 		StartBattleRequestModel model = new StartBattleRequestModel {
 			BattleType = BattleTypes.Raid,
 			BattleBoostID = BattleBoostID,
+			Role = role,
             Team = characterIds
 		};
 		
@@ -1546,25 +1548,7 @@ public static class GameOperations
 	/// </summary>
 	public static void RequestStartAllianceRaidEncounterBattle(List<Guid> characterGuids, int BattleBoostID, TeamRoles role)
 	{
-		StartBattleRequestModel model = new StartBattleRequestModel {
-			BattleType = BattleTypes.Raid,
-			BattleBoostID = BattleBoostID,
-			Role = role
-		};
-		foreach (Guid guid in characterGuids)
-		{
-			CharacterData cData = Account.GetCharacterByGuid(guid);
-			if (cData != null)
-				model.Team.Add(cData.CharacterID);
-		}
-
-		ClientOperationItem op = new ClientOperationItem {
-			op = GameClientOps.AllianceRaidEncounterBattle,
-			priority = GameOpPriorities.medium,
-			data = OpSerializer<StartBattleRequestModel>.Serialize(model)
-		};
-
-		GameOperationsManager.EnqueueClient(op);
+		RequestStartAllianceRaidEncounterBattle(CharacterIds(characterGuids), BattleBoostID, role);
 	}
 
 	/// <summary>
@@ -2695,6 +2679,14 @@ public static class GameOperations
 	/// </summary>
 	public static void RequestEnqueueForMatch(List<Guid> characterGuids, int BattleBoostID = -1)
 	{
+		RequestEnqueueForMatch(CharacterIds(characterGuids), BattleBoostID);
+	}
+
+	/// <summary>
+	/// The character ids of the owned characters named by guid; a guid of no owned character is left out.
+	/// </summary>
+	static List<int> CharacterIds(List<Guid> characterGuids)
+	{
 		List<int> characterIds = new List<int>();
 		foreach (Guid guid in characterGuids)
 		{
@@ -2702,7 +2694,7 @@ public static class GameOperations
 			if (cData != null)
 				characterIds.Add(cData.CharacterID);
 		}
-		RequestEnqueueForMatch(characterIds, BattleBoostID);
+		return characterIds;
 	}
 
 	/// <summary>
@@ -4152,7 +4144,10 @@ public static class GameOperations
 		GameOperationsManager.EnqueueClient(op);
 	}
 
-	public static void RequestDailyReward()
+	/// <summary>
+	/// rewardId names the reward option the player picked; 0 names none.
+	/// </summary>
+	public static void RequestDailyReward(int rewardId = 0)
 	{
 		// This sends at most one request per server calendar day. LastDailyReward is set to
 		// ServerTime.Now when the reward arrives, so a second call on the same date returns early.
@@ -4162,41 +4157,15 @@ public static class GameOperations
 		
 		ClientOperationItem op = new ClientOperationItem {
 			op = GameClientOps.DailyRewardRequested,
+			data = SerializeOp<int>(rewardId),
 			priority = GameOpPriorities.medium
 		};
 		
 		GameOperationsManager.EnqueueClient(op);
 	}
 
-	/// <summary>
-	/// RequestDailyReward naming the reward option the player picked (same once-a-day rule).
-	/// </summary>
-	public static void RequestDailyReward(int rewardId)
-	{
-		if (Account.account.LastDailyReward.Date >= ServerTime.Now.Date) {
-			return;
-		}
-
-		ClientOperationItem op = new ClientOperationItem {
-			op = GameClientOps.DailyRewardRequested,
-			priority = GameOpPriorities.medium,
-			data = SerializeOp<int>(rewardId)
-		};
-
-		GameOperationsManager.EnqueueClient(op);
-	}
-
-	/// <summary>
-	/// Asks for the account's daily quests; the answer (DailyQuestsReceived) replaces them.
-	/// </summary>
 	public static void RequestDailyQuest()
 	{
-		ClientOperationItem op = new ClientOperationItem {
-			op = GameClientOps.RequestDailyQuests,
-			priority = GameOpPriorities.medium
-		};
-		
-		GameOperationsManager.EnqueueClient(op);
 	}
 
 	public static void RequestArenaQuestReward()

@@ -93,36 +93,7 @@ public class GiftChestModal : iManager
 
 		DisplayUtils.LoadUIParticle("Menu_ChestSmall_Impact", chestObj.transform, Vector3.zero);
 		
-		if(chestObj == null)
-		{
-			DisplayUtils.LogError("iChest.Begin : Chest object is null.");
-		}
-		else
-		{
-			Transform chestTransform = chestObj.transform;
-	        // Parents the chest under the first child named "TreasureChest"; if none exists it
-	        // stays unparented.
-	        foreach (Transform trans in this.GetComponentsInChildren<Transform>())
-	        {
-	            if (trans.name == "TreasureChest")
-	            {
-	                chestTransform.parent = trans;
-	                break;
-	            }
-	        }
-			chestTransform.localEulerAngles = new Vector3(0, 180, 0);
-			chestTransform.localPosition = new Vector3(0, -260, -485) + chestOffset;
-			chestTransform.localScale = chestScale;
-			
-			// The chest and all its children are moved to the UI layer so the UI camera renders
-			// them.
-			chestObj.layer = LayerMask.NameToLayer("UI");
-			
-			DisplayUtils.SetLayerRecursively(chestTransform, "UI");
-			chestObj.name = "TreasureChest_" + chest.ChestType.ToString();
-			
-			chestObj.animation.Play("drop");
-		}
+		DropChest(this, chestObj, chest, new Vector3(0, -260, -485) + chestOffset, chestScale);
 		
 		TweenAlpha lta = TweenAlpha.Begin(_Burst.gameObject, 0.5f, 0.25f);
 		lta.method = UITweener.Method.EaseOut;
@@ -234,6 +205,43 @@ public class GiftChestModal : iManager
 		if(chestObj != null) Destroy(chestObj);
 		RemoveUI(_mID);
     }
+
+	/// <summary>
+	/// Drops a chest model into the screen, placed and sized to fit the UI layer.
+	/// </summary>
+	public static void DropChest(iManager screen, GameObject chestObj, TreasureChest chest, Vector3 position, Vector3 scale)
+	{
+		if(chestObj == null)
+		{
+			DisplayUtils.LogError("iChest.Begin : Chest object is null.");
+		}
+		else
+		{
+			Transform chestTransform = chestObj.transform;
+	        // Parents the chest under the first child named "TreasureChest"; if none exists it
+	        // stays unparented.
+	        foreach (Transform trans in screen.GetComponentsInChildren<Transform>())
+	        {
+	            if (trans.name == "TreasureChest")
+	            {
+	                chestTransform.parent = trans;
+	                break;
+	            }
+	        }
+			chestTransform.localEulerAngles = new Vector3(0, 180, 0);
+			chestTransform.localPosition = position;
+			chestTransform.localScale = scale;
+			
+			// The chest and all its children are moved to the UI layer so the UI camera renders
+			// them.
+			chestObj.layer = LayerMask.NameToLayer("UI");
+			
+			DisplayUtils.SetLayerRecursively(chestTransform, "UI");
+			chestObj.name = "TreasureChest_" + chest.ChestType.ToString();
+			
+			chestObj.animation.Play("drop");
+		}
+	}
 
     void NextSequence()
     {

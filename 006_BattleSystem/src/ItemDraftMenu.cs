@@ -111,26 +111,6 @@ public class ItemDraftMenu : iManager
 		return Account.DraftedItems.Count == 0 || draftCharacters.All(id => Account.EquippedDraftCharacters[id].Count >= 3);
 	}
 
-	/// <summary>
-	/// The item is the button's id; the item tiles also show the selection.
-	/// </summary>
-	private void ItemSelected(iButton node)
-	{
-		iSelectableButton previous = selectedItem as iSelectableButton;
-		if (previous != null)
-			previous.SetSelected(false);
-
-		selectedItem = node;
-		iSelectableButton tile = node as iSelectableButton;
-		if (tile != null)
-			tile.SetSelected(true);
-
-		if (GameMetadata.Items.ContainsKey(node._ID))
-		{
-			SelectedItemName.text = GameMetadata.Items[node._ID].Name;
-		}
-	}
-
 	private void CharacterSelected(int slot)
 	{
 		if (selectedItem == null || slot >= draftCharacters.Count) return;
@@ -155,7 +135,7 @@ public class ItemDraftMenu : iManager
 		{
 			case "itemNode":
 				SoundManager.ExecuteSoundEvent("MenuClick");
-				ItemSelected(button);
+				iItem.Select(ref selectedItem, button, SelectedItemName, null);
 				break;
 			case "characterSlot1":
 				CharacterSelected(0);

@@ -97,35 +97,13 @@ public class ModalEquipCharacter : iManager
 		}
 	}
 
-	/// <summary>
-	/// The item is the button's id; the item tiles also show the selection.
-	/// </summary>
-	private void ItemSelected(iButton node)
-	{
-		iSelectableButton previous = selectedItem as iSelectableButton;
-		if (previous != null)
-			previous.SetSelected(false);
-
-		selectedItem = node;
-		iSelectableButton tile = node as iSelectableButton;
-		if (tile != null)
-			tile.SetSelected(true);
-
-		if (GameMetadata.Items.ContainsKey(node._ID))
-		{
-			Item item = GameMetadata.Items[node._ID];
-			SelectedItemName.text = item.Name;
-			SelectedItemDescription.text = item.Description;
-		}
-	}
-
 	public override void ButtonPressed(iButton button)
 	{
 		switch (button._TYPE)
 		{
 			case "itemNode":
 				SoundManager.ExecuteSoundEvent("MenuClick");
-				ItemSelected(button);
+				iItem.Select(ref selectedItem, button, SelectedItemName, SelectedItemDescription);
 				break;
 			case "equip":
 				if (selectedItem != null)

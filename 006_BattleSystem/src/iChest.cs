@@ -118,31 +118,7 @@ public class iChest : iManager
 
 		chestObj = Instantiate(Resources.Load("UI/Prefabs/TreasureChest_" + model, typeof(GameObject))) as GameObject;
 
-		if (chestObj == null)
-		{
-			DisplayUtils.LogError("iChest.Begin : Chest object is null.");
-		}
-		else
-		{
-			Transform chestTransform = chestObj.transform;
-			// Parents the chest under the first child named "TreasureChest".
-			foreach (Transform trans in this.GetComponentsInChildren<Transform>())
-			{
-				if (trans.name == "TreasureChest")
-				{
-					chestTransform.parent = trans;
-					break;
-				}
-			}
-			chestTransform.localEulerAngles = new Vector3(0, 180, 0);
-			chestTransform.localPosition = new Vector3(0, -190, -485);
-			chestTransform.localScale = new Vector3(200, 200, 200);
-
-			DisplayUtils.SetLayerRecursively(chestTransform, "UI");
-			chestObj.name = "TreasureChest_" + chest.ChestType.ToString();
-
-			chestObj.animation.Play("drop");
-		}
+		GiftChestModal.DropChest(this, chestObj, chest, new Vector3(0, -190, -485), new Vector3(200, 200, 200));
 
 		TweenAlpha lta = TweenAlpha.Begin(_Burst.gameObject, 0.5f, 0.25f);
 		lta.method = UITweener.Method.EaseOut;

@@ -29,4 +29,29 @@ public class iItem : iSelectableButton
 			_Count.text = owned.ToString();
 		}
 	}
+
+	/// <summary>
+	/// Moves a screen's item selection from the button selected before to this one (the item tiles
+	/// show the selection) and shows the item of the button's id in the screen's labels (a screen
+	/// without a description label passes null).
+	/// </summary>
+	public static void Select(ref iButton selected, iButton node, UILabel name, UILabel description)
+	{
+		iSelectableButton previous = selected as iSelectableButton;
+		if (previous != null)
+			previous.SetSelected(false);
+
+		selected = node;
+		iSelectableButton tile = node as iSelectableButton;
+		if (tile != null)
+			tile.SetSelected(true);
+
+		if (GameMetadata.Items.ContainsKey(node._ID))
+		{
+			Item item = GameMetadata.Items[node._ID];
+			name.text = item.Name;
+			if (description != null)
+				description.text = item.Description;
+		}
+	}
 }

@@ -196,17 +196,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The account's daily quests, its free slots filled with quests it does not hold.
+		/// The account's free quest slots filled with quests it does not hold.
 		/// </summary>
-		void RequestDailyQuests()
-		{
-			Shop("daily quests", account => {
-				FillDailyQuests(account);
-				Reply(GameServerOps.DailyQuestsReceived, account.DailyQuests);
-				return null;
-			}, false);
-		}
-
 		void FillDailyQuests(AccountData account)
 		{
 			DailyQuest free;

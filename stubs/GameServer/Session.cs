@@ -290,7 +290,6 @@ namespace GameServer
 				case GameClientOps.CastleFinishUpgrade: CastleFinishUpgrade(Deserialize<int[]>(op.data)); break;
 				case GameClientOps.CharacterStartingListSet: CharacterStartingListSet(Deserialize<List<int>>(op.data)); break;
 				case GameClientOps.AchievementRewardRequested: AchievementRewardRequested(Deserialize<int>(op.data)); break;
-				case GameClientOps.RequestDailyQuests: RequestDailyQuests(); break;
 				case GameClientOps.DailyQuestRewardRequested: DailyQuestRewardRequested(Deserialize<int>(op.data)); break;
 				case GameClientOps.DailyQuestCycled: DailyQuestCycled(Deserialize<int>(op.data)); break;
 				case GameClientOps.DailyQuestStarted: DailyQuestStarted(Deserialize<int>(op.data)); break;
@@ -506,7 +505,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The signed-in account's data, stamped with the server's time.
+		/// The signed-in account's data, stamped with the server's time, its daily quests filled.
 		/// </summary>
 		void RequestAccountData()
 		{
@@ -517,6 +516,7 @@ namespace GameServer
 			{
 				account.Data.account.CurrentServerTime = DateTime.UtcNow;
 				UpdateWorldEventWave(account.Data.account);
+				FillDailyQuests(account.Data.account);
 				account.Data.account.DisplayName = account.DisplayName;
 				Reply(GameServerOps.AccountDataLoad, account.Data);
 			}

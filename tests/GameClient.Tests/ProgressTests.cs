@@ -48,7 +48,6 @@ public class ProgressTests : IClassFixture<StartTests.GameServerProcess>, IDispo
 	public void BattlesWon_RaiseAchievementAndDailyQuest_WhoseClaimsPay()
 	{
 		start.StartToTheLoginScreen();
-		GameOperations.RequestDailyQuest();
 		StartTests.RunUntil(() => Account.DailyQuests.Count == 1, "the daily quests");
 		// The first quest of the data: win three battles, for 100 gold.
 		Assert.Equal(1, Account.DailyQuests[0].ID);

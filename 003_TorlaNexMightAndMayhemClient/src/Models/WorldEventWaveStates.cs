@@ -8,10 +8,10 @@ namespace TorlaNex.MightAndMayhem.Client.Models
 	/// </summary>
 	public enum WorldEventWaveStates
 	{
+		None = 0,
 		ReadyToBegin = 1,
 		OnCooldown,
 		Inactive,
-		None = 5,
 		InWave,
 		Available = ReadyToBegin,
 		AtStart = ReadyToBegin,
