@@ -361,11 +361,11 @@ namespace GameServer
 				TreasureChest chest = results.RewardChest;
 				if (chest != null)
 				{
-					account.Gold += chest.Gold;
 					account.Orbs += chest.Orbs;
 					account.Gems += chest.Gems;
 				}
-				account.Gold += results.BonusLoot;
+				// Gold up to the castle's cap, as the client adds the chest's gold and the bonus.
+				account.Gold = Math.Min(DataUtils.GetCastleGoldCap(account.CastleLevel), account.Gold + (chest != null ? chest.Gold : 0) + results.BonusLoot);
 				if (ended.Data.BattleType != BattleTypes.EliteTournament && ended.Data.BattleType != BattleTypes.Sandbox)
 				{
 					foreach (int lost in results.PlayerLosses.Where(account.Characters.ContainsKey))
