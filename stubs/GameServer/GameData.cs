@@ -143,6 +143,14 @@ namespace GameServer
 			return file.Characters != null && file.Characters.Any(c => c.CharacterID == characterId);
 		}
 
+		/// <summary>
+		/// The characters the barracks lists (no NPC): what the console's addallcharacters adds.
+		/// </summary>
+		public IEnumerable<int> BarracksCharacterIds
+		{
+			get { return (file.Characters ?? new List<Character>()).Where(c => !c.IsNPC).Select(c => c.CharacterID); }
+		}
+
 		public static GameData Load(string path)
 		{
 			var options = new JsonSerializerOptions {

@@ -175,6 +175,12 @@ namespace GameServer
 			Reply(GameServerOps.CharacterAdded, character);
 		}
 
+		void HackAddAllCharacters()
+		{
+			foreach (int characterId in server.GameData.BarracksCharacterIds)
+				HackAddCharacter(characterId);
+		}
+
 		void HackSetTrophies(int trophies)
 		{
 			if (!SignedIn("trophies"))

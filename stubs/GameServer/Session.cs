@@ -281,6 +281,7 @@ namespace GameServer
 				case GameClientOps.HackAddDust: HackAddDust(Deserialize<int>(op.data)); break;
 				case GameClientOps.HackAddTokens: HackAddTokens(Deserialize<int>(op.data)); break;
 				case GameClientOps.HackAddCharacter: HackAddCharacter(Deserialize<int>(op.data)); break;
+				case GameClientOps.HackAddAllCharacters: HackAddAllCharacters(); break;
 				case GameClientOps.HackSetTrophies: HackSetTrophies(Deserialize<int>(op.data)); break;
 				case GameClientOps.HackResetDailyReward: HackResetDailyReward(); break;
 				case GameClientOps.HackRequestTime: HackRequestTime(); break;
