@@ -1288,18 +1288,16 @@ public class BattleManager : MonoBehaviour
 
     /// <summary>
     /// Picks the first castable ability of the caster, or of the first active character that can
-    /// cast (the first mission's tutorial does this for the player).
+    /// cast one (the first mission's tutorial does this for the player). Only an ability that the
+    /// HUD shows a button for is picked: those before the first passive (the items' follow it).
     /// </summary>
     public void SelectAbility()
     {
-        CharacterManager source = Caster != null && Caster.CanCastAbility() ? Caster : CharacterManagers.FirstOrDefault(cm => cm.CachedAccount.ID == CurrentTeamID && cm.CanCastAbility());
-        if (source == null)
+        BattleAbility Shown(CharacterManager cm) => cm.CanCastAbility() ? cm.ActiveAbilities.TakeWhile(a => a.AbilityRef.AbilityType != AbilityTypes.Passive).FirstOrDefault(a => a.CanCast()) : null;
+        CharacterManager source = Caster != null && Shown(Caster) != null ? Caster : CharacterManagers.FirstOrDefault(cm => cm.CachedAccount.ID == CurrentTeamID && Shown(cm) != null);
+        if (source != null)
         {
-            return;
-        }
-        BattleAbility ability = source.ActiveAbilities.FirstOrDefault(a => a.CanCast());
-        if (ability != null)
-        {
+            BattleAbility ability = Shown(source);
             SelectCaster(source);
             AbilitySelected(source, ability);
         }
@@ -1371,11 +1369,14 @@ public class BattleManager : MonoBehaviour
 
     public void AbilityActivated(CharacterManager source, BattleAbility ability)
     {
+        // The cast ends the targeting, also that of a selection made while it was under way.
+        Targeting = false;
         OnAbilityActivated?.Invoke(source, ability);
     }
 
     public void TargetedAbilityActivated(CharacterManager target, CharacterManager source, BattleAbility ability)
     {
+        Targeting = false;
         OnTargetedAbilityActivated?.Invoke(target, source, ability);
     }
 

@@ -142,7 +142,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Issues one battle to both players: the first side begins. Each gets StartBattle with the
-		/// same BattleDataModel, and each one's results are settled with the other's.
+		/// same BattleDataModel, whose turns are timed, and each one's results are settled with the
+		/// other's.
 		/// </summary>
 		void StartTwoPlayerBattle(BattleTypes type, Session first, BattleAccountModel firstSide, BattleAccountModel secondSide)
 		{
@@ -153,7 +154,8 @@ namespace GameServer
 				PrefabName = ArenaScene,
 				Player1 = firstSide,
 				Player2 = secondSide,
-				ActiveTeamId = firstSide.ID
+				ActiveTeamId = firstSide.ID,
+				HasShotClock = true
 			};
 			var shared = new ServerMatch { First = first, Second = this, ActiveTeamId = firstSide.ID };
 			var issued = new ServerBattle { Data = data, Match = shared };

@@ -50,6 +50,28 @@ public class SandboxAndDraftTests : IClassFixture<StartTests.GameServerProcess>,
 	}
 
 	[Fact]
+	public void ASandboxBattle_LedByThePriestWithItems_AtTheDefaultAPRules_StartsItsRoundsAndReachesItsResults()
+	{
+		start.StartToTheLoginScreen();
+		SandboxMenu.Show();
+		CampaignTests.RunUntil(() => SandboxMenu.ActiveModal != null, "the sandbox menu");
+		SandboxMenu menu = SandboxMenu.ActiveModal;
+		// The Priest's own abilities cost 2 AP, round 1 gives 1: only its items' abilities, which have
+		// no button, can be cast when the first mission's tutorial picks one at the round's start.
+		foreach (int id in new[] { 60, 7, 2 })
+			menu.AddCharacterToPlayerTeam(id);
+		foreach (int id in new[] { 44, 27, 48 })
+			menu.AddCharacterToEnemyTeam(id);
+
+		StartTests.Press(menu, "startBattle");
+		CampaignTests.RunUntil(() => BattleManager.HasInstance && BattleManager.Instance.InProgress && BattleManager.Instance.RoundNumber == 1, "the battle's first round");
+		BattleDataModel data = BattleManager.Instance.CachedBattleData;
+		Assert.Equal(1, BattleManager.Instance.TotalAP);
+		BattleManager.SetBotModeForAccount(Account.AccountID, true);
+		CampaignTests.RunUntil(() => BattleSystem.GetBattleResults(data.BattleGuid) != null, "the server's results");
+	}
+
+	[Fact]
 	public void TheDraft_TakesItsFee_SixPicksAndItems_ABattle_AndPaysOnResigning()
 	{
 		start.StartToTheLoginScreen();
