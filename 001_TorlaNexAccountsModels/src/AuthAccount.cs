@@ -81,6 +81,12 @@ namespace TorlaNex.Accounts.Models
             {
                 session.OnSessionStateChanging += session_OnSessionStateChanging;
                 AuthSessions.Add(session.SessionGuid, session);
+                if (session.SessionState == AuthSessionState.Active || session.SessionState == AuthSessionState.Terminating)
+                {
+                    ActiveSessions++;
+                    if (ActiveSessions == 1 && OnAccountOnline != null)
+                        OnAccountOnline(this);
+                }
                 if(OnSessionAdded != null)
                     OnSessionAdded(this, session);
             }
@@ -215,6 +221,12 @@ namespace TorlaNex.Accounts.Models
                 AuthSessions.Remove(SessionGuid);
                 if(OnSessionRemoved != null)
                     OnSessionRemoved(this, session);
+                if ((session.SessionState == AuthSessionState.Active || session.SessionState == AuthSessionState.Terminating) && ActiveSessions > 0)
+                {
+                    ActiveSessions--;
+                    if (ActiveSessions == 0 && OnAccountOffline != null)
+                        OnAccountOffline(this);
+                }
             }
         }
 
