@@ -51,6 +51,7 @@ namespace TorlaNex.MightAndMayhem.Client.Data
             LastModified        = new DateTime(clone.LastModified.Ticks);
             DateAdded           = new DateTime(clone.DateAdded.Ticks);
             Level               = clone.Level;
+            EvolutionBonus      = clone.EvolutionBonus;
 
             // The copy keeps the guid, so it stands for the same owned fighter. Items are copied
             // rather than shared.
