@@ -21,11 +21,11 @@ namespace TorlaNex.MightAndMayhem.Client.Data
 
 
         /// <summary>
-        /// Each wrapper adds one opening tag and one closing tag, which keeps tags balanced.
+        /// Each colour wrapper adds one opening tag and one closing tag, and WrapNormal adds none, which keeps tags balanced.
         /// </summary>
         public static string WrapPlayer(string text) { return string.Format("{0}{1}{2}", Player, text, Normal); }
         public static string WrapTitle(string text) { return string.Format("{0}{1}{2}", Title, text, Normal); }
         public static string WrapEnemy(string text) { return string.Format("{0}{1}{2}", Enemy, text, Normal); }
-        public static string WrapNormal(string text) { return string.Format("{0}{1}{2}", Normal, text, Normal); }
+        public static string WrapNormal(string text) { return string.Format("{0}", text); }
     }
 }
