@@ -19,7 +19,7 @@ namespace TorlaNex.MightAndMayhem.Client.Models
         public int DateCompleted { get; set; }
 
         [ProtoMember(4)]
-        public List<int> StarsEarned { get; set; }
+        public List<int> StarsEarned { get; set; } = new List<int>();
 
         /// <summary>
         /// Difficulty is 1-based: difficulty 2 reads StarsEarned[1]. The list is padded with zeros
