@@ -169,6 +169,7 @@ namespace TorlaNex.MightAndMayhem.Client.Models
             EvolutionAbilities = new List<IntXrefModel>();
             AbilityEffectXref = new List<IntXrefModel>();
             Missions = new List<TorlaNex.MightAndMayhem.Client.Data.Mission>();
+            Regions = new List<TorlaNex.MightAndMayhem.Client.Data.Region>();
             MissionTeams = new List<TeamModel>();
             TargetMethods = new List<TorlaNex.MightAndMayhem.Client.Data.TargetingMethod>();
             Zones = new List<TorlaNex.MightAndMayhem.Client.Data.Zone>();
