@@ -767,7 +767,7 @@ public static class AbilityEffectExtensions
 		
 		// Shows Multiplier as a percentage increase, rounded up. Example: 0.3 gives "30%". Unlike
 		// DefBoost and OffBoost, 1 is not subtracted first.
-		output += Mathf.CeilToInt(effect.Multiplier * 100).ToString();
+		output += GetRoundedString(effect.Multiplier);
 		output += "%.";
 		
 		return output;
@@ -1711,6 +1711,6 @@ public static class AbilityEffectExtensions
 	/// </summary>
 	public static string GetRoundedString(this float val)
 	{
-		return Mathf.CeilToInt(val * 100).ToString();
+		return Mathf.CeilToInt(val * 100 - 0.001f).ToString();
 	}
 }
