@@ -67,6 +67,7 @@ public class AbilityToolTip : MonoBehaviour
     /// </summary>
     public void ShowAbility( Ability ability, BattleCharacterModel character )
     {
+        gameObject.SetActive( true );
         abilityDesc.text = ability.GetDescription(character.Offense, character.Defense);
         abilityName.text = ability.Name;
         abilityCostBG.enabled = true;
@@ -87,6 +88,7 @@ public class AbilityToolTip : MonoBehaviour
 
     public void ShowAbility( Ability ability, CharacterManager character )
     {
+        gameObject.SetActive( true );
         abilityDesc.text = ability.GetDescription(character.Offense, character.Defense);
         abilityName.text = ability.Name;
         abilityCostBG.enabled = true;
