@@ -996,6 +996,7 @@ public partial class Account
 		}
 		else
 		{
+			CommitBoostCharacter();
 			AddCharacter(e.CharacterID);
 			BarracksMenu.DefaultCharacterTarget = e.CharacterID;
 			if (CharacterEvolutionModified != null)
