@@ -501,7 +501,11 @@ public class AllianceMenu : iManager
         Panel_Overlay_Battle_BattleCharacterSelection.SetActive(false);
         AllianceRaidData raidData = Account.Alliance.ActiveRaid;
         AllianceRaid raid = GameMetadata.AllianceRaids[SelectedRaid];
-        AllianceRaidEncounter encounter = GameMetadata.AllianceRaidEncounters.Values.FirstOrDefault(i => i.ProgressionOrder == Account.Alliance.ActiveRaid.CurrentStage);
+        AllianceRaidEncounter encounter = raid.Encounters.Select(id => GameMetadata.AllianceRaidEncounters[id]).FirstOrDefault(i => i.ProgressionOrder == Account.Alliance.ActiveRaid.CurrentStage);
+        if (encounter == null)
+        {
+            return;
+        }
         EncounterDetailsName.text = encounter.Name;
         EncounterDetailsDescription.text = encounter.Description;
         EncounterDetailsInfo.text = string.Format("Stage {0} of {1}", encounter.ProgressionOrder, raid.Encounters.Count);
@@ -538,7 +542,7 @@ public class AllianceMenu : iManager
         Panel_Overlay_Battle_BattleCharacterSelection_SelectBoostModal.SetActive(false);
         Panel_Overlay_Battle_BattleCharacterSelection_SelectFighterModal.SetActive(false);
         AllianceRaid raid = GameMetadata.AllianceRaids[SelectedRaid];
-        AllianceRaidEncounter encounter = GameMetadata.AllianceRaidEncounters[raid.Encounters[0]];
+        AllianceRaidEncounter encounter = GameMetadata.AllianceRaidEncounters[Account.Alliance.ActiveRaid.ActiveEncounter.Id];
         AllianceRaidData raidData = Account.Alliance.ActiveRaid;
         AllianceRaidEncounterData encounterData = Account.Alliance.ActiveRaid.ActiveEncounter;
         BattleSelectionName.text = encounter.Name;
@@ -1677,7 +1681,7 @@ public class AllianceMenu : iManager
     private void UpdateEncounterTimer()
     {
         AllianceRaid raid = GameMetadata.AllianceRaids[SelectedRaid];
-        AllianceRaidEncounter encounter = GameMetadata.AllianceRaidEncounters[raid.Encounters[0]];
+        AllianceRaidEncounter encounter = GameMetadata.AllianceRaidEncounters[Account.Alliance.ActiveRaid.ActiveEncounter.Id];
         AllianceRaidData raidData = Account.Alliance.ActiveRaid;
         AllianceRaidEncounterData encounterData = Account.Alliance.ActiveRaid.ActiveEncounter;
         TimeSpan deltaTime = ServerTime.Now - encounterData.StartTime;
