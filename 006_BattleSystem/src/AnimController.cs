@@ -132,7 +132,7 @@ public class AnimController : MonoBehaviour
                     // once the time since the bool was first seen passes abilityTimeout.
                     // AbilityCompleted makes sure BattleManager hears about it only once per
                     // ability.
-                    if (CurrentBaseState.nameHash == pair.Key && CurrentBaseState.normalizedTime >= 0.9f || (ServerTime.Now - timer).Seconds > abilityTimeout)
+                    if (CurrentBaseState.nameHash == pair.Key && CurrentBaseState.normalizedTime >= 0.9f || (ServerTime.Now - timer).TotalSeconds > abilityTimeout)
                     {
                         if (!AbilityCompleted)
                         {
