@@ -142,10 +142,9 @@ public class AssetManager : MonoBehaviour {
 
         ins.loadBundleQueue.Add(qItem);
 
-        // Checks isDownloading where LoadBundle checks isBundleLoading; both flags are set by
-        // either coroutine, so a prefab load that is running also stops a new bundle pump from
-        // starting here.
-        if (!ins.isDownloading)
+        // Checks isBundleLoading, as LoadBundle does, so only a running bundle pump stops a new
+        // one from starting here.
+        if (!ins.isBundleLoading)
         {
             ins.StartCoroutine("LoadAssetBundles");
         }
@@ -209,7 +208,7 @@ public class AssetManager : MonoBehaviour {
             ins.downloadAll = false;
             completionHandler(new List<DownloadResults>());
         }
-        else if (!ins.isDownloading)
+        else if (!ins.isBundleLoading)
         {
             ins.StartCoroutine("LoadAssetBundles");
         }
@@ -252,10 +251,10 @@ public class AssetManager : MonoBehaviour {
             return;
         }
 
-        // Gated on isDownloading, which the prefab loader also sets, so this can stop the bundle
-        // pump while only prefabs are loading.
-        if (ins.isDownloading)
+        // Gated on isBundleLoading, which only the bundle pump sets.
+        if (ins.isBundleLoading)
         {
+            ins.isBundleLoading = false;
             ins.isDownloading = false;
             ins.StopCoroutine("LoadAssetBundles");
 
@@ -586,18 +585,38 @@ public class AssetManager : MonoBehaviour {
                 }
                 else
                 {
-                    // Retry after a failure: the request is made once more and disposed, then the
-                    // item is left queued with lastBundle cleared so the next pass tries a full
-                    // download.
+                    // Retry after a failure: the request is made once more and disposed; if it also
+                    // errors the item is reported as failed and removed, else it is left queued
+                    // with lastBundle cleared so the next pass tries a full download.
+                    bool retryFailed = false;
                     using (WWW www = WWW.LoadFromCacheOrDownload(BundleURL, version))
                     {
                         while (!www.isDone && www.error == null)
                         {
                             yield return null;
                         }
+                        retryFailed = www.error != null;
+                    }
+                    lastBundle = string.Empty;
+                    if (retryFailed)
+                    {
+                        DisplayUtils.LogError("AssetManager.DownloadAssetBundles : Bundle Download Failed [" + bundleName + "]");
+                        if (item.downloadOnly)
+                        {
+                            if (item.DownloadCompletionHandler != null)
+                            {
+                                item.DownloadCompletionHandler(new DownloadResults(item.Bundle, false));
+                            }
+                            bundlesLoaded.Add(new DownloadResults(item.Bundle, false));
+                        }
+                        else if (item.LoadCompletionHandler != null)
+                        {
+                            item.LoadCompletionHandler(null);
+                        }
+                        loadBundleQueue.RemoveAll(i => i == item);
+                        continue;
                     }
                     Debug.LogWarning("DownloadAssetBundles: Check sum failed successfully. (That's a good thing)");
-                    lastBundle = string.Empty;
                     continue;
                 }
             }
@@ -609,9 +628,16 @@ public class AssetManager : MonoBehaviour {
                 }
             }
 
-            // Every loop path either continues or removes the item, so an item that keeps failing
-            // keeps the loop going indefinitely.
+            // Every loop path either continues or removes the item; an item whose retry also
+            // fails is reported and removed above.
             loadBundleQueue.RemoveAll(i => i == item);
+        }
+
+        loadBundleQueue.Clear();
+
+        if(DisplayProgress)
+        {
+            iWait.Hide();
         }
 
         isBundleLoading = false;
@@ -629,13 +655,6 @@ public class AssetManager : MonoBehaviour {
             }
 
             bundlesLoaded.Clear();
-        }
-
-        loadBundleQueue.Clear();
-
-        if(DisplayProgress)
-        {
-            iWait.Hide();
         }
 
         Debug.Log("AssetManager.DownloadAssetBundles : All Bundles Downloaded!");
