@@ -191,7 +191,7 @@ public class BarracksCharacterPanel : MonoBehaviour
     /// <summary>
     /// Loads are serialized through ReadyToLoad: each pass clears it and only a finished load, a
     /// skipped load or the end of an evolution sequence sets it back, so a pass whose asset load
-    /// never calls back, or returns a null model, leaves every later call waiting here.
+    /// never calls back leaves every later call waiting here.
     /// </summary>
     IEnumerator SetCharacterInfo_Sequence(bool loadModel)
     {
@@ -543,11 +543,14 @@ public class BarracksCharacterPanel : MonoBehaviour
 
     void OnCharacterModelLoaded_local(GameObject obj)
     {
-        // On a failed load ReadyToLoad stays false and the loading bar stays up, so later
-        // SetCharacterInfo calls keep waiting.
+        // On a failed load the loading bar is hidden and ReadyToLoad is set so later
+        // SetCharacterInfo calls can run.
         if (obj == null)
         {
             DisplayUtils.LogError("BarracksCharacterPanel.OnCharacterModelLoaded : Failed to load Character Id [" + cachedCharacterData.CharacterID + "] Evolution [" + cachedCharacterData.Evolution + "] from Asset Bundle ID [" + cachedCharacterData.GetMetadata().AssetBundleID + "]");
+            needsLoadingBar = false;
+            LoadingBar.gameObject.SetActive(false);
+            ReadyToLoad = true;
             return;
         }
 
@@ -910,6 +913,15 @@ public class BarracksCharacterPanel : MonoBehaviour
         _levelUp_Text.cachedTransform.localScale = textScale;
     }
 
+    private void SwapModelWithoutSequence(GameObject newModel)
+    {
+        Destroy(activeCharacterModel);
+        activeCharacterModel = newModel;
+        UpdateActiveModelMaterial();
+        ReadyToLoad = true;
+        isEvolving = false;
+    }
+
     IEnumerator PlayEvolutionSequence(GameObject newModel)
     {
         SoundManager.ExecuteSoundEvent("OnCharacterEvolved");
@@ -920,12 +932,14 @@ public class BarracksCharacterPanel : MonoBehaviour
         if (before == null)
         {
             DisplayUtils.LogError("BarracksCharacterPanel.PlayEvolutionSequence: ActiveModel DisplayCharacterController is null.");
+            SwapModelWithoutSequence(newModel);
             yield break;
         };
 
         if (after == null)
         {
             DisplayUtils.LogError("BarracksCharacterPanel.PlayEvolutionSequence: NewModel DisplayCharacterController is null.");
+            SwapModelWithoutSequence(newModel);
             yield break;
         };
 
