@@ -507,9 +507,8 @@ public class BarracksMenu : iManager
     //-----------------------------------------------------------------------------------\\
     private void OnCharacterLevelModified(int id)
     {
-        // SelectedCharacterNode is dereferenced without a check, so these handlers assume a
-        // character is selected whenever Account raises the event.
-        if (id == SelectedCharacterNode._ID)
+        // The selected-character work runs only when a character node is selected.
+        if (SelectedCharacterNode != null && id == SelectedCharacterNode._ID)
         {
             SoundManager.ExecuteSoundEvent("OnCharacterLeveledUp");
             UpdateSelectedAbility();
@@ -520,7 +519,7 @@ public class BarracksMenu : iManager
 
     private void OnCharacterEvolutionModified(int id)
     {
-        if (id == SelectedCharacterNode._ID)
+        if (SelectedCharacterNode != null && id == SelectedCharacterNode._ID)
         {
             UpdateSelectedAbility();
             UpdateSelectedItem();
@@ -529,7 +528,7 @@ public class BarracksMenu : iManager
 
 	private void OnCharacterEquipmentModified(int id)
 	{
-		if (id == SelectedCharacterNode._ID)
+		if (SelectedCharacterNode != null && id == SelectedCharacterNode._ID)
 		{
 			SoundManager.ExecuteSoundEvent("OnCharacterEquipped");
 
@@ -750,13 +749,15 @@ public class BarracksMenu : iManager
 	private iSelectableButton GetCharacterNodeForBarracksId(int cid)
 	{
 		iSelectableButton node = null;
-		// If no node matches, the loop leaves node holding the last object checked, so a non-null
-		// result may not match cid.
+		// If no node matches, node stays null.
 		foreach (var t in grid_Barracks.objects)
 		{
-			node = t.GetComponent<iSelectableButton>();
-			if (node != null && node._ID == cid)
+			var candidate = t.GetComponent<iSelectableButton>();
+			if (candidate != null && candidate._ID == cid)
+			{
+				node = candidate;
 				break;
+			}
 		}
 
 		if (node == null)
