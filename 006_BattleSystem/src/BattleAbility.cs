@@ -81,6 +81,11 @@ public class BattleAbility : MonoBehaviour
     {
         // Cheap checks run before the coroutine starts. This one rejects the cast when AP is
         // short, when the ability was already cast this round, or when the caster is stunned.
+        if (bm == null)
+        {
+            bm = BattleManager.Instance;
+        }
+
         if (APCost > bm.AP)
         {
             return;
@@ -456,7 +461,7 @@ public class BattleAbility : MonoBehaviour
                         List<CharacterManager> possibleTargets = new List<CharacterManager>();
                         foreach (CharacterManager cm in bm.CharacterManagers)
                         {
-                            if (MeetsTargetingRestriction(cm, effect, true))
+                            if (!cm.SameTeam(Source) && MeetsTargetingRestriction(cm, effect, true))
                             {
                                 possibleTargets.Add(cm);
                             }
@@ -493,7 +498,7 @@ public class BattleAbility : MonoBehaviour
                         List<CharacterManager> possibleTargets = new List<CharacterManager>();
                         foreach (CharacterManager cm in bm.CharacterManagers)
                         {
-                            if (MeetsTargetingRestriction(cm, effect, true))
+                            if (!cm.SameTeam(Source) && MeetsTargetingRestriction(cm, effect, true))
                             {
                                 possibleTargets.Add(cm);
                             }
@@ -642,8 +647,7 @@ public class BattleAbility : MonoBehaviour
             return true;
         }
 
-        if (e.TargetingRestriction == TargetingRestrictions.DeadOrAlive &&
-            c.isDead)
+        if (e.TargetingRestriction == TargetingRestrictions.DeadOrAlive)
         {
             return true;
         }
