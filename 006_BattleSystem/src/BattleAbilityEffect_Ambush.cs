@@ -10,6 +10,14 @@ public class BattleAbilityEffect_Ambush : BattleAbilityEffect
 		base.Init (src, ability, abilityEffect);
 		bm.OnAbilityComplete += OnAbilityComplete;
 	}
+
+	void OnDestroy ()
+	{
+		if (bm != null)
+		{
+			bm.OnAbilityComplete -= OnAbilityComplete;
+		}
+	}
 	
 	public override void PerformLogic(CharacterManager src, BattleAbility ability)
 	{
