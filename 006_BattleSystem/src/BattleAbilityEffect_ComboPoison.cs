@@ -42,18 +42,19 @@ public class BattleAbilityEffect_ComboPoison : BattleAbilityEffect
 					{
 						happened = true;
 
+						var potency = _Multiplier;
 						foreach (StatusEffect effect in Source.ActiveEffects)
 						{
 							if (effect.Type == EffectTypes.ComboPoison)
 							{
-								// This adds to the field, not to a local value. With a base of
-								// 1.0, a step of 0.5 and two stacks, the potency grows from 1.0 to
-								// 2.0 times Offense, and it rises again for each later target.
-								_Multiplier += AbilityEffectRef.Multiplier;
+								// This adds to a local value, so the field keeps its base. With a
+								// base of 1.0, a step of 0.5 and two stacks, the potency is 2.0
+								// times Offense for every target.
+								potency += AbilityEffectRef.Multiplier;
 							}
 						}
 
-						targ.ApplyEffect(Source, (BattleAbilityEffect)this, AbilityRef, "Poison", _Multiplier * Source.Offense);
+						targ.ApplyEffect(Source, (BattleAbilityEffect)this, AbilityRef, "Poison", potency * Source.Offense);
 					}
 				}
 			}
@@ -61,8 +62,8 @@ public class BattleAbilityEffect_ComboPoison : BattleAbilityEffect
 	}
 
 	/// <summary>
-	/// Only a non-passive ability of this source runs this. One step is taken off _Multiplier for
-	/// each stack removed.
+	/// Only a non-passive ability of this source runs this. _Multiplier keeps its base while the
+	/// stacks are removed.
 	/// </summary>
 	public void OnAbilityComplete(CharacterManager src, BattleAbility ability)
 	{
@@ -84,7 +85,6 @@ public class BattleAbilityEffect_ComboPoison : BattleAbilityEffect
 
 			foreach (StatusEffect se in seToRemove)
 			{
-				_Multiplier -= AbilityEffectRef.Multiplier;
 				Source.RemoveEffect(se);
 				UnityEngine.Object.Destroy(se);
 			}
