@@ -23,18 +23,17 @@ public class BattleAbilityEffect_Guardian : BattleAbilityEffect {
         if (targ == Source) return;
         // Neither the target nor the caster can guard, and a disrupted or stunned guardian does
         // nothing.
-        if (Source == ability.Source) return; //can't be guardian if you're casting the ability
+        if (ability != null && Source == ability.Source) return; //can't be guardian if you're casting the ability
         if (Source.Disrupted()) return;
         if (Source.Stunned()) return;
         if (targ.Evading) return;
-        foreach (AbilityEffect effect in ability.AbilityRef.EffectList) {
+        if (ability != null) foreach (AbilityEffect effect in ability.AbilityRef.EffectList) {
             if (effect.TargetingMethod == TargetingMethods.RandomAll) {
                 if (effect.EffectType == EffectTypes.Heal ||
                     effect.EffectType == EffectTypes.Radiation) return; // only works from MC or enemy attacks
             }
         }
-        // This null check comes after ability has already been dereferenced above, so a null
-        // ability fails before it is reached.
+        // Damage with no ability skips these ability-based checks.
         if (ability != null) {
             foreach (AbilityEffect effect in ability.AbilityRef.EffectList) {
                 if (effect.EffectType == EffectTypes.GuardianDoNoTarget) return;
@@ -63,9 +62,9 @@ public class BattleAbilityEffect_Guardian : BattleAbilityEffect {
     }
 
     public void OnVisualImpact(CharacterManager targ, CharacterManager src, BattleAbility ability) {
-        // happened is never reset here, so once the guardian has blocked, the text shows on every
-        // later impact.
+        // happened is cleared here, so the text shows only for the impact that was guarded.
         if (!happened) return;
+        happened = false;
         if (AbilityRef.arrayPos.Count > 0) {
             int res = AbilityRef.arrayPos[AbilityRef.arrayPos.Count - 1];
             BattleManager.FindHealthChange(res, "iS_Guardian");
