@@ -21,6 +21,7 @@ public class BattleAbilityEffect_GuardianHeal : BattleAbilityEffect {
         if (Source != targ) return;
         if (Source.Disrupted()) return;
         if (Source.Stunned()) return;
+        if (ability != null)
         foreach (AbilityEffect effect in ability.AbilityRef.EffectList) {
             if (effect.TargetingMethod == TargetingMethods.RandomAll) {
                 if (effect.EffectType == EffectTypes.Heal ||
