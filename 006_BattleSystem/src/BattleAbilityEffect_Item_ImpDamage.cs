@@ -65,17 +65,17 @@ public class BattleAbilityEffect_Item_ImpDamage : BattleAbilityEffect
 
     private void OnAbilityComplete(BattleAbility ability, CharacterManager target, bool success)
     {
-        if (SourceAbility == null)
+        if (ability == null)
         {
             return;
         }
 
-        if (SourceAbility != ability)
+        if (SourceAbility != ability && SourceCharacter != ability.SourceCharacter)
         {
             return;
         }
 
-        // Disarms when the owning ability completes, so the bonus is limited to a single action.
+        // Disarms when the owning ability or the wielder's ability completes, so the bonus is limited to a single action.
         happened = false;
     }
 
