@@ -66,12 +66,12 @@ public class BattleAbilityEffect_Item_RobotDamage : BattleAbilityEffect
 
     private void OnAbilityComplete(BattleAbility ability, CharacterManager target, bool success)
     {
-        if (SourceAbility == null)
+        if (ability == null || SourceCharacter == null)
         {
             return;
         }
 
-        if (SourceAbility != ability)
+        if (SourceCharacter != ability.SourceCharacter)
         {
             return;
         }
