@@ -49,6 +49,7 @@ public class BattleAbilityEffect_Momentum : BattleAbilityEffect
 		// actually healed.
 		if(!happened)
 			return;
+		happened = false;
 
 		if(AbilityRef.arrayPos.Count > 0)
 		{
