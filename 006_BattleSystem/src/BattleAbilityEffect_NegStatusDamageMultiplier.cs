@@ -64,13 +64,13 @@ public class BattleAbilityEffect_NegStatusDamageMultiplier : BattleAbilityEffect
 
     private void OnAbilityComplete(BattleAbility ability, CharacterManager target, bool success)
     {
-        if (SourceAbility == null)
+        if (ability == null)
             return;
 
-        if (SourceAbility != ability)
+        if (SourceAbility != ability && SourceCharacter != ability.SourceCharacter)
             return;
 
-        // happened is set by ExecuteLogic and reset here when the source ability completes.
+        // happened is set by ExecuteLogic and reset here when the source's ability completes.
         if (happened == false)
             return;
 
@@ -93,6 +93,9 @@ public class BattleAbilityEffect_NegStatusDamageMultiplier : BattleAbilityEffect
             return;
 
         if (target == null)
+            return;
+
+        if (happened == false)
             return;
 
         float negStatusEffectsOnTarget = 0.0f;
