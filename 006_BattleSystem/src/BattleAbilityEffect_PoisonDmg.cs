@@ -35,6 +35,7 @@ public class BattleAbilityEffect_PoisonDmg :  BattleAbilityEffect_PassiveDmgEffe
 	
 	public void OnDestroy()
 	{
+		base.OnDestroy();
 		bm.OnVisualImpact -= OnVisualImpact;
 	}
 	
