@@ -54,6 +54,8 @@ public class BattleAbilityEffect_RandomDamage : BattleAbilityEffect {
         if (this.stacksRemaining <= 0)
             return;
 
+        this.targetCount++;
+
         // A failed hit still burns a random part of the pool, leaving less for later targets.
         this.stacksRemaining -= Mathf.FloorToInt(BattleManager.Instance.GetRandomFloat() * this.stacksRemaining);
 
