@@ -190,6 +190,7 @@ public class BattleCamera : MonoBehaviour
             // Only the outgoing active camera is recorded as the last camera, and the blend pose
             // of AnimatedCamera is taken from it.
             LastActiveCamera = this;
+            ActiveCamera = null;
         }
 
         OnDeactivated();
