@@ -58,9 +58,10 @@ public class BattleManager_BossEncounter : BattleManager {
             return;
         }
 
-        // Disconnected accounts trigger no recount, so their bonuses remain until another update
-        // arrives.
+        // Disconnected accounts also trigger a recount, which skips them and so drops their
+        // bonuses.
         if (!data.IsConnected) {
+            StartCoroutine(Process_RemoteAccountDataUpdated(data));
             return;
         }
 
