@@ -394,8 +394,8 @@ public class BattleMapMenu : iManager
 		PreviewZones.SetActive(true);
 		
 
-		// The same flag is tested twice, so this is the same as one test.
-		if(Account.CurrentMapMode == Account.MapModes.WORLD && Account.CurrentMission == 1 && !TutorialManager.Instance.SequenceTutOver && !TutorialManager.Instance.SequenceTutOver)
+		// The world-map tutorial step runs only until the team has been selected.
+		if(Account.CurrentMapMode == Account.MapModes.WORLD && Account.CurrentMission == 1 && !TutorialManager.Instance.SequenceTutOver && !TutorialManager.Instance.teamSelected)
 		{
 			TutorialManager.Instance.WorldMap();
 		}
@@ -471,10 +471,8 @@ public class BattleMapMenu : iManager
 		{
 			if(mission.MissionType == TorlaNex.MightAndMayhem.Client.Models.MissionTypes.AFO)
 			{
-				// This return ends the whole build, not just this mission. Every mission after the
-				// first AFO mission is skipped, as are PreviewZones and the tutorial hook below.
-				// The world map uses continue instead.
-				return;
+				// AFO missions are skipped here, as the world map skips AFO zones.
+				continue;
 			}
 			
 			GameObject go = GameObject.Instantiate(_TemplateMissionNode) as GameObject;
