@@ -317,7 +317,7 @@ public class BattleResultsMenu : iManager
     }
 
     /// <summary>
-    /// This fills the DuelSummary labels while turning on BattleSummary, and it reuses the duel
+    /// This fills the BattleSummary labels while turning on BattleSummary, and it reuses the duel
     /// sequences.
     /// </summary>
     void Init_WorldEvent()
@@ -326,8 +326,8 @@ public class BattleResultsMenu : iManager
         DuelSummary.SetActive(false);
 
         // The "Win Multiplier" row is filled with a player name, not a multiplier.
-        DuelSummary_Keys.text = "Rounds:\nWin Multiplier:";
-        DuelSummary_Values.text = cachedResults.Rounds.ToString() + "\n" + (cachedResults.Victory ? cachedData.GetPlayerAccount().Name : cachedData.GetOpponentAccount().Name);
+        BattleSummary_Keys.text = "Rounds:\nWin Multiplier:";
+        BattleSummary_Values.text = cachedResults.Rounds.ToString() + "\n" + (cachedResults.Victory ? cachedData.GetPlayerAccount().Name : cachedData.GetOpponentAccount().Name);
 
         if (cachedResults.Victory)
         {
@@ -690,7 +690,7 @@ public class BattleResultsMenu : iManager
         yield return new WaitForSeconds(0.15f);
 
         // Only PVP fades in the duel summary. Every other type fades in the battle summary and
-        // animates the loot. World events fill DuelSummary but take this battle-summary branch.
+        // animates the loot. World events fill BattleSummary and take this battle-summary branch.
         if (cachedData.BattleType == BattleTypes.PVP)
         {
             TweenAlpha.Begin(DuelSummary_Keys.gameObject, 0.3f, 1);
@@ -708,10 +708,13 @@ public class BattleResultsMenu : iManager
 
             yield return new WaitForSeconds(0.15f);
 
-            // This reads RewardChest directly. ShowTally only checks it for null in the victory
-            // path.
-            LootCommon.AnimateValue(cachedResults.RewardChest.Orbs);
-            LootRare.AnimateValue(cachedResults.RewardChest.Gold);
+            // RewardChest may be null on any result, so the loot animates only when a chest is
+            // present.
+            if (cachedResults.RewardChest != null)
+            {
+                LootCommon.AnimateValue(cachedResults.RewardChest.Orbs);
+                LootRare.AnimateValue(cachedResults.RewardChest.Gold);
+            }
 
             yield return new WaitForSeconds(0.15f);
 
@@ -928,8 +931,7 @@ public class BattleResultsMenu : iManager
 
                         TutorialManager.InBattle = false;
 
-                        // WorldEvent has no case here, so Continue does nothing for world events.
-                        // InBattle is still cleared.
+                        // World events return to the world event menu. InBattle is cleared first.
                         switch (cachedData.BattleType)
                         {
                             case BattleTypes.Campaign:
@@ -947,6 +949,12 @@ public class BattleResultsMenu : iManager
                             case BattleTypes.PVP:
                                 {
                                     MainMenu.Show();
+                                }
+                                break;
+
+                            case BattleTypes.WorldEvent:
+                                {
+                                    WorldEventMenu.Show();
                                 }
                                 break;
                         }
