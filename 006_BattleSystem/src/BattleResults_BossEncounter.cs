@@ -67,6 +67,8 @@ public class BattleResults_BossEncounter : UI_Menu
 	{
         base.Awake();
 
+        ActiveInstance = this;
+
 		// Awake expects the current battle results to contain this account; playerModel is
 		// dereferenced without a null check.
 		var playerModel = BattleSystem.CurrentBattle.BattleResults.GetAccountModel(Account.AccountID);
@@ -121,6 +123,11 @@ public class BattleResults_BossEncounter : UI_Menu
     protected override void OnDestroy()
     {
         base.OnDestroy();
+
+        if (ActiveInstance == this)
+        {
+            ActiveInstance = null;
+        }
 
         // Closing this screen unloads the battle manager, so it must be the last screen that uses
         // battle state.
@@ -287,6 +294,8 @@ public class BattleResults_BossEncounter : UI_Menu
             yield return null;
         }
 
+        ContinueButton.SetActive(true);
+
         var playerModel = BattleSystem.CurrentBattle.BattleResults.GetAccountModel(Account.AccountID);
     }
     #endregion
@@ -340,6 +349,7 @@ public class BattleResults_BossEncounter : UI_Menu
         SoundManager.ExecuteSoundEvent("MenuClick");
 
         AllianceMenu.Show(true);
+        Close();
     }
     #endregion
 }
