@@ -26,6 +26,7 @@ public class BattleResults_WorldEvent_Reward : MonoBehaviour
     /// instance are ignored until that sequence ends.
     /// </summary>
     static bool isRewarding = false;
+    bool ownsRewarding = false;
     BattleRewardModel cachedReward = null;
 
     private void Awake()
@@ -126,6 +127,7 @@ public class BattleResults_WorldEvent_Reward : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         isRewarding = false;
+        ownsRewarding = false;
         // This ends PulseReward_Routine's loop, which then puts the icon back to unit scale.
         HasReceivedReward = true;
     }
@@ -133,6 +135,15 @@ public class BattleResults_WorldEvent_Reward : MonoBehaviour
     private void NextSequence()
     {
         sequenceReady = true;
+    }
+
+    private void OnDestroy()
+    {
+        if (ownsRewarding)
+        {
+            ownsRewarding = false;
+            isRewarding = false;
+        }
     }
 
     public void OnTapped()
@@ -145,6 +156,7 @@ public class BattleResults_WorldEvent_Reward : MonoBehaviour
         }
 
         isRewarding = true;
+        ownsRewarding = true;
         ReceiveReward();
     }
 }
