@@ -18,8 +18,8 @@ public class BattleText : MonoBehaviour
     // Singleton
     private static BattleText instance = null;
     /// <summary>
-    /// First access creates a hidden host object; the pools stay null if the HUD or its text
-    /// template is not yet present.
+    /// First access creates a hidden host object; the pools stay null until the HUD and its text
+    /// template are present.
     /// </summary>
     public static BattleText Instance
     {
@@ -28,6 +28,10 @@ public class BattleText : MonoBehaviour
             {
                 GameObject go = new GameObject("BattleTextSingleton");
                 instance = go.AddComponent<BattleText>();
+                instance.Init();
+            }
+            else if (instance.texts == null)
+            {
                 instance.Init();
             }
             return instance;
@@ -88,6 +92,8 @@ public class BattleText : MonoBehaviour
                 yield break;
             if (APBattleHUD.instance.FloatingTextTemplate == null)
                 yield break;
+            if (texts == null)
+                Init();
 
             // Each reused object takes its parent, position, scale and rotation from the template,
             // undoing changes from its last use.
