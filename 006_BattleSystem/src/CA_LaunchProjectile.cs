@@ -45,9 +45,12 @@ public class CA_LaunchProjectile : CA_BaseAction {
                 if( T.name == SourceBoneName ) {
                     SourceBone = T;
                     // The first child with a matching name wins, and if none matches SourceBone
-                    // stays null.
+                    // falls back to this action's transform.
                     break;
                 }
+            }
+            if( SourceBone == null ) {
+                SourceBone = transform;
             }
         } else {
             SourceBone = transform;
