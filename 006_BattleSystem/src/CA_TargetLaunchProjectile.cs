@@ -156,16 +156,17 @@ public class CA_TargetLaunchProjectile : CA_BaseAction {
                 Height = ArcVector;
             }
 
+            int index = 0;
+
             //Do this for each TARGET
             foreach( Vector3 V in LTargetPositions ) {
                 
-                int index = 0;
-
                 //And do it for each SOURCE BONE for each target
                 foreach(Transform STran in SourceBones) {
                     // A skipped bone does not advance index, so later projectiles shift to earlier
                     // source bones.
                     if( STran == null ) { continue; }
+                    if( index >= LProjectiles.Count ) { LProjectiles.Add( CreateProjectile( STran ) ); }
 
                     EndArray = ArcToPoint.GetVectorArray( STran.position, V, Height, MoveTime );
                     LeanTween.moveSpline( LProjectiles[index], EndArray, MoveTime ).setEase( LeanTweenType.linear ).setOrientToPath( true );
@@ -175,8 +176,9 @@ public class CA_TargetLaunchProjectile : CA_BaseAction {
         } else {
             int index = 0;
             foreach( Vector3 V in LTargetPositions ) {
-                // One projectile per target position here, so there must be at least as many
-                // shooters as positions.
+                // One projectile per target position here; extra projectiles reuse the shooters
+                // in turn.
+                if( index >= LProjectiles.Count ) { LProjectiles.Add( CreateProjectile( SourceBones[index % SourceBones.Count] ) ); }
                 LeanTween.moveLocal( LProjectiles[index], V, MoveTime ).setEase( LeanTweenType.linear );
                 index++;
             }
@@ -186,6 +188,13 @@ public class CA_TargetLaunchProjectile : CA_BaseAction {
         foreach( GameObject P in LProjectiles ) {
             P.SetActive( true );
         }
+    }
+
+    private GameObject CreateProjectile( Transform Bone ) {
+        GameObject Proj = BattleManager.LoadFX(ProjectilePrefab, Source.GetWorldObject(), Bone, string.Empty, true );
+        Proj.SetActive( false );
+        BattleSceneLoader.AddChild( Proj.transform, BattleSceneLoader.BattleObjectTypes.Effects );
+        return Proj;
     }
 
     /// <summary>
