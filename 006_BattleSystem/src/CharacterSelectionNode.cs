@@ -28,6 +28,8 @@ public class CharacterSelectionNode : iSelectableButton
 
     private bool wasTraining = false;
 
+    private Coroutine updateUnitsRoutine = null;
+
     void Start()
     {
     }
@@ -80,8 +82,10 @@ public class CharacterSelectionNode : iSelectableButton
                 _LockIcon.enabled = false;
 
             // The loop runs until cachedCharacter becomes null, and each Set call on an owned
-            // character starts another loop.
-            StartCoroutine(UpdateUnits());
+            // character replaces the previous loop.
+            if (updateUnitsRoutine != null)
+                StopCoroutine(updateUnitsRoutine);
+            updateUnitsRoutine = StartCoroutine(UpdateUnits());
         }
         else
         {
