@@ -57,7 +57,7 @@ public class ChatMenu_BattleAlly_TeamCharacter : MonoBehaviour
 
         foreach (var character in data.AccountData.Team.Characters)
         {
-            if (character.BattleCharacterGuid == cachedData.BattleCharacterGuid)
+            if (character != null && character.BattleCharacterGuid == cachedData.BattleCharacterGuid)
             {
                 cachedData = character.Duplicate();
                 UpdateStatus();
@@ -75,7 +75,7 @@ public class ChatMenu_BattleAlly_TeamCharacter : MonoBehaviour
 
         foreach (var character in data.Team.Characters)
         {
-            if (character.BattleCharacterGuid == cachedData.BattleCharacterGuid)
+            if (character != null && character.BattleCharacterGuid == cachedData.BattleCharacterGuid)
             {
                 cachedData = character.Duplicate();
                 UpdateStatus();
