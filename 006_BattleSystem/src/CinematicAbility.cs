@@ -71,6 +71,7 @@ public class CinematicAbility : MonoBehaviour
 
     [HideInInspector]
     private bool affectTargetCalled;
+    private bool affectTargetFallback;
     public void Init(CharacterManager _Source, BattleAbility _AbilityRef)
     {
         //get the BattleManager singleton
@@ -627,10 +628,13 @@ public class CinematicAbility : MonoBehaviour
         {
             Debug.Log("Spawning GameObject");
             GameObject go = CFX_SpawnSystem.Instance.GetNextObject(SourceEffect[i].EffectToPlay, false);
-            // Offset is added to wherever the pooled object last sat, not to the attacker's
-            // position.
-            go.transform.position += SourceEffect[i].Offset;
-            go.SetActive(true);
+            if (go != null)
+            {
+                // Offset is added to wherever the pooled object last sat, not to the attacker's
+                // position.
+                go.transform.position += SourceEffect[i].Offset;
+                go.SetActive(true);
+            }
 
         }
 
@@ -759,6 +763,10 @@ public class CinematicAbility : MonoBehaviour
             if (ProjectileEffect[i] != null && ProjectileEffect[i].EffectToPlay != null)
             {
                 GameObject go = CFX_SpawnSystem.Instance.GetNextObject(ProjectileEffect[i].EffectToPlay, false);
+                if (go == null)
+                {
+                    return;
+                }
                 Transform t = go.transform;
                 t.rotation = ProjectileEffect[i].EffectToPlay.transform.rotation;
                 //hell_00 for example
@@ -835,12 +843,11 @@ public class CinematicAbility : MonoBehaviour
             return;
         }
 
-        // The flag is set before the animation-state check. If the wrong state is playing, damage
-        // is skipped for this whole activation, but VisualImpact still runs.
-        affectTargetCalled = true;
-
+        // The flag is set only when damage is applied. If the wrong state is playing, this call
+        // does nothing and a later call can still apply the damage.
         if (CineAbilityType == CinematicAbilityType.BattleBoost)
         {
+            affectTargetCalled = true;
             AbilityRef.AffectTarget();
         }
         else
@@ -849,10 +856,15 @@ public class CinematicAbility : MonoBehaviour
             int animationStateID = Animator.StringToHash("Base Layer." + AnimationName.ToString());   // animation you want to check against
 
 
-            if (stateInfo.nameHash == animationStateID)
+            if (stateInfo.nameHash == animationStateID || affectTargetFallback)
             {
+                affectTargetCalled = true;
                 //Run the BattleAbility's AffectTarget method because the appropriate animation is playing
                 AbilityRef.AffectTarget();
+            }
+            else
+            {
+                return;
             }
         }
 
@@ -896,7 +908,9 @@ public class CinematicAbility : MonoBehaviour
             // AffectTarget.
             if (!affectTargetCalled)
             {
+                affectTargetFallback = true;
                 AffectTarget();
+                affectTargetFallback = false;
             }
 
             CachedTargets.Clear();
