@@ -27,8 +27,8 @@ public class Console
 	private Dictionary<string, Command> _commands = new Dictionary<string, Command>();
 	
 	/// <summary>
-	/// Cached once when the console is built. Win, KillTarget, SubtractHealth and BarelyAlive
-	/// refresh it, but Forfeit and SetStartingAP use whatever instance was cached.
+	/// Cached once when the console is built. Win, KillTarget, SubtractHealth, BarelyAlive,
+	/// Forfeit and SetStartingAP refresh it before use.
 	/// </summary>
 	private BattleManager bm;
 
@@ -271,6 +271,8 @@ public class Console
 	
 	private void Forfeit(string tmp)
 	{
+		bm = BattleManager.Instance;
+		
 		// Only the player's own character is affected. Its Defense is set straight to 0 without
 		// going through ChangeHealth, so no health change is queued.
 		foreach( CharacterManager cm in bm.CharacterManagers )
@@ -301,11 +303,13 @@ public class Console
 		BattleManager.Instance.APPerRound = val;
 		
 		iConsole.HideConsole ();
-		DisplayUtils.Log("APPerRound Set to [" + bm.APPerRound + "]");
+		DisplayUtils.Log("APPerRound Set to [" + BattleManager.Instance.APPerRound + "]");
 	}
 	
 	private void SetStartingAP(string tmp)
 	{
+		bm = BattleManager.Instance;
+		
 		int val = System.Convert.ToInt32(tmp);
 		
 		// Zero is allowed here, unlike the AP-per-round command.
