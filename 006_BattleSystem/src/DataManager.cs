@@ -106,6 +106,7 @@ public class DataManager
                     _ms.SetLength(0);
                     _ms.Write(input, 32, input.Length - 32);
                     input = _ms.ToArray();
+                    _Encryptor = new Encryptor(_Key, _IV);
                     var decryptedMessageBytes = _Encryptor.DirectDecrypt(input);
                     using (var msDecompressed = new MemoryStream(decryptedMessageBytes))
                     {
