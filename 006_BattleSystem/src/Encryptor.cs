@@ -63,10 +63,13 @@ public class Encryptor
                 using (CryptoStream cStream = new CryptoStream(mStream, CryptoProvider.CreateDecryptor(), CryptoStreamMode.Read))
                 {
 					// The buffer is sized to the ciphertext, which is at least as long as the
-					// plaintext. Trailing bytes beyond the decrypted data stay zero.
+					// plaintext. It is trimmed to the number of decrypted bytes read.
 					byte[] decryptedBytes = new byte[mStream.Length];
-                    cStream.Read(decryptedBytes, 0, decryptThis.Length);
+                    int total = 0, read;
+                    while ((read = cStream.Read(decryptedBytes, total, decryptedBytes.Length - total)) > 0)
+                        total += read;
                     cStream.Flush();
+                    System.Array.Resize(ref decryptedBytes, total);
                     return decryptedBytes;
                 }
             }
@@ -112,8 +115,11 @@ public class Encryptor
                 using (CryptoStream cStream = new CryptoStream(mStream, CryptoProvider.CreateDecryptor(), CryptoStreamMode.Read))
                 {
                     byte[] decryptedBytes = new byte[mStream.Length];
-                    cStream.Read(decryptedBytes, 0, decryptThis.Length);
+                    int total = 0, read;
+                    while ((read = cStream.Read(decryptedBytes, total, decryptedBytes.Length - total)) > 0)
+                        total += read;
                     cStream.Flush();
+                    System.Array.Resize(ref decryptedBytes, total);
 					return OpSerializer<TSource>.Deserialize(decryptedBytes);
                 }
             }
