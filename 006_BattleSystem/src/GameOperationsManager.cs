@@ -82,8 +82,21 @@ public class GameOperationsManager : MonoBehaviour
 	public void Start()
 	{
 		stopping = false;
-		// The pump stops once stopping is set; Start clears the flag so a re-enabled component
+		// The pump stops once stopping is set; OnEnable clears the flag so a re-enabled component
 		// runs a fresh pump.
+		if (_dataPump == null)
+		{
+			_dataPump = StartCoroutine(GameCommandPump());
+		}
+	}
+
+	public void OnEnable()
+	{
+		stopping = false;
+		if (_dataPump != null)
+		{
+			StopCoroutine(_dataPump);
+		}
 		_dataPump = StartCoroutine(GameCommandPump());
 	}
 	#endregion
