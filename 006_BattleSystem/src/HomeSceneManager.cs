@@ -211,6 +211,12 @@ public class HomeSceneManager : MonoBehaviour
             ObjectsLoaded.Remove(type);
 
             yield return new WaitForSeconds(0.25f);
+
+            // Another upgrade of this type may have loaded its model during the wait.
+            if (ObjectsLoaded.ContainsKey(type))
+            {
+                yield break;
+            }
         }
 
         SetModel(type, level);
@@ -241,7 +247,8 @@ public class HomeSceneManager : MonoBehaviour
     /// </summary>
     private Transform SetModel(string type, int level)
     {
-        var obj = (GameObject)Instantiate(Resources.Load(string.Format("Prefabs/HomeMenu/{0}_{1}", type, level), typeof(GameObject)));
+        var resource = Resources.Load(string.Format("Prefabs/HomeMenu/{0}_{1}", type, level), typeof(GameObject));
+        var obj = resource == null ? null : (GameObject)Instantiate(resource);
         if (obj == null)
         {
             Debug.LogError(string.Format("Failed to load {0} Model for Level {1}", type, level));
