@@ -38,7 +38,8 @@ public static class ItemExtensions
                     if (alreadyClaimed.ContainsKey(evoMeta.CharacterID) && alreadyClaimed[evoMeta.CharacterID] < evoMeta.EvolutionNumber)
                         continue;
 
-                    alreadyClaimed.Add(evoMeta.CharacterID, evoMeta.EvolutionNumber);
+                    evolutions.RemoveAll(e => e.CharacterID == evoMeta.CharacterID);
+                    alreadyClaimed[evoMeta.CharacterID] = evoMeta.EvolutionNumber;
                     evolutions.Add(evoMeta);
                 }
             }
