@@ -66,7 +66,7 @@ public class LogManager : MonoBehaviour
             var removedLength = ConsoleLogs.Length + logOutput.Length - 15000;
             var removedCount = 0;
 
-            while (removedLength > 0 && removedCount < lines.Length)
+            while (removedLength > 0 && removedCount < lines.Length - 1)
             {
                 removedLength -= lines[removedCount].Length;
                 if (removedLength > 0)
