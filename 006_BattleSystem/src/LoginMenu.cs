@@ -121,8 +121,9 @@ public class LoginMenu : UI_Menu
 		Panel_Login.SetActive(true);
 		Panel_Startup.SetActive(false);
 
-		// Both fields are cleared every time the login panel opens.
-		LoginEmailInput.text = string.Empty;
+		// The email field is restored from the cached value and the password is cleared every time
+		// the login panel opens.
+		LoginEmailInput.text = PV.GetString("lle", string.Empty);
 		LoginPasswordInput.text = string.Empty;
 	}
 
@@ -315,6 +316,7 @@ public class LoginMenu : UI_Menu
 		ModalWaitScreen.Show(Localization.GetString(3717));
 		if (Facebook.Unity.FB.IsLoggedIn == true)
 		{
+			ModalWaitScreen.Hide();
 			AuthenticateFacebookUser();
 		}
 		else
