@@ -46,17 +46,11 @@ public static class MissionExtensions
 
     public static int GetStarsForDifficulty(this Mission mission, MissionDifficulties difficulty)
     {
-        // Reading stars also creates a Normal-difficulty record with zero stars, so this getter
-        // can make a mission count as unlocked.
+        // Reading stars for a mission with no completion record returns zero and creates no record.
         if (!Account.account.CompletedMissions.ContainsKey(mission.ID))
         {
             // We can't GET from a mission we've never completed before
-            var completedMission = new CompletedMission();
-            completedMission.MissionID = mission.ID;
-            completedMission.CurrentDifficulty = 1;
-            completedMission.StarsEarned = new List<int> { 0, 0, 0 };
-            completedMission.DateCompleted = ServerTime.Now.DateTimeToInt();
-            Account.account.CompletedMissions.Add(mission.ID, completedMission);
+            return 0;
         }
         try
         {
@@ -75,8 +69,8 @@ public static class MissionExtensions
             // We can't SET the difficulty on a mission we've never completed before
             var completedMission = new CompletedMission();
             completedMission.MissionID = mission.ID;
-            // A new record takes the star value as its difficulty, so 3 stars makes difficulty 3.
-            completedMission.CurrentDifficulty = value;
+            // A new record takes the difficulty the stars were earned on.
+            completedMission.CurrentDifficulty = (int)difficulty;
             completedMission.StarsEarned = new List<int>() { 0, 0, 0 };
             completedMission.DateCompleted = ServerTime.Now.DateTimeToInt();
             Account.account.CompletedMissions.Add(mission.ID, completedMission);
