@@ -138,6 +138,8 @@ public class ModalAlert : UI_Menu
     {
         // Invoke any routine along the way
         base.OnDestroy();
+        if (ActiveInstance == this)
+            ActiveInstance = null;
         // Runs once at teardown, whichever way the modal closed. It runs after base.OnDestroy and
         // only if a handler was given.
         if (aButtons != null && aButtons.ContainsKey(keyToInvoke) && aButtons[keyToInvoke] != null)
