@@ -76,8 +76,9 @@ public class ModalAllianceDepositGems : iManager
 		switch(button._TYPE)
 		{
             case "confirm":
-                // Convert.ToInt32 throws on non-numeric input.
-                int amount = System.Convert.ToInt32(AmountInput.text);
+                // Empty or non-numeric input parses as 0 and is rejected below.
+                int amount;
+                int.TryParse(AmountInput.text, out amount);
                 
                 // Zero and negative amounts are rejected before the balance check.
                 if (amount <= 0)
