@@ -76,8 +76,9 @@ public class ModalAllianceDepositGold : iManager
 		switch(button._TYPE)
 		{
             case "confirm":
-                // Convert.ToInt32 throws on non-numeric input.
-                int amount = System.Convert.ToInt32(AmountInput.text);
+                // Empty or non-numeric input is treated as 0.
+                int amount;
+                if (!int.TryParse(AmountInput.text, out amount)) amount = 0;
                 // Zero and negative amounts are rejected before the balance check.
                 if (amount <= 0)
                 {
