@@ -27,6 +27,8 @@ public class ModalBossBattle : iManager {
 	
 	public GameObject ContinueButton;
 	
+	private bool closing = false;
+	
 	public static CharacterManager manager;
 	public static Action cachedCallbackFunction;
 	public static void Show(CharacterManager cm, Action callbackFunction) {
@@ -50,6 +52,7 @@ public class ModalBossBattle : iManager {
 	}
 	public override void Init () {
 		base.Init();
+		closing = false;
 		
 		// The static manager is set by Show; without it there is nothing to display, so the dialog
 		// removes itself at once.
@@ -95,6 +98,8 @@ public class ModalBossBattle : iManager {
 		ContinueButton.SetActive(true);		
 	}
 	IEnumerator CloseSequence() {
+		if(closing) yield break;
+		closing = true;
 		TweenPosition tpc1 = TweenPosition.Begin(Content1,0.3f,Vector3.zero);
 		tpc1.to = Vector3.up*Screen.height*-2;
 		tpc1.from = Vector3.zero;
