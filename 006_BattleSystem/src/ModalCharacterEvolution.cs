@@ -92,6 +92,7 @@ public class ModalCharacterEvolution : iManager {
 		// first slot also hides the selected-item name.
 		if (mats.Count > 0 && mats[0] > 0) {
 			Mat1_Icon.enabled = true;
+			SelectedItemName.enabled = true;
 			Item mat1 = GameMetadata.Items[mats[0]];
 			Mat1._ID = mat1.ID;
 			SelectedItemName.text = mat1.Name;
