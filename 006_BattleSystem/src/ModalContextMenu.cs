@@ -34,6 +34,8 @@ public class iContextMenu : UI_Menu
 
     private Vector2 lastPosition;
 
+    private Action dismissCallback;
+
     private Dictionary<string, iContextMenuData> Buttons = new Dictionary<string, iContextMenuData>();
     private List<GameObject> ButtonRefs = new List<GameObject>();
 
@@ -95,6 +97,7 @@ public class iContextMenu : UI_Menu
         base.Awake();
 
         ActiveInstance = this;
+        dismissCallback = OnDismiss;
 
         // The templates stay hidden. Each clone is activated in AddContextButton.
         Top_ButtonTemplate.gameObject.SetActive(false);
@@ -132,8 +135,8 @@ public class iContextMenu : UI_Menu
 
         // Runs the dismiss callback when the menu closes without a button tap, such as through
         // Hide or the close button.
-        if (OnDismiss != null)
-            OnDismiss();
+        if (dismissCallback != null)
+            dismissCallback();
     }
 
     #endregion UNITY CLASS METHODS
@@ -217,12 +220,12 @@ public class iContextMenu : UI_Menu
             Buttons[sid].Action(ReturnObject);
         }
 
-        if (OnDismiss != null)
+        if (dismissCallback != null)
         {
-            OnDismiss();
+            dismissCallback();
             // Nulled after the call so OnDestroy does not invoke it a second time when Close
             // follows.
-            OnDismiss = null;
+            dismissCallback = null;
         }
 
         Close();
