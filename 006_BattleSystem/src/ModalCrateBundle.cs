@@ -353,11 +353,12 @@ public class ModalCrateBundle : iManager
 	
 	void OnItemModelLoaded_local( GameObject obj )
 	{
-		// On a failed load the error is logged and taps stay disabled, since isClickable is only
-		// restored at the end of the opening sequence.
+		// On a failed load the error is logged and taps are enabled again, since the opening
+		// sequence that would restore isClickable does not run.
 		if( obj == null )
 		{
 			DisplayUtils.LogError( "WorkshopMenu.OnItemModelLoaded : Failed to load Item Id ["+cachedCrateData[targetCrate].Item+"] from Asset Bundle");
+			isClickable = true;
 			return;
 		}
 		
