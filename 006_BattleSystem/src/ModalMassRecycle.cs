@@ -95,7 +95,7 @@ public class ModalMassRecycle : UI_Menu
         DestroyImmediateChildren( Grid, false);
 
         bool somethingFound = false;
-        var ownedItems = Account.account.ITems.ToList();
+        var ownedItems = Account.account.ITems.Where(i => GameMetadata.Items.ContainsKey(i.ItemId)).ToList();
         // Items are ordered by ascending Quality, lowest first.
         ownedItems.Sort((x, y) => GameMetadata.Items[x.ItemId].Quality.CompareTo(GameMetadata.Items[y.ItemId].Quality));
 
