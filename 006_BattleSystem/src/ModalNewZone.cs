@@ -23,6 +23,7 @@ public class ModalNewZone : iManager
     public static Zone zone;
     public static Action cachedCallbackFunction;
     public static bool _forced;
+    private bool _closing;
 
     public static void Show(int zoneId, Action callbackFunction)
     {
@@ -59,6 +60,7 @@ public class ModalNewZone : iManager
     public override void Init()
     {
         base.Init();
+        _closing = false;
 
         if (zone == null)
         {
@@ -189,6 +191,9 @@ public class ModalNewZone : iManager
         {
             case "modal":
             case "continue":
+                if (_closing)
+                    break;
+                _closing = true;
                 StartCoroutine(CloseSequence());
                 break;
         }
