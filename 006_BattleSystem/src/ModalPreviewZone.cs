@@ -33,6 +33,7 @@ public class ModalPreviewZone : iManager
     /// Static because Show stores the zone before the UI exists, and Init reads it later.
     /// </summary>
     private static int ZoneId = -1;
+    private bool closing = false;
 	#region Public Functions
 	
 	public static void Show(int zoneId, System.Action callbackFunction) {
@@ -50,6 +51,7 @@ public class ModalPreviewZone : iManager
 
 	public override void Init () {
 		base.Init ();
+		closing = false;
 		Background.alpha = 0;
 		Modal.alpha = 0;
 		// Both content panels start two screen heights above, off screen, so OpenSequence can
@@ -145,6 +147,8 @@ public class ModalPreviewZone : iManager
 		switch(button._TYPE) {				
 		case "modal":
 		case "continue":
+			if(closing) break;
+			closing = true;
 			StartCoroutine(CloseSequence());
 			break;
 		}
