@@ -17,6 +17,8 @@ public class ModalQuitDraft : iManager {
 	
 	#endregion
 	
+	private bool closing = false;
+	
 	public ModalQuitDraft() : base() { }
 	
 	#region Public Functions
@@ -118,6 +120,8 @@ public class ModalQuitDraft : iManager {
 	/// Every button closes the dialog. Only "resign" also requests the tournament reward.
 	/// </summary>
 	public override void ButtonPressed(iButton button) {
+		if(closing) return;
+		closing = true;
 		switch(button._TYPE) {				
 		case "resign":
 			GameOperations.RequestEliteTournamentReward();
