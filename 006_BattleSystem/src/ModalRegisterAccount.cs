@@ -300,9 +300,8 @@ public class ModalRegisterAccount : iManager
                         GameOperations.BindSocialAccountRequest(TorlaNex.Social.Models.SocialNetworkProviders.Facebook);
                     }
                     DisplayUtils.Log("Facebook UserID: " + FB.UserId);
-                    // The return still runs the finally block below. The finally block always
-                    // runs, so FailureHandler fires on every non-error path, twice when not logged
-                    // in.
+                    // The return skips the DismissModal call below; the dialog closes once the
+                    // server answers.
                     return;
                 }
                 else
@@ -312,11 +311,12 @@ public class ModalRegisterAccount : iManager
                         FailureHandler();
                 }
             }
-            finally
+            catch
             {
                 iWait.Hide();
                 if (FailureHandler != null)
                     FailureHandler();
+                throw;
             }
         }
 
