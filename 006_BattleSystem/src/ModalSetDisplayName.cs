@@ -67,9 +67,9 @@ public class ModalSetDisplayName : iManager
 
     public void OnSubmitInput(string text)
     {
-        // Submits from the input field skip the isReady and empty-text checks that ButtonPressed
+        // Submits from the input field skip the empty-text check that ButtonPressed
         // applies.
-        if (ActiveInstance == this)
+        if (ActiveInstance == this && isReady)
             OnNameSubmitted(text);
     }
 
