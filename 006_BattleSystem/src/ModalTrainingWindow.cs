@@ -208,9 +208,8 @@ public class ModalTrainingWindow : iManager
 
             foreach (CharacterData character in Account.Characters.Values)
             {
-                // Unlike RebuildTraining, null entries are not skipped here, so this loop relies
-                // on the dictionary holding no null values.
-                if(character.IsDeployable)
+                // As in RebuildTraining, null entries are skipped while the list is being cleared.
+                if(character == null || character.IsDeployable)
                 {
                     continue;
                 }
