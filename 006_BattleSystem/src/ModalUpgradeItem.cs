@@ -139,6 +139,7 @@ public class ModalUpgradeItem : iManager
         if (obj == null)
         {
             DisplayUtils.LogError("WorkshopMenu.OnItemModelLoaded : Failed to load Item Id [" + itemData.ID + "] from Asset Bundle ID [" + itemData.AssetBundleId + "]");
+            ReadyToLoad = true;
             return;
         }
         Transform t = obj.transform;
