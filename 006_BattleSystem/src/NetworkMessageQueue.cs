@@ -6,8 +6,8 @@ using TorlaNex.Network.Models;
 
 
 /// <summary>
-/// FIFO of outgoing messages. The lock guards only fetching or replacing the Queue reference;
-/// Enqueue, Dequeue and Clear on the queue itself run unlocked.
+/// FIFO of outgoing messages. The lock guards fetching or replacing the Queue reference,
+/// and Enqueue, Dequeue and Clear on the queue itself.
 /// </summary>
 public class NetworkMessageQueue : INetworkMessageQueue
 {
@@ -27,12 +27,12 @@ public class NetworkMessageQueue : INetworkMessageQueue
 
     public void Enqueue(NetworkMessage item)
     {
-        MsgQueue.Enqueue(item);
+        lock (_queueLock) { MsgQueue.Enqueue(item); }
     }
 
     public NetworkMessage Dequeue()
     {
-        return MsgQueue.Dequeue();
+        lock (_queueLock) { return MsgQueue.Dequeue(); }
     }
 
     public int Count
@@ -45,7 +45,7 @@ public class NetworkMessageQueue : INetworkMessageQueue
     {
         try
         {
-            MsgQueue.Enqueue(item);
+            lock (_queueLock) { MsgQueue.Enqueue(item); }
             return true;
         }
         catch ( Exception ex )
@@ -62,10 +62,13 @@ public class NetworkMessageQueue : INetworkMessageQueue
     {
         try
         {
-            if (MsgQueue.Count > 0)
+            lock (_queueLock)
             {
-                item = MsgQueue.Dequeue();
-                return true;
+                if (MsgQueue.Count > 0)
+                {
+                    item = MsgQueue.Dequeue();
+                    return true;
+                }
             }
         }
         catch ( Exception ex )
@@ -83,7 +86,7 @@ public class NetworkMessageQueue : INetworkMessageQueue
         if ( _queueLock != null && MsgQueue != null )
         {
             SystemLogger.LogWarning( "Clearing Queue...", "NetworkMessageQueue" );
-            MsgQueue.Clear();
+            lock (_queueLock) { MsgQueue.Clear(); }
         }
         else
         {
