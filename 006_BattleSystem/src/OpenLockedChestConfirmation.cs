@@ -33,6 +33,7 @@ public class OpenLockedChestConfirmation : iManager
     {
         base.Init();
 
+        ActiveInstance = this;
         isReady = false;
         DisplayUtils.SetUIObjectOpacity(Background, 0);
         // Parks the content two screen heights up, out of view, so the open tween can slide it in.
