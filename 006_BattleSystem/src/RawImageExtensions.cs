@@ -148,9 +148,13 @@ public static class RawImageExtensions {
 	static GameObject nextContainer {
 		get {
 			float next = RawImageExtensions.nextPosition;
-			while(cameraExistsInHierarchy(next) == true) {
+			float offset = 0f;
+			int tries = 0;
+			while(cameraExistsInHierarchy(next + offset) == true) {
 				next = RawImageExtensions.nextPosition;
+				if(++tries % 20 == 0) offset += 20f;
 			}
+			next += offset;
 			GameObject container = new GameObject("Cam" + next);
 			
 			Transform t = container.transform;
