@@ -22,6 +22,7 @@ public class Recycler
     for (int i = 0; i < totalObjectsAtStart; i++)
     {
       GameObject temp = GameObject.Instantiate(go) as GameObject;
+      temp.SetActive(false);
       objectList.Add(temp);
     }
   }
