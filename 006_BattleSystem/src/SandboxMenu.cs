@@ -851,11 +851,15 @@ public class SandboxMenu : iManager
             break;
 			case "addPlayerCharacter" :
 				// Subscribing here and unsubscribing in the add method keeps one pending target
-				// team; pressing both add buttons before picking would add the pick to both teams.
+				// team; any earlier pending target is cleared first, so a pick goes to one team once.
+				OnCharacterNodeSelected -= AddCharacterToPlayerTeam;
+				OnCharacterNodeSelected -= AddCharacterToEnemyTeam;
 				OnCharacterNodeSelected += AddCharacterToPlayerTeam;
 				SelectCharacter();
 			break;
 			case "addEnemyCharacter" :
+				OnCharacterNodeSelected -= AddCharacterToPlayerTeam;
+				OnCharacterNodeSelected -= AddCharacterToEnemyTeam;
 				OnCharacterNodeSelected += AddCharacterToEnemyTeam;
 				SelectCharacter();
 			break;
