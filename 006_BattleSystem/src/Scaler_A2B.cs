@@ -51,6 +51,7 @@ public class Scaler_A2B : MonoBehaviour {
             delta += Time.deltaTime;
             yield return null;
         }
+        t.localScale = TargetSize;
     }
 	
 }
