@@ -143,8 +143,7 @@ public class SelectStartingCharactersMenu : iManager
         // cachedCharacter and the load callback.
         LoadCharacter();
 
-        // A failed model load leaves ReadyToLoad false, so this wait, and the whole sequence,
-        // never ends.
+        // The model callback sets ReadyToLoad again whether the load succeeded or failed.
         while (!ReadyToLoad)
         {
             yield return null;
@@ -191,7 +190,7 @@ public class SelectStartingCharactersMenu : iManager
 
     void LoadCharacter()
     {
-        // Both flags are cleared; ReadyToLoad returns only through a successful model callback.
+        // Both flags are cleared; ReadyToLoad returns through the model callback.
         ReadyToLoad = false;
         ReadyToContinue = false;
 
@@ -225,6 +224,12 @@ public class SelectStartingCharactersMenu : iManager
         {
             DisplayUtils.LogError("BarracksCharacterPanel.OnCharacterModelLoaded : Failed to load Character Id [" + cachedCharacter.CharacterID + 
                 "] Evolution [" + cachedCharacter.Evolution + "] from Asset Bundle ID [" + cachedCharacter.GetMetadata().AssetBundleID + "]");
+            SelectStartingCharacter_TapController tile = characterToLoad % 2 == 0 ? Character1 : Character2;
+            if (tile.LoadedCharacter != null) Destroy(tile.LoadedCharacter);
+            tile.LoadedCharacter = null;
+            tile.cachedCharacter = cachedCharacter;
+            characterToLoad++;
+            ReadyToLoad = true;
             return;
         }
 
