@@ -64,10 +64,10 @@ public class ShopMenu_Treasure : iManager {
 
 	public IEnumerator RebuildShop_Routine() {
 		shopBuilding = true;
-		// Destroying the old nodes also removes the gold pack objects if they were in the list,
-		// since Grid.objects holds every node added at the end of the previous build.
+		// Destroys the old nodes except the gold pack objects, which Grid.objects also holds
+		// since it lists every node added at the end of the previous build.
 		foreach (Transform t in Grid.objects) {
-			if (t != null) GameObject.Destroy(t.gameObject);
+			if (t != null && t != GoldPack1.transform && t != GoldPack2.transform) GameObject.Destroy(t.gameObject);
 		}
 
 		List<Transform> _Nodes = new List<Transform>();
