@@ -222,11 +222,12 @@ public class SingleCrateModal : iManager
 	private void OnItemModelLoaded_local(GameObject obj)
 	{
 
-        // On a failed load the crate stays shut and isClickable stays false, so the popup cannot
-        // be tapped again.
+        // On a failed load the crate stays shut and the next tap closes the popup.
         if (obj == null)
         {
             DisplayUtils.LogError("WorkshopMenu.OnItemModelLoaded : Failed to load Item Id [" + cachedChest.Item + "] from Asset Bundle");
+            crateOpened = true;
+            isClickable = true;
             return;
         }
 
