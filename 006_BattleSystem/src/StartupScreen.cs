@@ -114,8 +114,8 @@ public class StartupScreen : iManager {
 		
 		List<Transform> _Nodes = new List<Transform>();
 
-		// Builds ages from 99 down to 1; the i == 0 branch never runs with this loop bound.
-		for (int i = 99; i > 0; i--) {
+		// Builds ages from 99 down to 1, plus a 0 entry shown as "---" for no choice.
+		for (int i = 99; i >= 0; i--) {
 			GameObject node = Instantiate(AgeTemplate) as GameObject;
 			node.SetActive(true);
 			Transform t = node.transform;
