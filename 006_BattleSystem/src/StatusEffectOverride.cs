@@ -54,7 +54,7 @@ public class StatusEffectOverride : MonoBehaviour
 			
 			gm= Instantiate(effectObj) as GameObject;
 			
-			if(fx!=null)
+			if(fx!=null && seo.scaleToCharacter)
 			{
 				fx.startSize = origStartSize;
 			}
