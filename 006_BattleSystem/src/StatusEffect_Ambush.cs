@@ -34,7 +34,7 @@ public class StatusEffect_Ambush : StatusEffect_Stacked
 			bm.OnDamageApplied += OnDamageApplied;
 			bm.OnAbilityComplete += OnAbilityComplete;
 			added = true;
-			// Each charge adds Potency, but Remove subtracts it only once.
+			// Each charge is its own effect, so Remove or Deactivate subtracts its Potency once.
 			Target.Offense += Potency;
 		}
 	}
@@ -44,6 +44,11 @@ public class StatusEffect_Ambush : StatusEffect_Stacked
 		bm.OnTargetedDamageApplied -= OnTargetedDamageApplied;
 		bm.OnDamageApplied -= OnDamageApplied;
 		bm.OnAbilityComplete -= OnAbilityComplete;
+		if (added)
+		{
+			Target.Offense -= Potency;
+			added = false;
+		}
 		base.Deactivate ();
 	}
 
