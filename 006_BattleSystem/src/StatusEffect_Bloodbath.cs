@@ -104,11 +104,12 @@ public class StatusEffect_Bloodbath : StatusEffect
 
 		// At this point, we know we've received 2 bloodbaths from the same source. Take the highest stack count.
 		Stacks = Math.Max(model.Stacks, Stacks);
+		model.Stacks = Stacks;
 
 		// On the other hand, take the higher potency.
 		if (model.Potency > Potency)
         {
-			// The weaker effect removes itself and the new one is applied, bringing its own stack
+			// The weaker effect removes itself and the new one is applied, carrying the highest stack
 			// count.
 			TargetCharacter.RemoveEffect(this);
 			return;
