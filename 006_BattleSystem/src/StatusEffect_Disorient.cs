@@ -34,6 +34,7 @@ public class StatusEffect_Disorient : StatusEffect_Timed
 	public override void Deactivate ()
 	{
 		base.Deactivate ();
+		bm.OnRoundStartIn -= OnRoundStartIn;
     }
 
     public override string GetIconId()
