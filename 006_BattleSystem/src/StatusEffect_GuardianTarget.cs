@@ -61,6 +61,7 @@ public class StatusEffect_GuardianTarget : StatusEffect_Timed_EveryRound
             return;
         }
         // Damage from area abilities that hit allies is not redirected.
+        if (ability != null)
         foreach (AbilityEffect tef in ability.AbilityRef.EffectList)
         {
             if (tef.TargetingMethod == Models.TargetingMethods.AOEAlly)
