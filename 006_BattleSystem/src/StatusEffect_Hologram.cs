@@ -207,13 +207,14 @@ public class StatusEffect_Hologram : StatusEffect
             if (Data.IsDispellable == false)
                 return;
 
-            if ((int)Data.Potency == TargetCharacter.CachedCharacter.CharacterID)
+            if ((int)model.Potency == TargetCharacter.CachedCharacter.CharacterID)
                 return;
 
             Data.IconOverride = model.IconOverride;
             Data.FXOverride = model.FXOverride;
             Data.NameId = model.NameId;
             Data.Potency = model.Potency;
+            Potency = model.Potency;
             Data.Source = model.Source;
             Data.SourceAbility = model.SourceAbility;
             Data.SourceAccount = model.SourceAccount;
