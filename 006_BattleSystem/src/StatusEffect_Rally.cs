@@ -94,7 +94,11 @@ public class StatusEffect_Rally : StatusEffect
 		{
 			return;
 		}
-		// Runs when the source is defeated too, so TargetCharacter is assumed non-null here.
+		// Runs when the source is defeated too, so TargetCharacter may be null here.
+		if (this.TargetCharacter == null)
+		{
+			return;
+		}
 		this.TargetCharacter.RemoveEffect(this, null);
 	}
 }
