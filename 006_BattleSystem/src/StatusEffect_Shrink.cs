@@ -55,8 +55,8 @@ public class StatusEffect_Shrink : StatusEffect_Timed_EveryRound
                 Destroy(s);
             }
         }
-        // With change at 0 the clamp took nothing, but Potency is added back.
-        if(change > 0)
+        // With change at 0 the clamp took nothing, so nothing is added back.
+        if(change >= 0)
         {
             Target.Offense += change;
         }else {
