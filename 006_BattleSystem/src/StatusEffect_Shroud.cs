@@ -31,6 +31,10 @@ public class StatusEffect_Shroud: StatusEffect_Timed_EveryRound {
 	public override void Deactivate() {
 		// Targetability is restored before the visuals are torn down, and base.Deactivate runs
 		// last because it removes this effect from the target.
+		if (Target == null) {
+			base.Deactivate ();
+			return;
+		}
 		Target.Untargettable = false;
 
 		StatusEffectVFX_Shroud shrdEffect = Target.WorldObject.GetComponent<StatusEffectVFX_Shroud>();
