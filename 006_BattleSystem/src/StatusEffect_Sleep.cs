@@ -52,7 +52,7 @@ public class StatusEffect_Sleep: StatusEffect_Timed_EveryRound {
 	/// Both handlers are detached here, so every exit path (timeout, damage, destroy) unhooks them.
 	/// </summary>
 	public override void Deactivate() {
-		foreach (BattleAbility ability in Target.ActiveAbilities) {
+		if (Target != null) foreach (BattleAbility ability in Target.ActiveAbilities) {
 			ability.CastThisRound = false;
         }
 		if (Target != null && Target.WorldObject != null) {
@@ -63,7 +63,7 @@ public class StatusEffect_Sleep: StatusEffect_Timed_EveryRound {
 		}
 		base.Deactivate();
 		bm.OnClientCharacterDefeated -= OnClientCharacterDefeated;
-		Target.OnHealthModified -= OnHealthModified;
+		if (Target != null) Target.OnHealthModified -= OnHealthModified;
 	}
 
     public override void OnObjectDestroy() {
