@@ -38,7 +38,7 @@ public class StatusEffect_Sunbeam: StatusEffect_Timed {
     /// </summary>
     public override void Deactivate() {
         base.Deactivate();
-        if (change > 0) {
+        if (change >= 0) {
             Target.Offense += change;
         }
         else {
