@@ -67,6 +67,7 @@ public class StatusEffect_SwapTarg: StatusEffect_Timed_EveryRound {
 
     public override void Deactivate() {
 		base.Deactivate();
+		bm.OnVisualImpact -= OnVisualImpact;
 
 		// Only swaps back when a transformation actually happened; the default swap effect is
 		// preferred to SwapFX.
