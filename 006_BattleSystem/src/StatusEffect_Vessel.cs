@@ -72,6 +72,12 @@ public class StatusEffect_Vessel : StatusEffect
 
         // Removing the vessel always puts the fighter back in its original form.
         RestoreOriginal();
+
+        if (needsfx)
+        {
+            needsfx = false;
+            LoadFX();
+        }
     }
 
     #endregion
@@ -271,8 +277,8 @@ public class StatusEffect_Vessel : StatusEffect
         // The saved entry is taken out so a later transform saves a fresh original.
         TargetCharacter.CachedAccount.Team.Transforms.Remove(info);
 
-        // The reload is left for the next event, since the fighter may be mid-death when this
-        // runs.
+        // Unless the effect is being removed, the reload is left for the next event, since the
+        // fighter may be mid-death when this runs.
         needsfx = true;
     }
 
