@@ -111,33 +111,40 @@ public class TutorialUI : iManager {
             // Special Case
             if (curSlide._targetButton == "SirKnight") {
                 // Falls back to the second name when the first is not in the scene; if neither
-                // exists, bg is null and the next line throws.
+                // exists, the OK button closes the slide instead.
                 GameObject bg = GameObject.Find("c24e1_1(Clone)");
                 if (bg == null) {
                     bg = GameObject.Find ("c10e1_1(Clone)");
                 }
 
-                // Every collider was disabled by DisableButtons above, and this one is also
-                // disabled while the character shakes; OnCompleteShakeButton on this object runs
-                // once the shake ends.
-                TargetBoxCollider = bg.GetComponentInChildren<BoxCollider>();
-                TargetBoxCollider.enabled = false;
-                TargetCharacter = bg;
-                iTween.ShakeScale(TargetCharacter, iTween.Hash("ignoretimescale", true, "amount", new Vector3(0.2f, 0.2f, 0.0f), "time", 0.9f, "delay", 0.5f, "oncomplete","OnCompleteShakeButton","oncompletetarget",gameObject));
+                if (bg == null) {
+                    Debug.LogError("Couldn't Find SirKnight");
+                    hasTargetButton = false;
+                } else {
+                    // Every collider was disabled by DisableButtons above, and this one is also
+                    // disabled while the character shakes; OnCompleteShakeButton on this object runs
+                    // once the shake ends.
+                    TargetBoxCollider = bg.GetComponentInChildren<BoxCollider>();
+                    TargetBoxCollider.enabled = false;
+                    TargetCharacter = bg;
+                    iTween.ShakeScale(TargetCharacter, iTween.Hash("ignoretimescale", true, "amount", new Vector3(0.2f, 0.2f, 0.0f), "time", 0.9f, "delay", 0.5f, "oncomplete","OnCompleteShakeButton","oncompletetarget",gameObject));
+                }
             } else if (curSlide._targetButton == "RoboKnight") {
                 Debug.Log("TargetButton = RoboKnight");
                 GameObject bg = GameObject.Find("c6e1_1(Clone)");
                 if (bg == null) {
-                    // Only logs; execution continues and the next line throws on a null bg.
+                    // Logs the missing character and lets the OK button close the slide instead.
                     Debug.LogError("Couldn't Find RoboKnight");
+                    hasTargetButton = false;
+                } else {
+                    TargetBoxCollider = bg.GetComponentInChildren<BoxCollider>();
+                    if (TargetBoxCollider == null) {
+                        Debug.LogError("Couldn't Find BoxCollider");
+                    }
+                    TargetBoxCollider.enabled = false;
+                    TargetCharacter = bg;
+                    iTween.ShakeScale(TargetCharacter, iTween.Hash("ignoretimescale", true, "amount", new Vector3(0.2f, 0.2f, 0.0f), "time", 0.9f, "delay", 0.5f, "oncomplete", "OnCompleteShakeButton", "oncompletetarget", gameObject));
                 }
-                TargetBoxCollider = bg.GetComponentInChildren<BoxCollider>();
-                if (TargetBoxCollider == null) {
-                    Debug.LogError("Couldn't Find BoxCollider");
-                }
-                TargetBoxCollider.enabled = false;
-                TargetCharacter = bg;
-                iTween.ShakeScale(TargetCharacter, iTween.Hash("ignoretimescale", true, "amount", new Vector3(0.2f, 0.2f, 0.0f), "time", 0.9f, "delay", 0.5f, "oncomplete", "OnCompleteShakeButton", "oncompletetarget", gameObject));
             }
 
             if (!curSlide.ShowCharacter) {
