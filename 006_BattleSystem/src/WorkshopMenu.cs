@@ -947,12 +947,11 @@ public class WorkshopMenu : iManager
         CraftingProgressText.text = DisplayUtils.ConvertSecondsToTimeString(item.CraftingTimeRemaining);
 
         // Fraction of crafting time still left. With 30 of 120 seconds remaining, percent is 0.25
-        // and the bar shows 0.75. A zero CraftingTimeCost gives a non-finite result, which never
-        // equals 1.
+        // and the bar shows 0.75. A zero CraftingTimeCost gives a non-finite result.
         float percent = (float)item.CraftingTimeRemaining / (float)activeItem.CraftingTimeCost;
-        // A value of exactly 1 means no time has passed yet, and this branch runs the finish
-        // sequence instead of updating the bar.
-        if (percent == 1)
+        // A value of zero or less means the crafting time has run out, and this branch runs the
+        // finish sequence instead of updating the bar.
+        if (percent <= 0)
         {
             StartCoroutine(PlayUpgradeFinishSequence());
         }
