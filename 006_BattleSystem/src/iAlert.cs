@@ -34,6 +34,7 @@ public class iAlert : iManager {
 	private static string ActiveTitle = string.Empty;
 	private Dictionary<string, Action> _Buttons = new Dictionary<string, Action>();
 	private List<iButton> _ButtonRefs = new List<iButton>();
+	private bool _Closing = false;
 
 #region Show Methods
 	
@@ -104,6 +105,7 @@ public class iAlert : iManager {
 		
 		// Set the active alert
 		ActiveAlert = this;
+		_Closing = false;
 		
 		// Check for disabled close
 		if(_aDisableClose && _CloseButton != null) {
@@ -245,10 +247,11 @@ public class iAlert : iManager {
 	
 	public override void ButtonPressed (iButton button)
 	{
-		if(ActiveAlert == this) {
+		if(ActiveAlert == this && !_Closing) {
 			// The handler runs before the close starts, so a handler may open another alert at
 			// once.
 			if(_Buttons.ContainsKey(button._TYPE)) {
+				_Closing = true;
 				SoundManager.ExecuteSoundEvent("MenuClick");
 				if(_Buttons[button._TYPE] != null) {
 					_Buttons[button._TYPE]();
