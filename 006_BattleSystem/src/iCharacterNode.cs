@@ -165,8 +165,9 @@ public class iCharacterNode : iSelectableButton
 			if (_LockIcon != null)
 				_LockIcon.enabled = false;
 
-			// Keeps running until cachedCharacter becomes null.
-			StartCoroutine(UpdateUnits());
+			// Keeps running until cachedCharacter becomes null or Set starts it again.
+			StopCoroutine("UpdateUnits");
+			StartCoroutine("UpdateUnits");
 
             UpdateLevel();
 
