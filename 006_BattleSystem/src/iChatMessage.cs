@@ -243,6 +243,8 @@ public class iChatMessage : iButton
     {
         Icon.alpha = 1f;
 
+        if (!Account.ChatLog.ContainsKey(messageId)) return;
+
         var message = Account.ChatLog[messageId];
         if (message == null) return;
 
@@ -262,6 +264,8 @@ public class iChatMessage : iButton
     /// </summary>
     private void PrivateMessageTextSubmitted(string messageText)
     {
+        if (!Account.ChatLog.ContainsKey(messageId)) return;
+
         var message = Account.ChatLog[messageId];
         if (message == null) return;
 
