@@ -53,7 +53,7 @@ public class iLabel : MonoBehaviour
 				// would leave the label empty.
 				_dynamicText = (CurrentValue == 0)
 					? "0"
-					: string.Format("{0:###\\\\###\\\\###.#}", CurrentValue);
+					: string.Format("{0:###,###,###.#}", CurrentValue);
 			}
 			else
 			{
