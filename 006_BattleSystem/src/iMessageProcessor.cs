@@ -27,6 +27,8 @@ public class iMessageProcessor
     int expectedMsgSize;
     bool msgFragment;
     byte[] msgBuffer;
+    byte[] prefixBuffer = new byte[4];
+    int prefixIndex;
 
     #region events
 
@@ -85,8 +87,17 @@ public class iMessageProcessor
             // start reading a new message
             if (msgFragment == false)
             {
+                // collect the 4-byte length prefix, which may span several calls
+                int prefixAmt = Math.Min(4 - prefixIndex, size - idx);
+                Buffer.BlockCopy(buffer, offset + idx, prefixBuffer, prefixIndex, prefixAmt);
+                idx += prefixAmt;
+                prefixIndex += prefixAmt;
+                if (prefixIndex < 4)
+                    return;
+                prefixIndex = 0;
+
                 // generate new message buffer
-                expectedMsgSize = BitConverter.ToInt32(buffer, offset + idx) + 4;
+                expectedMsgSize = BitConverter.ToInt32(prefixBuffer, 0) + 4;
 
                 // An oversized or negative length drops the rest of this chunk without resetting
                 // state or raising an error.
@@ -94,6 +105,8 @@ public class iMessageProcessor
                     return;
 
                 msgBuffer = new byte[expectedMsgSize];
+                Buffer.BlockCopy(prefixBuffer, 0, msgBuffer, 0, 4);
+                msgIndex = 4;
             }
 
             // copy data into it
@@ -110,6 +123,11 @@ public class iMessageProcessor
             }
             else // otherwise - end of message
             {
+                // reset message processing
+                msgFragment = false;
+                msgIndex = 0;
+                expectedMsgSize = 0;
+
                 using (MemoryStream msgStream = new MemoryStream(msgBuffer))
                 {
                     try
@@ -129,17 +147,11 @@ public class iMessageProcessor
                         }
                         else
                         {
-                            // Rethrowing with "throw ex" resets the stack trace; with no error
-                            // handler this also leaves msgFragment and msgIndex unreset.
-                            throw ex;
+                            // With no error handler the exception is rethrown to the caller.
+                            throw;
                         }
                     }
                 }
-
-                // reset message processing
-                msgFragment = false;
-                msgIndex = 0;
-                expectedMsgSize = 0;
             }
         }
     }
@@ -250,13 +262,17 @@ public class iMessageProcessor
         {
             using (CryptoStream cryptoStream = new CryptoStream(encryptedStream, crypto.CreateDecryptor(), CryptoStreamMode.Read))
             {
-                // Sized to the ciphertext, so after padding is removed the tail stays zero-filled;
-                // a single Read may also return fewer bytes than asked.
+                // Read until the stream ends, keeping only the bytes actually returned.
                 byte[] tmpData = new byte[msg.Data.Length];
-                cryptoStream.Read(tmpData, 0, msg.Data.Length);
-                cryptoStream.Flush();
+                using (MemoryStream plainStream = new MemoryStream())
+                {
+                    int readAmt;
+                    while ((readAmt = cryptoStream.Read(tmpData, 0, tmpData.Length)) > 0)
+                        plainStream.Write(tmpData, 0, readAmt);
+                    cryptoStream.Flush();
 
-                msg.Data = tmpData;
+                    msg.Data = plainStream.ToArray();
+                }
             }
         }
 
