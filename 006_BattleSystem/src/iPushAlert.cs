@@ -15,6 +15,7 @@ public class iPushAlert : iManager
 
 	public static string _aMessage = string.Empty;
 	public static List<string> delayedMessages = new List<string>();
+	private static List<KeyValuePair<string, Action>> delayedHandlers = new List<KeyValuePair<string, Action>> ();
 
 	/// <summary>
 	/// Alerts are dropped when the "s_ga" preference exists and isn't 1. A missing key allows them.
@@ -30,9 +31,8 @@ public class iPushAlert : iManager
 			return;
 		}
 
-		// The handler is stored even when the alert is only queued, so a later alert replaces it.
+		// The handler is stored only when the alert is shown; a queued alert keeps its own handler.
 		_aMessage = message;
-		_PressHandler = onPressHandler;
 
 
 		// While a modal can't be shown, the text is queued once. A duplicate message adds no
@@ -44,11 +44,13 @@ public class iPushAlert : iManager
 			
 			if (!iPushAlert.delayedMessages.Contains (message)) {
 				iPushAlert.delayedMessages.Add (message);
+				delayedHandlers.Add (new KeyValuePair<string, Action> (message, onPressHandler));
 				AlertManager.RegisterConditionalEvent (new AlertEventCondition (DisplayUtils.CanDisplayModal), ShowDelayed);
 			}
 			return;
 		}
 
+		_PressHandler = onPressHandler;
 		DisplayUtils.PopupAlertActive = true;
 		iManager.DisplayUI ("iPushAlert", -8.5f, false, true);
 	}
@@ -60,6 +62,8 @@ public class iPushAlert : iManager
 			if ((iPushAlert.delayedMessages != null) && iPushAlert.delayedMessages.Count > 0) {
 			iPushAlert._aMessage = iPushAlert.delayedMessages.FirstOrDefault ();
 			iPushAlert.delayedMessages.RemoveAll (i => iPushAlert._aMessage == i);
+			_PressHandler = delayedHandlers.Find (p => p.Key == iPushAlert._aMessage).Value;
+			delayedHandlers.RemoveAll (p => p.Key == iPushAlert._aMessage);
 			}
 
 		DisplayUtils.PopupAlertActive = true;
