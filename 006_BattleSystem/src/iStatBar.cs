@@ -42,9 +42,8 @@ public class iStatBar : MonoBehaviour
             }
         }
         
-        // When the total is zero the factor is infinite, and bars with a value of zero produce
-        // NaN.
-        float factor = 1.0f / _total;
+        // When the total is zero the factor is zero, so every bar in the group is empty.
+        float factor = _total != 0.0f ? 1.0f / _total : 0.0f;
         
         foreach (KeyValuePair<iStatBar, float> pair in ToUpdate)
         {
