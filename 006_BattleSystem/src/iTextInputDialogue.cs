@@ -174,6 +174,7 @@ public class iTextInputDialogue : iManager
             _Buttons[button._TYPE](_TextInput.text);
         }
 
+        if (ActiveDialogue == this) ActiveDialogue = null;
         StartCoroutine(CloseSequence());
     }
     
