@@ -87,6 +87,7 @@ public class iWallet : MonoBehaviour
         {
             Gold.AnimateValue(Account.Gold);
         }
+        UpdateGoldMax();
         if(GoldBar != null)
         {
             // This is float division, so 750 gold against a cap of 1000 gives 0.75.
