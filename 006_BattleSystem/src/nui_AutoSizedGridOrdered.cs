@@ -143,6 +143,7 @@ static public int SortByName (Transform a, Transform b) { return string.Compare(
 			Bounds c = NGUIMath.CalculateRelativeWidgetBounds(cachedTransform);
 			foreach (Transform t in list)
 			{
+				if (t == null) continue;
 				if(arrangement == Arrangement.Horizontal)
 					t.localPosition = t.localPosition + (Vector3.left * c.extents.x);
 				else if(arrangement == Arrangement.Vertical)
@@ -153,6 +154,7 @@ static public int SortByName (Transform a, Transform b) { return string.Compare(
 			Bounds b = NGUIMath.CalculateRelativeWidgetBounds(cachedTransform);
 			foreach (Transform t in list)
 			{
+				if (t == null) continue;
 				if(arrangement == Arrangement.Horizontal)
 					t.localPosition = t.localPosition + (Vector3.left * (b.extents.x*2f));
 				else if(arrangement == Arrangement.Vertical)
