@@ -34,7 +34,7 @@ public class BattleAbilityEffect_Item_DamagePoisoned : BattleAbilityEffect
 
     /// <summary>
     /// The bonus window opens when the owner activates a non-self ability. It closes when this
-    /// effect's own SourceAbility completes.
+    /// effect's own SourceAbility or the owner's ability completes.
     /// </summary>
     void OnAbilityActivated(BattleAbility ability, CharacterManager target, ref bool ignoreEffects)
     {
@@ -55,10 +55,10 @@ public class BattleAbilityEffect_Item_DamagePoisoned : BattleAbilityEffect
 
     void OnAbilityComplete(BattleAbility ability, CharacterManager target, bool success)
     {
-        if (SourceAbility == null)
+        if (ability == null)
             return;
 
-        if (SourceAbility != ability)
+        if (SourceAbility != ability && SourceCharacter != ability.SourceCharacter)
             return;
 
         happened = false;

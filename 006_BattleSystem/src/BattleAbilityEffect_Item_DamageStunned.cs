@@ -68,17 +68,17 @@ public class BattleAbilityEffect_Item_DamageStunned : BattleAbilityEffect
 
     private void OnAbilityComplete(BattleAbility ability, CharacterManager target, bool success)
     {
-        if (SourceAbility == null)
+        if (ability == null)
         {
             return;
         }
 
-        if (SourceAbility != ability)
+        if (SourceAbility != ability && SourceCharacter != ability.SourceCharacter)
         {
             return;
         }
 
-        // Disarms once the owning ability finishes, so the bonus never carries into later actions.
+        // Disarms once the owning ability or the wielder's ability finishes, so the bonus never carries into later actions.
         happened = false;
     }
 
