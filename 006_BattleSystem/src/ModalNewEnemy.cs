@@ -31,6 +31,7 @@ public class ModalNewEnemy : iManager
     public GameObject ContinueButton;
 
     private int SelectedAbility;
+    private bool closing = false;
     public static CharacterManager manager;
     public static Action cachedCallbackFunction;
 
@@ -69,6 +70,7 @@ public class ModalNewEnemy : iManager
     public override void Init()
     {
         base.Init();
+        closing = false;
 
         if (manager == null)
         {
@@ -193,6 +195,8 @@ public class ModalNewEnemy : iManager
 
     private IEnumerator CloseSequence()
     {
+        if (closing) yield break;
+        closing = true;
         TweenPosition tpc1 = TweenPosition.Begin(Content1, 0.3f, Vector3.zero);
         tpc1.to = Vector3.up * Screen.height * -2;
         tpc1.from = Vector3.zero;
