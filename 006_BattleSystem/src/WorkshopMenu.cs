@@ -596,6 +596,7 @@ public class WorkshopMenu : iManager
         if (obj == null)
         {
             DisplayUtils.LogError("WorkshopMenu.OnItemModelLoaded : Failed to load Item Id [" + Math.Abs(activeItemModelId) + "] from Asset Bundle ID [" + activeItem.AssetBundleId + "]");
+            ReadyToLoad = true;
             return;
         }
 
