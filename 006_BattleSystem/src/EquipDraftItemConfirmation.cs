@@ -43,6 +43,7 @@ public class EquipDraftItemConfirmation : iManager
     public override void Init()
 	{
 		base.Init();
+		ActiveInstance = this;
 		DisplayUtils.SetItemIcon(cachedItemId, ItemIcon);
 		DisplayUtils.SetCharacterIcon(cachedCharacterId, 1, CharacterIcon);
 		Character character = GameMetadata.Characters[cachedCharacterId];

@@ -171,6 +171,7 @@ public class ShopItemConfirmation:iManager
 	public override void Init()
 	{
 		base.Init();
+		ActiveInstance = this;
 
 		switch( cachedItemType)
 		{
