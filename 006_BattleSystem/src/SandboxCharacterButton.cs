@@ -93,6 +93,9 @@ public class SandboxCharacterButton : MonoBehaviour
                 break;
             case Types.SelectCharacter:
                 // Owner.Set removes this subscription once a valid character is picked.
+                SandboxMenu.ActiveModal.OnCharacterNodeSelected -= SandboxMenu.ActiveModal.AddCharacterToPlayerTeam;
+                SandboxMenu.ActiveModal.OnCharacterNodeSelected -= SandboxMenu.ActiveModal.AddCharacterToEnemyTeam;
+                SandboxMenu.ActiveModal.OnCharacterNodeSelected -= Owner.Set;
                 SandboxMenu.ActiveModal.OnCharacterNodeSelected += Owner.Set;
                 SandboxMenu.ActiveModal.SelectCharacter();
                 break;
