@@ -97,5 +97,8 @@ public class Fader_A2B : MonoBehaviour {
 			
 			yield return null;
 		}
+		Color endColor = mat.GetColor(colorProperty);
+		endColor.a = TargetOpacity;
+		mat.SetColor(colorProperty, endColor);
 	}	
 }
