@@ -91,6 +91,7 @@ public class StatusEffect_CleanseOverTime : StatusEffect
         // A matching reapplication keeps the longer duration. A stronger one replaces this effect,
         // and an equal or weaker one is cancelled.
         Stacks = Math.Max(model.Stacks, Stacks);
+        model.Stacks = Stacks;
         if (model.Potency > Potency)
         {
             TargetCharacter.RemoveEffect(this);

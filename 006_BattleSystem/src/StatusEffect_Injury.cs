@@ -68,6 +68,7 @@ public class StatusEffect_Injury : StatusEffect
         // Stacks is raised before the potency check, so even a cancelled weaker reapplication
         // extends this effect. A stronger one replaces this effect instead.
         Stacks = Math.Max(model.Stacks, Stacks);
+        model.Stacks = Stacks;
 		if (model.Potency <= Potency)
 		{
 			cancelApplication = true;

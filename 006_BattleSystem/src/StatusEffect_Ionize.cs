@@ -132,12 +132,13 @@ public class StatusEffect_Ionize : StatusEffect
 
         // Increase Stacks
         this.Stacks = Math.Max(model.Stacks, Stacks);
+        model.Stacks = Stacks;
 
         // Override Effect
         if (model.Potency > Potency)
         {
-            // On this path the instance is removed, so the stack merge above only survives when
-            // the application is cancelled.
+            // On this path the instance is removed and the new one is applied with the merged
+            // stacks.
             TargetCharacter.RemoveEffect(this);
         }
         // Cancel Application

@@ -87,6 +87,7 @@ public class StatusEffect_LifeLeech : StatusEffect
 
         // Increase Stacks
         this.Stacks = Math.Max(model.Stacks, Stacks);
+        model.Stacks = Stacks;
 
         // Override Effect
         if (model.Potency > Potency)
