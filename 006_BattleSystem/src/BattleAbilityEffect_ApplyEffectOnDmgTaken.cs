@@ -28,6 +28,11 @@ public class BattleAbilityEffect_ApplyEffectOnDmgTaken : BattleAbilityEffect
 		
 		bm.OnTargetedDamageApplied += OnTargetedDamageApplied;
 	}
+
+	public void OnDestroy()
+	{
+		bm.OnTargetedDamageApplied -= OnTargetedDamageApplied;
+	}
 	
 	public void OnTargetedDamageApplied(CharacterManager targ, CharacterManager src, BattleAbility ability, float amount)
 	{
