@@ -278,6 +278,7 @@ public class StatusEffect_Transform : StatusEffect
         Data.FXOverride = model.FXOverride;
         Data.NameId = model.NameId;
         Data.Potency = model.Potency;
+        Potency = model.Potency;
         Data.Source = model.Source;
         Data.SourceAbility = model.SourceAbility;
         Data.SourceAccount = model.SourceAccount;
