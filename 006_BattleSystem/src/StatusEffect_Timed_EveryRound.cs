@@ -17,7 +17,7 @@ public class StatusEffect_Timed_EveryRound : StatusEffect {
 	public override void Deactivate() {
 		base.Deactivate();
 		bm.OnRoundEndOut -= OnRoundEndOut;
-		Target.RemoveEffect(this);
+		if (Target != null) Target.RemoveEffect(this);
 	}
 	
 	/// <summary>
