@@ -39,7 +39,8 @@ public class ModalTrainingWindow_Selection : iSelectableButton
             return;
         }
 
-        StartCoroutine(UpdateUnits());
+        StopCoroutine("UpdateUnits");
+        StartCoroutine("UpdateUnits");
     }
 
     private IEnumerator UpdateUnits()

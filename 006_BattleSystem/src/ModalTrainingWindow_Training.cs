@@ -48,7 +48,8 @@ public class ModalTrainingWindow_Training : iSelectableButton
 
         DisplayUtils.SetCharacterIcon(cachedCharacter.CharacterID, cachedCharacter.Evolution, _CharacterIcon);
 
-        StartCoroutine(UpdateUnits());
+        StopCoroutine("UpdateUnits");
+        StartCoroutine("UpdateUnits");
     }
 
     private IEnumerator UpdateUnits()
