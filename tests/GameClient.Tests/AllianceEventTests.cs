@@ -79,6 +79,7 @@ public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, I
 		StartTests.RunUntil(() => Account.Alliance != null, "the alliance's data");
 		AllianceMenu.Show();
 		StartTests.RunUntil(() => AllianceMenu.ActiveInstance != null, "the alliance menu");
+		Assert.Equal("100", AllianceMenu.ActiveInstance.AllianceGoldStorage.DynamicText);
 		GameOperations.RequestAllianceGemDeposit(cost);
 		StartTests.RunUntil(() => Account.Alliance.StoredGems == cost, "the gem deposit");
 		StartTests.Press(AllianceMenu.ActiveInstance, "vault");
@@ -160,6 +161,15 @@ public class AllianceEventTests : IClassFixture<StartTests.GameServerProcess>, I
 		Assert.True(BattleSystem.GetBattleResults(data.BattleGuid).Victory);
 		Assert.Equal(0, Account.Alliance.StoredGold);
 		Assert.Equal(3, Account.Alliance.RaidLog.Count);
+
+		// The results screen waits for a touch, then its tally ends in a Continue that leaves it.
+		StartTests.RunUntil(() => BattleResults_BossEncounter.ActiveInstance != null && BattleResults_BossEncounter.ActiveInstance.TapToContinue.activeSelf, "the raid's results");
+		UnityEngine.Input.SetKeysDown(UnityEngine.KeyCode.Return);
+		StartTests.RunUntil(() => BattleResults_BossEncounter.ActiveInstance.ContinueButton.activeSelf, "the results' Continue");
+		UnityEngine.Input.SetKeysDown();
+		BattleResults_BossEncounter.ActiveInstance.OnContinueTapped();
+		StartTests.RunUntil(() => BattleResults_BossEncounter.ActiveInstance == null && !BattleManager.HasInstance, "the results' close");
+		Assert.NotNull(AllianceMenu.ActiveInstance);
 	}
 
 	/// <summary>
