@@ -298,6 +298,47 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
+    public void EndedShrinksAndDisorientGiveBackTheirOffenseAndStopRaisingAPCosts()
+    {
+        var bm = Start(Team(1, false, AITypes.Smart, 1), Team(2, false, AITypes.Smart, 2, 3));
+        CharacterManager fighter = Fighter(bm, 1, 1), first = Fighter(bm, 2, 2), second = Fighter(bm, 2, 3);
+        float offense = fighter.Offense;
+
+        // The second Shrink finds the offense already at 0.
+        fighter.ApplyEffect(first, null, "Shrink", 1, 1f, offense + 10f);
+        fighter.ApplyEffect(second, null, "Shrink", 1, 1f, offense + 10f);
+        fighter.ApplyEffect(first, null, "Disorient", 1, 1f, 0f);
+        Assert.Equal(0f, fighter.Offense);
+        for (int round = 0; round < 4; round++)
+        {
+            BattleManager.EndRound();
+            RunFrames(60);
+        }
+        Assert.DoesNotContain(fighter.ActiveEffects, e => e is StatusEffect_Shrink || e is StatusEffect_Disorient);
+        Assert.Equal(offense, fighter.Offense);
+
+        int[] costs = fighter.ActiveAbilities.Select(a => a.APCost).ToArray();
+        for (int round = 0; round < 2; round++)
+        {
+            BattleManager.EndRound();
+            RunFrames(60);
+        }
+        Assert.Equal(costs, fighter.ActiveAbilities.Select(a => a.APCost));
+    }
+
+    [Fact]
+    public void AGuardianTakesItsShareOfDamageDealtWithNoAbility()
+    {
+        var bm = Start(Team(1, false, AITypes.Smart, 1, 2), Team(2, false, AITypes.Smart, 3));
+        CharacterManager ally = Fighter(bm, 1, 1), guardian = Fighter(bm, 1, 2), enemy = Fighter(bm, 2, 3);
+        guardian.ApplyEffect(guardian, null, "GuardianTarget", 2, 0.5f, 0f);
+
+        ally.ApplyDamage(enemy, null, 20f);
+        Assert.True(guardian.Defense < guardian.CachedCharacter.Defense);
+        Assert.Equal(20f, ally.CachedCharacter.Defense - ally.Defense + guardian.CachedCharacter.Defense - guardian.Defense);
+    }
+
+    [Fact]
     public void SuddenDeathDoublesDamageFromRoundTenOutsideHordeBossAndTutorialBattles()
     {
         Assert.Equal(1f, BattleManager.GetSuddenDeathMultiplier(9, BattleTypes.Arena));
