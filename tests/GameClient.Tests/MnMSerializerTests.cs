@@ -117,6 +117,26 @@ public class MnMSerializerTests
     }
 
     [Fact]
+    public void AFrameThatArrivesSplitInsideItsLengthPrefixIsReadAsOneMessage()
+    {
+        byte[] frame;
+        using (MemoryStream buffer = new MemoryStream())
+        {
+            new MnMSerializer().SerializeWithLengthPrefix(buffer, new NetworkMessage { MessageType = NetworkMessageTypes.SphereServerResponse, Data = new byte[] { 1, 2, 3 } }, typeof(NetworkMessage), PrefixStyle.Fixed32, 0);
+            frame = buffer.ToArray();
+        }
+        var read = new List<NetworkMessage>();
+        var processor = new iMessageProcessor(new iTcpNetworkClient());
+        processor.OnMessage += read.Add;
+
+        // Each receive hands over a buffer of its own bytes.
+        processor.ReadIncomingMessage(frame[..2], 0, 2);
+        processor.ReadIncomingMessage(frame[2..], 0, frame.Length - 2);
+        Assert.Single(read);
+        Assert.Equal(new byte[] { 1, 2, 3 }, read[0].Data);
+    }
+
+    [Fact]
     public void GameDataModelIsReadByItsOwnReadAndAMergedReadAppends()
     {
         GameDataModel sent = new GameDataModel { Version = 5, ArenaTournamentSeasonEndDate = new DateTime(2030, 4, 5, 6, 7, 8, DateTimeKind.Utc), WorldEventDuration = TimeSpan.FromHours(3) };
