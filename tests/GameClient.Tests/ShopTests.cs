@@ -22,6 +22,18 @@ public class ShopTests : IClassFixture<StartTests.GameServerProcess>, IDisposabl
 	public void GemBoostAndGoldPack_AreChargedOnTheServer_AndARealMoneyProductStaysUnpaid()
 	{
 		start.StartToTheLoginScreen();
+		// The treasure shop's quarter pack, bought through its button and confirmation; the shop
+		// it rebuilds keeps its full pack.
+		ShopMenu_Treasure.Show();
+		StartTests.RunUntil(() => ShopMenu_Treasure.ActiveInstance != null && ShopMenu_Treasure.ActiveInstance.Grid.objects.Length > 0, "the treasure shop");
+		int before = Account.Gold;
+		StartTests.Press(ShopMenu_Treasure.ActiveInstance, "sackOfGold");
+		StartTests.RunUntil(() => ShopItemConfirmation.ActiveInstance != null, "the gold pack's confirmation");
+		StartTests.Press(ShopItemConfirmation.ActiveInstance, "purchase");
+		StartTests.RunUntil(() => Account.Gold == before + 250 && ShopItemConfirmation.ActiveInstance == null, "the gold pack");
+		Assert.True(ShopMenu_Treasure.ActiveInstance.GoldPack2 != null);
+		Assert.Contains(ShopMenu_Treasure.ActiveInstance.GoldPack2.transform, ShopMenu_Treasure.ActiveInstance.Grid.objects);
+
 		int gems = Account.Gems, gold = Account.Gold;
 
 		// Five whetstones for the price of four (4 x 5 gems); a quarter of the 1000 gold cap for 3 gems.
