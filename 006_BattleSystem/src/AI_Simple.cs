@@ -166,29 +166,29 @@ public class AI_Simple : MonoBehaviour
     /// </summary>
     public static CharacterManager GetSingleEnemy(BattleAbility ba)
     {
-        bool flag = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Purify);
-        if (!flag)
+        bool purifiesOrRages = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Purify);
+        if (!purifiesOrRages)
         {
-            flag = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Rage);
+            purifiesOrRages = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Rage);
         }
-        bool flag2 = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Shield);
-        if (!flag2)
+        bool shieldsOrStealths = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Shield);
+        if (!shieldsOrStealths)
         {
-            flag2 = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Stealth);
+            shieldsOrStealths = BattleAbility.AbilityHasEffectType(ba, EffectTypes.Stealth);
         }
         List<CharacterManager> list = new List<CharacterManager>();
         foreach (CharacterManager current in BattleManager.Instance.CharacterManagers)
         {
             if (!current.isDead && current.CachedAccount.ID == BattleManager.Instance.CachedBattleData.GetPlayerAccount().ID && !current.Untargettable)
             {
-                if (flag)
+                if (purifiesOrRages)
                 {
                     if (!current.HasStatusEffect(EffectTypes.Shield) && !current.HasStatusEffect(EffectTypes.Stealth))
                     {
                         list.Add(current);
                     }
                 }
-                else if (flag2)
+                else if (shieldsOrStealths)
                 {
                     if (!current.HasStatusEffect(EffectTypes.Rage))
                     {

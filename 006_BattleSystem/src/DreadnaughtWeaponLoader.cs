@@ -22,7 +22,7 @@ public class DreadnaughtWeaponLoader : CharacterEffectLoader
 		Weapon3.SetActive(false);
 		Weapon4.SetActive(false);
 		Weapon5.SetActive(false);
-		int num = 0;
+		int deadOpponents = 0;
 		if (BattleSystem.CurrentBattle != null && BattleSystem.CurrentBattle.BattleData != null)
 		{
 			BattleAccountModel opponentAccount = BattleSystem.CurrentBattle.BattleData.GetOpponentAccount();
@@ -32,14 +32,14 @@ public class DreadnaughtWeaponLoader : CharacterEffectLoader
 				{
 					if (characters.IsDead)
 					{
-						num++;
+						deadOpponents++;
 					}
 				}
 			}
 		}
 		// The number of dead opponents picks the weapon: 1 shows Weapon2 up to 4 for Weapon5.
 		// Zero, five or more, or missing battle data show Weapon1.
-		switch (num)
+		switch (deadOpponents)
 		{
 		case 1:
 			Weapon2.SetActive(true);
