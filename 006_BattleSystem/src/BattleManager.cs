@@ -492,7 +492,7 @@ public class BattleManager : MonoBehaviour
             }
         }
 
-        GameObject wo = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(path);
+        GameObject wo = prefab != null ? Instantiate(prefab) : new GameObject(path);
         GameObject old = cm.WorldObject;
         cm.WorldObject = wo;
         if (old != null && old != wo)
@@ -609,7 +609,7 @@ public class BattleManager : MonoBehaviour
         }
 
         Vector3 position = (bone == null ? Vector3.zero : bone.position) + offset;
-        GameObject fx = (GameObject)Instantiate(prefab, position, bone == null ? Quaternion.identity : bone.rotation);
+        GameObject fx = Instantiate(prefab, position, bone == null ? Quaternion.identity : bone.rotation);
         if (parented && bone != null)
         {
             fx.transform.SetParent(bone);

@@ -806,7 +806,7 @@ public static class DisplayUtils
             return null;
         }
 
-        GameObject obj = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        GameObject obj = UnityEngine.Object.Instantiate(prefab);
         obj.name = name;
         Transform t = obj.transform;
         if (parent != null)
@@ -852,7 +852,7 @@ public static class DisplayUtils
             LogWarning(string.Format("DisplayUtils.LoadEmote : No emote [{0}_{1}]", packageId, emoteId));
             return;
         }
-        Transform t = ((GameObject)UnityEngine.Object.Instantiate(prefab)).transform;
+        Transform t = UnityEngine.Object.Instantiate(prefab).transform;
         t.SetParent(parent, false);
         t.localPosition = offset;
         SetLayer(t, parent.gameObject.layer);
@@ -881,7 +881,7 @@ public static class DisplayUtils
             return null;
         }
 
-        GameObject model = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        GameObject model = UnityEngine.Object.Instantiate(prefab);
         model.name = name;
         container.Render3D(model, null, fitToBounds, focusDistance);
         return model.transform;

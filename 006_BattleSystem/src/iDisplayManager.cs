@@ -133,7 +133,7 @@ public class iDisplayManager : MonoBehaviour
             iManager.UIPrefabCache[state.Name] = prefab;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab);
+        GameObject obj = Instantiate(prefab);
         obj.name = state.Name;
         obj.transform.SetParent(_rootCamera.transform, false);
 
