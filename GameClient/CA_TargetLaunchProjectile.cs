@@ -130,10 +130,7 @@ public class CA_TargetLaunchProjectile : CA_BaseAction {
 
         //Create projectile fx for each Source bone
         for( int A = 0; A < SourceBones.Count; A++ ) {
-            GameObject Proj = BattleManager.LoadFX(ProjectilePrefab, Source.GetWorldObject(), SourceBones[A], string.Empty, true );
-            Proj.SetActive( false );
-            BattleSceneLoader.AddChild( Proj.transform, BattleSceneLoader.BattleObjectTypes.Effects );
-            LProjectiles.Add( Proj );
+            LProjectiles.Add( CreateProjectile( SourceBones[A] ) );
         }
 
 

@@ -110,19 +110,7 @@ public class Encryptor
     {
         try
         {
-            using (MemoryStream mStream = new MemoryStream(decryptThis))
-            {
-                using (CryptoStream cStream = new CryptoStream(mStream, CryptoProvider.CreateDecryptor(), CryptoStreamMode.Read))
-                {
-                    byte[] decryptedBytes = new byte[mStream.Length];
-                    int total = 0, read;
-                    while ((read = cStream.Read(decryptedBytes, total, decryptedBytes.Length - total)) > 0)
-                        total += read;
-                    cStream.Flush();
-                    System.Array.Resize(ref decryptedBytes, total);
-					return OpSerializer<TSource>.Deserialize(decryptedBytes);
-                }
-            }
+			return OpSerializer<TSource>.Deserialize(DirectDecrypt(decryptThis));
         }
         catch
         {

@@ -76,9 +76,9 @@ public class ModalAllianceDepositGold : iManager
 		switch(button._TYPE)
 		{
             case "confirm":
-                // Empty or non-numeric input is treated as 0.
+                // Empty or non-numeric input parses as 0 and is rejected below.
                 int amount;
-                if (!int.TryParse(AmountInput.text, out amount)) amount = 0;
+                int.TryParse(AmountInput.text, out amount);
                 // Zero and negative amounts are rejected before the balance check.
                 if (amount <= 0)
                 {
