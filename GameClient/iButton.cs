@@ -196,15 +196,15 @@ public class iButton : MonoBehaviour
 					iTween.PunchScale(gameObject, new Vector3(0.5f, 0.5f, 0f), 1f);
 				}
 
-				// As coded, a right-button press calls ButtonPressed and a left-button press calls
-				// ButtonContextPressed.
+				// A right-button press calls ButtonContextPressed and a left-button press or a tap
+				// calls ButtonPressed.
 				if(isContext)
 				{
-					_Owner.ButtonPressed(this);
+					_Owner.ButtonContextPressed(this);
 				}
 				else
 				{
-					_Owner.ButtonContextPressed(this);
+					_Owner.ButtonPressed(this);
 				}
 			}
 		}
