@@ -23,11 +23,11 @@ public class BattleAbilityEffect_Haymaker : BattleAbilityEffect
         if (Source == src)
         {
             cachedRand = (float)BattleManager.Instance.Rng.NextDouble();
+            happened = false;
             // One roll is made per targeted activation, and it ignores NoChance.
             if (cachedRand <= _Chance)
             {
-                // happened stays true once set, so the scaling applies to every later hit by this
-                // source.
+                // The scaling holds for this source's hits until its next roll.
                 happened = true;
                 Source.ApplyEffect(Source, this, AbilityRef, "Exposed");
             }
