@@ -17,6 +17,8 @@ public class StatusEffect_Sunbeam: StatusEffect_Timed {
         base.Activate();
         Name = "Sunbeam";
         IncreaseEffect();
+        // IncreaseEffect has added Duration once more; the first application lasts Duration rounds.
+        DisplayNumber = Duration;
     }
 
     /// <summary>

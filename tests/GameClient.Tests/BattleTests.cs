@@ -309,12 +309,15 @@ public class BattleTests : IDisposable
         fighter.ApplyEffect(second, null, "Shrink", 1, 1f, offense + 10f);
         fighter.ApplyEffect(first, null, "Disorient", 1, 1f, 0f);
         Assert.Equal(0f, fighter.Offense);
+        // A Sunbeam lasts its Duration, one round.
+        fighter.ApplyEffect(first, null, "Sunbeam", 1, 1f, 0f);
+        Assert.Equal(1, fighter.ActiveEffects.OfType<StatusEffect_Sunbeam>().Single().DisplayNumber);
         for (int round = 0; round < 4; round++)
         {
             BattleManager.EndRound();
             RunFrames(60);
         }
-        Assert.DoesNotContain(fighter.ActiveEffects, e => e is StatusEffect_Shrink || e is StatusEffect_Disorient);
+        Assert.DoesNotContain(fighter.ActiveEffects, e => e is StatusEffect_Shrink || e is StatusEffect_Disorient || e is StatusEffect_Sunbeam);
         Assert.Equal(offense, fighter.Offense);
 
         int[] costs = fighter.ActiveAbilities.Select(a => a.APCost).ToArray();
