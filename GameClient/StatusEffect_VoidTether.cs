@@ -29,6 +29,12 @@ public class StatusEffect_VoidTether : StatusEffect
     public static int cumulativeStacks = 0;
 
     /// <summary>
+    /// The defeats already counted in cumulativeStacks, so each counts once however many tethers
+    /// see it.
+    /// </summary>
+    private static readonly HashSet<object> countedDefeats = new HashSet<object>();
+
+    /// <summary>
     /// Runs before the effect, called at virtual constructor.
     /// </summary>
     public override void Init()
@@ -94,7 +100,7 @@ public class StatusEffect_VoidTether : StatusEffect
         if (data.SourceId == TargetCharacter.TeamId) return;
 
         Stacks++;
-        cumulativeStacks++;
+        if (countedDefeats.Add(data)) cumulativeStacks++;
     }
 
     /// <summary>
@@ -142,9 +148,9 @@ public class StatusEffect_VoidTether : StatusEffect
             return;
         }
         
-        // Each fallen ally on the same team raises this tether and the shared count.
+        // Each fallen ally on the same team raises this tether, and the shared count once.
         Stacks++;
-        cumulativeStacks++;
+        if (countedDefeats.Add(character)) cumulativeStacks++;
     }
 
     /// <summary>
@@ -155,11 +161,13 @@ public class StatusEffect_VoidTether : StatusEffect
         // The shared count is cleared at the start and end of each battle so it never carries into
         // the next one.
         cumulativeStacks = 0;
+        countedDefeats.Clear();
     }
 
     private void OnBattleEndIn()
     {
         cumulativeStacks = 0;
+        countedDefeats.Clear();
     }
 
     #endregion
